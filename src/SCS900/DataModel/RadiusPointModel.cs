@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Drawing;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.Notelib;
+using Brimeto.SCS900.Resources;
+using Brimeto.SCS900.UI;
+using Brimeto.SCS900.Framework.Map;
+
+namespace Brimeto.SCS900.DataModel
+{
+    public class RadiusPointModel : BaseCogoModel
+    {
+        #region Variables
+        private IGCArcSegment km = null; // last entered segment
+        #endregion
+
+        #region Properties
+        public NLLocation RadiusLoc
+        {
+            get
+            {
+                if (km == null) { return null; }
+                else { return km.RadiusPoint; }
+            }
+        }
+
+        public double Radius
+        {
+            get
+            {
+                // Sentinel returned when no arc has been entered; callers should check
+                // IsIntialState before using the radius.
+                if (km == null) { return -9.99e+27; }
+                return km.Radius;
+            }
+        }
+
+        public override bool IsIntialState
+        {
+            get
+            {
+                return (km == null);
+            }
+        }
+
+        public override bool IsReadyToSave
+        {
+            get { return (km != null); }
+        }
+        #endregion
+
+        #region Constructor(s)
+
+        public RadiusPointModel()
+            : base()
+        {
+            km = null;
+        }
+
+        #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// Insert a new arc segment (defines the radius curve)
+        /// between the previously entered points
+        /// </summary>
+        /// <param name="segment">IGCSegment - generic segment type to be cast to IGCArcSegment</param>
+        /// <param name="errorMsg">smart string which is formatted for display in the UI if error encountered</param>
+        /// <returns>true if successful</returns>
+        public override bool AddNewSegment(IGCSegment segment, out NLSmartString errorMsg)
+        {
+            errorMsg = null;
+
+            // Only arc segments are accepted; any other segment type returns false with errorMsg
+            // left null and keeps the current arc.
+            IGCArcSegment kmSegment = segment as IGCArcSegment;
+            if (kmSegment == null)
+            {
+                return false;
+            }
+
+            // A new arc replaces the previous one rather than adding to it, so the model holds one
+            // curve at most.
+            km = kmSegment;
+
+            return true;
+        }
+
+        public override void Reset()
+        {
+            km = null;
+        }
+
+        public override void Undo()
+        {
+            // With only one segment held, undoing it is the same as clearing the model.
+            this.Reset();
+        }
+
+        public override IEnumerable<IMapObject> GetPlanMapObjects(IGCUIFactory UI)
+        {
+            List<IMapObject> MapObjs = new List<IMapObject>();
+            IGCArcSegment arcSeg = km; // it may or may not be there
+
+            // The loop runs at most once: it starts from the single stored segment and clears
+            // arcSeg at the end, so an empty model yields an empty list.
+            while(arcSeg != null)
+            {
+                // add a map point for the radius point
+                MapObjs.Add(CreateSelectedPlanMapPointObject(new LocationPoint(km.RadiusPoint), Color.Red, UI));
+
+                MapObjs.Add(CreateMapArcToObject(arcSeg.Point1.Location, arcSeg.RadiusPoint,
+                    arcSeg.Point2.Location, arcSeg.Left, false, Color.Blue, true));
+                arcSeg = null; // there can only be one curve
+            }
+            return MapObjs;
+        }
+        
+        public override Report GenerateReport()
+        {
+            // No report is produced for this step; callers receive null.
+            return null;
+        }
+
+
+       #endregion
+    }
+}

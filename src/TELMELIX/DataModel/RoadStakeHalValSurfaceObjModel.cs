@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Brimeto.TELMELIX.Framework.Data;
+using Brimeto.TELMELIX.Framework.Model;
+using Brimeto.TELMELIX.Framework.WorkflowArgs;
+using Brimeto.Notelib;
+using Brimeto.TELMELIX.UI;
+using Brimeto.TELMELIX.Framework.Map;
+
+namespace Brimeto.TELMELIX.DataModel
+{
+  /// <summary>
+  /// Stakeout model that places the stake point on the working cross-section from the station
+  /// point, an optional design elevation and a simple, slope or vertical offset.
+  /// </summary>
+  public class RoadStakeHalValSurfaceObjModel : RoadStakeSurfaceObjModel
+  {
+    public RoadStakeHalValSurfaceObjModel(RoadElevationObject elevObj, RoadStakeOffsetObject offsetObj, IGCXSection xsection)
+      : base(elevObj, offsetObj, xsection)
+    {
+    }
+
+    /// <summary>
+    /// The new model reuses this model's elevation and offset objects for the new cross-section;
+    /// null means the road objects could not be built.
+    /// </summary>
+    protected override IStakeoutRoadModel CreateRoadModel(IGCXSection newXSection)
+    {
+      IStakeoutRoadModel model = new RoadStakeHalValSurfaceObjModel(this.DefinedElevation, this.DefinedOffset, newXSection);
+      if (!this.CreateRoadObjects(newXSection, ref model))
+        return null;
+      return model;
+    }
+
+    /// <summary>
+    /// Same as CreateRoadModel, but builds only the surface objects; null on failure.
+    /// </summary>
+    protected override IStakeoutRoadModel CreateRoadSurfaceModel(IGCXSection newXSection)
+    {
+      IStakeoutRoadModel model = new RoadStakeHalValSurfaceObjModel(this.DefinedElevation, this.DefinedOffset, newXSection);
+      if (!this.CreateRoadSurfaceObjects(newXSection, ref model))
+        return null;
+      return model;
+    }
+
+    protected override List<IMapObject> CreateMapObjects(NLLocation gpsLoc, IGCUIFactory UI, StakeIntervalMode eMode)
+    {
+      List<IMapObject> mapObjectList = new List<IMapObject>();
+      NLLocation stakeoutLoc = this.GetStakeoutLoc(gpsLoc, eMode);
+      // The guide line from station to stake point is drawn only when both ends are valid.
+      if (this.WorkingStation != null && this.WorkingStation.Point.IsValid() && stakeoutLoc.IsValid())
+      {
+        MapLine mapLine = this.CreateMapLineObject(this.WorkingStation.Point, stakeoutLoc, Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth4));
+        mapObjectList.Add((IMapObject) mapLine);
+      }
+      if (stakeoutLoc.IsValid())
+      {
+        MapPoint mapPoint = new MapPoint();
+        mapPoint.Color = Color.LightGreen;
+        mapPoint.AlwaysDrawFlag = true;
+        mapPoint.Location = stakeoutLoc;
+        mapPoint.SelectedWidth = UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth1);
+        mapPoint.SelectFlag = true;
+        mapObjectList.Add((IMapObject) mapPoint);
+      }
+      return mapObjectList;
+    }
+
+    protected override List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCUIFactory UI, StakeIntervalMode eMode)
+    {
+      List<IMapObject> mapObjectList2 = new List<IMapObject>();
+      NLLocation stakeoutLoc = this.GetStakeoutLoc(gpsLoc, eMode);
+      // The cross-section view needs a 3D stake point, since its vertical axis is elevation.
+      if (stakeoutLoc.Is3d())
+      {
+        NLLocation outCoord1;
+        if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(stakeoutLoc, out outCoord1))
+        {
+          NLLocation outCoord2;
+          if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out outCoord2))
+          {
+            MapPoint pointObject1 = this.CreatePlanMapPointObject(outCoord1, Color.LightGreen, true, UI);
+            mapObjectList2.Add((IMapObject) pointObject1);
+            MapPoint pointObject2 = this.CreatePlanMapPointObject(outCoord2, Color.Red, false, UI);
+            mapObjectList2.Add((IMapObject) pointObject2);
+            // For a vertical offset the guide is drawn as an L: a level leg at the stake elevation
+            // to the station's cross-section position, then a vertical leg down or up to the
+            // station.
+            if (this.DefinedOffset != null && this.DefinedOffset.OffsetType == RoadStakeOffsetType.VOffset)
+            {
+              // Corner point: the station's cross-section x with the stake point's y.
+              NLLocation outCoord3 = new NLLocation(outCoord2.x, outCoord1.y);
+              MapLine pointLine = this.CreateMapLineObject(outCoord1, outCoord3, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth9));
+              mapObjectList2.Add((IMapObject) pointLine);
+              MapLine mapLine = this.CreateMapLineObject(outCoord3, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth9));
+              mapObjectList2.Add((IMapObject) mapLine);
+            }
+            else
+            {
+              MapLine mapLine = this.CreateMapLineObject(outCoord1, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth9));
+              mapObjectList2.Add((IMapObject) mapLine);
+            }
+          }
+        }
+      }
+      return mapObjectList2;
+    }
+
+    protected override List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCXSection xsection, IGCUIFactory UI)
+    {
+      List<IMapObject> mapObjectList = new List<IMapObject>();
+      if (xsection != null && xsection.StationLoc.Is3d())
+      {
+        NLLocation outCoord;
+        if (xsection.XSectionPlane.MapPointOntoXSection(xsection.StationLoc, out outCoord))
+        {
+          MapPoint pointObject = this.CreateXSectionMapPointObject(outCoord, Color.Red, false, UI);
+          mapObjectList.Add((IMapObject) pointObject);
+        }
+      }
+      return mapObjectList;
+    }
+
+    /// <summary>
+    /// Returns an invalid location when there is no working cross-section or station, or when a
+    /// projection or intersection fails.
+    /// </summary>
+    public override NLLocation GetStakeoutLoc(NLLocation gpsLoc, StakeIntervalMode eMode)
+    {
+      if (this.WorkingXSection == null || this.WorkingStation == null)
+        return NLLocation.GetInvalidLoc();
+      NLLocation point = this.WorkingStation.Point;
+      // An entered design elevation replaces the station elevation, raised by the road subgrade
+      // setting, e.g. 100.00 + 0.30 = 100.30.
+      if (this.DefinedElevation != null && this.DefinedElevation.Entered)
+      {
+        double num = StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue;
+        point = new NLLocation(this.WorkingStation.Point.x, this.WorkingStation.Point.y, this.DefinedElevation.Elevation + num);
+      }
+      // WorkingUnits uses the fixed horizontal offset; any other mode takes the offset from the
+      // GPS position's cross-section x.
+      if (eMode == StakeIntervalMode.WorkingUnits)
+      {
+        if (this.DefinedOffset != null)
+          point = point.Traverse2D(this.WorkingStationAzimuth, this.DefinedOffset.FixedHorizontalOffset);
+      }
+      else
+      {
+        NLLocation outCoord;
+        if (gpsLoc == null || !this.WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsLoc, out outCoord))
+          return NLLocation.GetInvalidLoc();
+        point = point.Traverse2D(this.WorkingStationAzimuth, outCoord.x);
+      }
+      // DefinedOffset is read here without a null check, so it must be set when this runs.
+      switch (this.DefinedOffset.OffsetType)
+      {
+        case RoadStakeOffsetType.Simple:
+          break;
+        case RoadStakeOffsetType.Slope:
+          NLLocation outCoord1;
+          if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out outCoord1))
+            return NLLocation.GetInvalidLoc();
+          NLLocation outCoord2;
+          if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(point, out outCoord2))
+            return NLLocation.GetInvalidLoc();
+          double radians = NLMath.SlopeToRad((this.DefinedOffset as SlopeBasedRoadStakeOffsetObject).Slope);
+          // A negative cross-section x means the left side, so the slope angle is mirrored (pi
+          // minus the angle) to rise or fall away from the station on that side.
+          if (outCoord2.x < 0.0)
+            radians = NLMath.Mod2PI(Math.PI - radians);
+          NLLocation intersect;
+          // The slope line from the station meets a vertical line through the offset point; that
+          // intersection gives the stake elevation.
+          if (!NLMath.LineXLine(outCoord1, radians, outCoord2, Math.PI / 2.0, out intersect))
+            return NLLocation.GetInvalidLoc();
+          if (!this.WorkingXSection.XSectionPlane.MapXSectionPtOntoMap(intersect, out point))
+            return NLLocation.GetInvalidLoc();
+          break;
+        case RoadStakeOffsetType.VOffset:
+          // The vertical offset is added to the elevation, so a positive value raises the stake
+          // point.
+          point = new NLLocation(point.x, point.y, point.z + (this.DefinedOffset as VOffsetBasedRoadStakeOffsetObject).VOffset);
+          break;
+      }
+      return point;
+    }
+  }
+}
