@@ -1,0 +1,25 @@
+using Brimeto.Notelib;
+using Brimeto.SCS900.Framework.Data;
+
+namespace Brimeto.SCS900.Data.JobData
+{
+    /// <summary>
+    /// A point stored in the job, with its name and feature code.
+    /// </summary>
+    public class GCJobPoint : IGCPoint
+    {
+        public GCJobPoint(string name, NLLocation location, string code)
+        {
+            Name = name;
+            Location = location;
+            Code = code;
+        }
+
+        public string Name { get; private set; }
+
+        public NLLocation Location { get; private set; }
+
+        /// <summary>The feature code, or null.</summary>
+        public string Code { get; private set; }
+    }
+}

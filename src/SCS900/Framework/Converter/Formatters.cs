@@ -1,0 +1,98 @@
+using System;
+using System.Globalization;
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Converter
+{
+    /// <summary>
+    /// The program's value formatters: distances in metres to 3 decimals, bearings in degrees,
+    /// slopes as a percent or a ratio.
+    /// </summary>
+    public sealed class Formatters
+    {
+        private static readonly Formatters instance = new Formatters();
+
+        private Formatters()
+        {
+            SlopeAsPercent = true;
+        }
+
+        public static Formatters Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>
+        /// The job's slope display: a percent when true, else a ratio 1:run.
+        /// </summary>
+        public bool SlopeAsPercent { get; set; }
+
+        public IDoubleFormatter GetDoubleFormatter(DoubleFormatTypes type)
+        {
+            return new DoubleFormatter(type, this);
+        }
+
+        private sealed class DoubleFormatter : IDoubleFormatter
+        {
+            private readonly DoubleFormatTypes type;
+            private readonly Formatters owner;
+
+            public DoubleFormatter(DoubleFormatTypes type, Formatters owner)
+            {
+                this.type = type;
+                this.owner = owner;
+            }
+
+            public NLSmartString ToString(double value)
+            {
+                return ToString(value, false, false);
+            }
+
+            public NLSmartString ToString(double value, bool forEdit, bool withUnits)
+            {
+                return NLSmartString.FromFixedText(Format(value, withUnits && !forEdit));
+            }
+
+            private string Format(double value, bool withUnits)
+            {
+                if (NLConstants.IsMissingValue(value))
+                {
+                    return "?";
+                }
+
+                CultureInfo inv = CultureInfo.InvariantCulture;
+                switch (type)
+                {
+                    case DoubleFormatTypes.Slope:
+                        if (owner.SlopeAsPercent)
+                        {
+                            return (value * 100.0).ToString("0.00", inv) + "%";
+                        }
+                        if (value == 0.0)
+                        {
+                            return "0";
+                        }
+                        return (value < 0.0 ? "-" : string.Empty) + "1:" + (1.0 / Math.Abs(value)).ToString("0.000", inv);
+                    case DoubleFormatTypes.Bearings:
+                        return DegreesMinutesSeconds(value);
+                    case DoubleFormatTypes.BearingsDegrees:
+                        return NormalDegrees(value).ToString("0.0000", inv) + "°";
+                    default:
+                        return value.ToString("0.000", inv) + (withUnits ? " m" : string.Empty);
+                }
+            }
+
+            private static double NormalDegrees(double radians)
+            {
+                double degrees = radians * 180.0 / Math.PI % 360.0;
+                return degrees < 0.0 ? degrees + 360.0 : degrees;
+            }
+
+            private static string DegreesMinutesSeconds(double radians)
+            {
+                long seconds = (long)Math.Round(NormalDegrees(radians) * 3600.0) % (360 * 3600);
+                return string.Format(CultureInfo.InvariantCulture, "{0}°{1:00}'{2:00}\"", seconds / 3600, seconds / 60 % 60, seconds % 60);
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Converter
+{
+    /// <summary>
+    /// Turns a value into display text; the "no value" marker shows as "?".
+    /// </summary>
+    public interface IDoubleFormatter
+    {
+        /// <summary>The value without its unit.</summary>
+        NLSmartString ToString(double value);
+
+        /// <param name="value">The value.</param>
+        /// <param name="forEdit">True for the bare number as typed into an edit field.</param>
+        /// <param name="withUnits">True to follow the number by its unit.</param>
+        NLSmartString ToString(double value, bool forEdit, bool withUnits);
+    }
+}

@@ -1,0 +1,15 @@
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A point the models work with: a job point, or a location picked without one.
+    /// </summary>
+    public interface IGCPoint : INLPointLocation
+    {
+        /// <summary>
+        /// The point's name; null or empty for a bare location.
+        /// </summary>
+        string Name { get; }
+    }
+}

@@ -1,0 +1,27 @@
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A point that is only a location, with no job point behind it.
+    /// </summary>
+    public class LocationPoint : IGCPoint
+    {
+        private readonly NLLocation location;
+
+        public LocationPoint(NLLocation location)
+        {
+            this.location = location;
+        }
+
+        public NLLocation Location
+        {
+            get { return location; }
+        }
+
+        public string Name
+        {
+            get { return null; }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A model's report: a title and groups of labelled values.
+    /// </summary>
+    public class Report
+    {
+        private readonly List<ReportGroupItem> groups = new List<ReportGroupItem>();
+
+        public Report(NLSmartString title)
+        {
+            Title = title;
+        }
+
+        public NLSmartString Title { get; private set; }
+
+        public IList<ReportGroupItem> Groups
+        {
+            get { return groups; }
+        }
+
+        public void AddGroupItem(ReportGroupItem group)
+        {
+            groups.Add(group);
+        }
+    }
+}

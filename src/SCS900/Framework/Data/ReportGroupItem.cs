@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A group of report items, with an optional title row and value.
+    /// </summary>
+    public class ReportGroupItem
+    {
+        private readonly List<ReportItem> items = new List<ReportItem>();
+
+        public ReportGroupItem()
+            : this(0, null, null)
+        {
+        }
+
+        /// <param name="displayOption">Display flags of the group.</param>
+        /// <param name="title">The group's title row, or null.</param>
+        /// <param name="value">A value shown beside the title, or null.</param>
+        public ReportGroupItem(uint displayOption, NLSmartString title, NLSmartString value)
+        {
+            DisplayOption = displayOption;
+            Title = title;
+            Value = value;
+        }
+
+        public uint DisplayOption { get; private set; }
+
+        public NLSmartString Title { get; private set; }
+
+        public NLSmartString Value { get; private set; }
+
+        public IList<ReportItem> Items
+        {
+            get { return items; }
+        }
+
+        public void AddItem(ReportItem item)
+        {
+            items.Add(item);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Map
+{
+    /// <summary>
+    /// A line from a location on along an azimuth (radians), drawn to the edge of the view.
+    /// </summary>
+    public class MapInfiniteLine : MapObject
+    {
+        public NLLocation StartLocation { get; set; }
+
+        public double Azimuth { get; set; }
+
+        public int LineWidth { get; set; }
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Resources
+{
+    /// <summary>
+    /// The program's display strings, in plain English made from each member's name
+    /// (Lbl_ComputeDistance is "Compute Distance"); the format members fill their arguments in.
+    /// </summary>
+    public static class SCS900Strings
+    {
+        public static NLSmartString Lbl_ComputeDistance { get { return Text(); } }
+        public static NLSmartString Lbl_Start_Point { get { return Text(); } }
+        public static NLSmartString Lbl_End_Point { get { return Text(); } }
+        public static NLSmartString Lbl_HD { get { return Text(); } }
+        public static NLSmartString Lbl_VD { get { return Text(); } }
+        public static NLSmartString Slope_Prompt { get { return Text(); } }
+        public static NLSmartString Lbl_Bearing_DMS { get { return Text(); } }
+        public static NLSmartString Lbl_Bearing_Deg { get { return Text(); } }
+        public static NLSmartString Item_Bearing { get { return Text(); } }
+        public static NLSmartString Lbl_Bearing_Abbr { get { return Text(); } }
+
+        public static NLSmartString Lbl_NE_ValueFormat(NLSmartString north, NLSmartString east)
+        {
+            return Format("N: {0}  E: {1}", north, east);
+        }
+
+        public static NLSmartString Lbl_NEZ_ValueFormat(NLSmartString north, NLSmartString east, NLSmartString elevation)
+        {
+            return Format("N: {0}  E: {1}  Z: {2}", north, east, elevation);
+        }
+
+        public static NLSmartString Lbl_ComputeDistanceFirstRowFormat(NLSmartString horizontal, NLSmartString vertical, NLSmartString slope)
+        {
+            return Format("HD: {0}  VD: {1}  Slope: {2}", horizontal, vertical, slope);
+        }
+
+        public static NLSmartString Lbl_ComputeDistanceSecondRowFormat(NLSmartString bearing)
+        {
+            return Format("Bearing: {0}", bearing);
+        }
+
+        public static NLSmartString ValueLabelWithValueFormat(NLSmartString label, NLSmartString value)
+        {
+            return Format("{0}: {1}", label, value);
+        }
+
+        /// <summary>Words that name a string's kind or use rather than its text.</summary>
+        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Prompt", "Abbr" };
+
+        private static NLSmartString Text([CallerMemberName] string name = "")
+        {
+            List<string> words = new List<string>();
+            foreach (string part in name.Split('_'))
+            {
+                foreach (Match word in Regex.Matches(part, "[A-Z]+(?![a-z])|[A-Z]?[a-z0-9]+"))
+                {
+                    if (!kindWords.Contains(word.Value))
+                    {
+                        words.Add(word.Value);
+                    }
+                }
+            }
+            return NLSmartString.FromFixedText(string.Join(" ", words));
+        }
+
+        private static NLSmartString Format(string format, params NLSmartString[] args)
+        {
+            return NLSmartString.FromFixedText(string.Format(format, args));
+        }
+    }
+}

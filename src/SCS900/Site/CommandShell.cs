@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Brimeto.Notelib;
+using Brimeto.Notelib.Units;
+using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Data.JobData;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.Framework.Model;
+using Brimeto.SCS900.Map;
+using Brimeto.SCS900.UI;
+
+namespace Brimeto.SCS900.Site
+{
+    /// <summary>
+    /// The typed commands: each one runs a job's model on the open job and prints its report.
+    /// </summary>
+    public partial class CommandShell
+    {
+        private sealed class Command
+        {
+            public string Usage;
+            public string Help;
+            public Action<string[]> Run;
+        }
+
+        private sealed class Setting
+        {
+            public string Values;
+            public Func<string> Get;
+            public Action<string> Set;
+        }
+
+        private readonly SCS900ShapeObjectDB db;
+        private readonly TextWriter output;
+        private readonly IGCUIFactory ui = new SiteUIFactory();
+        private readonly SortedDictionary<string, Command> commands = new SortedDictionary<string, Command>();
+        private readonly SortedDictionary<string, Setting> settings = new SortedDictionary<string, Setting>();
+
+        /// <summary>The model of the last job run, whose objects "map" prints.</summary>
+        private IMapModel lastModel;
+
+        public CommandShell(SCS900ShapeObjectDB db, TextWriter output)
+        {
+            this.db = db;
+            this.output = output;
+            ReportType = ReportType.Short;
+            AngleUnits = AngleUnits.Degrees;
+
+            AddCommand("help", "help", "lists the commands", args => Help());
+            AddCommand("points", "points", "lists the job's points", args => ListPoints());
+            AddCommand("lines", "lines", "lists the job's lines", args => ListLines());
+            AddCommand("map", "map", "prints the last job's plan map objects", args => PrintMap());
+            AddCommand("set", "set [SETTING VALUE]", "changes a setting; alone, lists them", ChangeSetting);
+            AddCommand("exit", "exit", "ends the program", args => { });
+
+            AddSetting("report", "short|raw", () => ReportType == ReportType.Short ? "short" : "raw",
+                v => ReportType = Choose(v, "short", ReportType.Short, "raw", ReportType.Raw));
+            AddSetting("angles", "degrees|radians", () => AngleUnits == AngleUnits.Degrees ? "degrees" : "radians",
+                v => AngleUnits = Choose(v, "degrees", AngleUnits.Degrees, "radians", AngleUnits.Radians));
+            AddSetting("slope", "percent|ratio", () => Formatters.Instance.SlopeAsPercent ? "percent" : "ratio",
+                v => Formatters.Instance.SlopeAsPercent = Choose(v, "percent", true, "ratio", false));
+
+            AddCogoCommands();
+        }
+
+        /// <summary>True to print each command before its output, as a script's log.</summary>
+        public bool Echo { get; set; }
+
+        /// <summary>The report form the models are set to.</summary>
+        public ReportType ReportType { get; set; }
+
+        /// <summary>The angle units the user works in.</summary>
+        public AngleUnits AngleUnits { get; set; }
+
+        /// <summary>
+        /// Reads and runs commands, one a line, until the end of input or "exit".
+        /// </summary>
+        public void Run(TextReader input)
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                int hash = line.IndexOf('#');
+                string[] words = (hash >= 0 ? line.Substring(0, hash) : line)
+                    .Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+                if (Echo)
+                {
+                    output.WriteLine("> " + string.Join(" ", words));
+                }
+                if (words[0] == "exit")
+                {
+                    break;
+                }
+                Execute(words[0], words.Skip(1).ToArray());
+            }
+        }
+
+        private void Execute(string name, string[] args)
+        {
+            Command command;
+            if (!commands.TryGetValue(name, out command))
+            {
+                output.WriteLine("error: unknown command " + name + " (help lists the commands)");
+                return;
+            }
+            try
+            {
+                command.Run(args);
+            }
+            catch (CommandException e)
+            {
+                output.WriteLine("error: " + e.Message);
+            }
+            catch (Exception e) when (e is FormatException || e is IOException)
+            {
+                output.WriteLine("error: " + e.Message);
+            }
+        }
+
+        private void AddCommand(string name, string usage, string help, Action<string[]> run)
+        {
+            commands.Add(name, new Command { Usage = usage, Help = help, Run = run });
+        }
+
+        private void AddSetting(string name, string values, Func<string> get, Action<string> set)
+        {
+            settings.Add(name, new Setting { Values = values, Get = get, Set = set });
+        }
+
+        private void Help()
+        {
+            foreach (Command command in commands.Values)
+            {
+                output.WriteLine("{0,-36} {1}", command.Usage, command.Help);
+            }
+        }
+
+        private void ChangeSetting(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                foreach (KeyValuePair<string, Setting> setting in settings)
+                {
+                    output.WriteLine("{0} = {1}  ({2})", setting.Key, setting.Value.Get(), setting.Value.Values);
+                }
+                return;
+            }
+            Setting chosen;
+            if (args.Length != 2 || !settings.TryGetValue(args[0], out chosen))
+            {
+                throw new CommandException("set takes a setting and a value: " + string.Join(", ", settings.Keys));
+            }
+            chosen.Set(args[1]);
+            output.WriteLine("{0} = {1}", args[0], chosen.Get());
+        }
+
+        private static T Choose<T>(string value, string name1, T value1, string name2, T value2)
+        {
+            if (value == name1)
+            {
+                return value1;
+            }
+            if (value == name2)
+            {
+                return value2;
+            }
+            throw new CommandException("the value is " + name1 + " or " + name2 + ", not " + value);
+        }
+
+        private void ListPoints()
+        {
+            foreach (GCJobPoint point in db.Points)
+            {
+                output.WriteLine("{0}  E {1}  N {2}  Z {3}{4}", point.Name, Coordinate(DoubleFormatTypes.Easting, point.Location.x),
+                    Coordinate(DoubleFormatTypes.Northing, point.Location.y), Coordinate(DoubleFormatTypes.Elevation, point.Location.z),
+                    string.IsNullOrEmpty(point.Code) ? string.Empty : "  " + point.Code);
+            }
+        }
+
+        private static NLSmartString Coordinate(DoubleFormatTypes type, double value)
+        {
+            return Formatters.Instance.GetDoubleFormatter(type).ToString(value);
+        }
+
+        private void ListLines()
+        {
+            foreach (GCJobPolyline polyline in db.Polylines)
+            {
+                IEnumerable<string> names = Enumerable.Range(0, polyline.PointCount).Select(i => polyline.GetPoint(i).Name);
+                output.WriteLine("{0}: {1} ({2} segments)", polyline.Name, string.Join(" ", names), polyline.SegmentCount);
+            }
+        }
+
+        private void PrintMap()
+        {
+            if (lastModel == null)
+            {
+                throw new CommandException("no job has run yet");
+            }
+            foreach (IMapObject mapObject in lastModel.GetPlanMapObjects(ui))
+            {
+                output.WriteLine(MapTextRenderer.Describe(mapObject));
+            }
+        }
+
+        /// <summary>
+        /// Prints a report: its title, then each group's "label: value" lines, indented.
+        /// </summary>
+        private void PrintReport(Report report)
+        {
+            output.WriteLine(report.Title);
+            foreach (ReportGroupItem group in report.Groups)
+            {
+                string indent = "  ";
+                if (!IsEmpty(group.Title))
+                {
+                    output.WriteLine(indent + group.Title + (IsEmpty(group.Value) ? string.Empty : ": " + group.Value));
+                    indent = "    ";
+                }
+                foreach (ReportItem item in group.Items)
+                {
+                    output.WriteLine(indent + item.Label + ": " + item.Value);
+                }
+            }
+        }
+
+        private static bool IsEmpty(NLSmartString text)
+        {
+            return text == null || text.ToString().Length == 0;
+        }
+
+        /// <summary>
+        /// Runs a computation whose input is complete: checks its data, then prints its report.
+        /// </summary>
+        private void ShowReport(ICogoModel model)
+        {
+            lastModel = model;
+            NLSmartString errorMsg;
+            if (!model.VerifyReportData(out errorMsg))
+            {
+                throw new CommandException(errorMsg.ToString());
+            }
+            PrintReport(model.GenerateReport());
+        }
+
+        private IGCPoint Point(string name)
+        {
+            IGCPoint point = db.GetPoint(name);
+            if (point == null)
+            {
+                throw new CommandException("no point named " + name);
+            }
+            return point;
+        }
+
+        private GCJobPolyline Polyline(string name)
+        {
+            GCJobPolyline polyline = db.GetPolyline(name);
+            if (polyline == null)
+            {
+                throw new CommandException("no line named " + name);
+            }
+            return polyline;
+        }
+
+        /// <summary>Segment N (counted from 1) of the named job line.</summary>
+        private IGCSegment Segment(string lineName, string number)
+        {
+            GCJobPolyline polyline = Polyline(lineName);
+            int n;
+            if (!int.TryParse(number, NumberStyles.None, CultureInfo.InvariantCulture, out n) || n < 1 || n > polyline.SegmentCount)
+            {
+                throw new CommandException(string.Format("line {0} has segments 1 to {1}, not {2}", lineName, polyline.SegmentCount, number));
+            }
+            return polyline.GetSegment(n - 1);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Brimeto.SCS900.UI
+{
+    /// <summary>
+    /// What the models ask of the user interface while they build map objects.
+    /// </summary>
+    public interface IGCUIFactory
+    {
+        /// <summary>The width in pixels of the given map pen.</summary>
+        int GetMapPenWidth(UIMapPenWidth penWidth);
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using Brimeto.Notelib;
+using Brimeto.SCS900.Framework.Converter;
+using Xunit;
+
+namespace Tests
+{
+    public class GeometryTests
+    {
+        [Theory]
+        [InlineData(1, 1, 45)]
+        [InlineData(1, -1, 135)]
+        [InlineData(-1, -1, 225)]
+        [InlineData(-1, 1, 315)]
+        public void InverseAzimuthIsClockwiseFromNorthInEachQuadrant(double dx, double dy, double degrees)
+        {
+            double azimuth;
+            double distance = new NLLocation(10, 20).Inverse(new NLLocation(10 + dx, 20 + dy), out azimuth);
+            Assert.Equal(Math.Sqrt(2), distance, 9);
+            Assert.Equal(degrees * Math.PI / 180, azimuth, 9);
+        }
+
+        [Fact]
+        public void VerticalDistanceNeedsBothElevations()
+        {
+            double vd;
+            Assert.False(new NLLocation(0, 0).VerticalDistance(new NLLocation(1, 1, 5), out vd));
+            Assert.Equal(NLConstants.NL_MISSING_DOUBLE, vd);
+            Assert.True(new NLLocation(0, 0, 7).VerticalDistance(new NLLocation(1, 1, 5), out vd));
+            Assert.Equal(-2, vd);
+        }
+
+        [Fact]
+        public void NoValueMarkerIsShownAsQuestionMark()
+        {
+            foreach (DoubleFormatTypes type in Enum.GetValues(typeof(DoubleFormatTypes)))
+            {
+                Assert.Equal("?", Formatters.Instance.GetDoubleFormatter(type).ToString(-9.99e+27, false, true).ToString());
+            }
+        }
+
+        [Fact]
+        public void BearingRoundsUpIntoTheNextDegree()
+        {
+            double almost = (359 + 59.0 / 60 + 59.9 / 3600) * Math.PI / 180;
+            Assert.Equal("0°00'00\"", Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Bearings).ToString(almost).ToString());
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using Brimeto.SCS900.Data.DataManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class JobFileTests
+    {
+        [Fact]
+        public void JobFileRoundTrip()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "# job\npoint A 1.25 2 3 CP\npoint B 4 5   # no elevation\npoint C 7 8 KERB\nline L A B C\n");
+            SCS900ShapeObjectDB db = SCS900ShapeObjectDB.Instance;
+            db.Open(file);
+            db.Save();
+            db.Open(file);
+            Assert.Equal(1.25, db.GetPoint("A").Location.x);
+            Assert.Equal(3, db.GetPoint("A").Location.z);
+            Assert.Equal("CP", db.GetPoint("A").Code);
+            Assert.Equal(-9.99e+27, db.GetPoint("B").Location.z);
+            Assert.Null(db.GetPoint("B").Code);
+            Assert.Equal("KERB", db.GetPoint("C").Code);
+            Assert.Equal(2, db.GetPolyline("L").SegmentCount);
+            Assert.Equal("C", db.GetPolyline("L").GetSegment(1).Point2.Name);
+        }
+
+        [Fact]
+        public void BadRecordNamesItsLine()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "point A 1 2\nline L A Z\n");
+            FormatException e = Assert.Throws<FormatException>(() => SCS900ShapeObjectDB.Instance.Open(file));
+            Assert.Contains(":2: no point named Z", e.Message);
+        }
+
+        [Fact]
+        public void MissingJobFileIsCreated()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".job");
+            SCS900ShapeObjectDB.Instance.Open(file);
+            Assert.True(File.Exists(file));
+        }
+    }
+}

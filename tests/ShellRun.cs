@@ -1,0 +1,26 @@
+using System.IO;
+using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Site;
+using Xunit;
+
+// The job database is one instance for the program, so the tests take turns with it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs commands through the program's shell on a job file written for the test.
+    /// </summary>
+    internal static class ShellRun
+    {
+        public static string Run(string job, string commands)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, job);
+            SCS900ShapeObjectDB.Instance.Open(file);
+            StringWriter output = new StringWriter();
+            new CommandShell(SCS900ShapeObjectDB.Instance, output).Run(new StringReader(commands));
+            return output.ToString();
+        }
+    }
+}
