@@ -19,7 +19,7 @@ namespace Tests
         [Fact]
         public void SegmentOfLineAndTwoRowForm()
         {
-            string output = ShellRun.Run(Job, "set report raw\nset slope ratio\ndistance L 1");
+            string output = ShellRun.Run(Job, "set report compact\nset slope ratio\ndistance L 1");
             Assert.Contains("Bearing: 36°52'12\"", output);
             Assert.Contains("HD: 5.000  VD: 1.500  Slope: 1:3.333", output);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Framework.Data;
 using Xunit;
 
 namespace Tests
@@ -11,7 +12,7 @@ namespace Tests
         public void JobFileRoundTrip()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllText(file, "# job\npoint A 1.25 2 3 CP\npoint B 4 5   # no elevation\npoint C 7 8 KERB\nline L A B C\n");
+            File.WriteAllText(file, "# job\npoint A 1.25 2 3 CP\npoint B 4 5   # no elevation\npoint C 7 8 KERB\nline L A B arc 5 right C through A B\n");
             SCS900ShapeObjectDB db = SCS900ShapeObjectDB.Instance;
             db.Open(file);
             db.Save();
@@ -22,7 +23,8 @@ namespace Tests
             Assert.Equal(-9.99e+27, db.GetPoint("B").Location.z);
             Assert.Null(db.GetPoint("B").Code);
             Assert.Equal("KERB", db.GetPoint("C").Code);
-            Assert.Equal(2, db.GetPolyline("L").SegmentCount);
+            Assert.Equal("A B arc 5 right C through A B", db.GetPolyline("L").Path);
+            Assert.Equal(5, ((IGCArcSegment)db.GetPolyline("L").GetSegment(1)).Radius, 9);
             Assert.Equal("C", db.GetPolyline("L").GetSegment(1).Point2.Name);
         }
 

@@ -1,5 +1,6 @@
 using System.IO;
 using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Site;
 using Xunit;
 
@@ -18,6 +19,8 @@ namespace Tests
             string file = Path.GetTempFileName();
             File.WriteAllText(file, job);
             SCS900ShapeObjectDB.Instance.Open(file);
+            // The formatters' settings are the program's own, so each run starts from a new job's.
+            Formatters.Instance.SlopeAsPercent = true;
             StringWriter output = new StringWriter();
             new CommandShell(SCS900ShapeObjectDB.Instance, output).Run(new StringReader(commands));
             return output.ToString();

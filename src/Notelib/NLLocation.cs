@@ -61,6 +61,50 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
+        /// Horizontal distance to the other location.
+        /// </summary>
+        public double Inverse(NLLocation other)
+        {
+            double azimuth;
+            return Inverse(other, out azimuth);
+        }
+
+        /// <summary>
+        /// True when both locations stand at the same plan position, within a tenth of a
+        /// millimetre.
+        /// </summary>
+        public bool IsEqual2d(NLLocation other)
+        {
+            return NLMath.IsZeroDistance(Inverse(other));
+        }
+
+        /// <summary>
+        /// The location reached from this one along the azimuth (radians, clockwise from north)
+        /// over the horizontal distance; the elevation stays.
+        /// </summary>
+        public NLLocation Traverse2D(double azimuth, double distance)
+        {
+            return new NLLocation(x + distance * Math.Sin(azimuth), y + distance * Math.Cos(azimuth), z);
+        }
+
+        /// <summary>
+        /// Slope distance to the other location; false, with the "no value" marker, when either
+        /// has no elevation.
+        /// </summary>
+        public bool SlopeDistance(NLLocation other, out double slopeDistance)
+        {
+            double vd;
+            if (!VerticalDistance(other, out vd))
+            {
+                slopeDistance = NLConstants.NL_MISSING_DOUBLE;
+                return false;
+            }
+            double hd = Inverse(other);
+            slopeDistance = Math.Sqrt(hd * hd + vd * vd);
+            return true;
+        }
+
+        /// <summary>
         /// Elevation difference from this location to the other; false, with the "no value"
         /// marker, when either has no elevation.
         /// </summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using Brimeto.Notelib;
-using Brimeto.SCS900.Base;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;

@@ -5,7 +5,6 @@ using Brimeto.SCS900;
 using Brimeto.SCS900.Data.DataManagement;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
-using Brimeto.SCS900.Framework.Workflow;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Framework.Converter;

@@ -7,7 +7,6 @@ using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Model;
-using Brimeto.SCS900.Framework.Settings;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;
 using Brimeto.Notelib;

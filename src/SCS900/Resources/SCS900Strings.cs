@@ -21,6 +21,26 @@ namespace Brimeto.SCS900.Resources
         public static NLSmartString Lbl_Bearing_Deg { get { return Text(); } }
         public static NLSmartString Item_Bearing { get { return Text(); } }
         public static NLSmartString Lbl_Bearing_Abbr { get { return Text(); } }
+        public static NLSmartString Err_AreaLineCannotCrossItself { get { return Text(); } }
+        public static NLSmartString Err_LinesDoNotIntersect { get { return Text(); } }
+        public static NLSmartString Lbl_Angle { get { return Text(); } }
+        public static NLSmartString Lbl_Area { get { return Text(); } }
+        public static NLSmartString Lbl_ComputeAngle { get { return Text(); } }
+        public static NLSmartString Lbl_ComputeDownAndOut { get { return Text(); } }
+        public static NLSmartString Lbl_ComputeTotalDistance { get { return Text(); } }
+        public static NLSmartString Lbl_Down { get { return Text(); } }
+        public static NLSmartString Lbl_First_Point { get { return Text(); } }
+        public static NLSmartString Lbl_Net_VD { get { return Text(); } }
+        public static NLSmartString Lbl_Offset_Point { get { return Text(); } }
+        public static NLSmartString Lbl_Out { get { return Text(); } }
+        public static NLSmartString Lbl_Perimeter { get { return Text(); } }
+        public static NLSmartString Lbl_Second_Point { get { return Text(); } }
+        public static NLSmartString Lbl_Thickness { get { return Text(); } }
+        public static NLSmartString Lbl_Third_Point { get { return Text(); } }
+        public static NLSmartString Lbl_Total_HD { get { return Text(); } }
+        public static NLSmartString Lbl_Total_SD { get { return Text(); } }
+        public static NLSmartString Lbl_Volume { get { return Text(); } }
+        public static NLSmartString Lbl_VolumeOfAreaAndThickness { get { return Text(); } }
 
         public static NLSmartString Lbl_NE_ValueFormat(NLSmartString north, NLSmartString east)
         {
@@ -40,6 +60,16 @@ namespace Brimeto.SCS900.Resources
         public static NLSmartString Lbl_ComputeDistanceSecondRowFormat(NLSmartString bearing)
         {
             return Format("Bearing: {0}", bearing);
+        }
+
+        public static NLSmartString Lbl_DownOut_ValueFormat(NLSmartString down, NLSmartString offset)
+        {
+            return Format("Down: {0}  Out: {1}", down, offset);
+        }
+
+        public static NLSmartString Lbl_VDSDFormat(NLSmartString vertical, NLSmartString slope)
+        {
+            return Format("Net VD: {0}  Total SD: {1}", vertical, slope);
         }
 
         public static NLSmartString ValueLabelWithValueFormat(NLSmartString label, NLSmartString value)

@@ -7,6 +7,7 @@ using Brimeto.Notelib;
 using Brimeto.Notelib.Units;
 using Brimeto.SCS900.Data.DataManagement;
 using Brimeto.SCS900.Data.JobData;
+using Brimeto.SCS900.DataModel;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
@@ -19,7 +20,7 @@ namespace Brimeto.SCS900.Site
     /// <summary>
     /// The typed commands: each one runs a job's model on the open job and prints its report.
     /// </summary>
-    public partial class CommandShell
+    public partial class CommandShell : ISearchRadius
     {
         private sealed class Command
         {
@@ -48,8 +49,9 @@ namespace Brimeto.SCS900.Site
         {
             this.db = db;
             this.output = output;
-            ReportType = ReportType.Short;
+            FullReport = true;
             AngleUnits = AngleUnits.Degrees;
+            SearchRadius = 0.05;
 
             AddCommand("help", "help", "lists the commands", args => Help());
             AddCommand("points", "points", "lists the job's points", args => ListPoints());
@@ -58,8 +60,10 @@ namespace Brimeto.SCS900.Site
             AddCommand("set", "set [SETTING VALUE]", "changes a setting; alone, lists them", ChangeSetting);
             AddCommand("exit", "exit", "ends the program", args => { });
 
-            AddSetting("report", "short|raw", () => ReportType == ReportType.Short ? "short" : "raw",
-                v => ReportType = Choose(v, "short", ReportType.Short, "raw", ReportType.Raw));
+            AddSetting("report", "full|compact", () => FullReport ? "full" : "compact",
+                v => FullReport = Choose(v, "full", true, "compact", false));
+            AddSetting("radius", "metres", () => SearchRadius.ToString(CultureInfo.InvariantCulture),
+                v => SearchRadius = DistanceArgument(v));
             AddSetting("angles", "degrees|radians", () => AngleUnits == AngleUnits.Degrees ? "degrees" : "radians",
                 v => AngleUnits = Choose(v, "degrees", AngleUnits.Degrees, "radians", AngleUnits.Radians));
             AddSetting("slope", "percent|ratio", () => Formatters.Instance.SlopeAsPercent ? "percent" : "ratio",
@@ -71,8 +75,11 @@ namespace Brimeto.SCS900.Site
         /// <summary>True to print each command before its output, as a script's log.</summary>
         public bool Echo { get; set; }
 
-        /// <summary>The report form the models are set to.</summary>
-        public ReportType ReportType { get; set; }
+        /// <summary>True for reports of labelled values, false for their compact rows.</summary>
+        public bool FullReport { get; set; }
+
+        /// <summary>The pick radius: how near a picked location must come to a point to pick it.</summary>
+        public double SearchRadius { get; set; }
 
         /// <summary>The angle units the user works in.</summary>
         public AngleUnits AngleUnits { get; set; }
@@ -176,14 +183,59 @@ namespace Brimeto.SCS900.Site
             throw new CommandException("the value is " + name1 + " or " + name2 + ", not " + value);
         }
 
+        /// <summary>The model's report type: its labelled form when reports are full, else the compact one.</summary>
+        private ReportType Form(ReportType full)
+        {
+            return FullReport ? full : ReportType.Raw;
+        }
+
+        private static double NumberArgument(string text)
+        {
+            double value;
+            if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            {
+                throw new CommandException("not a number: " + text);
+            }
+            return value;
+        }
+
+        private static double DistanceArgument(string text)
+        {
+            double value = NumberArgument(text);
+            if (value < 0.0)
+            {
+                throw new CommandException("a distance is not negative: " + text);
+            }
+            return value;
+        }
+
+        /// <summary>An angle typed in the angle units, in radians.</summary>
+        private double AngleArgument(string text)
+        {
+            double value = NumberArgument(text);
+            return AngleUnits == AngleUnits.Radians ? value : value * Math.PI / 180.0;
+        }
+
         private void ListPoints()
         {
             foreach (GCJobPoint point in db.Points)
             {
-                output.WriteLine("{0}  E {1}  N {2}  Z {3}{4}", point.Name, Coordinate(DoubleFormatTypes.Easting, point.Location.x),
-                    Coordinate(DoubleFormatTypes.Northing, point.Location.y), Coordinate(DoubleFormatTypes.Elevation, point.Location.z),
-                    string.IsNullOrEmpty(point.Code) ? string.Empty : "  " + point.Code);
+                output.WriteLine(PointText(point) + (string.IsNullOrEmpty(point.Code) ? string.Empty : "  " + point.Code));
             }
+        }
+
+        /// <summary>A point's name (if it has one) and coordinates: "A  E 1.000  N 2.000  Z ?".</summary>
+        private static string PointText(IGCPoint point)
+        {
+            return string.Format("{0}E {1}  N {2}  Z {3}", string.IsNullOrEmpty(point.Name) ? string.Empty : point.Name + "  ",
+                Coordinate(DoubleFormatTypes.Easting, point.Location.x), Coordinate(DoubleFormatTypes.Northing, point.Location.y),
+                Coordinate(DoubleFormatTypes.Elevation, point.Location.z));
+        }
+
+        /// <summary>Adds a computed point to the job under the next free name, and prints it.</summary>
+        private void AddJobPoint(NLLocation location)
+        {
+            output.WriteLine("new point " + PointText(db.CreateJobPoint(location, db.GetNextAvailablePointName())));
         }
 
         private static NLSmartString Coordinate(DoubleFormatTypes type, double value)
@@ -195,8 +247,7 @@ namespace Brimeto.SCS900.Site
         {
             foreach (GCJobPolyline polyline in db.Polylines)
             {
-                IEnumerable<string> names = Enumerable.Range(0, polyline.PointCount).Select(i => polyline.GetPoint(i).Name);
-                output.WriteLine("{0}: {1} ({2} segments)", polyline.Name, string.Join(" ", names), polyline.SegmentCount);
+                output.WriteLine("{0}: {1} ({2} segments)", polyline.Name, polyline.Path, polyline.SegmentCount);
             }
         }
 

@@ -12,9 +12,11 @@ namespace Brimeto.SCS900.Data.DataManagement
     /// <summary>
     /// The job database: the points and lines of the open job file, which it loads and writes
     /// back. The file is plain text, one record a line, fields separated by white space, '#'
-    /// starting a comment: "point NAME E N [Z] [CODE]" and "line NAME P1 P2 …".
+    /// starting a comment: "point NAME E N [Z] [CODE]" and "line NAME P1 [SHAPE] P2 …", where the
+    /// shape of a segment is straight when not given, "arc RADIUS left|right" for an arc that
+    /// turns that way (the shorter one), or "through P" for the arc through point P.
     /// </summary>
-    public class SCS900ShapeObjectDB
+    public class SCS900ShapeObjectDB : IShapeObjectDB
     {
         private static readonly SCS900ShapeObjectDB instance = new SCS900ShapeObjectDB();
 
@@ -106,13 +108,91 @@ namespace Brimeto.SCS900.Data.DataManagement
                 case "line":
                     if (fields.Length < 4)
                     {
-                        throw new FormatException("a line record is: line NAME P1 P2 …");
+                        throw new FormatException("a line record is: line NAME P1 [SHAPE] P2 …");
                     }
-                    AddPolyline(new GCJobPolyline(fields[1], fields.Skip(2).Select(RequirePoint)));
+                    AddPolyline(ReadPolyline(fields));
                     break;
                 default:
                     throw new FormatException("unknown record: " + fields[0]);
             }
+        }
+
+        private GCJobPolyline ReadPolyline(string[] fields)
+        {
+            GCJobPolyline polyline = new GCJobPolyline(fields[1]);
+            IGCPoint start = RequirePoint(fields[2]);
+            int next = 3;
+            while (next < fields.Length)
+            {
+                int shapeStart = next;
+                string word = fields[next];
+                next += word == "arc" ? 3 : word == "through" ? 2 : 0;
+                if (next >= fields.Length)
+                {
+                    throw new FormatException("a line ends at a point: arc RADIUS left|right P, through P1 P2");
+                }
+                IGCPoint end = RequirePoint(fields[next]);
+                string shape = string.Join(" ", fields, shapeStart, next - shapeStart);
+                if (word == "arc")
+                {
+                    polyline.AddSegment(ArcOfRadius(start, end, Number(fields[shapeStart + 1]), fields[shapeStart + 2]), shape);
+                }
+                else if (word == "through")
+                {
+                    polyline.AddSegment(ArcThrough(start, RequirePoint(fields[shapeStart + 1]), end), shape);
+                }
+                else
+                {
+                    polyline.AddSegment(new NLLineSegment(start, end, false, 0.0, 0.0), shape);
+                }
+                start = end;
+                next++;
+            }
+            polyline.ReStation();
+            return polyline;
+        }
+
+        /// <summary>The shorter arc of the radius from start to end, turning to the side.</summary>
+        private static NLArcSegment ArcOfRadius(IGCPoint start, IGCPoint end, double radius, string side)
+        {
+            if (side != "left" && side != "right")
+            {
+                throw new FormatException("an arc turns left or right, not " + side);
+            }
+            double azimuth;
+            double halfChord = start.Location.Inverse(end.Location, out azimuth) / 2.0;
+            if (radius < halfChord)
+            {
+                throw new FormatException(string.Format(CultureInfo.InvariantCulture, "radius {0} is shorter than half the chord", radius));
+            }
+            bool left = side == "left";
+            NLLocation middle = new NLLocation(start.Location.x, start.Location.y).Traverse2D(azimuth, halfChord);
+            NLLocation centre = middle.Traverse2D(azimuth + (left ? -Math.PI / 2.0 : Math.PI / 2.0), Math.Sqrt(radius * radius - halfChord * halfChord));
+            return new NLArcSegment(start, centre, end, left, false, 0.0, 0.0);
+        }
+
+        /// <summary>The arc from start to end through the middle point.</summary>
+        private static NLArcSegment ArcThrough(IGCPoint start, IGCPoint middle, IGCPoint end)
+        {
+            double x;
+            double y;
+            double radius;
+            if (!NLMath.GetCircleFrom3Pts(Coordinate(start), Coordinate(middle), Coordinate(end), out x, out y, out radius))
+            {
+                throw new FormatException("no arc runs through " + start.Name + ", " + middle.Name + " and " + end.Name);
+            }
+            // The arc bulges towards the middle point, so it turns left when that lies right of the chord.
+            double azimuth;
+            start.Location.Inverse(end.Location, out azimuth);
+            double along;
+            double offset;
+            SCS900PLineSegment.ProjectOnRay(start.Location, azimuth, middle.Location, out along, out offset);
+            return new NLArcSegment(start, new NLLocation(x, y), end, offset > 0.0, false, 0.0, 0.0);
+        }
+
+        private static VCOORD Coordinate(IGCPoint point)
+        {
+            return new VCOORD { x = point.Location.x, y = point.Location.y, z = point.Location.z };
         }
 
         /// <summary>
@@ -122,7 +202,7 @@ namespace Brimeto.SCS900.Data.DataManagement
         {
             using (StreamWriter writer = new StreamWriter(FileName))
             {
-                writer.WriteLine("# job file: point NAME E N [Z] [CODE], line NAME P1 P2 ...");
+                writer.WriteLine("# job file: point NAME E N [Z] [CODE], line NAME P1 [arc R left|right | through P] P2 ...");
                 foreach (GCJobPoint point in points)
                 {
                     NLLocation loc = point.Location;
@@ -139,10 +219,30 @@ namespace Brimeto.SCS900.Data.DataManagement
                 }
                 foreach (GCJobPolyline polyline in polylines)
                 {
-                    IEnumerable<string> names = Enumerable.Range(0, polyline.PointCount).Select(i => polyline.GetPoint(i).Name);
-                    writer.WriteLine("line " + polyline.Name + " " + string.Join(" ", names));
+                    writer.WriteLine("line " + polyline.Name + " " + polyline.Path);
                 }
             }
+        }
+
+        public string GetNextAvailablePointName()
+        {
+            int number = 1;
+            foreach (GCJobPoint point in points)
+            {
+                int taken;
+                if (int.TryParse(point.Name, NumberStyles.None, CultureInfo.InvariantCulture, out taken) && taken >= number)
+                {
+                    number = taken + 1;
+                }
+            }
+            return number.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public IGCPoint CreateJobPoint(NLLocation location, string name)
+        {
+            GCJobPoint point = new GCJobPoint(name, location, null);
+            AddPoint(point);
+            return point;
         }
 
         /// <summary>The job point of that name, or null.</summary>

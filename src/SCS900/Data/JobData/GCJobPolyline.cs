@@ -1,41 +1,52 @@
 using System.Collections.Generic;
+using System.Text;
 using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Data.JobData
 {
     /// <summary>
-    /// A line stored in the job: straight segments through its points, in order.
+    /// A line stored in the job: straight and arc segments through job points, in order.
     /// </summary>
-    public class GCJobPolyline : IGCPolyline
+    public class GCJobPolyline : SCS900Polyline
     {
-        private readonly List<IGCPoint> points;
+        private readonly string name;
 
-        public GCJobPolyline(string name, IEnumerable<IGCPoint> points)
+        /// <summary>How each segment was given in the job file: empty for a straight one.</summary>
+        private readonly List<string> shapes = new List<string>();
+
+        public GCJobPolyline(string name)
         {
-            Name = name;
-            this.points = new List<IGCPoint>(points);
+            this.name = name;
         }
 
-        public string Name { get; private set; }
-
-        public int PointCount
+        public override string Name
         {
-            get { return points.Count; }
+            get { return name; }
         }
 
-        public IGCPoint GetPoint(int index)
+        /// <summary>Appends a segment with the words that describe its shape in the job file.</summary>
+        public void AddSegment(SCS900PLineSegment segment, string shape)
         {
-            return points[index];
+            AddSegment(segment);
+            shapes.Add(shape);
         }
 
-        public int SegmentCount
+        /// <summary>The points and segment shapes as the job file writes them: "A B arc 50 right C".</summary>
+        public string Path
         {
-            get { return points.Count - 1; }
-        }
-
-        public IGCSegment GetSegment(int index)
-        {
-            return new GCJobSegment(points[index], points[index + 1]);
+            get
+            {
+                StringBuilder path = new StringBuilder(GetPoint(0).Name);
+                for (int i = 0; i < SegmentCount; i++)
+                {
+                    if (shapes[i].Length > 0)
+                    {
+                        path.Append(' ').Append(shapes[i]);
+                    }
+                    path.Append(' ').Append(GetPoint(i + 1).Name);
+                }
+                return path.ToString();
+            }
         }
     }
 }

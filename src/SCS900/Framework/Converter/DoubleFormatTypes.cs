@@ -16,6 +16,23 @@ namespace Brimeto.SCS900.Framework.Converter
         /// <summary>An azimuth in radians, shown in degrees, minutes and seconds.</summary>
         Bearings,
         /// <summary>An azimuth in radians, shown in decimal degrees.</summary>
-        BearingsDegrees
+        BearingsDegrees,
+        /// <summary>An angle in radians, shown in degrees, minutes and seconds.</summary>
+        Angle,
+        /// <summary>An area in square metres.</summary>
+        Area,
+        /// <summary>A volume in cubic metres.</summary>
+        Volume,
+        Height,
+        SlopeDistance,
+        VerticalDistance,
+        /// <summary>A distance along an alignment, or an offset from it.</summary>
+        ALIGNMENT_STATION,
+        /// <summary>A northing shown beside an easting.</summary>
+        CoordinatesSEE,
+        /// <summary>An easting shown beside a northing.</summary>
+        CoordinatesNEE,
+        EASTING = Easting,
+        NORTHING = Northing
     }
 }

@@ -5,7 +5,7 @@ using Brimeto.Notelib;
 namespace Brimeto.SCS900.Framework.Converter
 {
     /// <summary>
-    /// The program's value formatters: distances in metres to 3 decimals, bearings in degrees,
+    /// The program's value formatters: distances, areas and volumes in metres to 3 decimals, bearings and angles in degrees,
     /// slopes as a percent or a ratio.
     /// </summary>
     public sealed class Formatters
@@ -74,9 +74,14 @@ namespace Brimeto.SCS900.Framework.Converter
                         }
                         return (value < 0.0 ? "-" : string.Empty) + "1:" + (1.0 / Math.Abs(value)).ToString("0.000", inv);
                     case DoubleFormatTypes.Bearings:
+                    case DoubleFormatTypes.Angle:
                         return DegreesMinutesSeconds(value);
                     case DoubleFormatTypes.BearingsDegrees:
                         return NormalDegrees(value).ToString("0.0000", inv) + "°";
+                    case DoubleFormatTypes.Area:
+                        return value.ToString("0.000", inv) + (withUnits ? " m²" : string.Empty);
+                    case DoubleFormatTypes.Volume:
+                        return value.ToString("0.000", inv) + (withUnits ? " m³" : string.Empty);
                     default:
                         return value.ToString("0.000", inv) + (withUnits ? " m" : string.Empty);
                 }

@@ -9,6 +9,18 @@ namespace Brimeto.SCS900.Framework.Model
         Raw,
 
         /// <summary>Labelled values in groups.</summary>
-        Short
+        Short,
+
+        /// <summary>Labelled values with the points used.</summary>
+        Detailed,
+
+        /// <summary>Labelled values, the inputs among them.</summary>
+        Simple,
+
+        /// <summary>Labelled results, then the points used.</summary>
+        Long,
+
+        /// <summary>Labelled values, one a line.</summary>
+        Instruct
     }
 }

@@ -1,0 +1,106 @@
+using System;
+
+namespace Brimeto.Notelib
+{
+    /// <summary>
+    /// Plane geometry: angles, line crossings and circles. Azimuths are radians clockwise from
+    /// north.
+    /// </summary>
+    public static class NLMath
+    {
+        /// <summary>Distances below this (metres) count as zero.</summary>
+        private const double DistanceTolerance = 1e-4;
+
+        /// <summary>The angle brought into [0, 2π).</summary>
+        public static double Mod2PI(double angle)
+        {
+            double result = angle % (2.0 * Math.PI);
+            if (result < 0.0)
+            {
+                result += 2.0 * Math.PI;
+            }
+            return result >= 2.0 * Math.PI ? 0.0 : result;
+        }
+
+        public static bool IsZeroDistance(double distance)
+        {
+            return Math.Abs(distance) < DistanceTolerance;
+        }
+
+        /// <summary>
+        /// The angle at the vertex, turned clockwise from the direction to the first point to the
+        /// direction to the third, in [0, 2π); false when either leg has no length.
+        /// </summary>
+        public static bool IncludedAngle(NLLocation first, NLLocation vertex, NLLocation third, out double angle)
+        {
+            double azimuthToFirst;
+            double azimuthToThird;
+            double leg1 = vertex.Inverse(first, out azimuthToFirst);
+            double leg2 = vertex.Inverse(third, out azimuthToThird);
+            if (IsZeroDistance(leg1) || IsZeroDistance(leg2))
+            {
+                angle = NLConstants.NL_MISSING_DOUBLE;
+                return false;
+            }
+            angle = Mod2PI(azimuthToThird - azimuthToFirst);
+            return true;
+        }
+
+        /// <summary>
+        /// Where the line through a1 and a2 meets the line through b1 and b2, in plan. With
+        /// withinSegments, the crossing must lie on both segments, ends included. False for
+        /// parallel lines, and for segments that do not reach each other.
+        /// </summary>
+        public static bool LineXLine(NLLocation a1, NLLocation a2, NLLocation b1, NLLocation b2, out NLLocation crossing, bool withinSegments)
+        {
+            crossing = null;
+            double ax = a2.x - a1.x;
+            double ay = a2.y - a1.y;
+            double bx = b2.x - b1.x;
+            double by = b2.y - b1.y;
+            double denominator = ax * by - ay * bx;
+            double scale = Math.Sqrt((ax * ax + ay * ay) * (bx * bx + by * by));
+            if (scale == 0.0 || Math.Abs(denominator) <= 1e-12 * scale)
+            {
+                return false;
+            }
+            double dx = b1.x - a1.x;
+            double dy = b1.y - a1.y;
+            double t = (dx * by - dy * bx) / denominator;
+            double u = (dx * ay - dy * ax) / denominator;
+            if (withinSegments && (t < -1e-12 || t > 1.0 + 1e-12 || u < -1e-12 || u > 1.0 + 1e-12))
+            {
+                return false;
+            }
+            crossing = new NLLocation(a1.x + t * ax, a1.y + t * ay);
+            return true;
+        }
+
+        /// <summary>
+        /// The centre and radius of the circle through three points; false when they lie on one
+        /// line.
+        /// </summary>
+        public static bool GetCircleFrom3Pts(VCOORD p1, VCOORD p2, VCOORD p3, out double centreX, out double centreY, out double radius)
+        {
+            // Worked relative to the first point, which keeps large coordinates precise.
+            double bx = p2.x - p1.x;
+            double by = p2.y - p1.y;
+            double cx = p3.x - p1.x;
+            double cy = p3.y - p1.y;
+            double d = 2.0 * (bx * cy - by * cx);
+            if (Math.Abs(d) <= 1e-12 * Math.Sqrt((bx * bx + by * by) * (cx * cx + cy * cy)) || d == 0.0)
+            {
+                centreX = centreY = radius = NLConstants.NL_MISSING_DOUBLE;
+                return false;
+            }
+            double b2 = bx * bx + by * by;
+            double c2 = cx * cx + cy * cy;
+            double ux = (cy * b2 - by * c2) / d;
+            double uy = (bx * c2 - cx * b2) / d;
+            centreX = p1.x + ux;
+            centreY = p1.y + uy;
+            radius = Math.Sqrt(ux * ux + uy * uy);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A chain of straight and arc segments, stationed from 0 at its start.
+    /// </summary>
+    public class SCS900Polyline : IGCPolyline
+    {
+        private readonly List<SCS900PLineSegment> segments = new List<SCS900PLineSegment>();
+
+        /// <summary>The polyline's name; a computed polyline has none.</summary>
+        public virtual string Name
+        {
+            get { return null; }
+        }
+
+        public int SegmentCount
+        {
+            get { return segments.Count; }
+        }
+
+        public IGCSegment GetSegment(int index)
+        {
+            return segments[index];
+        }
+
+        public int PointCount
+        {
+            get { return segments.Count == 0 ? 0 : segments.Count + 1; }
+        }
+
+        public virtual IGCPoint GetPoint(int index)
+        {
+            return index < segments.Count ? segments[index].Point1 : segments[index - 1].Point2;
+        }
+
+        /// <summary>Appends a segment (a straight or arc polyline segment).</summary>
+        public void AddSegment(IGCSegment segment)
+        {
+            segments.Add((SCS900PLineSegment)segment);
+        }
+
+        /// <summary>Stations the segments one after the other from 0.</summary>
+        public void ReStation()
+        {
+            double station = 0.0;
+            foreach (SCS900PLineSegment segment in segments)
+            {
+                segment.SetStartStation(station);
+                station = segment.EndStation;
+            }
+        }
+
+        /// <summary>
+        /// The station and offset of the location against the segment nearest to it that it is
+        /// abreast of, with the point on the line and that segment; false when it is abreast of
+        /// none.
+        /// </summary>
+        public bool StationOffsetOfPoint(NLLocation location, out double station, out double offset, out NLLocation onLine, out SCS900PLineSegment segment)
+        {
+            station = offset = NLConstants.NL_MISSING_DOUBLE;
+            onLine = null;
+            segment = null;
+            foreach (SCS900PLineSegment candidate in segments)
+            {
+                double candidateStation;
+                double candidateOffset;
+                NLLocation candidateOnLine;
+                if (candidate.StationOffsetOfPoint(location, out candidateStation, out candidateOffset, out candidateOnLine)
+                    && (segment == null || Math.Abs(candidateOffset) < Math.Abs(offset)))
+                {
+                    station = candidateStation;
+                    offset = candidateOffset;
+                    onLine = candidateOnLine;
+                    segment = candidate;
+                }
+            }
+            return segment != null;
+        }
+
+        /// <summary>
+        /// The station and offset of a location before the start or past the end, along the line
+        /// extended from the end on its direction there, with the point abreast on the extension;
+        /// false when the location is abreast of neither extension.
+        /// </summary>
+        public bool SeekStationOffsetOfPointPastEnds(NLLocation location, out double station, out double offset, out NLLocation onLine)
+        {
+            station = offset = NLConstants.NL_MISSING_DOUBLE;
+            onLine = null;
+            if (segments.Count == 0)
+            {
+                return false;
+            }
+
+            SCS900PLineSegment first = segments[0];
+            SCS900PLineSegment last = segments[segments.Count - 1];
+            double startAzimuth = first.AzimuthAt(0.0);
+            double endAzimuth = last.AzimuthAt(last.Length);
+            NLLocation start = first.Point1.Location;
+            NLLocation end = last.LocationAt(last.Length);
+            double before;
+            double beforeOffset;
+            double after;
+            double afterOffset;
+            SCS900PLineSegment.ProjectOnRay(start, startAzimuth, location, out before, out beforeOffset);
+            SCS900PLineSegment.ProjectOnRay(end, endAzimuth, location, out after, out afterOffset);
+
+            bool isBefore = before < 0.0;
+            bool isAfter = after > 0.0;
+            if (isBefore && isAfter)
+            {
+                // Abreast of both extensions: the nearer one counts.
+                isBefore = Math.Abs(beforeOffset) <= Math.Abs(afterOffset);
+                isAfter = !isBefore;
+            }
+            if (isBefore)
+            {
+                station = first.StartStation + before;
+                offset = beforeOffset;
+                onLine = new NLLocation(start.x, start.y).Traverse2D(startAzimuth, before);
+                return true;
+            }
+            if (isAfter)
+            {
+                station = last.EndStation + after;
+                offset = afterOffset;
+                onLine = new NLLocation(end.x, end.y).Traverse2D(endAzimuth, after);
+                return true;
+            }
+            return false;
+        }
+    }
+}
