@@ -79,6 +79,17 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
+        /// True when both locations stand at the same place, elevation included (two missing
+        /// elevations count as the same).
+        /// </summary>
+        public bool IsEqual(NLLocation other)
+        {
+            bool noElevation = NLConstants.IsMissingValue(z);
+            bool otherNoElevation = NLConstants.IsMissingValue(other.z);
+            return IsEqual2d(other) && noElevation == otherNoElevation && (noElevation || NLMath.IsZeroDistance(z - other.z));
+        }
+
+        /// <summary>
         /// The location reached from this one along the azimuth (radians, clockwise from north)
         /// over the horizontal distance; the elevation stays.
         /// </summary>

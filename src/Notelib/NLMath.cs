@@ -22,6 +22,34 @@ namespace Brimeto.Notelib
             return result >= 2.0 * Math.PI ? 0.0 : result;
         }
 
+        /// <summary>Angles closer than this (radians) count as the same.</summary>
+        private const double AngleTolerance = 1e-9;
+
+        /// <summary>True when both angles give the same direction.</summary>
+        public static bool IsSameAngle(double angle1, double angle2)
+        {
+            double difference = Mod2PI(angle1 - angle2);
+            return difference < AngleTolerance || 2.0 * Math.PI - difference < AngleTolerance;
+        }
+
+        public static void Swap(ref double value1, ref double value2)
+        {
+            double value = value1;
+            value1 = value2;
+            value2 = value;
+        }
+
+        /// <summary>
+        /// True when two segments cross in plan, each through the other's inside; segments that
+        /// only touch, end to end or an end on the other, do not cross.
+        /// </summary>
+        public static bool SegmentsCrossH(NLLocation a1, NLLocation a2, NLLocation b1, NLLocation b2)
+        {
+            NLLocation crossing;
+            return LineXLine(a1, a2, b1, b2, out crossing, true)
+                && !crossing.IsEqual2d(a1) && !crossing.IsEqual2d(a2) && !crossing.IsEqual2d(b1) && !crossing.IsEqual2d(b2);
+        }
+
         public static bool IsZeroDistance(double distance)
         {
             return Math.Abs(distance) < DistanceTolerance;

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using System.Drawing;
-using Brimeto.Base;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data.DataManagement.Workflows;
 using Brimeto.SCS900.Data.JobData;
@@ -182,7 +181,7 @@ namespace Brimeto.SCS900.DataModel
                     }
                     else
                     {
-                        mObjs.Add(CreateMapLineObject(itm.Point1.Location, itm.Point2.Location, Color.Blue, true));
+                        mObjs.Add(CreateMapLineObject(itm.Point1.Location, itm.Point2.Location, Color.Blue, true, 2));
                     }
                 }
             }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Framework.Drawing;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;

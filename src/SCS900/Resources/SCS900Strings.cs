@@ -42,6 +42,22 @@ namespace Brimeto.SCS900.Resources
         public static NLSmartString Lbl_Volume { get { return Text(); } }
         public static NLSmartString Lbl_VolumeOfAreaAndThickness { get { return Text(); } }
 
+        public static NLSmartString Err_FailedToSaveToFile { get { return Text(); } }
+        public static NLSmartString Err_LineCrossItself { get { return Text(); } }
+        public static NLSmartString Err_LineCrossAnotherLine { get { return Text(); } }
+        public static NLSmartString Warning_DeleteCurrentStakedPoint { get { return Text(); } }
+        public static NLSmartString Warning_DeletePointOnMeasuredLine { get { return Text(); } }
+        public static NLSmartString Warning_DeletePntOnCurrentStakeLine { get { return Text(); } }
+        public static NLSmartString Warning_DeleteCurrentlyMeasuredLine { get { return Text(); } }
+        public static NLSmartString Warning_DeleteCurrentStakeLine { get { return Text(); } }
+        public static NLSmartString Warning_DeleteAllPointsOnLine { get { return Text(); } }
+        public static NLSmartString Msg_CloseAlignment { get { return Text(); } }
+
+        public static NLSmartString Warning_DeletePointOnLineFormat(NLSmartString point)
+        {
+            return Format("Point {0} is on a line. Delete it?", point);
+        }
+
         public static NLSmartString Lbl_NE_ValueFormat(NLSmartString north, NLSmartString east)
         {
             return Format("N: {0}  E: {1}", north, east);
@@ -78,7 +94,7 @@ namespace Brimeto.SCS900.Resources
         }
 
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
-        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Prompt", "Abbr" };
+        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Prompt", "Abbr" };
 
         private static NLSmartString Text([CallerMemberName] string name = "")
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Brimeto.Notelib;
 using Brimeto.Notelib.Units;
 using Brimeto.SCS900.Data.DataManagement;
@@ -12,6 +13,7 @@ using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Model;
+using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.UI;
 
@@ -69,7 +71,17 @@ namespace Brimeto.SCS900.Site
             AddSetting("slope", "percent|ratio", () => Formatters.Instance.SlopeAsPercent ? "percent" : "ratio",
                 v => Formatters.Instance.SlopeAsPercent = Choose(v, "percent", true, "ratio", false));
 
+            foreach (Type args in typeof(SettingValue).Assembly.GetTypes().Where(t => t.Namespace == typeof(SettingValue).Namespace))
+            {
+                foreach (FieldInfo field in args.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(SettingValue)))
+                {
+                    SettingValue value = (SettingValue)field.GetValue(null);
+                    AddSetting(field.Name, args.Name, () => value.StringValue, value.Set);
+                }
+            }
+
             AddCogoCommands();
+            AddLineCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>

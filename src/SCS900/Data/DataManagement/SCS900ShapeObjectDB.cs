@@ -14,7 +14,8 @@ namespace Brimeto.SCS900.Data.DataManagement
     /// back. The file is plain text, one record a line, fields separated by white space, '#'
     /// starting a comment: "point NAME E N [Z] [CODE]" and "line NAME P1 [SHAPE] P2 …", where the
     /// shape of a segment is straight when not given, "arc RADIUS left|right" for an arc that
-    /// turns that way (the shorter one), or "through P" for the arc through point P.
+    /// turns that way (the shorter one), or "through P" for the arc through point P. The
+    /// attributes that jobs write follow as "attribute point|line NAME KEY TYPE VALUE…".
     /// </summary>
     public class SCS900ShapeObjectDB : IShapeObjectDB
     {
@@ -112,8 +113,73 @@ namespace Brimeto.SCS900.Data.DataManagement
                     }
                     AddPolyline(ReadPolyline(fields));
                     break;
+                case "attribute":
+                    ReadAttribute(fields);
+                    break;
                 default:
                     throw new FormatException("unknown record: " + fields[0]);
+            }
+        }
+
+        private void ReadAttribute(string[] fields)
+        {
+            if (fields.Length < 6 || (fields[1] != "point" && fields[1] != "line"))
+            {
+                throw new FormatException("an attribute record is: attribute point|line NAME KEY TYPE VALUE…");
+            }
+            bool isPoint = fields[1] == "point";
+            ShapeAttributeMap attributes = isPoint ? RequirePoint(fields[2]).Attributes : RequirePolyline(fields[2]).Attributes;
+            Type keyType = isPoint ? typeof(PointAttributes) : typeof(PolylineAttributes);
+            if (!Enum.IsDefined(keyType, fields[3]))
+            {
+                throw new FormatException("no " + fields[1] + " attribute " + fields[3]);
+            }
+            attributes[(Enum)Enum.Parse(keyType, fields[3])] = ParseValue(fields[4], string.Join(" ", fields, 5, fields.Length - 5));
+        }
+
+        /// <summary>Reads an attribute value of the named type from its text.</summary>
+        private static object ParseValue(string typeName, string text)
+        {
+            Type type = typeof(SCS900ShapeObjectDB).Assembly.GetType(typeName) ?? Type.GetType(typeName);
+            if (type == null)
+            {
+                throw new FormatException("unknown attribute type " + typeName);
+            }
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, text);
+            }
+            if (type == typeof(DateTime))
+            {
+                return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            }
+            System.Reflection.MethodInfo parse = type.GetMethod("Parse", new[] { typeof(string) });
+            if (parse != null && type.Assembly == typeof(SCS900ShapeObjectDB).Assembly)
+            {
+                return parse.Invoke(null, new object[] { text });
+            }
+            return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>An attribute value's text, as ParseValue reads it.</summary>
+        private static string ValueText(object value)
+        {
+            if (value is DateTime)
+            {
+                return ((DateTime)value).ToString("o", CultureInfo.InvariantCulture);
+            }
+            if (value is double)
+            {
+                return Text((double)value);
+            }
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        private static void WriteAttributes(TextWriter writer, string kind, string name, ShapeAttributeMap attributes)
+        {
+            foreach (KeyValuePair<Enum, object> attribute in attributes)
+            {
+                writer.WriteLine("attribute {0} {1} {2} {3} {4}", kind, name, attribute.Key, attribute.Value.GetType().FullName, ValueText(attribute.Value));
             }
         }
 
@@ -221,6 +287,14 @@ namespace Brimeto.SCS900.Data.DataManagement
                 {
                     writer.WriteLine("line " + polyline.Name + " " + polyline.Path);
                 }
+                foreach (GCJobPoint point in points)
+                {
+                    WriteAttributes(writer, "point", point.Name, point.Attributes);
+                }
+                foreach (GCJobPolyline polyline in polylines)
+                {
+                    WriteAttributes(writer, "line", polyline.Name, polyline.Attributes);
+                }
             }
         }
 
@@ -238,11 +312,170 @@ namespace Brimeto.SCS900.Data.DataManagement
             return number.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The name if no job point has it, else the next free one made by counting up its
+        /// trailing number ("P9" gives "P10", "A" gives "A1"); with no name, the next free number.
+        /// </summary>
+        public string GetNextAvailablePointName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return GetNextAvailablePointName();
+            }
+            while (GetPoint(name) != null)
+            {
+                int digits = name.Length;
+                while (digits > 0 && char.IsDigit(name[digits - 1]))
+                {
+                    digits--;
+                }
+                long number = digits < name.Length ? long.Parse(name.Substring(digits), CultureInfo.InvariantCulture) + 1 : 1;
+                name = name.Substring(0, digits) + number.ToString(CultureInfo.InvariantCulture);
+            }
+            return name;
+        }
+
         public IGCPoint CreateJobPoint(NLLocation location, string name)
         {
             GCJobPoint point = new GCJobPoint(name, location, null);
             AddPoint(point);
             return point;
+        }
+
+        public IShapeAttributeMap CreateAttributeMap(IGCShapeObject shapeObject)
+        {
+            return new ShapeAttributeMap(Attributes(shapeObject));
+        }
+
+        public void SetAttributeValues(IGCShapeObject shapeObject, IShapeAttributeMap attributes)
+        {
+            ShapeAttributeMap values = new ShapeAttributeMap(attributes);
+            // A point's name is its own, not an attribute that is kept.
+            values[PointAttributes.Name] = null;
+            GCJobPoint point = shapeObject as GCJobPoint;
+            if (point != null)
+            {
+                point.Attributes = values;
+            }
+            else
+            {
+                ((GCJobPolyline)shapeObject).Attributes = values;
+            }
+        }
+
+        private static ShapeAttributeMap Attributes(IGCShapeObject shapeObject)
+        {
+            GCJobPoint point = shapeObject as GCJobPoint;
+            GCJobPolyline polyline = shapeObject as GCJobPolyline;
+            if (point == null && polyline == null)
+            {
+                throw new ArgumentException("not a job point or line", "shapeObject");
+            }
+            return point != null ? point.Attributes : polyline.Attributes;
+        }
+
+        /// <summary>A new line, not in the job until it is added, under the next free line name.</summary>
+        public IGCPolyline CreateJobPolyline()
+        {
+            int number = 1;
+            while (GetPolyline("L" + number.ToString(CultureInfo.InvariantCulture)) != null)
+            {
+                number++;
+            }
+            return new GCJobPolyline("L" + number.ToString(CultureInfo.InvariantCulture));
+        }
+
+        public void AddJobPolyline(IGCPolyline polyline)
+        {
+            AddPolyline((GCJobPolyline)polyline);
+        }
+
+        /// <summary>
+        /// A straight segment for the line between two of its points; with linkPoints it holds the
+        /// points themselves, else copies of their locations.
+        /// </summary>
+        public IGCSegment CreateLineSegment(IGCPolyline polyline, IGCPoint point1, IGCPoint point2, bool linkPoints)
+        {
+            return linkPoints
+                ? new NLLineSegment(point1, point2, false, 0.0, 0.0)
+                : new NLLineSegment(point1.Location, point2.Location, false, 0.0, 0.0);
+        }
+
+        /// <summary>
+        /// The job's lines with a point within the extents. The type mask names the kinds of line
+        /// wanted; the job's lines are all design lines, which each kind that the models ask for
+        /// takes in.
+        /// </summary>
+        public IEnumerable<IGCPolyline> GetPolylines(NLExtents extents, uint objectTypes)
+        {
+            return polylines.Where(line => Enumerable.Range(0, line.PointCount).Any(i => extents.Contains(line.GetPoint(i).Location))).ToList();
+        }
+
+        /// <summary>True, with the line, when the point is a vertex of a job line.</summary>
+        public bool IsPointOnLine(IGCPoint point, out IGCPolyline polyline)
+        {
+            polyline = polylines.FirstOrDefault(line => HasVertex(line, point));
+            return polyline != null;
+        }
+
+        private static bool HasVertex(IGCPolyline line, IGCPoint point)
+        {
+            return Enumerable.Range(0, line.PointCount).Any(i => line.GetPoint(i) == point);
+        }
+
+        /// <summary>
+        /// Removes the line from the job; with deletePoints, its points too, but for those that
+        /// another line still runs through. Each point removed is handed to pointDeleted, when
+        /// given.
+        /// </summary>
+        public void DeletePolyline(IGCPolyline polyline, bool deletePoints, Action<IGCPoint> pointDeleted)
+        {
+            polylines.Remove((GCJobPolyline)polyline);
+            if (!deletePoints)
+            {
+                return;
+            }
+            foreach (IGCPoint point in Enumerable.Range(0, polyline.PointCount).Select(polyline.GetPoint).Distinct().ToList())
+            {
+                IGCPolyline other;
+                if (!IsPointOnLine(point, out other) && points.Remove((GCJobPoint)point) && pointDeleted != null)
+                {
+                    pointDeleted(point);
+                }
+            }
+        }
+
+        /// <summary>Removes the points from the job.</summary>
+        public void DeletePoints(IEnumerable<IGCPoint> deleted)
+        {
+            foreach (IGCPoint point in deleted)
+            {
+                points.Remove((GCJobPoint)point);
+            }
+        }
+
+        /// <summary>
+        /// Removes a point from the job and from the lines through it, whose segments on either
+        /// side of it become one; a line left with one point goes too.
+        /// </summary>
+        public void DeleteLinePoint(IGCPoint point)
+        {
+            for (int i = polylines.Count - 1; i >= 0; i--)
+            {
+                if (HasVertex(polylines[i], point))
+                {
+                    GCJobPolyline rest = polylines[i].WithoutPoint(point);
+                    if (rest.SegmentCount > 0)
+                    {
+                        polylines[i] = rest;
+                    }
+                    else
+                    {
+                        polylines.RemoveAt(i);
+                    }
+                }
+            }
+            points.Remove((GCJobPoint)point);
         }
 
         /// <summary>The job point of that name, or null.</summary>
@@ -275,7 +508,17 @@ namespace Brimeto.SCS900.Data.DataManagement
             polylines.Add(polyline);
         }
 
-        private IGCPoint RequirePoint(string name)
+        private GCJobPolyline RequirePolyline(string name)
+        {
+            GCJobPolyline polyline = GetPolyline(name);
+            if (polyline == null)
+            {
+                throw new FormatException("no line named " + name);
+            }
+            return polyline;
+        }
+
+        private GCJobPoint RequirePoint(string name)
         {
             GCJobPoint point = GetPoint(name);
             if (point == null)

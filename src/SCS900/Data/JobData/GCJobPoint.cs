@@ -1,10 +1,12 @@
+using System;
+using System.Collections.Generic;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Data.JobData
 {
     /// <summary>
-    /// A point stored in the job, with its name and feature code.
+    /// A point stored in the job, with its name, feature code and attributes.
     /// </summary>
     public class GCJobPoint : IGCPoint
     {
@@ -13,6 +15,7 @@ namespace Brimeto.SCS900.Data.JobData
             Name = name;
             Location = location;
             Code = code;
+            Attributes = new ShapeAttributeMap();
         }
 
         public string Name { get; private set; }
@@ -21,5 +24,13 @@ namespace Brimeto.SCS900.Data.JobData
 
         /// <summary>The feature code, or null.</summary>
         public string Code { get; private set; }
+
+        /// <summary>The attributes the job keeps for the point.</summary>
+        public ShapeAttributeMap Attributes { get; set; }
+
+        public object this[Enum attribute]
+        {
+            get { return PointAttributes.Name.Equals(attribute) ? Name : Attributes[attribute]; }
+        }
     }
 }

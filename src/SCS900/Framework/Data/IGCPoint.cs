@@ -5,7 +5,7 @@ namespace Brimeto.SCS900.Framework.Data
     /// <summary>
     /// A point the models work with: a job point, or a location picked without one.
     /// </summary>
-    public interface IGCPoint : INLPointLocation
+    public interface IGCPoint : INLPointLocation, IGCShapeObject
     {
         /// <summary>
         /// The point's name; null or empty for a bare location.

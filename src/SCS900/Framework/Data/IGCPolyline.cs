@@ -1,18 +1,10 @@
 namespace Brimeto.SCS900.Framework.Data
 {
     /// <summary>
-    /// A job line: a chain of segments through its points.
+    /// A line that segments can be added to.
     /// </summary>
-    public interface IGCPolyline
+    public interface IGCPolyline : IGCReadonlyPolyline
     {
-        string Name { get; }
-
-        int PointCount { get; }
-
-        IGCPoint GetPoint(int index);
-
-        int SegmentCount { get; }
-
-        IGCSegment GetSegment(int index);
+        void AddSegment(IGCSegment segment);
     }
 }

@@ -23,5 +23,11 @@ namespace Brimeto.SCS900.Framework.Data
         {
             get { return null; }
         }
+
+        /// <summary>A bare location has no attributes.</summary>
+        public object this[System.Enum attribute]
+        {
+            get { return null; }
+        }
     }
 }

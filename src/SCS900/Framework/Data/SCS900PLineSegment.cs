@@ -55,6 +55,12 @@ namespace Brimeto.SCS900.Framework.Data
         /// </summary>
         protected abstract bool Project(NLLocation location, out double distance, out double offset);
 
+        /// <summary>True while the segment carries stations of its own.</summary>
+        internal bool HasStations
+        {
+            get { return fixedStations; }
+        }
+
         /// <summary>Moves the segment to start at the station.</summary>
         internal void SetStartStation(double station)
         {
@@ -84,7 +90,8 @@ namespace Brimeto.SCS900.Framework.Data
             return true;
         }
 
-        private double ElevationAt(double distance)
+        /// <summary>The elevation at the distance along, interpolated between the ends; no value when either end has none.</summary>
+        public double ElevationAt(double distance)
         {
             double z1 = Point1.Location.z;
             double z2 = Point2.Location.z;

@@ -11,6 +11,9 @@ namespace Brimeto.SCS900.Framework.Data
     {
         private readonly List<SCS900PLineSegment> segments = new List<SCS900PLineSegment>();
 
+        /// <summary>The point of beginning, before any segment is added.</summary>
+        private NLLocation beginning;
+
         /// <summary>The polyline's name; a computed polyline has none.</summary>
         public virtual string Name
         {
@@ -29,18 +32,54 @@ namespace Brimeto.SCS900.Framework.Data
 
         public int PointCount
         {
-            get { return segments.Count == 0 ? 0 : segments.Count + 1; }
+            get { return segments.Count == 0 ? (beginning == null ? 0 : 1) : segments.Count + 1; }
         }
 
-        public virtual IGCPoint GetPoint(int index)
+        public IGCPoint GetPoint(int index)
         {
+            if (segments.Count == 0)
+            {
+                return new LocationPoint(beginning);
+            }
             return index < segments.Count ? segments[index].Point1 : segments[index - 1].Point2;
         }
 
-        /// <summary>Appends a segment (a straight or arc polyline segment).</summary>
+        /// <summary>True when the line ends where it starts.</summary>
+        public bool Closed
+        {
+            get { return segments.Count > 1 && GetPoint(0).Location.IsEqual2d(GetPoint(segments.Count).Location); }
+        }
+
+        /// <summary>A computed polyline has no attributes.</summary>
+        public virtual object this[Enum attribute]
+        {
+            get { return null; }
+        }
+
+        /// <summary>Sets the point of beginning, where the first segment starts.</summary>
+        public void SetPOB(NLLocation location)
+        {
+            beginning = location;
+        }
+
+        /// <summary>
+        /// Appends a segment (a straight or arc polyline segment); unless it carries stations of
+        /// its own, it is stationed on from the end of the line.
+        /// </summary>
         public void AddSegment(IGCSegment segment)
         {
-            segments.Add((SCS900PLineSegment)segment);
+            SCS900PLineSegment added = (SCS900PLineSegment)segment;
+            if (segments.Count > 0 && !added.HasStations)
+            {
+                added.SetStartStation(segments[segments.Count - 1].EndStation);
+            }
+            segments.Add(added);
+        }
+
+        /// <summary>The length along all segments.</summary>
+        public double Length
+        {
+            get { return segments.Count == 0 ? 0.0 : segments[segments.Count - 1].EndStation - segments[0].StartStation; }
         }
 
         /// <summary>Stations the segments one after the other from 0.</summary>

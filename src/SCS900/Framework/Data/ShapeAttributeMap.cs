@@ -1,0 +1,56 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A set of attribute values by attribute.
+    /// </summary>
+    public class ShapeAttributeMap : IShapeAttributeMap
+    {
+        private readonly Dictionary<Enum, object> values = new Dictionary<Enum, object>();
+
+        public ShapeAttributeMap()
+        {
+        }
+
+        public ShapeAttributeMap(IEnumerable<KeyValuePair<Enum, object>> values)
+        {
+            foreach (KeyValuePair<Enum, object> value in values)
+            {
+                this.values[value.Key] = value.Value;
+            }
+        }
+
+        public object this[Enum attribute]
+        {
+            get
+            {
+                object value;
+                return values.TryGetValue(attribute, out value) ? value : null;
+            }
+            set
+            {
+                if (value == null)
+                {
+                    values.Remove(attribute);
+                }
+                else
+                {
+                    values[attribute] = value;
+                }
+            }
+        }
+
+        public IEnumerator<KeyValuePair<Enum, object>> GetEnumerator()
+        {
+            return values.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Brimeto.SCS900.Framework.WorkflowArgs
+{
+    /// <summary>
+    /// The COGO settings.
+    /// </summary>
+    public static class CogoSettingsArgs
+    {
+        /// <summary>The kind of object another job has in use.</summary>
+        public enum SelectedObjType
+        {
+            None,
+            Point,
+            Line,
+            StakeLine
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Brimeto.SCS900.Framework.WorkflowArgs
+{
+    /// <summary>
+    /// The settings of the open job.
+    /// </summary>
+    public static class OpenWOWorkflowArgs
+    {
+        /// <summary>The job's linear unit: 0 metres, 1 international feet, 2 US survey feet.</summary>
+        public static readonly SettingValue SurveyUnit = new SettingValue(0);
+    }
+}
