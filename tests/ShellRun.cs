@@ -16,13 +16,19 @@ namespace Tests
     {
         public static string Run(string job, string commands)
         {
+            return Run(job, commands, false);
+        }
+
+        /// <param name="echo">True to have each command printed before its output.</param>
+        public static string Run(string job, string commands, bool echo)
+        {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, job);
             SCS900ShapeObjectDB.Instance.Open(file);
             // The formatters' settings are the program's own, so each run starts from a new job's.
             Formatters.Instance.SlopeAsPercent = true;
             StringWriter output = new StringWriter();
-            new CommandShell(SCS900ShapeObjectDB.Instance, output).Run(new StringReader(commands));
+            new CommandShell(SCS900ShapeObjectDB.Instance, output) { Echo = echo }.Run(new StringReader(commands));
             return output.ToString();
         }
     }

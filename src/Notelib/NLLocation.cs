@@ -39,9 +39,9 @@ namespace Brimeto.Notelib
         /// <summary>
         /// True when both plan coordinates are known.
         /// </summary>
-        public bool IsValid
+        public bool IsValid()
         {
-            get { return !NLConstants.IsMissingValue(x) && !NLConstants.IsMissingValue(y); }
+            return !NLConstants.IsMissingValue(x) && !NLConstants.IsMissingValue(y);
         }
 
         /// <summary>
@@ -96,6 +96,20 @@ namespace Brimeto.Notelib
         public NLLocation Traverse2D(double azimuth, double distance)
         {
             return new NLLocation(x + distance * Math.Sin(azimuth), y + distance * Math.Cos(azimuth), z);
+        }
+
+        /// <summary>
+        /// The location reached along the azimuth over the horizontal distance, raised by the
+        /// height difference (an unknown elevation stays unknown).
+        /// </summary>
+        public NLLocation Traverse3D(double azimuth, double distance, double heightDifference)
+        {
+            NLLocation result = Traverse2D(azimuth, distance);
+            if (!NLConstants.IsMissingValue(z))
+            {
+                result.z = z + heightDifference;
+            }
+            return result;
         }
 
         /// <summary>

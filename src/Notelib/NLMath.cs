@@ -50,6 +50,12 @@ namespace Brimeto.Notelib
                 && !crossing.IsEqual2d(a1) && !crossing.IsEqual2d(a2) && !crossing.IsEqual2d(b1) && !crossing.IsEqual2d(b2);
         }
 
+        /// <summary>True when two stations are the same, within a millimetre.</summary>
+        public static bool IsZeroStationDistance(double stationDifference)
+        {
+            return Math.Abs(stationDifference) < 1e-3;
+        }
+
         public static bool IsZeroDistance(double distance)
         {
             return Math.Abs(distance) < DistanceTolerance;

@@ -139,7 +139,7 @@ namespace Brimeto.SCS900.DataModel
 			// still reports success and calls finishCallback.
 			if (polyAlignment != null)
 			{
-				if (!polyAlignment.SetParameters(HOffset, VOffset, Alignment.StartStationPoint.Station, true))
+				if (!polyAlignment.SetParameters(HOffset, ShouldUseOffset ? VOffset : 0, Alignment.StartStationPoint.Station, true))
 				{
 					return false;
 				}
@@ -158,7 +158,7 @@ namespace Brimeto.SCS900.DataModel
 
 				for (int i = 0; i < locations.Count; ++i)
 				{
-					m_offsetPoints.Add(new LocationPoint(locations[i]));
+					m_offsetPoints.Add(new LocationPoint(ShouldUseOffset ? locations[i] : new NLLocation(locations[i].x, locations[i].y, Elevation)));
 					// Progress fires on the first point and every 100th after it, and only when a
 					// command is present.
 					if (i % 100 == 0 && command != null && updateProgress != null)

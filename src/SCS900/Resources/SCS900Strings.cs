@@ -58,6 +58,10 @@ namespace Brimeto.SCS900.Resources
             return Format("Point {0} is on a line. Delete it?", point);
         }
 
+        public static NLSmartString Lbl_StartStation { get { return Text(); } }
+        public static NLSmartString Lbl_EndStation { get { return Text(); } }
+        public static NLSmartString Lbl_Tangent_abbr { get { return Text(); } }
+
         public static NLSmartString Lbl_NE_ValueFormat(NLSmartString north, NLSmartString east)
         {
             return Format("N: {0}  E: {1}", north, east);
@@ -94,7 +98,7 @@ namespace Brimeto.SCS900.Resources
         }
 
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
-        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Prompt", "Abbr" };
+        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Prompt", "Abbr", "abbr" };
 
         private static NLSmartString Text([CallerMemberName] string name = "")
         {

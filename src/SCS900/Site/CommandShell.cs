@@ -82,6 +82,7 @@ namespace Brimeto.SCS900.Site
 
             AddCogoCommands();
             AddLineCommands();
+            AddAlignmentCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>

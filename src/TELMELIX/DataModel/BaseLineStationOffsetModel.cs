@@ -1,12 +1,10 @@
 using Brimeto.Notelib;
-using Brimeto.TELMELIX.Framework.Converter;
-using Brimeto.TELMELIX.Framework.Data;
-using Brimeto.TELMELIX.Framework.Map;
-using Brimeto.TELMELIX.Framework.Map.VectorMap;
-using Brimeto.TELMELIX.Framework.MapObject.VectorMapObject;
-using Brimeto.TELMELIX.UI;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.UI;
 
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
     /// <summary>
     /// Shared station/offset state: a horizontal offset plus either a vertical offset or a fixed

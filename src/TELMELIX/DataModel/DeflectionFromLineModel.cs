@@ -1,17 +1,14 @@
 using System;
 using Brimeto.Notelib;
-using Brimeto.TELMELIX.Data.DataManagement.Workflows;
-using Brimeto.TELMELIX.Framework.Converter;
-using Brimeto.TELMELIX.Framework.Data;
-using Brimeto.TELMELIX.Framework.Map;
-using Brimeto.TELMELIX.Framework.Map.VectorMap;
-using Brimeto.TELMELIX.Framework.MapObject.VectorMapObject;
-using Brimeto.TELMELIX.Framework.SmartMap.VectorMapObject;
+using Brimeto.SCS900.Data.DataManagement.Workflows;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
 using System.Collections.Generic;
-using Brimeto.TELMELIX.UI;
-using Brimeto.TELMELIX.Framework.WorkflowArgs;
+using Brimeto.SCS900.UI;
+using Brimeto.SCS900.Framework.WorkflowArgs;
 
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
     /// <summary>
     /// Computes a point reached by turning DeflectionAngle from the alignment direction at the

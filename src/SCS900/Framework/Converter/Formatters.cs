@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Brimeto.Notelib;
+using Brimeto.SCS900.Framework.WorkflowArgs;
 
 namespace Brimeto.SCS900.Framework.Converter
 {
@@ -26,6 +27,15 @@ namespace Brimeto.SCS900.Framework.Converter
         /// The job's slope display: a percent when true, else a ratio 1:run.
         /// </summary>
         public bool SlopeAsPercent { get; set; }
+
+        /// <summary>
+        /// An angle turned clockwise, as the job's grid turns it: unchanged on a grid whose
+        /// angles run clockwise (the usual), else turned the other way.
+        /// </summary>
+        public double AdjustForGridDirection(double angle)
+        {
+            return OpenWOWorkflowArgs.AnticlockwiseAngles.BoolValue ? NLMath.Mod2PI(-angle) : angle;
+        }
 
         public IDoubleFormatter GetDoubleFormatter(DoubleFormatTypes type)
         {

@@ -7,5 +7,8 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
     {
         /// <summary>The job's linear unit: 0 metres, 1 international feet, 2 US survey feet.</summary>
         public static readonly SettingValue SurveyUnit = new SettingValue(0);
+
+        /// <summary>True when the job's grid turns its angles anticlockwise.</summary>
+        public static readonly SettingValue AnticlockwiseAngles = new SettingValue(false);
     }
 }

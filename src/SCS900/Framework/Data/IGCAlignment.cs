@@ -1,0 +1,41 @@
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// A line stationed along its length, that points are set out from by station and offset
+    /// (right positive).
+    /// </summary>
+    public interface IGCAlignment
+    {
+        IGCPolyline PolyLine { get; }
+
+        StationPoint StartStationPoint { get; }
+
+        StationPoint EndStationPoint { get; }
+
+        /// <summary>The location at the station and offset from the line itself.</summary>
+        NLLocation GetOffsetLocToOriginal(double station, double offset);
+
+        /// <summary>
+        /// The station point abreast of the location, and its offset; with pastEnds, a location
+        /// before the start or past the end is stationed along the line's extension.
+        /// </summary>
+        bool GetStationOffsetOfPoint(NLLocation location, out StationPoint stationPoint, out double offset, bool pastEnds);
+
+        /// <summary>True when the station point is at a point of the line.</summary>
+        bool IsTangentPointStation(StationPoint stationPoint);
+
+        /// <summary>Turns the alignment to run from its end to its start.</summary>
+        void ReversePolyline();
+
+        /// <summary>The next station on by the station interval or at a point of the line; null at the end.</summary>
+        StationPoint GetNextStation(StationPoint stationPoint, bool pastEnds);
+
+        /// <summary>The station before by the station interval or at a point of the line; null at the start.</summary>
+        StationPoint GetPreviousStation(StationPoint stationPoint, bool pastEnds);
+
+        /// <summary>The elevation of the design surface abreast of the location, less the subgrade depth.</summary>
+        double GetSurfaceGradeFromXSection(NLLocation location, double subgrade, ShapeOffsetType offsetType);
+    }
+}
