@@ -17,12 +17,12 @@ namespace Tests
             db.Open(file);
             db.Save();
             db.Open(file);
-            Assert.Equal(1.25, db.GetPoint("A").Location.x);
-            Assert.Equal(3, db.GetPoint("A").Location.z);
-            Assert.Equal("CP", db.GetPoint("A").Code);
-            Assert.Equal(-9.99e+27, db.GetPoint("B").Location.z);
-            Assert.Null(db.GetPoint("B").Code);
-            Assert.Equal("KERB", db.GetPoint("C").Code);
+            Assert.Equal(1.25, db.GetPointByName("A").Location.x);
+            Assert.Equal(3, db.GetPointByName("A").Location.z);
+            Assert.Equal("CP", db.GetPointByName("A").Code);
+            Assert.Equal(-9.99e+27, db.GetPointByName("B").Location.z);
+            Assert.Null(db.GetPointByName("B").Code);
+            Assert.Equal("KERB", db.GetPointByName("C").Code);
             Assert.Equal("A B arc 5 right C through A B", db.GetPolyline("L").Path);
             Assert.Equal(5, ((IGCArcSegment)db.GetPolyline("L").GetSegment(1)).Radius, 9);
             Assert.Equal("C", db.GetPolyline("L").GetSegment(1).Point2.Name);

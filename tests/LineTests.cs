@@ -46,8 +46,8 @@ namespace Tests
             db.Open(db.FileName);
             Assert.Equal("1 2", db.GetPolyline("K").Path);
             Assert.Equal(jobDataGroup.eProCogoFEatureLine, db.GetPolyline("K")[PolylineAttributes.DataGroup]);
-            Assert.Equal(jobPointSubType.eSTProFeatureLinePoint, ((JOB_POINT_RECORD_TYPE)db.GetPoint("1")[PointAttributes.RecordType]).SubType);
-            Assert.Equal("K", db.GetPoint("2")[PointAttributes.Description]);
+            Assert.Equal(jobPointSubType.eSTProFeatureLinePoint, ((JOB_POINT_RECORD_TYPE)db.GetPointByName("1")[PointAttributes.RecordType]).SubType);
+            Assert.Equal("K", db.GetPointByName("2")[PointAttributes.Description]);
         }
 
         [Fact]

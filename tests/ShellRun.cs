@@ -1,6 +1,7 @@
 using System.IO;
 using Brimeto.SCS900.Data.DataManagement;
 using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Site;
 using Xunit;
 
@@ -27,6 +28,7 @@ namespace Tests
             SCS900ShapeObjectDB.Instance.Open(file);
             // The formatters' settings are the program's own, so each run starts from a new job's.
             Formatters.Instance.SlopeAsPercent = true;
+            GlobalData.ReferenceAlignment = null;
             StringWriter output = new StringWriter();
             new CommandShell(SCS900ShapeObjectDB.Instance, output) { Echo = echo }.Run(new StringReader(commands));
             return output.ToString();

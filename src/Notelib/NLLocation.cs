@@ -60,6 +60,12 @@ namespace Brimeto.Notelib
             return Math.Sqrt(dx * dx + dy * dy);
         }
 
+        /// <summary>True when the location has an elevation as well as plan coordinates.</summary>
+        public bool Is3d()
+        {
+            return IsValid() && !NLConstants.IsMissingValue(z);
+        }
+
         /// <summary>
         /// Horizontal distance to the other location.
         /// </summary>

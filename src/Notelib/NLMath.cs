@@ -50,6 +50,31 @@ namespace Brimeto.Notelib
                 && !crossing.IsEqual2d(a1) && !crossing.IsEqual2d(a2) && !crossing.IsEqual2d(b1) && !crossing.IsEqual2d(b2);
         }
 
+        /// <summary>
+        /// The cut (positive: the measured ground stands above the design) or fill (negative) at
+        /// a point; no value when either elevation is unknown.
+        /// </summary>
+        public static double ComputeCutFill(double designElevation, double measuredElevation)
+        {
+            if (NLConstants.IsMissingValue(designElevation) || NLConstants.IsMissingValue(measuredElevation))
+            {
+                return NLConstants.NL_MISSING_DOUBLE;
+            }
+            return measuredElevation - designElevation;
+        }
+
+        /// <summary>True for a cut value, false for a fill (or none).</summary>
+        public static bool IsCut(double cutFill)
+        {
+            return cutFill > 0.0 && !NLConstants.IsMissingValue(cutFill);
+        }
+
+        /// <summary>The size of the value; the "no value" marker stays as it is.</summary>
+        public static double Abs(double value)
+        {
+            return NLConstants.IsMissingValue(value) ? value : Math.Abs(value);
+        }
+
         /// <summary>True when two stations are the same, within a millimetre.</summary>
         public static bool IsZeroStationDistance(double stationDifference)
         {

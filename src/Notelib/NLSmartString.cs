@@ -7,7 +7,7 @@ namespace Brimeto.Notelib
     {
         private readonly string text;
 
-        private NLSmartString(string text)
+        protected NLSmartString(string text)
         {
             this.text = text ?? string.Empty;
         }
@@ -23,6 +23,17 @@ namespace Brimeto.Notelib
         public static NLSmartString FromFixedText(string text)
         {
             return new NLSmartString(text);
+        }
+
+        /// <summary>A fixed text followed by other texts, separated by spaces.</summary>
+        public static NLCompoundSmartString FromFixedText(string text, params NLSmartString[] parts)
+        {
+            return new NLCompoundSmartString(text, parts);
+        }
+
+        public bool IsEmpty()
+        {
+            return text.Length == 0;
         }
 
         public override string ToString()

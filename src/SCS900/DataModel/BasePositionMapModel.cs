@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Brimeto.SCS900.Framework.StateMachine;
-using Brimeto.SCS900.Framework.UI.Controls;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Model;

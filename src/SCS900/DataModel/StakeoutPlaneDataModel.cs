@@ -1,14 +1,11 @@
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Arguments;
 using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Framework.Map;
-using Brimeto.SCS900.CORS;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.Converter;
-using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.Framework.Model;
 using Brimeto.SCS900.Data.DataManagement;
@@ -152,7 +149,7 @@ namespace Brimeto.SCS900.DataModel
                 IDoubleFormatter formatter;
                 // NE order lists Northing before Easting, and any other setting lists Easting
                 // first.
-                if (OpenWOWorkflowArgs.CoordinateOrder.IntValue == (int)CoordinateOrder.NE)
+                if (OpenWOWorkflowArgs.CoordinateOrder.IntValue == (int)CoordinateOrders.yx)
                 {
                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Northing);
                     reportGroupItem.AddItem(SCS900Strings.Lbl_Northing, formatter.ToString(measuredLoc.y));

@@ -62,6 +62,50 @@ namespace Brimeto.SCS900.Resources
         public static NLSmartString Lbl_EndStation { get { return Text(); } }
         public static NLSmartString Lbl_Tangent_abbr { get { return Text(); } }
 
+        public static NLSmartString Lbl_Cut { get { return Text(); } }
+        public static NLSmartString Lbl_Cut_Abbr { get { return Text(); } }
+        public static NLSmartString Lbl_DesignElev { get { return Text(); } }
+        public static NLSmartString Lbl_DesignStation { get { return Text(); } }
+        public static NLSmartString Lbl_DeviationFromDesign { get { return Text(); } }
+        public static NLSmartString Lbl_Easting { get { return Text(); } }
+        public static NLSmartString Lbl_Elevation { get { return Text(); } }
+        public static NLSmartString Lbl_Fill { get { return Text(); } }
+        public static NLSmartString Lbl_Fill_Abbr { get { return Text(); } }
+        public static NLSmartString Lbl_GroundElev { get { return Text(); } }
+        public static NLSmartString Lbl_HorzDist { get { return Text(); } }
+        public static NLSmartString Lbl_MeasuredElev { get { return Text(); } }
+        public static NLSmartString Lbl_Northing { get { return Text(); } }
+        public static NLSmartString Lbl_OriginPt { get { return Text(); } }
+        public static NLSmartString Lbl_PointCode { get { return Text(); } }
+        public static NLSmartString Lbl_PointName { get { return Text(); } }
+        public static NLSmartString Lbl_RefLineOffset { get { return Text(); } }
+        public static NLSmartString Lbl_RefLineStation { get { return Text(); } }
+        public static NLSmartString Lbl_SlopeToDesign { get { return Text(); } }
+        public static NLSmartString Lbl_StakeData { get { return Text(); } }
+        public static NLSmartString Lbl_StakeMarking { get { return Text(); } }
+        public static NLSmartString Lbl_StakedOffset { get { return Text(); } }
+        public static NLSmartString Lbl_StakedStation { get { return Text(); } }
+        public static NLSmartString Lbl_SurfaceOffset { get { return Text(); } }
+        public static NLSmartString Lbl_SurfaceOffsetType { get { return Text(); } }
+        public static NLSmartString Lbl_X { get { return Text(); } }
+        public static NLSmartString Lbl_Y { get { return Text(); } }
+        public static NLSmartString Lbl_Z { get { return Text(); } }
+        public static NLSmartString Msg_StakeLocationInTolerance { get { return Text(); } }
+        public static NLSmartString Msg_StakeLocationOutOfTolerance { get { return Text(); } }
+        public static NLSmartString TopOfStake { get { return Text(); } }
+        public static NLSmartString Value_Perpendicular { get { return Text(); } }
+        public static NLSmartString Value_Vertical { get { return Text(); } }
+
+        public static NLCompoundSmartString Lbl_StakedItemFormat(NLSmartString item)
+        {
+            return NLSmartString.FromFixedText("Staked", item);
+        }
+
+        public static NLSmartString Log_StakeMarkInfoFormat(NLSmartString stakeMark, NLSmartString cutFill)
+        {
+            return Format("{0} ({1})", stakeMark, cutFill);
+        }
+
         public static NLSmartString Lbl_NE_ValueFormat(NLSmartString north, NLSmartString east)
         {
             return Format("N: {0}  E: {1}", north, east);
@@ -98,7 +142,7 @@ namespace Brimeto.SCS900.Resources
         }
 
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
-        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Prompt", "Abbr", "abbr" };
+        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Prompt", "Abbr", "abbr" };
 
         private static NLSmartString Text([CallerMemberName] string name = "")
         {

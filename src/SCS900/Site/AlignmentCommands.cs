@@ -61,6 +61,9 @@ namespace Brimeto.SCS900.Site
             }
             alignmentSelection = model;
             lastModel = model;
+            // The working alignment is the reference line that stakeout reports stations against.
+            GlobalData.ReferenceAlignment = model.Alignment;
+            GlobalData.ReferenceLineType = PolylineType.Alignment;
             output.WriteLine("start station {0}  end station {1}", StationText(model.Alignment.StartStationPoint.Station), StationText(model.Alignment.EndStationPoint.Station));
             PrintStation();
         }
@@ -81,7 +84,7 @@ namespace Brimeto.SCS900.Site
                     throw new CommandException("the alignment " + (args[0] == "next" ? "ends" : "starts") + " here");
                 }
             }
-            else if (db.GetPoint(args[0]) != null)
+            else if (db.GetPointByName(args[0]) != null)
             {
                 Require(model.AddNewPoint(Point(args[0]), out errorMsg), errorMsg, "point " + args[0] + " is not abreast of the alignment");
             }

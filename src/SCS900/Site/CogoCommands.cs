@@ -29,7 +29,7 @@ namespace Brimeto.SCS900.Site
         /// <summary>True when the two words name segment N of a job line rather than a point.</summary>
         private bool IsSegment(string[] args, int index)
         {
-            return args.Length > index + 1 && db.GetPolyline(args[index]) != null && db.GetPoint(args[index]) == null;
+            return args.Length > index + 1 && db.GetPolyline(args[index]) != null && db.GetPointByName(args[index]) == null;
         }
 
         /// <summary>Picks the named points into the model in order; the models that take any points ignore the answer.</summary>
@@ -91,7 +91,7 @@ namespace Brimeto.SCS900.Site
             }
             ComputeAreaModel model = new ComputeAreaModel(this);
             NLSmartString errorMsg = null;
-            if (count == 1 && db.GetPoint(args[0]) == null)
+            if (count == 1 && db.GetPointByName(args[0]) == null)
             {
                 Require(model.AddNewLine(Polyline(args[0]), out errorMsg), errorMsg, "line " + args[0] + " repeats a vertex");
             }
@@ -200,7 +200,7 @@ namespace Brimeto.SCS900.Site
             selection.AddNewPoint(Point(args[0]), out errorMsg);
             PointInDirectionModel model = new PointInDirectionModel(selection);
             lastModel = model;
-            if (db.GetPoint(args[1]) != null)
+            if (db.GetPointByName(args[1]) != null)
             {
                 model.AddNewPoint(Point(args[1]), out errorMsg);
             }

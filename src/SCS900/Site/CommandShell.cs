@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -13,6 +14,7 @@ using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Model;
+using Brimeto.SCS900.Framework.Position;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.UI;
@@ -44,8 +46,8 @@ namespace Brimeto.SCS900.Site
         private readonly SortedDictionary<string, Command> commands = new SortedDictionary<string, Command>();
         private readonly SortedDictionary<string, Setting> settings = new SortedDictionary<string, Setting>();
 
-        /// <summary>The model of the last job run, whose objects "map" prints.</summary>
-        private IMapModel lastModel;
+        /// <summary>The model of the last job run (a map model or a position model), whose plan objects "map" prints.</summary>
+        private object lastModel;
 
         public CommandShell(SCS900ShapeObjectDB db, TextWriter output)
         {
@@ -83,6 +85,7 @@ namespace Brimeto.SCS900.Site
             AddCogoCommands();
             AddLineCommands();
             AddAlignmentCommands();
+            AddStakeCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>
@@ -270,7 +273,11 @@ namespace Brimeto.SCS900.Site
             {
                 throw new CommandException("no job has run yet");
             }
-            foreach (IMapObject mapObject in lastModel.GetPlanMapObjects(ui))
+            IMapModel mapModel = lastModel as IMapModel;
+            IEnumerable<IMapObject> mapObjects = mapModel != null
+                ? mapModel.GetPlanMapObjects(ui)
+                : ((IPositionMapModel)lastModel).GetPlanMapObjects(GpsReceiver.Instance.Position, ui);
+            foreach (IMapObject mapObject in mapObjects ?? Enumerable.Empty<IMapObject>())
             {
                 output.WriteLine(MapTextRenderer.Describe(mapObject));
             }
@@ -281,7 +288,10 @@ namespace Brimeto.SCS900.Site
         /// </summary>
         private void PrintReport(Report report)
         {
-            output.WriteLine(report.Title);
+            if (report.Title != null)
+            {
+                output.WriteLine(report.Title);
+            }
             foreach (ReportGroupItem group in report.Groups)
             {
                 string indent = "  ";
@@ -293,6 +303,13 @@ namespace Brimeto.SCS900.Site
                 foreach (ReportItem item in group.Items)
                 {
                     output.WriteLine(indent + item.Label + ": " + item.Value);
+                }
+            }
+            foreach (GetReportBitmapHandler diagram in report.Diagrams)
+            {
+                using (Bitmap bitmap = diagram())
+                {
+                    output.WriteLine("  diagram {0}x{1}", bitmap.Width, bitmap.Height);
                 }
             }
         }
@@ -318,7 +335,7 @@ namespace Brimeto.SCS900.Site
 
         private IGCPoint Point(string name)
         {
-            IGCPoint point = db.GetPoint(name);
+            IGCPoint point = db.GetPointByName(name);
             if (point == null)
             {
                 throw new CommandException("no point named " + name);

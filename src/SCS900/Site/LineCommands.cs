@@ -141,7 +141,7 @@ namespace Brimeto.SCS900.Site
             NLSmartString errorMsg;
             foreach (string name in words)
             {
-                bool added = db.GetPoint(name) != null
+                bool added = db.GetPointByName(name) != null
                     ? model.AddNewPoint(Point(name), out errorMsg)
                     : model.AddNewLine(Polyline(name), out errorMsg);
                 Require(added, errorMsg, "point " + name + " is on a line (online lets it go)");

@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using Brimeto.Notelib;
-using Brimeto.TELMELIX.Framework.Converter;
-using Brimeto.TELMELIX.Framework.Data;
-using Brimeto.TELMELIX.Framework.Map;
-using Brimeto.TELMELIX.Framework.EventArg;
-using Brimeto.TELMELIX.Framework.WorkflowArgs;
-using Brimeto.TELMELIX.Resources;
-using Brimeto.TELMELIX.UI;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.Resources;
+using Brimeto.SCS900.UI;
 
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
     /// <summary>
     /// Stakeout model for a single point, or for a line whose design and measured station/offset
@@ -271,7 +270,7 @@ namespace Brimeto.TELMELIX.DataModel
                     // The last argument tells the lookup whether the reference line is a
                     // centerline. The rows are added only when the lookup succeeds and returns a
                     // station point.
-                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out pt, out offset, GlobalData.ReferenceLineType == PolylineType.PL_Center))
+                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out pt, out offset, GlobalData.ReferenceLineType == PolylineType.Alignment))
                     {
                         // Get ref alignment station and offset of the measured location
                         if (null != pt)
@@ -303,7 +302,7 @@ namespace Brimeto.TELMELIX.DataModel
                     double offset = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
                     StationPoint pt = null;
 
-                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out pt, out offset, GlobalData.ReferenceLineType == PolylineType.PL_Center))
+                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out pt, out offset, GlobalData.ReferenceLineType == PolylineType.Alignment))
                     {
                         // Get ref alignment station and offset of the measured location
                         if (null != pt)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data.JobData;
 using Brimeto.SCS900.Framework.Data;
@@ -15,7 +16,7 @@ namespace Brimeto.SCS900.Data.DataManagement
     /// starting a comment: "point NAME E N [Z] [CODE]" and "line NAME P1 [SHAPE] P2 …", where the
     /// shape of a segment is straight when not given, "arc RADIUS left|right" for an arc that
     /// turns that way (the shorter one), or "through P" for the arc through point P. The
-    /// attributes that jobs write follow as "attribute point|line NAME KEY TYPE VALUE…".
+    /// attributes that jobs write follow as "attribute point|line NAME KEY VALUE…".
     /// </summary>
     public class SCS900ShapeObjectDB : IShapeObjectDB
     {
@@ -123,27 +124,29 @@ namespace Brimeto.SCS900.Data.DataManagement
 
         private void ReadAttribute(string[] fields)
         {
-            if (fields.Length < 6 || (fields[1] != "point" && fields[1] != "line"))
+            if (fields.Length < 4 || (fields[1] != "point" && fields[1] != "line"))
             {
-                throw new FormatException("an attribute record is: attribute point|line NAME KEY TYPE VALUE…");
+                throw new FormatException("an attribute record is: attribute point|line NAME KEY VALUE…");
             }
             bool isPoint = fields[1] == "point";
             ShapeAttributeMap attributes = isPoint ? RequirePoint(fields[2]).Attributes : RequirePolyline(fields[2]).Attributes;
-            Type keyType = isPoint ? typeof(PointAttributes) : typeof(PolylineAttributes);
-            if (!Enum.IsDefined(keyType, fields[3]))
+            ShapeAttribute key = ShapeAttribute.Find(isPoint ? typeof(PointAttributes) : typeof(PolylineAttributes), fields[3]);
+            if (key == null)
             {
                 throw new FormatException("no " + fields[1] + " attribute " + fields[3]);
             }
-            attributes[(Enum)Enum.Parse(keyType, fields[3])] = ParseValue(fields[4], string.Join(" ", fields, 5, fields.Length - 5));
+            attributes[key] = ParseValue(key.ClassType, string.Join(" ", fields, 4, fields.Length - 4));
         }
 
-        /// <summary>Reads an attribute value of the named type from its text.</summary>
-        private static object ParseValue(string typeName, string text)
+        /// <summary>
+        /// Reads a value of the type from the text that ValueText writes: a record of fields as
+        /// "field=value" pairs, the others as their plain text.
+        /// </summary>
+        private static object ParseValue(Type type, string text)
         {
-            Type type = typeof(SCS900ShapeObjectDB).Assembly.GetType(typeName) ?? Type.GetType(typeName);
-            if (type == null)
+            if (type == typeof(string))
             {
-                throw new FormatException("unknown attribute type " + typeName);
+                return text;
             }
             if (type.IsEnum)
             {
@@ -153,17 +156,33 @@ namespace Brimeto.SCS900.Data.DataManagement
             {
                 return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             }
-            System.Reflection.MethodInfo parse = type.GetMethod("Parse", new[] { typeof(string) });
-            if (parse != null && type.Assembly == typeof(SCS900ShapeObjectDB).Assembly)
+            if (type.IsPrimitive)
+            {
+                return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            }
+            MethodInfo parse = type.GetMethod("Parse", new[] { typeof(string) });
+            if (parse != null)
             {
                 return parse.Invoke(null, new object[] { text });
             }
-            return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            object record = Activator.CreateInstance(type);
+            foreach (string pair in text.Split(' '))
+            {
+                int equals = pair.IndexOf('=');
+                FieldInfo field = equals > 0 ? type.GetField(pair.Substring(0, equals)) : null;
+                if (field == null)
+                {
+                    throw new FormatException("no field " + pair + " in " + type.Name);
+                }
+                field.SetValue(record, ParseValue(field.FieldType, Uri.UnescapeDataString(pair.Substring(equals + 1))));
+            }
+            return record;
         }
 
-        /// <summary>An attribute value's text, as ParseValue reads it.</summary>
+        /// <summary>A value's text, as ParseValue reads it.</summary>
         private static string ValueText(object value)
         {
+            Type type = value.GetType();
             if (value is DateTime)
             {
                 return ((DateTime)value).ToString("o", CultureInfo.InvariantCulture);
@@ -172,14 +191,19 @@ namespace Brimeto.SCS900.Data.DataManagement
             {
                 return Text((double)value);
             }
-            return Convert.ToString(value, CultureInfo.InvariantCulture);
+            if (type == typeof(string) || type.IsEnum || type.IsPrimitive || type.GetMethod("Parse", new[] { typeof(string) }) != null)
+            {
+                return Convert.ToString(value, CultureInfo.InvariantCulture);
+            }
+            return string.Join(" ", type.GetFields(BindingFlags.Public | BindingFlags.Instance)
+                .Select(field => field.Name + "=" + Uri.EscapeDataString(ValueText(field.GetValue(value) ?? string.Empty))));
         }
 
         private static void WriteAttributes(TextWriter writer, string kind, string name, ShapeAttributeMap attributes)
         {
-            foreach (KeyValuePair<Enum, object> attribute in attributes)
+            foreach (KeyValuePair<ShapeAttribute, object> attribute in attributes)
             {
-                writer.WriteLine("attribute {0} {1} {2} {3} {4}", kind, name, attribute.Key, attribute.Value.GetType().FullName, ValueText(attribute.Value));
+                writer.WriteLine("attribute {0} {1} {2} {3}", kind, name, attribute.Key.Name, ValueText(attribute.Value));
             }
         }
 
@@ -322,7 +346,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             {
                 return GetNextAvailablePointName();
             }
-            while (GetPoint(name) != null)
+            while (GetPointByName(name) != null)
             {
                 int digits = name.Length;
                 while (digits > 0 && char.IsDigit(name[digits - 1]))
@@ -479,7 +503,7 @@ namespace Brimeto.SCS900.Data.DataManagement
         }
 
         /// <summary>The job point of that name, or null.</summary>
-        public GCJobPoint GetPoint(string name)
+        public GCJobPoint GetPointByName(string name)
         {
             return points.FirstOrDefault(p => p.Name == name);
         }
@@ -492,7 +516,7 @@ namespace Brimeto.SCS900.Data.DataManagement
 
         private void AddPoint(GCJobPoint point)
         {
-            if (GetPoint(point.Name) != null)
+            if (GetPointByName(point.Name) != null)
             {
                 throw new FormatException("a point named " + point.Name + " is already in the job");
             }
@@ -520,7 +544,7 @@ namespace Brimeto.SCS900.Data.DataManagement
 
         private GCJobPoint RequirePoint(string name)
         {
-            GCJobPoint point = GetPoint(name);
+            GCJobPoint point = GetPointByName(name);
             if (point == null)
             {
                 throw new FormatException("no point named " + name);

@@ -28,9 +28,9 @@ namespace Brimeto.SCS900.Data.JobData
         /// <summary>The attributes the job keeps for the point.</summary>
         public ShapeAttributeMap Attributes { get; set; }
 
-        public object this[Enum attribute]
+        public object this[ShapeAttribute attribute]
         {
-            get { return PointAttributes.Name.Equals(attribute) ? Name : Attributes[attribute]; }
+            get { return attribute == PointAttributes.Name ? Name : Attributes[attribute]; }
         }
     }
 }

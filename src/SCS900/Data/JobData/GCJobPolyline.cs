@@ -32,7 +32,7 @@ namespace Brimeto.SCS900.Data.JobData
         /// <summary>The attributes the job keeps for the line.</summary>
         public ShapeAttributeMap Attributes { get; set; }
 
-        public override object this[Enum attribute]
+        public override object this[ShapeAttribute attribute]
         {
             get { return Attributes[attribute]; }
         }

@@ -32,6 +32,15 @@ namespace Brimeto.SCS900.Framework.Converter
         CoordinatesSEE,
         /// <summary>An easting shown beside a northing.</summary>
         CoordinatesNEE,
+        /// <summary>A signed value, such as a cut or fill.</summary>
+        SevenDigitNoPaddingWithSign,
+        /// <summary>A value to three decimals.</summary>
+        ThreeDigitWithPadding,
+        Offset,
+        /// <summary>A station, in the station format set on the formatter.</summary>
+        DOUBLE_FORMAT_STATION,
+        DOUBLE_FORMAT_METRIC_L = Distance,
+        DOUBLE_FORMAT_ELEVATION = Elevation,
         EASTING = Easting,
         NORTHING = Northing
     }

@@ -53,6 +53,8 @@ namespace Brimeto.SCS900.Framework.Converter
                 this.owner = owner;
             }
 
+            public int FormatterUnits { get; set; }
+
             public NLSmartString ToString(double value)
             {
                 return ToString(value, false, false);
@@ -88,6 +90,8 @@ namespace Brimeto.SCS900.Framework.Converter
                         return DegreesMinutesSeconds(value);
                     case DoubleFormatTypes.BearingsDegrees:
                         return NormalDegrees(value).ToString("0.0000", inv) + "°";
+                    case DoubleFormatTypes.DOUBLE_FORMAT_STATION:
+                        return Station(value, FormatterUnits);
                     case DoubleFormatTypes.Area:
                         return value.ToString("0.000", inv) + (withUnits ? " m²" : string.Empty);
                     case DoubleFormatTypes.Volume:
@@ -95,6 +99,20 @@ namespace Brimeto.SCS900.Framework.Converter
                     default:
                         return value.ToString("0.000", inv) + (withUnits ? " m" : string.Empty);
                 }
+            }
+
+            /// <summary>A station as a distance (form 0), or split at the thousands (1: 1+234.567) or hundreds (2: 12+34.567).</summary>
+            private static string Station(double value, int form)
+            {
+                CultureInfo inv = CultureInfo.InvariantCulture;
+                if (form != 1 && form != 2)
+                {
+                    return value.ToString("0.000", inv);
+                }
+                double unit = form == 1 ? 1000.0 : 100.0;
+                double size = System.Math.Round(System.Math.Abs(value), 3);
+                double whole = System.Math.Floor(size / unit);
+                return (value < 0.0 ? "-" : string.Empty) + whole.ToString("0", inv) + "+" + (size - whole * unit).ToString(form == 1 ? "000.000" : "00.000", inv);
             }
 
             private static double NormalDegrees(double radians)

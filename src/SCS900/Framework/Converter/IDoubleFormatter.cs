@@ -7,6 +7,9 @@ namespace Brimeto.SCS900.Framework.Converter
     /// </summary>
     public interface IDoubleFormatter
     {
+        /// <summary>The form of the values where the kind has more than one (a station format).</summary>
+        int FormatterUnits { get; set; }
+
         /// <summary>The value without its unit.</summary>
         NLSmartString ToString(double value);
 

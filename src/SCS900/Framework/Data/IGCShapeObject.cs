@@ -1,4 +1,3 @@
-using System;
 
 namespace Brimeto.SCS900.Framework.Data
 {
@@ -7,7 +6,7 @@ namespace Brimeto.SCS900.Framework.Data
     /// </summary>
     public interface IGCShapeObject
     {
-        /// <summary>The value of an attribute (a PointAttributes or PolylineAttributes member), or null.</summary>
-        object this[Enum attribute] { get; }
+        /// <summary>The value of an attribute (a member of PointAttributes or PolylineAttributes), or null.</summary>
+        object this[ShapeAttribute attribute] { get; }
     }
 }

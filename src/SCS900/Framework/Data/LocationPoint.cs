@@ -25,7 +25,7 @@ namespace Brimeto.SCS900.Framework.Data
         }
 
         /// <summary>A bare location has no attributes.</summary>
-        public object this[System.Enum attribute]
+        public object this[ShapeAttribute attribute]
         {
             get { return null; }
         }

@@ -9,6 +9,13 @@ namespace Brimeto.SCS900.Framework.Data
     public class Report
     {
         private readonly List<ReportGroupItem> groups = new List<ReportGroupItem>();
+        private readonly List<GetReportBitmapHandler> diagrams = new List<GetReportBitmapHandler>();
+
+        /// <summary>A report without a title.</summary>
+        public Report()
+            : this(null)
+        {
+        }
 
         public Report(NLSmartString title)
         {
@@ -25,6 +32,17 @@ namespace Brimeto.SCS900.Framework.Data
         public void AddGroupItem(ReportGroupItem group)
         {
             groups.Add(group);
+        }
+
+        /// <summary>The diagrams, each drawn when it is shown.</summary>
+        public IList<GetReportBitmapHandler> Diagrams
+        {
+            get { return diagrams; }
+        }
+
+        public void AddDiagram(GetReportBitmapHandler diagram)
+        {
+            diagrams.Add(diagram);
         }
     }
 }

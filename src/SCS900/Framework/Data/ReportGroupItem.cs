@@ -15,6 +15,12 @@ namespace Brimeto.SCS900.Framework.Data
         {
         }
 
+        /// <summary>A group with a title row.</summary>
+        public ReportGroupItem(uint displayOption, NLSmartString title)
+            : this(displayOption, title, null)
+        {
+        }
+
         /// <param name="displayOption">Display flags of the group.</param>
         /// <param name="title">The group's title row, or null.</param>
         /// <param name="value">A value shown beside the title, or null.</param>
@@ -39,6 +45,11 @@ namespace Brimeto.SCS900.Framework.Data
         public void AddItem(ReportItem item)
         {
             items.Add(item);
+        }
+
+        public void AddItem(NLSmartString label, NLSmartString value)
+        {
+            items.Add(new ReportItem(label, value));
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Brimeto.SCS900.Framework.Data
         }
 
         /// <summary>A computed polyline has no attributes.</summary>
-        public virtual object this[Enum attribute]
+        public virtual object this[ShapeAttribute attribute]
         {
             get { return null; }
         }

@@ -9,21 +9,21 @@ namespace Brimeto.SCS900.Framework.Data
     /// </summary>
     public class ShapeAttributeMap : IShapeAttributeMap
     {
-        private readonly Dictionary<Enum, object> values = new Dictionary<Enum, object>();
+        private readonly Dictionary<ShapeAttribute, object> values = new Dictionary<ShapeAttribute, object>();
 
         public ShapeAttributeMap()
         {
         }
 
-        public ShapeAttributeMap(IEnumerable<KeyValuePair<Enum, object>> values)
+        public ShapeAttributeMap(IEnumerable<KeyValuePair<ShapeAttribute, object>> values)
         {
-            foreach (KeyValuePair<Enum, object> value in values)
+            foreach (KeyValuePair<ShapeAttribute, object> value in values)
             {
                 this.values[value.Key] = value.Value;
             }
         }
 
-        public object this[Enum attribute]
+        public object this[ShapeAttribute attribute]
         {
             get
             {
@@ -43,7 +43,7 @@ namespace Brimeto.SCS900.Framework.Data
             }
         }
 
-        public IEnumerator<KeyValuePair<Enum, object>> GetEnumerator()
+        public IEnumerator<KeyValuePair<ShapeAttribute, object>> GetEnumerator()
         {
             return values.GetEnumerator();
         }

@@ -1,0 +1,63 @@
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>The design point a point was staked or checked against.</summary>
+    public struct JOB_DESIGN_POINT
+    {
+        public string wzDesignPointName;
+        public double dDesignE;
+        public double dDesignN;
+        public double dDesignElv;
+    }
+
+    /// <summary>The cut (positive) or fill (negative) at a staked point, and its horizontal deviation.</summary>
+    public struct JOB_CUTFILL
+    {
+        public double dCutFill;
+        public double dHorzDeviation;
+    }
+
+    /// <summary>Whether a staked point was within its tolerances, and the tolerances.</summary>
+    public struct JOB_CUTFILL_TOLERANCE
+    {
+        public jobReportTolerance eTolerance;
+        public double dHighTolerance;
+        public double dLowTolerance;
+    }
+
+    /// <summary>The elevation of the top of the stake set at a point.</summary>
+    public struct JOB_TOPOFSTAKE_ELV
+    {
+        public double dTopOfStkElv;
+    }
+
+    /// <summary>A station and offset (right positive) along a line.</summary>
+    public struct JOB_STATIONOFFSET
+    {
+        /// <summary>The value of a station or offset that is not known.</summary>
+        public const double JOB_STATION_OFFSET_INVALID_VALUE = -9.99e+27;
+
+        public double dStation;
+        public double dOffset;
+    }
+
+    /// <summary>The offset from the design surface a point was staked at.</summary>
+    public struct JOB_DESIGN_SURFACE_INFO
+    {
+        public double dDesignOffset;
+        public jobDesignOffsetType eDesignOffsetType;
+    }
+
+    /// <summary>Whether a result was within its tolerance.</summary>
+    public enum jobReportTolerance
+    {
+        STAKEOUT_IN,
+        STAKEOUT_OUT
+    }
+
+    /// <summary>How an offset from a design surface is measured.</summary>
+    public enum jobDesignOffsetType
+    {
+        JOB_OFFSET_TYPE_VERTICAL,
+        JOB_OFFSET_TYPE_PERPENDICULAR
+    }
+}

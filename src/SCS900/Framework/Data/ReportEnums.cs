@@ -1,0 +1,34 @@
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>Tags of report groups that the program finds by their display option.</summary>
+    public enum ReportGroupItemTag : uint
+    {
+        FromName_RGItem = 1u << 15,
+        StakeMarking_RGItem = 1u << 16
+    }
+
+    /// <summary>The groups of a stakeout report, as display options.</summary>
+    public enum StakeoutDisplayOptions : uint
+    {
+        DISPLAY_ITEM_IN_TOLERANCE = 1u << 0,
+        DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION = 1u << 6,
+        DISPLAY_ITEM_STAKEOUT_DATA = 1u << 9,
+        DISPLAY_ITEM_STAKED_POINT_NAME = 1u << 15
+    }
+
+    /// <summary>What the reference line of a stakeout or check is.</summary>
+    public enum PolylineType
+    {
+        /// <summary>An alignment: stations run on past its ends.</summary>
+        Alignment,
+        /// <summary>A reference line: stations stop at its ends.</summary>
+        RefIsReferenceLine
+    }
+
+    /// <summary>How an offset from a design surface is measured.</summary>
+    public enum SurfaceOffsetType
+    {
+        Vertical,
+        Perpendicular
+    }
+}

@@ -1,0 +1,41 @@
+namespace Brimeto.SCS900.Framework.WorkflowArgs
+{
+    /// <summary>
+    /// The stakeout settings.
+    /// </summary>
+    public static class StakeoutSettingArgs
+    {
+        /// <summary>How far (metres) a staked position may lie from the design and be in tolerance.</summary>
+        public static readonly SettingValue HorizontalTolerance = new SettingValue(0.05);
+
+        /// <summary>Where the stake is set: a StakeMarkingTypes member (0 at the measured point, 1 marks on a stake, 2 a top of stake line).</summary>
+        public static readonly SettingValue StakePlacement = new SettingValue(0);
+
+        /// <summary>How the cut or fill is marked.</summary>
+        public enum StakeMarkingTypes
+        {
+            /// <summary>At the measured point, from the ground.</summary>
+            tMeasuredPt,
+            /// <summary>On a stake, from its top when known.</summary>
+            StakeLine,
+            /// <summary>As a line at the top of the stake.</summary>
+            TOSLine
+        }
+    }
+
+    /// <summary>Where a point is staked.</summary>
+    public enum StakePointOptions
+    {
+        /// <summary>At the measured point: the report shows the measured elevation.</summary>
+        StakeMeasured
+    }
+
+    /// <summary>The order coordinates are shown in.</summary>
+    public enum CoordinateOrders
+    {
+        /// <summary>Easting first.</summary>
+        xy,
+        /// <summary>Northing first.</summary>
+        yx
+    }
+}

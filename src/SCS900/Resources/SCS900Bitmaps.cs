@@ -1,0 +1,42 @@
+using System.Drawing;
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Resources
+{
+    /// <summary>
+    /// The program's report diagrams: blank placeholders of the diagram's size, as the pictures
+    /// themselves are not part of the program.
+    /// </summary>
+    public static class SCS900Bitmaps
+    {
+        private static Bitmap Blank()
+        {
+            return new Bitmap(96, 96);
+        }
+
+        public static Bitmap stakemark_measuredpoint(NLSmartString cutFillLabel, NLSmartString cutFill)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_cut(NLSmartString stakeMark, NLSmartString cutFillLabel, NLSmartString cutFill)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_fill(NLSmartString stakeMark, NLSmartString cutFillLabel, NLSmartString cutFill)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_top_cut(NLSmartString stakeMark, NLSmartString cutFillLabel, NLSmartString cutFill)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_top_fill(NLSmartString stakeMark, NLSmartString cutFillLabel, NLSmartString cutFill)
+        {
+            return Blank();
+        }
+    }
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Brimeto.Notelib;
+using Brimeto.SCS900.Data.DataManagement.Workflows;
+using Brimeto.SCS900.Data.JobData;
+using Brimeto.SCS900.DataModel;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Position;
+using Brimeto.SCS900.Framework.WorkflowArgs;
+
+namespace Brimeto.SCS900.Site
+{
+    /// <summary>
+    /// The stakeout commands: a design point, line or plane to stake, then the receiver's
+    /// positions reported against it.
+    /// </summary>
+    public partial class CommandShell
+    {
+        /// <summary>Builds the stakeout model for a position: the design to stake there.</summary>
+        private Func<NLLocation, BaseStakeoutModel> stakeTarget;
+
+        /// <summary>The stakeout model of the last position reported, which "store" saves.</summary>
+        private BaseStakeoutModel lastStake;
+
+        private void AddStakeCommands()
+        {
+            AddCommand("at", "at E N [Z] [tos T]", "the receiver's position (and the top of stake set there); reports the stakeout", At);
+            AddCommand("stake", "stake point P | stake line LINE [OFFSET] | stake plane …", "what to stake: a point, a line (at an offset) or a plane", Stake);
+            AddCommand("store", "store [NAME]", "saves the staked position as a job point with its stakeout attributes", Store);
+            AddCommand("report", "report NAME", "the stakeout report of a stored staked point", StakeReport);
+        }
+
+        private void Stake(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                throw new CommandException("stake takes point P, line LINE [OFFSET] or plane level|sloping|three …");
+            }
+            switch (args[0])
+            {
+                case "point":
+                    IGCPoint point = Point(args[1]);
+                    stakeTarget = position => Named(new StakeoutPointOrLineDataModel(point, null, false), point.Name, Code(point));
+                    output.WriteLine("staking point " + PointText(point));
+                    break;
+                case "line":
+                    StakeLine(args);
+                    break;
+                case "plane":
+                    StakePlane(args.Skip(1).ToArray());
+                    break;
+                default:
+                    throw new CommandException("stake takes point, line or plane, not " + args[0]);
+            }
+            lastStake = null;
+        }
+
+        private static string Code(IGCPoint point)
+        {
+            GCJobPoint jobPoint = point as GCJobPoint;
+            return (jobPoint != null ? jobPoint.Code : null) ?? point[PointAttributes.Description] as string ?? string.Empty;
+        }
+
+        private static BaseStakeoutModel Named(BaseStakeoutModel model, string name, string code)
+        {
+            model.StakePtName = NLSmartString.FromFixedText(name);
+            model.StakePtCode = NLSmartString.FromFixedText(code);
+            return model;
+        }
+
+        /// <summary>Stakes a line: at each position, the point of the line abreast of it, at the offset.</summary>
+        private void StakeLine(string[] args)
+        {
+            GCJobPolyline line = Polyline(args[1]);
+            double designOffset = args.Length > 2 ? NumberArgument(args[2]) : 0.0;
+            GlobalData.ReferenceAlignment = new SCS900PolyAlignment(line);
+            GlobalData.ReferenceLineType = PolylineType.RefIsReferenceLine;
+            IGCAlignment alignment = GlobalData.ReferenceAlignment;
+            stakeTarget = position =>
+            {
+                StationPoint abreast;
+                double offset;
+                if (!alignment.GetStationOffsetOfPoint(position, out abreast, out offset, false))
+                {
+                    throw new CommandException("the position is not abreast of line " + line.Name);
+                }
+                NLLocation design = alignment.GetOffsetLocToOriginal(abreast.Station, designOffset);
+                StakeoutPointOrLineDataModel model = new StakeoutPointOrLineDataModel(new LocationPoint(design), design, true);
+                model.DesignStation = abreast.Station;
+                model.DesignOffset = designOffset;
+                model.MeasuredStation = abreast.Station;
+                model.MeasuredOffset = offset;
+                return Named(model, line.Name, string.Empty);
+            };
+            output.WriteLine("staking line {0}: {1}", line.Name, line.Path);
+        }
+
+        /// <summary>Stakes a plane: at each position, the plane's elevation there.</summary>
+        private void StakePlane(string[] args)
+        {
+            if (args[0] == "level" && args.Length == 2)
+            {
+                StakeoutPlaneSettingsArgs.PlaneType.Set(((int)CurrentPlaneType.Level).ToString());
+                StakeoutPlaneSettingsArgs.PlaneElevation.Set(NumberArgument(args[1]).ToString("R", CultureInfo.InvariantCulture));
+            }
+            else if (args[0] == "sloping" && (args.Length == 4 || args.Length == 6))
+            {
+                Point(args[1]);
+                StakeoutPlaneSettingsArgs.PlaneType.Set(((int)CurrentPlaneType.Sloping).ToString());
+                StakeoutPlaneSettingsArgs.OriginalPoint.Set(args[1]);
+                StakeoutPlaneSettingsArgs.SlopeDirection.Set(AngleArgument(args[2]).ToString("R", CultureInfo.InvariantCulture));
+                StakeoutPlaneSettingsArgs.SlopeGrade.Set(Grade(args[3]));
+                StakeoutPlaneSettingsArgs.CrossSlopeLeft.Set(args.Length == 6 ? Grade(args[4]) : "0");
+                StakeoutPlaneSettingsArgs.CrossSlopeRight.Set(args.Length == 6 ? Grade(args[5]) : "0");
+            }
+            else if (args[0] == "three" && args.Length == 4)
+            {
+                Point(args[1]);
+                Point(args[2]);
+                Point(args[3]);
+                StakeoutPlaneSettingsArgs.PlaneType.Set(((int)CurrentPlaneType.ThreePoint).ToString());
+                StakeoutPlaneSettingsArgs.PlaneFirstPoint.Set(args[1]);
+                StakeoutPlaneSettingsArgs.PlaneSecondPoint.Set(args[2]);
+                StakeoutPlaneSettingsArgs.PlaneThirdPoint.Set(args[3]);
+            }
+            else
+            {
+                throw new CommandException("stake plane takes level Z, sloping P AZIMUTH GRADE% [LEFT% RIGHT%] or three P1 P2 P3");
+            }
+            stakeTarget = position =>
+            {
+                double elevation = new StakeoutPlaneDataModel(null).GetDesignElevation(position);
+                return Named(new StakeoutPlaneDataModel(new LocationPoint(new NLLocation(position.x, position.y, elevation))), "plane", string.Empty);
+            };
+            output.WriteLine("staking a {0} plane", args[0]);
+        }
+
+        /// <summary>A grade typed in percent, as rise over run.</summary>
+        private static string Grade(string percent)
+        {
+            return (NumberArgument(percent) / 100.0).ToString("R", CultureInfo.InvariantCulture);
+        }
+
+        private void At(string[] args)
+        {
+            List<string> words = args.ToList();
+            double topOfStake = NLConstants.NL_MISSING_DOUBLE;
+            int tos = words.IndexOf("tos");
+            if (tos >= 0)
+            {
+                if (tos + 2 != words.Count)
+                {
+                    throw new CommandException("tos takes the elevation of the top of the stake, last");
+                }
+                topOfStake = NumberArgument(words[tos + 1]);
+                words.RemoveRange(tos, 2);
+            }
+            if (words.Count < 2 || words.Count > 3)
+            {
+                throw new CommandException("at takes an easting, a northing and an elevation if known");
+            }
+            NLLocation position = new NLLocation(NumberArgument(words[0]), NumberArgument(words[1]),
+                words.Count == 3 ? NumberArgument(words[2]) : NLConstants.NL_MISSING_DOUBLE);
+            GpsReceiver.Instance.SetPosition(position);
+            if (stakeTarget == null)
+            {
+                output.WriteLine("position " + PointText(new LocationPoint(position)));
+                return;
+            }
+            BaseStakeoutModel model = stakeTarget(position);
+            model.TopOfStake = topOfStake;
+            lastModel = model;
+            PrintReport(model.GenerateReport(position));
+            lastStake = model;
+        }
+
+        private void Store(string[] args)
+        {
+            if (lastStake == null)
+            {
+                throw new CommandException("stake something and report a position first");
+            }
+            if (args.Length > 1)
+            {
+                throw new CommandException("store takes a point name or none");
+            }
+            IGCPoint point = db.CreateJobPoint(GpsReceiver.Instance.Position, args.Length == 1 ? args[0] : db.GetNextAvailablePointName());
+            IShapeAttributeMap attributes = db.CreateAttributeMap(point);
+            IEnumerator<ShapeAttribute> staked = lastStake.GetStakedPtAttributes();
+            while (staked.MoveNext())
+            {
+                attributes[staked.Current] = lastStake.GetStakedPtAttribute(staked.Current);
+            }
+            db.SetAttributeValues(point, attributes);
+            db.Save();
+            output.WriteLine("stored " + PointText(point));
+        }
+
+        /// <summary>Rebuilds the report of a stored staked point from its attributes.</summary>
+        private void StakeReport(string[] args)
+        {
+            if (args.Length != 1)
+            {
+                throw new CommandException("report takes a stored point");
+            }
+            IGCPoint stored = Point(args[0]);
+            if (stored[PointAttributes.DesignPoint] == null)
+            {
+                throw new CommandException("point " + args[0] + " was not staked");
+            }
+            JOB_DESIGN_POINT design = (JOB_DESIGN_POINT)stored[PointAttributes.DesignPoint];
+            NLLocation designLocation = new NLLocation(design.dDesignE, design.dDesignN, design.dDesignElv);
+            IGCPoint designPoint = db.GetPointByName(design.wzDesignPointName) ?? (IGCPoint)new LocationPoint(designLocation);
+            StakeoutPointOrLineDataModel model = new StakeoutPointOrLineDataModel(designPoint, designLocation, stored[PointAttributes.DesignStationOffset] != null);
+            Named(model, design.wzDesignPointName, stored[PointAttributes.Description] as string ?? string.Empty);
+            lastModel = model;
+            PrintReport(model.GenerateReport(stored));
+        }
+    }
+}

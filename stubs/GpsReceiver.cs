@@ -1,0 +1,24 @@
+// Stand-in for the GPS receiver (a device): its current position is the one the user types with
+// "at E N [Z]".
+using Brimeto.Notelib;
+
+namespace Brimeto.SCS900.Framework.Position
+{
+    public class GpsReceiver
+    {
+        private static readonly GpsReceiver instance = new GpsReceiver();
+
+        public static GpsReceiver Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>The current measured position, or null before the first.</summary>
+        public NLLocation Position { get; private set; }
+
+        public void SetPosition(NLLocation position)
+        {
+            Position = position;
+        }
+    }
+}
