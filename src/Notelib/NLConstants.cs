@@ -10,6 +10,9 @@ namespace Brimeto.Notelib
         /// </summary>
         public const double NL_MISSING_DOUBLE = -9.99e+27;
 
+        /// <summary>The text shown for a value that is not known.</summary>
+        public static readonly NLSmartString NL_MISSING_SMARTSTRING = NLSmartString.FromFixedText("?");
+
         /// <summary>
         /// True when the value is the "no value" marker.
         /// </summary>

@@ -60,6 +60,20 @@ namespace Brimeto.Notelib
             return Math.Sqrt(dx * dx + dy * dy);
         }
 
+        /// <summary>True when the elevation is known.</summary>
+        public bool IsVerticalValid()
+        {
+            return !NLConstants.IsMissingValue(z);
+        }
+
+        /// <summary>The azimuth from this location to the other.</summary>
+        public double Azimuth(NLLocation other)
+        {
+            double azimuth;
+            Inverse(other, out azimuth);
+            return azimuth;
+        }
+
         /// <summary>True when the location has an elevation as well as plan coordinates.</summary>
         public bool Is3d()
         {

@@ -25,6 +25,91 @@ namespace Brimeto.Notelib
         /// <summary>Angles closer than this (radians) count as the same.</summary>
         private const double AngleTolerance = 1e-9;
 
+        /// <summary>The side of a line something lies on, looking along the line.</summary>
+        public enum SideType
+        {
+            Left,
+            Right
+        }
+
+        public static double DEG2RAD(double degrees)
+        {
+            return degrees * Math.PI / 180.0;
+        }
+
+        /// <summary>True when the two directions differ by no more than the tolerance (radians).</summary>
+        public static bool IsSameAngle(double angle1, double angle2, double tolerance)
+        {
+            double difference = Mod2PI(angle1 - angle2);
+            return Math.Min(difference, 2.0 * Math.PI - difference) <= Math.Abs(tolerance) + AngleTolerance;
+        }
+
+        /// <summary>
+        /// The location reached from the origin by going down (along the azimuth) and then out
+        /// (square to it, right positive); the elevation stays.
+        /// </summary>
+        public static NLLocation ComputeLocationFromDownAndOut(NLLocation origin, double azimuth, double down, double offset)
+        {
+            return origin.Traverse2D(azimuth, down).Traverse2D(azimuth + Math.PI / 2.0, offset);
+        }
+
+        /// <summary>The location the fraction of the way from the first to the second, elevation included when both have one.</summary>
+        public static NLLocation LinearInterpolate(NLLocation from, NLLocation to, double fraction)
+        {
+            bool bothElevations = !NLConstants.IsMissingValue(from.z) && !NLConstants.IsMissingValue(to.z);
+            return new NLLocation(from.x + (to.x - from.x) * fraction, from.y + (to.y - from.y) * fraction,
+                bothElevations ? from.z + (to.z - from.z) * fraction : NLConstants.NL_MISSING_DOUBLE);
+        }
+
+        /// <summary>Turns the point about the centre clockwise by the angle (radians), as azimuths turn.</summary>
+        public static void RotatePointAroundPoint(NLLocation centre, ref NLLocation point, double angle)
+        {
+            double dx = point.x - centre.x;
+            double dy = point.y - centre.y;
+            double cos = Math.Cos(angle);
+            double sin = Math.Sin(angle);
+            point = new NLLocation(centre.x + dx * cos + dy * sin, centre.y - dx * sin + dy * cos, point.z);
+        }
+
+        /// <summary>
+        /// The two of three rectangle corners that face each other across the rectangle (the
+        /// farthest apart), and the corner between them.
+        /// </summary>
+        private static void SplitRectangleCorners(NLLocation p1, NLLocation p2, NLLocation p3, out NLLocation a, out NLLocation b, out NLLocation corner)
+        {
+            double d12 = p1.Inverse(p2);
+            double d13 = p1.Inverse(p3);
+            double d23 = p2.Inverse(p3);
+            if (d12 >= d13 && d12 >= d23)
+            {
+                a = p1; b = p2; corner = p3;
+            }
+            else if (d13 >= d23)
+            {
+                a = p1; b = p3; corner = p2;
+            }
+            else
+            {
+                a = p2; b = p3; corner = p1;
+            }
+        }
+
+        /// <summary>The centre of the rectangle that three of its corners give.</summary>
+        public static NLLocation ComputeCenterOfRectangle(NLLocation p1, NLLocation p2, NLLocation p3)
+        {
+            NLLocation a, b, corner;
+            SplitRectangleCorners(p1, p2, p3, out a, out b, out corner);
+            return LinearInterpolate(a, b, 0.5);
+        }
+
+        /// <summary>The fourth corner of the rectangle that three of its corners give.</summary>
+        public static NLLocation FindMissingCornerOfRectangle(NLLocation p1, NLLocation p2, NLLocation p3)
+        {
+            NLLocation a, b, corner;
+            SplitRectangleCorners(p1, p2, p3, out a, out b, out corner);
+            return new NLLocation(a.x + b.x - corner.x, a.y + b.y - corner.y);
+        }
+
         /// <summary>True when both angles give the same direction.</summary>
         public static bool IsSameAngle(double angle1, double angle2)
         {

@@ -31,6 +31,17 @@ namespace Brimeto.Notelib
             return new NLCompoundSmartString(text, parts);
         }
 
+        public static bool IsNullOrEmpty(NLSmartString text)
+        {
+            return text == null || text.IsEmpty();
+        }
+
+        /// <summary>The text in US English, as the job database keeps texts; the program's texts are English.</summary>
+        public string ToUSEnglish()
+        {
+            return text;
+        }
+
         public bool IsEmpty()
         {
             return text.Length == 0;

@@ -298,7 +298,7 @@ namespace Brimeto.SCS900.DataModel
 			var cutFillTolerance = new JOB_CUTFILL_TOLERANCE();
 			cutFillTolerance.dHighTolerance = CheckSettingArgs.HorizontalTolerance.DoubleValue;
 			cutFillTolerance.dLowTolerance = INVALID_DOUBLE;
-			cutFillTolerance.eTolerance = inTolerance ? jobReportTolerance.INSIDE_REPORT_TOLERANCE : jobReportTolerance.OUTSIDE_REPORT_TOLERANCE;
+			cutFillTolerance.eTolerance = inTolerance ? jobReportTolerance.STAKEOUT_IN : jobReportTolerance.STAKEOUT_OUT;
 
 			SetCheckedPtAttribute(PointAttributes.Name, CheckPtName.ToString());
 			SetCheckedPtAttribute(PointAttributes.Description, CheckPtCode.ToString());

@@ -300,10 +300,10 @@ namespace Brimeto.SCS900.DataModel
                             g[PointAttributes.LinkedResultID] = linkedResultId;
                         }
                     }
-                    IGCUtilityNodePoint designPt = this.CheckPoint.DesignPoint as IGCUtilityNodePoint;
                     AddPointToDBWorkflow.SaveDesignInfo(g, this.FeatureType);
                     var inspInfo = new JOB_INSPECTION_INFO();
-                    inspInfo.gInspectionDesignPointID = designPt.ObjectGuid;
+                    // The design object's guid: a node's own, or the pipe's for a point on a pipe.
+                    inspInfo.gInspectionDesignPointID = this.CheckPoint.ObjectGuid;
                     g[PointAttributes.InspectionInfo] = inspInfo;
                 }
                 SCS900ShapeObjectDB.Instance.SetAttributeValues(newPoint, g);

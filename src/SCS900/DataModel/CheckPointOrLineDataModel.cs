@@ -79,7 +79,7 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public override jobPointSubType GetSubType()
         {
-            return IsLineCheck ? jobPointSubType.JOB_CHECK_POINT : jobPointSubType.JOB_CHECK_LINE;
+            return IsLineCheck ? jobPointSubType.JOB_CHECK_LINE : jobPointSubType.JOB_CHECK_POINT;
         }
 
         /// <summary>

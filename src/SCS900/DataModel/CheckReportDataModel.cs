@@ -31,7 +31,7 @@ namespace Brimeto.SCS900.DataModel
                 if (prevLoc.x != newLoc.x)
                     flags |= MeasureChangeFlags.X;
                 else if (prevLoc.y != newLoc.y)
-                    flags |= MeasureChangeFlags.X;
+                    flags |= MeasureChangeFlags.Y;
                 if (prevLoc.z != newLoc.z)
                     flags |= MeasureChangeFlags.Z;
 
@@ -223,7 +223,7 @@ namespace Brimeto.SCS900.DataModel
                 else
                 {
                     CheckToleranceStates state = reportCriterion.ToleranceState.Value;
-                    responseText = (state == CheckToleranceStates.InToleranceYes)
+                    responseText = (state == CheckToleranceStates.InTolerance)
                                        ? SCS900Strings.Value_InTolerance
                                        : SCS900Strings.Value_OutOfTol;
                 }

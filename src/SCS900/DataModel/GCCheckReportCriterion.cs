@@ -98,10 +98,10 @@ namespace Brimeto.SCS900.DataModel
         switch (desValType)
         {
           case DesignValueTypes.NorthingEasting:
-            return (flags & MeasureChangeFlags.ChangedHorizontal) == MeasureChangeFlags.ChangedHorizontal;
+            return (flags & (MeasureChangeFlags.X | MeasureChangeFlags.Y)) != 0;
           case DesignValueTypes.Elevation:
           case DesignValueTypes.Slope:
-            return (flags & MeasureChangeFlags.ChangedElevation) == MeasureChangeFlags.ChangedElevation;
+            return (flags & MeasureChangeFlags.Z) == MeasureChangeFlags.Z;
         }
       }
       return false;

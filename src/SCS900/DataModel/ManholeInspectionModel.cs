@@ -715,11 +715,9 @@ namespace Brimeto.SCS900.DataModel
         {
             errorMsg = null;
 
-            // Add appends after the null placeholders, so the new point lands beyond
-            // m_iMeasurementPoints. The state index is m_points.Count - 1, which goes past the
-            // state array once the placeholders exist.
-            m_points.Add(point);
-            m_pointState[m_points.Count - 1] = MeasurementState.Measured;
+            // The point fills the current slot, with its state.
+            m_points[m_iCurrentPointIndex] = point;
+            m_pointState[m_iCurrentPointIndex] = MeasurementState.Measured;
             return true;
         }
 
@@ -727,10 +725,10 @@ namespace Brimeto.SCS900.DataModel
         {
             errorMsg = null;
 
-            // Like AddNewPoint, this appends past the placeholder slots. Only the order entry
-            // records m_iCurrentPointIndex.
-            m_measuredPoints.Add(point);
-            m_measuredRawData.Add(rawPosData);
+            // Like AddNewPoint, the point and its raw data fill the current slot, and the order
+            // records it.
+            m_measuredPoints[m_iCurrentPointIndex] = point;
+            m_measuredRawData[m_iCurrentPointIndex] = rawPosData;
 
             m_measurementOrder.Add(m_iCurrentPointIndex);
 

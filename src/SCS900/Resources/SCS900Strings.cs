@@ -106,6 +106,34 @@ namespace Brimeto.SCS900.Resources
             return Format("{0} ({1})", stakeMark, cutFill);
         }
 
+        public static NLSmartString Value_N_A { get { return Text(); } }
+        public static NLSmartString Warning_UnableToCheckTolWithIntGps { get { return Text(); } }
+        public static NLSmartString Value_OutOfTol { get { return Text(); } }
+        public static NLSmartString Value_InTolerance { get { return Text(); } }
+        public static NLSmartString Txt_TopOfPipe { get { return Text(); } }
+        public static NLSmartString Section_CheckedData { get { return Text(); } }
+        public static NLSmartString Msg_CheckedLocOutOfTol { get { return Text(); } }
+        public static NLSmartString Msg_CheckLocInTolerance { get { return Text(); } }
+        public static NLSmartString Lbl_MeasuredValue { get { return Text(); } }
+        public static NLSmartString Lbl_MeasuredHD { get { return Text(); } }
+        public static NLSmartString Lbl_HDTolerance { get { return Text(); } }
+        public static NLSmartString Lbl_DesignValue { get { return Text(); } }
+        public static NLSmartString Lbl_CheckedZ { get { return Text(); } }
+        public static NLSmartString Lbl_CheckedStation { get { return Text(); } }
+        public static NLSmartString Lbl_CheckedOffset { get { return Text(); } }
+        public static NLSmartString Lbl_CheckedN { get { return Text(); } }
+        public static NLSmartString Lbl_CheckedE { get { return Text(); } }
+
+        public static NLSmartString Value_ToleranceInfoFormat(NLSmartString tolerance)
+        {
+            return Format("±{0}", tolerance);
+        }
+
+        public static NLSmartString Value_DesignWithToleranceFormat(NLSmartString design, NLSmartString tolerance)
+        {
+            return Format("{0} {1}", design, tolerance);
+        }
+
         public static NLSmartString Lbl_NE_ValueFormat(NLSmartString north, NLSmartString east)
         {
             return Format("N: {0}  E: {1}", north, east);
@@ -142,7 +170,7 @@ namespace Brimeto.SCS900.Resources
         }
 
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
-        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Prompt", "Abbr", "abbr" };
+        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr" };
 
         private static NLSmartString Text([CallerMemberName] string name = "")
         {

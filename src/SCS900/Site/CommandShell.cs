@@ -73,19 +73,23 @@ namespace Brimeto.SCS900.Site
             AddSetting("slope", "percent|ratio", () => Formatters.Instance.SlopeAsPercent ? "percent" : "ratio",
                 v => Formatters.Instance.SlopeAsPercent = Choose(v, "percent", true, "ratio", false));
 
-            foreach (Type args in typeof(SettingValue).Assembly.GetTypes().Where(t => t.Namespace == typeof(SettingValue).Namespace))
+            // The program's settings, by name; a name that two settings classes share takes its class's name before it.
+            FieldInfo[] programSettings = typeof(SettingValue).Assembly.GetTypes()
+                .Where(t => t.Namespace == typeof(SettingValue).Namespace)
+                .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static))
+                .Where(f => f.FieldType == typeof(SettingValue)).ToArray();
+            foreach (FieldInfo field in programSettings)
             {
-                foreach (FieldInfo field in args.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(SettingValue)))
-                {
-                    SettingValue value = (SettingValue)field.GetValue(null);
-                    AddSetting(field.Name, args.Name, () => value.StringValue, value.Set);
-                }
+                SettingValue value = (SettingValue)field.GetValue(null);
+                bool shared = programSettings.Count(f => f.Name == field.Name) > 1;
+                AddSetting(shared ? field.DeclaringType.Name + "." + field.Name : field.Name, field.DeclaringType.Name, () => value.StringValue, value.Set);
             }
 
             AddCogoCommands();
             AddLineCommands();
             AddAlignmentCommands();
             AddStakeCommands();
+            AddCheckCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>

@@ -1,4 +1,5 @@
 using System;
+using Brimeto.SCS900.Framework.Sounds;
 using Brimeto.SCS900.UI;
 
 namespace Brimeto.SCS900.Site
@@ -6,8 +7,20 @@ namespace Brimeto.SCS900.Site
     /// <summary>
     /// The program's UI factory: the map pen widths, in pixels.
     /// </summary>
-    public class SiteUIFactory : IGCUIFactory
+    public class SiteUIFactory : IGCUIFactory, IGCApplication
     {
+        private readonly ISoundManager soundManager = new SoundPlayer();
+
+        public IGCApplication Application
+        {
+            get { return this; }
+        }
+
+        public ISoundManager SoundManager
+        {
+            get { return soundManager; }
+        }
+
         public int GetMapPenWidth(UIMapPenWidth penWidth)
         {
             switch (penWidth)

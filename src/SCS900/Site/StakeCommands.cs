@@ -18,17 +18,23 @@ namespace Brimeto.SCS900.Site
     /// </summary>
     public partial class CommandShell
     {
+        /// <summary>The job that reports on each position typed with "at": a stakeout, check, inspection or manhole.</summary>
+        private Action<NLLocation> positionJob;
+
+        /// <summary>Stores the last position reported, as its job does; null before there is one.</summary>
+        private Action<string[]> storeJob;
+
+        /// <summary>The top of stake typed with the last position, or the "no value" marker.</summary>
+        private double topOfStake;
+
         /// <summary>Builds the stakeout model for a position: the design to stake there.</summary>
         private Func<NLLocation, BaseStakeoutModel> stakeTarget;
-
-        /// <summary>The stakeout model of the last position reported, which "store" saves.</summary>
-        private BaseStakeoutModel lastStake;
 
         private void AddStakeCommands()
         {
             AddCommand("at", "at E N [Z] [tos T]", "the receiver's position (and the top of stake set there); reports the stakeout", At);
             AddCommand("stake", "stake point P | stake line LINE [OFFSET] | stake plane …", "what to stake: a point, a line (at an offset) or a plane", Stake);
-            AddCommand("store", "store [NAME]", "saves the staked position as a job point with its stakeout attributes", Store);
+            AddCommand("store", "store [NAME] [linkdesign]", "saves the staked, checked or inspected position as a job point with its attributes", Store);
             AddCommand("report", "report NAME", "the stakeout report of a stored staked point", StakeReport);
         }
 
@@ -54,7 +60,18 @@ namespace Brimeto.SCS900.Site
                 default:
                     throw new CommandException("stake takes point, line or plane, not " + args[0]);
             }
-            lastStake = null;
+            positionJob = StakePosition;
+            storeJob = null;
+        }
+
+        /// <summary>Reports the stakeout at the position, and lets "store" save it.</summary>
+        private void StakePosition(NLLocation position)
+        {
+            BaseStakeoutModel model = stakeTarget(position);
+            model.TopOfStake = topOfStake;
+            lastModel = model;
+            PrintReport(model.GenerateReport(position));
+            storeJob = args => StoreStaked(model, args);
         }
 
         private static string Code(IGCPoint point)
@@ -75,17 +92,11 @@ namespace Brimeto.SCS900.Site
         {
             GCJobPolyline line = Polyline(args[1]);
             double designOffset = args.Length > 2 ? NumberArgument(args[2]) : 0.0;
-            GlobalData.ReferenceAlignment = new SCS900PolyAlignment(line);
-            GlobalData.ReferenceLineType = PolylineType.RefIsReferenceLine;
-            IGCAlignment alignment = GlobalData.ReferenceAlignment;
+            IGCAlignment alignment = ReferenceLine(line);
             stakeTarget = position =>
             {
-                StationPoint abreast;
                 double offset;
-                if (!alignment.GetStationOffsetOfPoint(position, out abreast, out offset, false))
-                {
-                    throw new CommandException("the position is not abreast of line " + line.Name);
-                }
+                StationPoint abreast = Abreast(alignment, line, position, out offset);
                 NLLocation design = alignment.GetOffsetLocToOriginal(abreast.Station, designOffset);
                 StakeoutPointOrLineDataModel model = new StakeoutPointOrLineDataModel(new LocationPoint(design), design, true);
                 model.DesignStation = abreast.Station;
@@ -95,6 +106,25 @@ namespace Brimeto.SCS900.Site
                 return Named(model, line.Name, string.Empty);
             };
             output.WriteLine("staking line {0}: {1}", line.Name, line.Path);
+        }
+
+        /// <summary>Makes the job line the reference line that stakeout and checks report stations against.</summary>
+        private static IGCAlignment ReferenceLine(GCJobPolyline line)
+        {
+            GlobalData.ReferenceAlignment = new SCS900PolyAlignment(line);
+            GlobalData.ReferenceLineType = PolylineType.RefIsReferenceLine;
+            return GlobalData.ReferenceAlignment;
+        }
+
+        /// <summary>The station point of the line abreast of the position, and the position's offset.</summary>
+        private static StationPoint Abreast(IGCAlignment alignment, GCJobPolyline line, NLLocation position, out double offset)
+        {
+            StationPoint abreast;
+            if (!alignment.GetStationOffsetOfPoint(position, out abreast, out offset, false))
+            {
+                throw new CommandException("the position is not abreast of line " + line.Name);
+            }
+            return abreast;
         }
 
         /// <summary>Stakes a plane: at each position, the plane's elevation there.</summary>
@@ -146,7 +176,7 @@ namespace Brimeto.SCS900.Site
         private void At(string[] args)
         {
             List<string> words = args.ToList();
-            double topOfStake = NLConstants.NL_MISSING_DOUBLE;
+            topOfStake = NLConstants.NL_MISSING_DOUBLE;
             int tos = words.IndexOf("tos");
             if (tos >= 0)
             {
@@ -164,38 +194,51 @@ namespace Brimeto.SCS900.Site
             NLLocation position = new NLLocation(NumberArgument(words[0]), NumberArgument(words[1]),
                 words.Count == 3 ? NumberArgument(words[2]) : NLConstants.NL_MISSING_DOUBLE);
             GpsReceiver.Instance.SetPosition(position);
-            if (stakeTarget == null)
+            if (positionJob == null)
             {
                 output.WriteLine("position " + PointText(new LocationPoint(position)));
                 return;
             }
-            BaseStakeoutModel model = stakeTarget(position);
-            model.TopOfStake = topOfStake;
-            lastModel = model;
-            PrintReport(model.GenerateReport(position));
-            lastStake = model;
+            positionJob(position);
         }
 
         private void Store(string[] args)
         {
-            if (lastStake == null)
+            if (storeJob == null)
             {
-                throw new CommandException("stake something and report a position first");
+                throw new CommandException("stake, check or inspect something and report a position first");
             }
+            storeJob(args);
+        }
+
+        /// <summary>A new job point at the receiver's position, named as the words say (or by the next free number).</summary>
+        private IGCPoint StoredPoint(string[] args)
+        {
             if (args.Length > 1)
             {
                 throw new CommandException("store takes a point name or none");
             }
-            IGCPoint point = db.CreateJobPoint(GpsReceiver.Instance.Position, args.Length == 1 ? args[0] : db.GetNextAvailablePointName());
+            return db.CreateJobPoint(GpsReceiver.Instance.Position, args.Length == 1 ? args[0] : db.GetNextAvailablePointName());
+        }
+
+        /// <summary>Saves the position as a job point with the attributes that were reported for it.</summary>
+        private void StoreWithAttributes(string[] args, IEnumerator<ShapeAttribute> reported, Func<ShapeAttribute, object> value, Action<IShapeAttributeMap> more)
+        {
+            IGCPoint point = StoredPoint(args);
             IShapeAttributeMap attributes = db.CreateAttributeMap(point);
-            IEnumerator<ShapeAttribute> staked = lastStake.GetStakedPtAttributes();
-            while (staked.MoveNext())
+            while (reported.MoveNext())
             {
-                attributes[staked.Current] = lastStake.GetStakedPtAttribute(staked.Current);
+                attributes[reported.Current] = value(reported.Current);
             }
+            more(attributes);
             db.SetAttributeValues(point, attributes);
             db.Save();
             output.WriteLine("stored " + PointText(point));
+        }
+
+        private void StoreStaked(BaseStakeoutModel model, string[] args)
+        {
+            StoreWithAttributes(args, model.GetStakedPtAttributes(), model.GetStakedPtAttribute, attributes => { });
         }
 
         /// <summary>Rebuilds the report of a stored staked point from its attributes.</summary>

@@ -5,6 +5,9 @@ namespace Brimeto.SCS900.UI
     /// </summary>
     public interface IGCUIFactory
     {
+        /// <summary>The running program.</summary>
+        IGCApplication Application { get; }
+
         /// <summary>The width in pixels of the given map pen.</summary>
         int GetMapPenWidth(UIMapPenWidth penWidth);
     }

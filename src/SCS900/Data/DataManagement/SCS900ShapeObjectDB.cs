@@ -18,8 +18,11 @@ namespace Brimeto.SCS900.Data.DataManagement
     /// turns that way (the shorter one), or "through P" for the arc through point P. The
     /// attributes that jobs write follow as "attribute point|line NAME KEY VALUE…".
     /// </summary>
-    public class SCS900ShapeObjectDB : IShapeObjectDB
+    public class SCS900ShapeObjectDB : IShapeObjectDB, IGCJobDocument
     {
+        private readonly GCVclDocument vclDocument = new GCVclDocument();
+        private readonly InspectionDataManager inspections = new InspectionDataManager();
+
         private static readonly SCS900ShapeObjectDB instance = new SCS900ShapeObjectDB();
 
         private readonly List<GCJobPoint> points = new List<GCJobPoint>();
@@ -28,6 +31,28 @@ namespace Brimeto.SCS900.Data.DataManagement
         public static SCS900ShapeObjectDB Instance
         {
             get { return instance; }
+        }
+
+        /// <summary>The utility design of the job.</summary>
+        public GCVclDocument VclDocument
+        {
+            get { return vclDocument; }
+        }
+
+        /// <summary>The inspections of the job.</summary>
+        public InspectionDataManager InspectionDataManager
+        {
+            get { return inspections; }
+        }
+
+        public uint AddInspectionCriteriaCollection(JOB_VCL_OBJ_REF objectRef, string objectType, string networkType)
+        {
+            return inspections.AddInspectionCriteriaCollection(objectRef, objectType, networkType);
+        }
+
+        public uint AddInspectionCriterion(uint collectionId, Guid criterionGuid, string question)
+        {
+            return inspections.AddInspectionCriterion(collectionId, criterionGuid, question);
         }
 
         /// <summary>The open job file.</summary>
@@ -51,6 +76,8 @@ namespace Brimeto.SCS900.Data.DataManagement
         {
             points.Clear();
             polylines.Clear();
+            vclDocument.Clear();
+            inspections.Clear();
             FileName = fileName;
             if (!File.Exists(fileName))
             {
@@ -117,8 +144,15 @@ namespace Brimeto.SCS900.Data.DataManagement
                 case "attribute":
                     ReadAttribute(fields);
                     break;
+                case "inspection":
+                    inspections.ReadRecord(fields);
+                    break;
                 default:
-                    throw new FormatException("unknown record: " + fields[0]);
+                    if (!vclDocument.ReadRecord(fields))
+                    {
+                        throw new FormatException("unknown record: " + fields[0]);
+                    }
+                    break;
             }
         }
 
@@ -140,7 +174,7 @@ namespace Brimeto.SCS900.Data.DataManagement
 
         /// <summary>
         /// Reads a value of the type from the text that ValueText writes: a record of fields as
-        /// "field=value" pairs, the others as their plain text.
+        /// "field=value" pairs, an array as its items' texts, the others as their plain text.
         /// </summary>
         private static object ParseValue(Type type, string text)
         {
@@ -159,6 +193,16 @@ namespace Brimeto.SCS900.Data.DataManagement
             if (type.IsPrimitive)
             {
                 return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            }
+            if (type.IsArray)
+            {
+                string[] items = text.Length == 0 ? new string[0] : text.Split(' ');
+                Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    array.SetValue(ParseValue(type.GetElementType(), Uri.UnescapeDataString(items[i])), i);
+                }
+                return array;
             }
             MethodInfo parse = type.GetMethod("Parse", new[] { typeof(string) });
             if (parse != null)
@@ -190,6 +234,10 @@ namespace Brimeto.SCS900.Data.DataManagement
             if (value is double)
             {
                 return Text((double)value);
+            }
+            if (type.IsArray)
+            {
+                return string.Join(" ", ((Array)value).Cast<object>().Select(item => Uri.EscapeDataString(ValueText(item))));
             }
             if (type == typeof(string) || type.IsEnum || type.IsPrimitive || type.GetMethod("Parse", new[] { typeof(string) }) != null)
             {
@@ -311,6 +359,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                 {
                     writer.WriteLine("line " + polyline.Name + " " + polyline.Path);
                 }
+                vclDocument.Write(writer);
                 foreach (GCJobPoint point in points)
                 {
                     WriteAttributes(writer, "point", point.Name, point.Attributes);
@@ -319,6 +368,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                 {
                     WriteAttributes(writer, "line", polyline.Name, polyline.Attributes);
                 }
+                inspections.Write(writer);
             }
         }
 

@@ -39,6 +39,18 @@ namespace Brimeto.SCS900.Framework.Converter
         Offset,
         /// <summary>A station, in the station format set on the formatter.</summary>
         DOUBLE_FORMAT_STATION,
+        /// <summary>A grade always as a ratio 1:run.</summary>
+        SlopeAs1ToN,
+        /// <summary>A plain number to three decimals.</summary>
+        RegularNumbers,
+        /// <summary>An angular tolerance, in degrees, minutes and seconds.</summary>
+        OrientationTolerance,
+        /// <summary>An orientation, in degrees, minutes and seconds.</summary>
+        DegMinSecOrientationCorrected,
+        DistanceTolerance = Distance,
+        DistanceCorrectedDisplay = Distance,
+        ElevationCorrectedDisplay = Elevation,
+        Station = DOUBLE_FORMAT_STATION,
         DOUBLE_FORMAT_METRIC_L = Distance,
         DOUBLE_FORMAT_ELEVATION = Elevation,
         EASTING = Easting,

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Globalization;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.WorkflowArgs;
@@ -35,6 +36,12 @@ namespace Brimeto.SCS900.Framework.Converter
         public double AdjustForGridDirection(double angle)
         {
             return OpenWOWorkflowArgs.AnticlockwiseAngles.BoolValue ? NLMath.Mod2PI(-angle) : angle;
+        }
+
+        /// <summary>A colour as its name.</summary>
+        public static NLSmartString ColorToDisplayString(Color color)
+        {
+            return NLSmartString.FromFixedText(color.IsNamedColor ? color.Name : "#" + (color.ToArgb() & 0xFFFFFF).ToString("X6"));
         }
 
         public IDoubleFormatter GetDoubleFormatter(DoubleFormatTypes type)
@@ -76,17 +83,15 @@ namespace Brimeto.SCS900.Framework.Converter
                 switch (type)
                 {
                     case DoubleFormatTypes.Slope:
-                        if (owner.SlopeAsPercent)
-                        {
-                            return (value * 100.0).ToString("0.00", inv) + "%";
-                        }
-                        if (value == 0.0)
-                        {
-                            return "0";
-                        }
-                        return (value < 0.0 ? "-" : string.Empty) + "1:" + (1.0 / Math.Abs(value)).ToString("0.000", inv);
+                        return owner.SlopeAsPercent ? (value * 100.0).ToString("0.00", inv) + "%" : Ratio(value);
+                    case DoubleFormatTypes.SlopeAs1ToN:
+                        return Ratio(value);
+                    case DoubleFormatTypes.RegularNumbers:
+                        return value.ToString("0.000", inv);
                     case DoubleFormatTypes.Bearings:
                     case DoubleFormatTypes.Angle:
+                    case DoubleFormatTypes.OrientationTolerance:
+                    case DoubleFormatTypes.DegMinSecOrientationCorrected:
                         return DegreesMinutesSeconds(value);
                     case DoubleFormatTypes.BearingsDegrees:
                         return NormalDegrees(value).ToString("0.0000", inv) + "°";
@@ -99,6 +104,16 @@ namespace Brimeto.SCS900.Framework.Converter
                     default:
                         return value.ToString("0.000", inv) + (withUnits ? " m" : string.Empty);
                 }
+            }
+
+            /// <summary>A grade as 1:run, the run for a rise of one.</summary>
+            private static string Ratio(double value)
+            {
+                if (value == 0.0)
+                {
+                    return "0";
+                }
+                return (value < 0.0 ? "-" : string.Empty) + "1:" + (1.0 / Math.Abs(value)).ToString("0.000", CultureInfo.InvariantCulture);
             }
 
             /// <summary>A station as a distance (form 0), or split at the thousands (1: 1+234.567) or hundreds (2: 12+34.567).</summary>

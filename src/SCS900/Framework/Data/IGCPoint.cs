@@ -11,5 +11,8 @@ namespace Brimeto.SCS900.Framework.Data
         /// The point's name; null or empty for a bare location.
         /// </summary>
         string Name { get; }
+
+        /// <summary>Where the point stands; a design point can be moved.</summary>
+        new NLLocation Location { get; set; }
     }
 }

@@ -8,13 +8,18 @@ namespace Brimeto.SCS900.Framework.Data
         eProCogoBreakline,
         eProCogoVolumeLine,
         eProCogoOuterBoundaryLine,
-        eProCogoFEatureLine
+        eProCogoFEatureLine,
+        jobDataInspectionPointGroup,
+        jobDataDesignInspectionPointGroup,
+        jobDataGeneralInspectionPointGroup
     }
 
     /// <summary>The kind of record a job point was stored by.</summary>
     public enum jobPointRecType
     {
-        eLRT_ProstakeLayout
+        eLRT_ProstakeLayout,
+        jobCheckedRec,
+        vclArcInspectionPointRecType
     }
 
     /// <summary>What a job point was stored as, within its record kind.</summary>
@@ -25,12 +30,20 @@ namespace Brimeto.SCS900.Framework.Data
         eSTProVolumeBoundary,
         eSTProOuterBoundary,
         eSTProThroughPoint,
-        eSTProFeatureLinePoint
+        eSTProFeatureLinePoint,
+        JOB_CHECK_POINT,
+        JOB_CHECK_LINE
     }
 
     /// <summary>The precision a job point was measured or computed to.</summary>
     public enum jobPrecisionType
     {
-        eLPT_ProstakeLayout_Normal
+        eLPT_ProstakeLayout_Normal,
+        /// <summary>A design point placed from the design, not measured.</summary>
+        vclprecOrded,
+        /// <summary>Measured with a receiver to 5 cm or better.</summary>
+        jobPrecisionFixed,
+        /// <summary>Measured with a coarser receiver.</summary>
+        jobPrecisionFloat
     }
 }

@@ -7,7 +7,7 @@ namespace Brimeto.SCS900.Framework.Data
     /// </summary>
     public class LocationPoint : IGCPoint
     {
-        private readonly NLLocation location;
+        private NLLocation location;
 
         public LocationPoint(NLLocation location)
         {
@@ -17,6 +17,7 @@ namespace Brimeto.SCS900.Framework.Data
         public NLLocation Location
         {
             get { return location; }
+            set { location = value; }
         }
 
         public string Name

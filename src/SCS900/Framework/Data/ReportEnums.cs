@@ -22,7 +22,9 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>An alignment: stations run on past its ends.</summary>
         Alignment,
         /// <summary>A reference line: stations stop at its ends.</summary>
-        RefIsReferenceLine
+        RefIsReferenceLine,
+        /// <summary>An arc.</summary>
+        Arc
     }
 
     /// <summary>How an offset from a design surface is measured.</summary>

@@ -1,0 +1,23 @@
+using Brimeto.SCS900.Framework.WorkflowArgs;
+
+namespace Brimeto.SCS900.Data.DataManagement
+{
+    /// <summary>
+    /// The open documents' measuring set-up.
+    /// </summary>
+    public class GCDocumentManager
+    {
+        private static readonly GCDocumentManager instance = new GCDocumentManager();
+
+        public static GCDocumentManager Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>The height of the receiver's pole for the measure mode: the job's pole height.</summary>
+        public double GetCurrentPoleHeight(MEASUREMODE measureMode)
+        {
+            return OpenWOWorkflowArgs.PoleHeight.DoubleValue;
+        }
+    }
+}

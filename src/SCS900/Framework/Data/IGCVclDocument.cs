@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    /// <summary>
+    /// The utility design: the nodes and pipes to inspect.
+    /// </summary>
+    public interface IGCVclDocument
+    {
+        IEnumerable<IGCUtilityObject> UtilityObjects { get; }
+
+        /// <summary>The node or pipe of that name, or null.</summary>
+        IGCUtilityObject GetUtilityObject(string name);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Brimeto.SCS900.Framework
+{
+    /// <summary>
+    /// Constants the whole program shares.
+    /// </summary>
+    public static class GCGlobalConstants
+    {
+        /// <summary>The "no value" marker.</summary>
+        public const double NullDouble = -9.99e+27;
+    }
+}

@@ -1,0 +1,10 @@
+using Brimeto.SCS900.Framework.Sounds;
+
+namespace Brimeto.SCS900.UI
+{
+    /// <summary>The running program, as the models reach it.</summary>
+    public interface IGCApplication
+    {
+        ISoundManager SoundManager { get; }
+    }
+}
