@@ -147,7 +147,7 @@ namespace Brimeto.SCS900.Site
             {
                 output.WriteLine("error: " + e.Message);
             }
-            catch (Exception e) when (e is FormatException || e is IOException)
+            catch (Exception e) when (e is FormatException || e is IOException || e is OverflowException || e is ArgumentException)
             {
                 output.WriteLine("error: " + e.Message);
             }

@@ -5,7 +5,6 @@ namespace Brimeto.SCS900.UI
     {
         GNSSRecorded,
         GNSS3715,
-        RodAndGunRecorded,
-        Typed
+        RodAndGunRecorded
     }
 }

@@ -17,11 +17,6 @@ namespace Brimeto.SCS900.Data.JobData
     {
         private readonly List<IGCUtilityObject> objects = new List<IGCUtilityObject>();
 
-        public IEnumerable<IGCUtilityObject> UtilityObjects
-        {
-            get { return objects; }
-        }
-
         public IGCUtilityObject GetUtilityObject(string name)
         {
             return objects.FirstOrDefault(o => Name(o) == name);

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Brimeto.SCS900.Framework.Data
 {
     /// <summary>
@@ -7,8 +5,6 @@ namespace Brimeto.SCS900.Framework.Data
     /// </summary>
     public interface IGCVclDocument
     {
-        IEnumerable<IGCUtilityObject> UtilityObjects { get; }
-
         /// <summary>The node or pipe of that name, or null.</summary>
         IGCUtilityObject GetUtilityObject(string name);
     }
