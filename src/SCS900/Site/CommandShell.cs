@@ -112,9 +112,8 @@ namespace Brimeto.SCS900.Site
             string line;
             while ((line = input.ReadLine()) != null)
             {
-                int hash = line.IndexOf('#');
-                string[] words = (hash >= 0 ? line.Substring(0, hash) : line)
-                    .Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                // Commands take the job file's form: words separated by white space, '#' starting a comment.
+                string[] words = SCS900ShapeObjectDB.Fields(line);
                 if (words.Length == 0)
                 {
                     continue;

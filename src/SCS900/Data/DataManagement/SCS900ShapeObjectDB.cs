@@ -89,9 +89,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             foreach (string raw in File.ReadAllLines(fileName))
             {
                 lineNumber++;
-                int hash = raw.IndexOf('#');
-                string[] fields = (hash >= 0 ? raw.Substring(0, hash) : raw)
-                    .Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                string[] fields = Fields(raw);
                 if (fields.Length == 0)
                 {
                     continue;
@@ -105,6 +103,13 @@ namespace Brimeto.SCS900.Data.DataManagement
                     throw new FormatException(string.Format("{0}:{1}: {2}", fileName, lineNumber, e.Message));
                 }
             }
+        }
+
+        /// <summary>The fields of a line of text: the words separated by white space, before any '#'.</summary>
+        public static string[] Fields(string line)
+        {
+            int hash = line.IndexOf('#');
+            return (hash >= 0 ? line.Substring(0, hash) : line).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         }
 
         private void ReadRecord(string[] fields)
