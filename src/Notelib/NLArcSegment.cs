@@ -53,6 +53,30 @@ namespace Brimeto.Notelib
             get { return Radius * Sweep; }
         }
 
+        /// <summary>The direction of travel at the start.</summary>
+        public double InitialAzimuth
+        {
+            get { return AzimuthAt(0.0); }
+        }
+
+        /// <summary>The direction of travel at the end.</summary>
+        public double FinalAzimuth
+        {
+            get { return AzimuthAt(Length); }
+        }
+
+        /// <summary>True when the arc turns through more than half a circle.</summary>
+        public bool IsLarge()
+        {
+            return Sweep > Math.PI;
+        }
+
+        /// <summary>The point halfway along the arc.</summary>
+        public NLLocation MidPoint()
+        {
+            return LocationAt(Length / 2.0);
+        }
+
         private double AzimuthFromCentre(NLLocation location)
         {
             double azimuth;

@@ -75,10 +75,10 @@ namespace Brimeto.SCS900.DataModel
             m_tangentPoints = new Dictionary<StationPoint, AlignmentPointType>();
             for (int i = 0; i < polyline.PointCount; i++)
             {
-                // Every vertex is keyed with station 0 and typed Normal here; no real stations are
+                // Every vertex is keyed with station 0 and typed Regular here; no real stations are
                 // assigned in this loop.
                 StationPoint point = new StationPoint(polyline.GetPoint(i).Location, 0);
-                AlignmentPointType type = AlignmentPointType.Normal;
+                AlignmentPointType type = AlignmentPointType.Regular;
                 // Dictionary.Add throws on a duplicate key, so whether a polyline with repeated
                 // vertices fails here depends on how StationPoint compares for equality.
                 m_tangentPoints.Add(point, type);

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using Brimeto.SCS900.Data.DataManagement.Workflows;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Framework.General.EventHandling;
 using Brimeto.SCS900.Framework.Map;
-using Brimeto.SCS900.Framework.Map.Map2D;
 using Brimeto.SCS900.UI;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data;
 using System.Collections;
-using Brimeto.SCS900.Resources.Strings;
 using Brimeto.SCS900.Resources;
-using Brimeto.SCS900.Framework.Map.CacheDataManagement;
 using Brimeto.SCS900.Data.DataManagement;
 
 namespace Brimeto.SCS900.DataModel

@@ -3,7 +3,7 @@ namespace Brimeto.SCS900.DataModel
     using Framework.Data;
     using Framework.Map;
     using Notelib;
-    using ProData;
+    using Data.ProData;
     using Resources;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data.ProData;
-using Brimeto.SCS900.Data.ProData.Entities;
-using Brimeto.SCS900.Data.ProData.Road;
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Framework.Enums.Blade;
-using Brimeto.SCS900.Framework.Utilities;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;
 
@@ -56,7 +52,7 @@ namespace Brimeto.SCS900.DataModel
 			_templateStations = new List<TemplateStation>();
 			_templateEditor = templateEditor;
 			ShouldAllowHALOnly = false;
-			_shapeObjectDB = shapeObjectDB;
+			_shapeObjectDB = ShapeObjectDB = shapeObjectDB;
 		}
 		#endregion
 

@@ -59,6 +59,8 @@ namespace Brimeto.SCS900.Resources
         }
 
         public static NLSmartString Lbl_StartStation { get { return Text(); } }
+        public static NLSmartString Lbl_NoTemplates { get { return Text(); } }
+        public static NLSmartString Err_SelectRoadWithVAL { get { return Text(); } }
         public static NLSmartString Lbl_EndStation { get { return Text(); } }
         public static NLSmartString Lbl_Tangent_abbr { get { return Text(); } }
 

@@ -44,6 +44,11 @@ namespace Brimeto.SCS900.Site
         {
             StationPoint station = Selection().StationPoint;
             output.WriteLine("station {0}  {1}", StationText(station.Station), PointText(new LocationPoint(station.Point)));
+            RoadSelectionModel road = alignmentSelection as RoadSelectionModel;
+            if (road != null)
+            {
+                PrintRoadSection(road);
+            }
         }
 
         private void SelectAlignment(string[] args)

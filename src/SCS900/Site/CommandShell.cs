@@ -88,6 +88,7 @@ namespace Brimeto.SCS900.Site
             AddCogoCommands();
             AddLineCommands();
             AddAlignmentCommands();
+            AddRoadCommands();
             AddStakeCommands();
             AddCheckCommands();
         }
@@ -280,6 +281,12 @@ namespace Brimeto.SCS900.Site
             IEnumerable<IMapObject> mapObjects = mapModel != null
                 ? mapModel.GetPlanMapObjects(ui)
                 : ((IPositionMapModel)lastModel).GetPlanMapObjects(GpsReceiver.Instance.Position, ui);
+            PrintMapObjects(mapObjects);
+        }
+
+        /// <summary>Prints the map objects, one a line.</summary>
+        private void PrintMapObjects(IEnumerable<IMapObject> mapObjects)
+        {
             foreach (IMapObject mapObject in mapObjects ?? Enumerable.Empty<IMapObject>())
             {
                 output.WriteLine(MapTextRenderer.Describe(mapObject));

@@ -1,14 +1,10 @@
-using Brimeto.TELMELIX.Data.DataManagement.Workflows;
-using Brimeto.TELMELIX.Framework.Exceptions;
-using Brimeto.TELMELIX.Framework.Data;
-using Brimeto.TELMELIX.Framework.Map;
-using Brimeto.TELMELIX.Framework.Map.VectorMap;
-using Brimeto.TELMELIX.Framework.MapObject.VectorMapObject;
-using Brimeto.TELMELIX.Framework.SmartMap.VectorMapObject;
-using Brimeto.TELMELIX.UI;
+using Brimeto.SCS900.Data.DataManagement.Workflows;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.UI;
 using System.Collections.Generic;
 
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
     /// <summary>
     /// Holds a keyed-in road converted once, at construction, into a polyline and its tangent

@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Brimeto.Notelib;
+using Brimeto.SCS900.Data.DataManagement.Workflows;
 using Brimeto.SCS900.Data.JobData;
+using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Data.DataManagement
@@ -22,11 +24,18 @@ namespace Brimeto.SCS900.Data.DataManagement
     {
         private readonly GCVclDocument vclDocument = new GCVclDocument();
         private readonly InspectionDataManager inspections = new InspectionDataManager();
+        private readonly ProRoadDocument roadDocument;
+        private IGCAlignment workingAlignment;
 
         private static readonly SCS900ShapeObjectDB instance = new SCS900ShapeObjectDB();
 
         private readonly List<GCJobPoint> points = new List<GCJobPoint>();
         private readonly List<GCJobPolyline> polylines = new List<GCJobPolyline>();
+
+        public SCS900ShapeObjectDB()
+        {
+            roadDocument = new ProRoadDocument(Save);
+        }
 
         public static SCS900ShapeObjectDB Instance
         {
@@ -78,6 +87,8 @@ namespace Brimeto.SCS900.Data.DataManagement
             polylines.Clear();
             vclDocument.Clear();
             inspections.Clear();
+            roadDocument.Clear();
+            workingAlignment = null;
             FileName = fileName;
             if (!File.Exists(fileName))
             {
@@ -153,7 +164,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                     inspections.ReadRecord(fields);
                     break;
                 default:
-                    if (!vclDocument.ReadRecord(fields))
+                    if (!vclDocument.ReadRecord(fields) && !roadDocument.ReadRecord(fields))
                     {
                         throw new FormatException("unknown record: " + fields[0]);
                     }
@@ -365,6 +376,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                     writer.WriteLine("line " + polyline.Name + " " + polyline.Path);
                 }
                 vclDocument.Write(writer);
+                roadDocument.Write(writer);
                 foreach (GCJobPoint point in points)
                 {
                     WriteAttributes(writer, "point", point.Name, point.Attributes);
@@ -558,6 +570,20 @@ namespace Brimeto.SCS900.Data.DataManagement
         }
 
         /// <summary>The job point of that name, or null.</summary>
+        public ProRoadDocument GetRoadDoc()
+        {
+            return roadDocument;
+        }
+
+        public IGCAlignment SelectWorkingAlignment(IGCPolyline polyline)
+        {
+            ProRoadPolyline centreLine = polyline as ProRoadPolyline;
+            workingAlignment = polyline == null ? null
+                : centreLine != null ? new ProRoadingAlignment(centreLine.Road, centreLine)
+                : (IGCAlignment)new SCS900PolyAlignment(polyline);
+            return workingAlignment;
+        }
+
         public GCJobPoint GetPointByName(string name)
         {
             return points.FirstOrDefault(p => p.Name == name);
@@ -612,7 +638,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
-        private static double Number(string text)
+        internal static double Number(string text)
         {
             double value;
             if (!TryNumber(text, out value))
@@ -622,7 +648,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             return value;
         }
 
-        private static string Text(double value)
+        internal static string Text(double value)
         {
             return value.ToString("R", CultureInfo.InvariantCulture);
         }

@@ -19,6 +19,11 @@ namespace Brimeto.SCS900.Data.JobData
 
         public NLLocation Location { get; set; }
 
+        public bool IsVisible()
+        {
+            return true;
+        }
+
         /// <summary>The feature code, or null.</summary>
         public string Code { get; private set; }
 

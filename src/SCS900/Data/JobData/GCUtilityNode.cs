@@ -23,6 +23,11 @@ namespace Brimeto.SCS900.Data.JobData
 
         public NLLocation Location { get; set; }
 
+        public bool IsVisible()
+        {
+            return true;
+        }
+
         public object this[ShapeAttribute attribute]
         {
             get { return attribute == PointAttributes.Name ? Name : null; }

@@ -5,6 +5,6 @@ namespace Brimeto.SCS900.Framework.Data
     /// </summary>
     public enum AlignmentPointType
     {
-        Normal
+        Regular
     }
 }

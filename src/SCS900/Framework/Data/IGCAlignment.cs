@@ -37,5 +37,20 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The elevation of the design surface abreast of the location, less the subgrade depth.</summary>
         double GetSurfaceGradeFromXSection(NLLocation location, double subgrade, ShapeOffsetType offsetType);
+
+        /// <summary>True when the alignment has elevations (a road: a VAL).</summary>
+        bool IsElevationDefined { get; }
+
+        /// <summary>True when the alignment has design sections (a road: template stations).</summary>
+        bool IsXSectionDefined { get; }
+
+        /// <summary>The design section at the station, with its tie slopes when withTies; null when there is none.</summary>
+        IGCXSection GetXSection(StationPoint stationPoint, bool withTies);
+
+        /// <summary>The first station that a template is applied at, and the template; false when there is none.</summary>
+        bool GetFirstTemplateStation(ref StationPoint stationPoint, ref string templateName);
+
+        /// <summary>The template station after the given one, and its template; false when there is none.</summary>
+        bool GetNextTemplateStation(StationPoint current, ref StationPoint stationPoint, ref string templateName);
     }
 }

@@ -14,5 +14,8 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>Where the point stands; a design point can be moved.</summary>
         new NLLocation Location { get; set; }
+
+        /// <summary>True when the point is drawn and can be picked.</summary>
+        bool IsVisible();
     }
 }

@@ -6,5 +6,8 @@ namespace Brimeto.SCS900.Framework.Data
     public interface IGCPolyline : IGCReadonlyPolyline
     {
         void AddSegment(IGCSegment segment);
+
+        /// <summary>Stations the segments one after the other again, from the line's start station.</summary>
+        void UpdateStationOrigin();
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Brimeto.Notelib;
+using Brimeto.SCS900.Data.ProData;
 
 namespace Brimeto.SCS900.Framework.Data
 {
@@ -45,5 +46,11 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>Removes a point from the job and from the lines through it.</summary>
         void DeleteLinePoint(IGCPoint point);
+
+        /// <summary>The alignment of the line (a road's centre line gives the road) as the working alignment; null clears it.</summary>
+        IGCAlignment SelectWorkingAlignment(IGCPolyline polyline);
+
+        /// <summary>The job's roads.</summary>
+        ProRoadDocument GetRoadDoc();
     }
 }

@@ -8,10 +8,18 @@ namespace Brimeto.SCS900.Framework.Data
     public class LocationPoint : IGCPoint
     {
         private NLLocation location;
+        private readonly string name;
 
         public LocationPoint(NLLocation location)
         {
             this.location = location;
+        }
+
+        /// <summary>A named location, such as a node of a section.</summary>
+        public LocationPoint(NLLocation location, string name)
+        {
+            this.location = location;
+            this.name = name;
         }
 
         public NLLocation Location
@@ -22,7 +30,12 @@ namespace Brimeto.SCS900.Framework.Data
 
         public string Name
         {
-            get { return null; }
+            get { return name; }
+        }
+
+        public bool IsVisible()
+        {
+            return true;
         }
 
         /// <summary>A bare location has no attributes.</summary>

@@ -76,6 +76,17 @@ namespace Brimeto.SCS900.Framework.Data
             segments.Add(added);
         }
 
+        /// <summary>Removes the segment at the index.</summary>
+        public void RemoveSegmentAt(int index)
+        {
+            segments.RemoveAt(index);
+        }
+
+        public void UpdateStationOrigin()
+        {
+            StationFrom(segments.Count == 0 ? 0.0 : segments[0].StartStation);
+        }
+
         /// <summary>The length along all segments.</summary>
         public double Length
         {
@@ -85,7 +96,11 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>Stations the segments one after the other from 0.</summary>
         public void ReStation()
         {
-            double station = 0.0;
+            StationFrom(0.0);
+        }
+
+        private void StationFrom(double station)
+        {
             foreach (SCS900PLineSegment segment in segments)
             {
                 segment.SetStartStation(station);

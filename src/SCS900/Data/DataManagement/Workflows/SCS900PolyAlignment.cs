@@ -75,6 +75,39 @@ namespace Brimeto.SCS900.Data.DataManagement.Workflows
             return line.Length;
         }
 
+        /// <summary>True when no point of the line has an elevation.</summary>
+        public bool Is2D
+        {
+            get { return Enumerable.Range(0, line.PointCount).All(i => NLConstants.IsMissingValue(line.GetPoint(i).Location.z)); }
+        }
+
+        public bool IsElevationDefined
+        {
+            get { return !Is2D; }
+        }
+
+        /// <summary>A line has no design sections.</summary>
+        public bool IsXSectionDefined
+        {
+            get { return false; }
+        }
+
+        public IGCXSection GetXSection(StationPoint stationPoint, bool withTies)
+        {
+            return null;
+        }
+
+        /// <summary>A line has no templates.</summary>
+        public bool GetFirstTemplateStation(ref StationPoint stationPoint, ref string templateName)
+        {
+            return false;
+        }
+
+        public bool GetNextTemplateStation(StationPoint current, ref StationPoint stationPoint, ref string templateName)
+        {
+            return false;
+        }
+
         public StationPoint StartStationPoint
         {
             get { return AtStation(startStation); }
