@@ -28,7 +28,7 @@ namespace Brimeto.SCS900.Map
             }
             else if (infiniteLine != null)
             {
-                text = "ray " + Where(infiniteLine.StartLocation) + " azimuth " + infiniteLine.Azimuth.ToString("0.######", CultureInfo.InvariantCulture);
+                text = "ray " + Where(infiniteLine.StartLocation) + " azimuth " + NLMath.GridAzimuth(infiniteLine.Azimuth).ToString("0.######", CultureInfo.InvariantCulture);
             }
             else if (arc != null)
             {

@@ -12,12 +12,24 @@ namespace Tests
         [InlineData(1, -1, 135)]
         [InlineData(-1, -1, 225)]
         [InlineData(-1, 1, 315)]
-        public void InverseAzimuthIsClockwiseFromNorthInEachQuadrant(double dx, double dy, double degrees)
+        public void InverseGridAzimuthIsClockwiseFromNorthInEachQuadrant(double dx, double dy, double degrees)
         {
-            double azimuth;
-            double distance = new NLLocation(10, 20).Inverse(new NLLocation(10 + dx, 20 + dy), out azimuth);
+            double angle;
+            double distance = new NLLocation(10, 20).Inverse(new NLLocation(10 + dx, 20 + dy), out angle);
             Assert.Equal(Math.Sqrt(2), distance, 9);
-            Assert.Equal(degrees * Math.PI / 180, azimuth, 9);
+            Assert.Equal(degrees * Math.PI / 180, NLMath.GridAzimuth(angle), 9);
+        }
+
+        [Fact]
+        public void AnglesRunAnticlockwiseFromXAndBearingsShowGridAzimuths()
+        {
+            NLLocation moved = new NLLocation(10, 20).Traverse2D(0, 5);
+            Assert.Equal(15, moved.x, 9);
+            Assert.Equal(20, moved.y, 9);
+            double angle;
+            new NLLocation(10, 20).Inverse(new NLLocation(10, 25), out angle);
+            Assert.Equal(Math.PI / 2, angle, 9);
+            Assert.Equal("0°00'00\"", Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Bearings).ToString(angle).ToString());
         }
 
         [Fact]
@@ -43,7 +55,7 @@ namespace Tests
         public void BearingRoundsUpIntoTheNextDegree()
         {
             double almost = (359 + 59.0 / 60 + 59.9 / 3600) * Math.PI / 180;
-            Assert.Equal("0°00'00\"", Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Bearings).ToString(almost).ToString());
+            Assert.Equal("0°00'00\"", Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Bearings).ToString(NLMath.GridAzimuth(almost)).ToString());
         }
     }
 }

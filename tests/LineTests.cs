@@ -81,11 +81,14 @@ namespace Tests
         [Fact]
         public void ArcCentreFlipsAndTheArcIsSavedAsDxf()
         {
-            string output = ShellRun.Run(Job, "arc D G radius 50\narc D G radius 50 flip dxf arc.dxf R1");
+            string output = ShellRun.Run(Job + "point H 100 100\n", "arc D G radius 50\narc D G radius 50 flip dxf arc.dxf R1\narc A B H dxf arc2.dxf R2");
             Assert.Contains("centre E -43.301  N 75.000", output);
             Assert.Contains("centre E 43.301  N 75.000", output);
             string dxf = File.ReadAllText(Path.Combine(Path.GetDirectoryName(SCS900ShapeObjectDB.Instance.FileName), "arc.dxf")).Replace("\r", "");
             Assert.Contains("0\nARC\n8\nR1\n10\n43.301\n20\n75.000\n30\n0.000\n40\n50.000\n50\n150.000\n51\n210.000\n", dxf);
+            // The arc from A to B through H runs clockwise, so anticlockwise from B's angle to A's.
+            dxf = File.ReadAllText(Path.Combine(Path.GetDirectoryName(SCS900ShapeObjectDB.Instance.FileName), "arc2.dxf")).Replace("\r", "");
+            Assert.Contains("0\nARC\n8\nR2\n10\n50.000\n20\n50.000\n30\n0.000\n40\n70.711\n50\n315.000\n51\n225.000\n", dxf);
             Assert.EndsWith("0\nEOF\n", dxf);
         }
 

@@ -45,7 +45,7 @@ namespace Brimeto.Notelib
         /// <summary>The angle turned about the centre from the start to the end, in [0, 2π).</summary>
         public double Sweep
         {
-            get { return Turn(AzimuthFromCentre(Point2.Location)); }
+            get { return Turn(AngleFromCentre(Point2.Location)); }
         }
 
         public override double Length
@@ -53,41 +53,41 @@ namespace Brimeto.Notelib
             get { return Radius * Sweep; }
         }
 
-        private double AzimuthFromCentre(NLLocation location)
+        private double AngleFromCentre(NLLocation location)
         {
-            double azimuth;
-            centre.Inverse(location, out azimuth);
-            return azimuth;
+            double angle;
+            centre.Inverse(location, out angle);
+            return angle;
         }
 
-        /// <summary>The angle turned about the centre from the start to the azimuth, in the arc's direction.</summary>
-        private double Turn(double azimuth)
+        /// <summary>The angle turned about the centre from the start to the direction, in the arc's direction.</summary>
+        private double Turn(double angle)
         {
-            double start = AzimuthFromCentre(Point1.Location);
-            return NLMath.Mod2PI(left ? start - azimuth : azimuth - start);
+            double start = AngleFromCentre(Point1.Location);
+            return NLMath.Mod2PI(left ? angle - start : start - angle);
         }
 
-        private double RadialAzimuthAt(double distance)
+        private double RadialAngleAt(double distance)
         {
             double turned = distance / Radius;
-            return AzimuthFromCentre(Point1.Location) + (left ? -turned : turned);
+            return AngleFromCentre(Point1.Location) + (left ? turned : -turned);
         }
 
         public override NLLocation LocationAt(double distance)
         {
-            return new NLLocation(centre.x, centre.y).Traverse2D(RadialAzimuthAt(distance), Radius);
+            return new NLLocation(centre.x, centre.y).Traverse2D(RadialAngleAt(distance), Radius);
         }
 
         public override double AzimuthAt(double distance)
         {
-            return NLMath.Mod2PI(RadialAzimuthAt(distance) + (left ? -Math.PI / 2.0 : Math.PI / 2.0));
+            return NLMath.Mod2PI(RadialAngleAt(distance) + (left ? Math.PI / 2.0 : -Math.PI / 2.0));
         }
 
         protected override bool Project(NLLocation location, out double distance, out double offset)
         {
-            double azimuth;
-            double fromCentre = centre.Inverse(location, out azimuth);
-            distance = Radius * Turn(azimuth);
+            double angle;
+            double fromCentre = centre.Inverse(location, out angle);
+            distance = Radius * Turn(angle);
             offset = left ? fromCentre - Radius : Radius - fromCentre;
             return !NLMath.IsZeroDistance(fromCentre);
         }

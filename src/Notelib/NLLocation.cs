@@ -45,18 +45,14 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
-        /// Horizontal distance to the other location, with the grid azimuth from this location to
-        /// it in radians, clockwise from north in [0, 2π).
+        /// Horizontal distance to the other location, with the direction from this location to it
+        /// in radians, anticlockwise from the +x axis in [0, 2π).
         /// </summary>
-        public double Inverse(NLLocation other, out double azimuth)
+        public double Inverse(NLLocation other, out double angle)
         {
             double dx = other.x - x;
             double dy = other.y - y;
-            azimuth = Math.Atan2(dx, dy);
-            if (azimuth < 0.0)
-            {
-                azimuth += 2.0 * Math.PI;
-            }
+            angle = NLMath.Mod2PI(Math.Atan2(dy, dx));
             return Math.Sqrt(dx * dx + dy * dy);
         }
 
@@ -66,12 +62,12 @@ namespace Brimeto.Notelib
             return !NLConstants.IsMissingValue(z);
         }
 
-        /// <summary>The azimuth from this location to the other.</summary>
+        /// <summary>The direction from this location to the other, anticlockwise from +x.</summary>
         public double Azimuth(NLLocation other)
         {
-            double azimuth;
-            Inverse(other, out azimuth);
-            return azimuth;
+            double angle;
+            Inverse(other, out angle);
+            return angle;
         }
 
         /// <summary>True when the location has an elevation as well as plan coordinates.</summary>
@@ -110,21 +106,21 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
-        /// The location reached from this one along the azimuth (radians, clockwise from north)
+        /// The location reached from this one in the direction (radians, anticlockwise from +x)
         /// over the horizontal distance; the elevation stays.
         /// </summary>
-        public NLLocation Traverse2D(double azimuth, double distance)
+        public NLLocation Traverse2D(double angle, double distance)
         {
-            return new NLLocation(x + distance * Math.Sin(azimuth), y + distance * Math.Cos(azimuth), z);
+            return new NLLocation(x + distance * Math.Cos(angle), y + distance * Math.Sin(angle), z);
         }
 
         /// <summary>
-        /// The location reached along the azimuth over the horizontal distance, raised by the
+        /// The location reached in the direction over the horizontal distance, raised by the
         /// height difference (an unknown elevation stays unknown).
         /// </summary>
-        public NLLocation Traverse3D(double azimuth, double distance, double heightDifference)
+        public NLLocation Traverse3D(double angle, double distance, double heightDifference)
         {
-            NLLocation result = Traverse2D(azimuth, distance);
+            NLLocation result = Traverse2D(angle, distance);
             if (!NLConstants.IsMissingValue(z))
             {
                 result.z = z + heightDifference;

@@ -3,8 +3,8 @@ using System;
 namespace Brimeto.Notelib
 {
     /// <summary>
-    /// Plane geometry: angles, line crossings and circles. Azimuths are radians clockwise from
-    /// north.
+    /// Plane geometry: angles, line crossings and circles. Directions are radians anticlockwise
+    /// from the +x axis.
     /// </summary>
     public static class NLMath
     {
@@ -20,6 +20,15 @@ namespace Brimeto.Notelib
                 result += 2.0 * Math.PI;
             }
             return result >= 2.0 * Math.PI ? 0.0 : result;
+        }
+
+        /// <summary>
+        /// The grid azimuth (clockwise from north) of a direction anticlockwise from +x, in
+        /// [0, 2π); as the turn is its own inverse, it also gives the direction of an azimuth.
+        /// </summary>
+        public static double GridAzimuth(double angle)
+        {
+            return Mod2PI(Math.PI / 2.0 - angle);
         }
 
         /// <summary>Angles closer than this (radians) count as the same.</summary>
@@ -45,12 +54,12 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
-        /// The location reached from the origin by going down (along the azimuth) and then out
+        /// The location reached from the origin by going down (in the direction) and then out
         /// (square to it, right positive); the elevation stays.
         /// </summary>
-        public static NLLocation ComputeLocationFromDownAndOut(NLLocation origin, double azimuth, double down, double offset)
+        public static NLLocation ComputeLocationFromDownAndOut(NLLocation origin, double angle, double down, double offset)
         {
-            return origin.Traverse2D(azimuth, down).Traverse2D(azimuth + Math.PI / 2.0, offset);
+            return origin.Traverse2D(angle, down).Traverse2D(angle - Math.PI / 2.0, offset);
         }
 
         /// <summary>The location the fraction of the way from the first to the second, elevation included when both have one.</summary>
@@ -61,14 +70,14 @@ namespace Brimeto.Notelib
                 bothElevations ? from.z + (to.z - from.z) * fraction : NLConstants.NL_MISSING_DOUBLE);
         }
 
-        /// <summary>Turns the point about the centre clockwise by the angle (radians), as azimuths turn.</summary>
+        /// <summary>Turns the point about the centre anticlockwise by the angle (radians).</summary>
         public static void RotatePointAroundPoint(NLLocation centre, ref NLLocation point, double angle)
         {
             double dx = point.x - centre.x;
             double dy = point.y - centre.y;
             double cos = Math.Cos(angle);
             double sin = Math.Sin(angle);
-            point = new NLLocation(centre.x + dx * cos + dy * sin, centre.y - dx * sin + dy * cos, point.z);
+            point = new NLLocation(centre.x + dx * cos - dy * sin, centre.y + dx * sin + dy * cos, point.z);
         }
 
         /// <summary>
@@ -177,16 +186,16 @@ namespace Brimeto.Notelib
         /// </summary>
         public static bool IncludedAngle(NLLocation first, NLLocation vertex, NLLocation third, out double angle)
         {
-            double azimuthToFirst;
-            double azimuthToThird;
-            double leg1 = vertex.Inverse(first, out azimuthToFirst);
-            double leg2 = vertex.Inverse(third, out azimuthToThird);
+            double toFirst;
+            double toThird;
+            double leg1 = vertex.Inverse(first, out toFirst);
+            double leg2 = vertex.Inverse(third, out toThird);
             if (IsZeroDistance(leg1) || IsZeroDistance(leg2))
             {
                 angle = NLConstants.NL_MISSING_DOUBLE;
                 return false;
             }
-            angle = Mod2PI(azimuthToThird - azimuthToFirst);
+            angle = Mod2PI(toFirst - toThird);
             return true;
         }
 

@@ -90,9 +90,9 @@ namespace SCS900DxfUnmanaged
         /// <summary>The angle in degrees anticlockwise from east, as DXF measures it, of the point about the centre.</summary>
         private static double MathAngle(NLLocation centre, NLLocation point)
         {
-            double azimuth;
-            centre.Inverse(point, out azimuth);
-            return NLMath.Mod2PI(Math.PI / 2.0 - azimuth) * 180.0 / Math.PI;
+            double angle;
+            centre.Inverse(point, out angle);
+            return angle * 180.0 / Math.PI;
         }
 
         private string Number(double value)

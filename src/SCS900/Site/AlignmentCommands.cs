@@ -193,7 +193,7 @@ namespace Brimeto.SCS900.Site
             double station = NumberArgument(words[0]);
             selection.StationPoint = new StationPoint(selection.Alignment.GetOffsetLocToOriginal(station, 0.0), station);
             DeflectionFromLineModel model = new DeflectionFromLineModel(selection);
-            model.DeflectionAngle = AngleArgument(words[1]);
+            model.DeflectionAngle = Formatters.Instance.AdjustForGridDirection(AngleArgument(words[1]));
             model.HOffset = NumberArgument(words[2]);
             if (3 + SetHeight(model, words, 3) != words.Count)
             {

@@ -146,7 +146,8 @@ namespace Brimeto.SCS900.Site
                 report.RimElevation = Measured("rim", 1.0);
                 report.PipeMeasuredSlope = Measured("slope", 0.01);
                 report.MeasuredDiameter = Measured("diameter", 1.0);
-                report.MeasuredBearingToEntrance = Measured("bearing", Math.PI / 180.0);
+                double? bearing = Measured("bearing", Math.PI / 180.0);
+                report.MeasuredBearingToEntrance = bearing.HasValue ? NLMath.GridAzimuth(bearing.Value) : (double?)null;
                 report.MeasuredDistanceToEntrance = Measured("distance", 1.0);
                 report.MeasuredLength = Measured("length", 1.0);
                 report.MeasuredWidth = Measured("width", 1.0);

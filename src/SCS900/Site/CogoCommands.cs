@@ -206,7 +206,7 @@ namespace Brimeto.SCS900.Site
             }
             else if (args.Length == 3)
             {
-                model.DeflectionAngle = AngleArgument(args[1]);
+                model.DeflectionAngle = AzimuthArgument(args[1]);
             }
             else
             {

@@ -235,6 +235,12 @@ namespace Brimeto.SCS900.Site
             return AngleUnits == AngleUnits.Radians ? value : value * Math.PI / 180.0;
         }
 
+        /// <summary>A grid azimuth typed in the angle units, as the direction (radians anticlockwise from +x).</summary>
+        private double AzimuthArgument(string text)
+        {
+            return NLMath.GridAzimuth(AngleArgument(text));
+        }
+
         private void ListPoints()
         {
             foreach (GCJobPoint point in db.Points)

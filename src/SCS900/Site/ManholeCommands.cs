@@ -86,9 +86,13 @@ namespace Brimeto.SCS900.Site
                 NLLocation[] ends = new[] { first, second, third }.OrderByDescending(p => between.Inverse(p)).Take(2).ToArray();
                 model.BoxMeasuredLength = between.Inverse(ends[0]);
                 model.BoxMeasuredWidth = between.Inverse(ends[1]);
-                model.BoxOrientation = NLMath.Mod2PI(between.Azimuth(ends[0])) % Math.PI;
+                // The orientation shown is the long side's, its grid azimuth below 180°; the model
+                // turns a box drawn lengthwise along +y by the angle from +y to that side.
+                double longSide = between.Azimuth(ends[0]);
+                longSide = NLMath.GridAzimuth(longSide) >= Math.PI ? NLMath.Mod2PI(longSide + Math.PI) : longSide;
+                model.BoxOrientation = NLMath.Mod2PI(longSide - Math.PI / 2.0);
                 output.WriteLine("box {0} by {1}, orientation {2}", distance.ToString(model.BoxMeasuredLength, false, true), distance.ToString(model.BoxMeasuredWidth, false, true),
-                    Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Bearings).ToString(model.BoxOrientation));
+                    Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Bearings).ToString(longSide));
             }
             output.WriteLine("manhole centre " + PointText(new LocationPoint(model.ManholeCenterMeasuredLoc)));
             model.CurrentMeasurementType = ManholeInspectionModel.MeasurementType.CoverPoint;

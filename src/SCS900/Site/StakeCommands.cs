@@ -36,6 +36,11 @@ namespace Brimeto.SCS900.Site
             AddCommand("stake", "stake point P | stake line LINE [OFFSET] | stake plane …", "what to stake: a point, a line (at an offset) or a plane", Stake);
             AddCommand("store", "store [NAME] [linkdesign]", "saves the staked, checked or inspected position as a job point with its attributes", Store);
             AddCommand("report", "report NAME", "the stakeout report of a stored staked point", StakeReport);
+            // The sloping plane's direction is typed and shown as a grid azimuth in radians.
+            SettingValue slopeDirection = StakeoutPlaneSettingsArgs.SlopeDirection;
+            settings["SlopeDirection"] = new Setting { Values = settings["SlopeDirection"].Values,
+                Get = () => NLMath.GridAzimuth(slopeDirection.DoubleValue).ToString(CultureInfo.InvariantCulture),
+                Set = v => slopeDirection.Set(NLMath.GridAzimuth(NumberArgument(v)).ToString("R", CultureInfo.InvariantCulture)) };
         }
 
         private void Stake(string[] args)
@@ -140,7 +145,7 @@ namespace Brimeto.SCS900.Site
                 Point(args[1]);
                 StakeoutPlaneSettingsArgs.PlaneType.Set(((int)CurrentPlaneType.Sloping).ToString());
                 StakeoutPlaneSettingsArgs.OriginalPoint.Set(args[1]);
-                StakeoutPlaneSettingsArgs.SlopeDirection.Set(AngleArgument(args[2]).ToString("R", CultureInfo.InvariantCulture));
+                StakeoutPlaneSettingsArgs.SlopeDirection.Set(AzimuthArgument(args[2]).ToString("R", CultureInfo.InvariantCulture));
                 StakeoutPlaneSettingsArgs.SlopeGrade.Set(Grade(args[3]));
                 StakeoutPlaneSettingsArgs.CrossSlopeLeft.Set(args.Length == 6 ? Grade(args[4]) : "0");
                 StakeoutPlaneSettingsArgs.CrossSlopeRight.Set(args.Length == 6 ? Grade(args[5]) : "0");

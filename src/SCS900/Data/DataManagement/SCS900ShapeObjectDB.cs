@@ -310,7 +310,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             }
             bool left = side == "left";
             NLLocation middle = new NLLocation(start.Location.x, start.Location.y).Traverse2D(azimuth, halfChord);
-            NLLocation centre = middle.Traverse2D(azimuth + (left ? -Math.PI / 2.0 : Math.PI / 2.0), Math.Sqrt(radius * radius - halfChord * halfChord));
+            NLLocation centre = middle.Traverse2D(azimuth + (left ? Math.PI / 2.0 : -Math.PI / 2.0), Math.Sqrt(radius * radius - halfChord * halfChord));
             return new NLArcSegment(start, centre, end, left, false, 0.0, 0.0);
         }
 

@@ -5,9 +5,9 @@ using Brimeto.SCS900.Framework.Data;
 namespace Brimeto.SCS900.Data.DataManagement
 {
     /// <summary>
-    /// A plane folded along a line: the fold line runs through the origin on the azimuth, rising
-    /// at the grade along it; left and right of it the plane rises at the cross slopes (rise over
-    /// run away from the fold line).
+    /// A plane folded along a line: the fold line runs through the origin in the direction
+    /// (radians anticlockwise from +x), rising at the grade along it; left and right of it the
+    /// plane rises at the cross slopes (rise over run away from the fold line).
     /// </summary>
     public class SlopingPlane : BasePlane
     {

@@ -88,6 +88,11 @@ namespace Brimeto.SCS900.Data.JobData
             {
                 return null;
             }
+            if (kind.Key == DesignValueTypes.North)
+            {
+                // The job file gives an orientation as a grid azimuth.
+                value = NLMath.GridAzimuth(value);
+            }
             Framework.Data.DesignValue result = new Framework.Data.DesignValue(kind.Key, kind.Value, value, Tolerance);
             if (kind.Key == DesignValueTypes.NorthingEasting)
             {

@@ -13,9 +13,9 @@ namespace Brimeto.SCS900.Framework.Converter
         PhotoLevel,
         /// <summary>A grade (rise over run), as a percent or a ratio.</summary>
         Slope,
-        /// <summary>An azimuth in radians, shown in degrees, minutes and seconds.</summary>
+        /// <summary>A direction in radians anticlockwise from +x, shown as its grid azimuth in degrees, minutes and seconds.</summary>
         Bearings,
-        /// <summary>An azimuth in radians, shown in decimal degrees.</summary>
+        /// <summary>A direction in radians anticlockwise from +x, shown as its grid azimuth in decimal degrees.</summary>
         BearingsDegrees,
         /// <summary>An angle in radians, shown in degrees, minutes and seconds.</summary>
         Angle,
@@ -45,7 +45,7 @@ namespace Brimeto.SCS900.Framework.Converter
         RegularNumbers,
         /// <summary>An angular tolerance, in degrees, minutes and seconds.</summary>
         OrientationTolerance,
-        /// <summary>An orientation, in degrees, minutes and seconds.</summary>
+        /// <summary>An orientation (a direction anticlockwise from +x), shown as its grid azimuth in degrees, minutes and seconds.</summary>
         DegMinSecOrientationCorrected,
         DistanceTolerance = Distance,
         DistanceCorrectedDisplay = Distance,

@@ -30,12 +30,12 @@ namespace Brimeto.SCS900.Framework.Converter
         public bool SlopeAsPercent { get; set; }
 
         /// <summary>
-        /// An angle turned clockwise, as the job's grid turns it: unchanged on a grid whose
-        /// angles run clockwise (the usual), else turned the other way.
+        /// A turning angle as the user sees and types it, the way the job's grid turns (clockwise,
+        /// the usual, or anticlockwise), as the angle turned anticlockwise that the geometry takes.
         /// </summary>
         public double AdjustForGridDirection(double angle)
         {
-            return OpenWOWorkflowArgs.AnticlockwiseAngles.BoolValue ? NLMath.Mod2PI(-angle) : angle;
+            return OpenWOWorkflowArgs.AnticlockwiseAngles.BoolValue ? angle : NLMath.Mod2PI(-angle);
         }
 
         /// <summary>A colour as its name.</summary>
@@ -89,12 +89,13 @@ namespace Brimeto.SCS900.Framework.Converter
                     case DoubleFormatTypes.RegularNumbers:
                         return value.ToString("0.000", inv);
                     case DoubleFormatTypes.Bearings:
+                    case DoubleFormatTypes.DegMinSecOrientationCorrected:
+                        return DegreesMinutesSeconds(NLMath.GridAzimuth(value));
                     case DoubleFormatTypes.Angle:
                     case DoubleFormatTypes.OrientationTolerance:
-                    case DoubleFormatTypes.DegMinSecOrientationCorrected:
                         return DegreesMinutesSeconds(value);
                     case DoubleFormatTypes.BearingsDegrees:
-                        return NormalDegrees(value).ToString("0.0000", inv) + "°";
+                        return NormalDegrees(NLMath.GridAzimuth(value)).ToString("0.0000", inv) + "°";
                     case DoubleFormatTypes.DOUBLE_FORMAT_STATION:
                         return Station(value, FormatterUnits);
                     case DoubleFormatTypes.Area:

@@ -46,7 +46,7 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>The plan location at the distance along the segment, or along its extension.</summary>
         public abstract NLLocation LocationAt(double distance);
 
-        /// <summary>The direction of travel at the distance along the segment.</summary>
+        /// <summary>The direction of travel at the distance along the segment, anticlockwise from +x.</summary>
         public abstract double AzimuthAt(double distance);
 
         /// <summary>
@@ -103,15 +103,15 @@ namespace Brimeto.SCS900.Framework.Data
         }
 
         /// <summary>
-        /// The distance along the ray from the origin on the azimuth to the foot of the location,
+        /// The distance along the ray from the origin in the direction to the foot of the location,
         /// and the location's offset from the ray (right positive).
         /// </summary>
-        internal static void ProjectOnRay(NLLocation origin, double azimuth, NLLocation location, out double along, out double offset)
+        internal static void ProjectOnRay(NLLocation origin, double angle, NLLocation location, out double along, out double offset)
         {
             double dx = location.x - origin.x;
             double dy = location.y - origin.y;
-            along = dx * Math.Sin(azimuth) + dy * Math.Cos(azimuth);
-            offset = dx * Math.Cos(azimuth) - dy * Math.Sin(azimuth);
+            along = dx * Math.Cos(angle) + dy * Math.Sin(angle);
+            offset = dx * Math.Sin(angle) - dy * Math.Cos(angle);
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Brimeto.SCS900.Framework.Data
             {
                 return new[] { foot };
             }
-            return new[] { foot.Traverse2D(azimuth - Math.PI / 2.0, h), foot.Traverse2D(azimuth + Math.PI / 2.0, h) };
+            return new[] { foot.Traverse2D(azimuth + Math.PI / 2.0, h), foot.Traverse2D(azimuth - Math.PI / 2.0, h) };
         }
     }
 }

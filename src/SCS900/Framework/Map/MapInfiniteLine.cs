@@ -3,7 +3,7 @@ using Brimeto.Notelib;
 namespace Brimeto.SCS900.Framework.Map
 {
     /// <summary>
-    /// A line from a location on along an azimuth (radians), drawn to the edge of the view.
+    /// A line from a location on in a direction (radians anticlockwise from +x), drawn to the edge of the view.
     /// </summary>
     public class MapInfiniteLine : MapObject
     {

@@ -14,8 +14,8 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
         /// <summary>The job point a sloping plane's fold line runs through.</summary>
         public static readonly SettingValue OriginalPoint = new SettingValue(string.Empty);
 
-        /// <summary>The azimuth (radians) the fold line runs and rises along.</summary>
-        public static readonly SettingValue SlopeDirection = new SettingValue(0.0);
+        /// <summary>The direction (radians anticlockwise from +x) the fold line runs and rises along; north to start with.</summary>
+        public static readonly SettingValue SlopeDirection = new SettingValue(System.Math.PI / 2.0);
 
         /// <summary>The grade along the fold line, rise over run.</summary>
         public static readonly SettingValue SlopeGrade = new SettingValue(0.0);

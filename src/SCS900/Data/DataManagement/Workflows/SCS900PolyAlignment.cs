@@ -137,7 +137,7 @@ namespace Brimeto.SCS900.Data.DataManagement.Workflows
             double beyond = distance - segment.StartStation - along;
             double azimuth = segment.AzimuthAt(along);
             NLLocation onLine = segment.LocationAt(along).Traverse2D(azimuth, beyond);
-            NLLocation result = onLine.Traverse2D(azimuth + Math.PI / 2.0, offset);
+            NLLocation result = onLine.Traverse2D(azimuth - Math.PI / 2.0, offset);
             double z = segment.ElevationAt(along);
             result.z = NLConstants.IsMissingValue(z) ? z : z + VOffset;
             return result;
@@ -256,10 +256,10 @@ namespace Brimeto.SCS900.Data.DataManagement.Workflows
             {
                 return false;
             }
-            double side = offset >= 0.0 ? Math.PI / 2.0 : -Math.PI / 2.0;
+            double side = offset >= 0.0 ? -Math.PI / 2.0 : Math.PI / 2.0;
             angle = NLMath.Mod2PI(into + side + (bisect ? turn / 2.0 : 0.0));
-            // A right turn (positive) has its inside on the right, at positive offsets.
-            cornerType = (turn > 0.0) == (offset >= 0.0) ? CornerType.Inside : CornerType.Outside;
+            // A right turn (negative) has its inside on the right, at positive offsets.
+            cornerType = (turn < 0.0) == (offset >= 0.0) ? CornerType.Inside : CornerType.Outside;
             NLLocation vertex = AtStation(station).Point;
             double along;
             double rightOffset;
