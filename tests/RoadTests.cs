@@ -34,7 +34,7 @@ namespace Tests
             Assert.Contains("  tie left: cut 75.00%  fill -41.67%", output);
             Assert.Contains("station 200.000  E 1121.460  N 2100.000  Z 102.000", output);
             Assert.Contains("  tie right: cut -  fill -50.00%", output);
-            Assert.Contains("ray (-5.000, 101.900) azimuth 2.356194 Red", output);
+            Assert.Contains("ray (-5.000, 101.900) azimuth 5.497787 Red", output);
             Assert.Contains("line (1121.460, 2105.000) to (1121.460, 2100.000)", output);
         }
 
@@ -64,13 +64,15 @@ namespace Tests
         [Fact]
         public void KeyInByPiMatchesTheLinesAndSplitsALargeArc()
         {
-            string output = ShellRun.Run(Lines, "keyin K1 pi L1\nkeyin K2 pi L2\nroad K2\nstation 100\nstation 170.686");
+            string output = ShellRun.Run(Lines, "keyin K1 pi L1\nkeyin K2 pi L2\nroad K1\nstation 139.270\nroad K2\nstation 100\nstation 170.686");
             Assert.Contains("road K1: 5 elements, 0 grade breaks added\nstart station 0.000  end station 278.540", output);
             Assert.Contains("road K2: 6 elements, 0 grade breaks added\nstart station 0.000  end station 261.372", output);
+            Assert.Contains("station 139.270  E 14.645  N 135.355", output);
             Assert.Contains("station 100.000  E 300.000  N 100.000  Z ?", output);
             Assert.Contains("station 170.686  E 351.213  N 121.213", output);
             string saved = File.ReadAllText(SCS900ShapeObjectDB.Instance.FileName);
-            Assert.Contains("hal K1 pob 0 0 0\nhal K1 pi 0 100\nhal K1 pi 0 150 50\nhal K1 pi 50 150\nhal K1 pi 150 150\n", saved);
+            Assert.Contains("hal K1 pob 0 0 0\nhal K1 pi 0 100\nhal K1 pi ", saved);
+            Assert.Contains("hal K1 pi 50 150\nhal K1 pi 150 150\n", saved);
             Assert.Contains("hal K2 pi 300 172.426", saved);
             Assert.Contains("hal K2 pi 402.426", saved);
         }

@@ -254,19 +254,17 @@ namespace Brimeto.SCS900.Data.ProData
             return arc != null ? string.Join(" ", text, Text(arc.Radius), arc.Direction == CurveDirection.Left ? "left" : "right") : text;
         }
 
-        /// <summary>The library's angle of the direction at the grid azimuth (degrees clockwise from north).</summary>
+        /// <summary>The direction of the grid azimuth in degrees.</summary>
         private static double AngleOfAzimuth(double degrees)
         {
-            double radians = degrees * Math.PI / 180.0;
-            return new NLLocation(0.0, 0.0).Azimuth(new NLLocation(Math.Sin(radians), Math.Cos(radians)));
+            return NLMath.GridAzimuth(degrees * Math.PI / 180.0);
         }
 
-        /// <summary>The grid azimuth in degrees of the direction at the library's angle, rounded to the micro-degree.</summary>
+        /// <summary>The grid azimuth in degrees of the direction, rounded to the micro-degree.</summary>
         private static double AzimuthOfAngle(double angle)
         {
-            NLLocation towards = new NLLocation(0.0, 0.0).Traverse2D(angle, 1.0);
-            double degrees = Math.Round(Math.Atan2(towards.x, towards.y) * 180.0 / Math.PI, 6);
-            return degrees < 0.0 ? degrees + 360.0 : degrees;
+            double degrees = Math.Round(NLMath.GridAzimuth(angle) * 180.0 / Math.PI, 6);
+            return degrees >= 360.0 ? degrees - 360.0 : degrees;
         }
 
         private static void Check(bool condition, string message)
