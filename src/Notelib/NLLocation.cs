@@ -164,6 +164,30 @@ namespace Brimeto.Notelib
             return true;
         }
 
+        /// <summary>The sum of two locations taken as 3-D vectors.</summary>
+        public static NLLocation operator +(NLLocation a, NLLocation b)
+        {
+            return new NLLocation(a.x + b.x, a.y + b.y, a.z + b.z);
+        }
+
+        /// <summary>The vector from b to a, in 3-D.</summary>
+        public static NLLocation operator -(NLLocation a, NLLocation b)
+        {
+            return new NLLocation(a.x - b.x, a.y - b.y, a.z - b.z);
+        }
+
+        /// <summary>The 3-D vector scaled by the factor.</summary>
+        public static NLLocation operator *(NLLocation a, double factor)
+        {
+            return new NLLocation(a.x * factor, a.y * factor, a.z * factor);
+        }
+
+        /// <summary>The dot product of the two 3-D vectors.</summary>
+        public double DotProduct(NLLocation other)
+        {
+            return x * other.x + y * other.y + z * other.z;
+        }
+
         public override string ToString()
         {
             return NLConstants.IsMissingValue(z) ? string.Format("({0}, {1})", x, y) : string.Format("({0}, {1}, {2})", x, y, z);

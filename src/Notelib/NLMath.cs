@@ -117,9 +117,9 @@ namespace Brimeto.Notelib
             return difference < AngleTolerance || 2.0 * Math.PI - difference < AngleTolerance;
         }
 
-        public static void Swap(ref double value1, ref double value2)
+        public static void Swap<T>(ref T value1, ref T value2)
         {
-            double value = value1;
+            T value = value1;
             value1 = value2;
             value2 = value;
         }
@@ -169,6 +169,12 @@ namespace Brimeto.Notelib
         public static bool IsZeroDistance(double distance)
         {
             return Math.Abs(distance) < DistanceTolerance;
+        }
+
+        /// <summary>True when two distances are the same, within the distance tolerance.</summary>
+        public static bool IsSameDistance(double distance1, double distance2)
+        {
+            return IsZeroDistance(distance1 - distance2);
         }
 
         /// <summary>

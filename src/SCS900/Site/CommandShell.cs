@@ -90,6 +90,7 @@ namespace Brimeto.SCS900.Site
             AddAlignmentCommands();
             AddStakeCommands();
             AddCheckCommands();
+            AddScanCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>

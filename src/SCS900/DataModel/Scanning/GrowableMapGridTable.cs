@@ -282,7 +282,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
                     if (m_gridRows[lLastRow].GetDisabledGridSize() > 0)
                     {
                         List<MapGridRowSection> disabledSections = m_gridRows[lLastRow].GetDisabledSections();
-                        DrawRowSections(g, transformer, lLastRow, disabledSections, rgbDisabledGridColor, gridPen, false);
+                        DrawRowSections(g, transformer, lLastRow, disabledSections, rgbDisabledGridColor, gridPen, false, null);
                     }
                 }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using System.Drawing;
 
-using Brimeto.SCS900.Base;
 using Brimeto.SCS900.Framework.Map;
 
 using Brimeto.Notelib;
@@ -107,7 +106,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       
       protected int GetRowNum()
       {
-         if ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X == m_eRowType )
+         if ( MAPGRIDROWTYPE.VERTICALROWTYPE == m_eRowType )
          {  
             return GetXSize();
          }
@@ -119,7 +118,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       
       protected int GetColNum()
       {
-         if ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X == m_eRowType )
+         if ( MAPGRIDROWTYPE.VERTICALROWTYPE == m_eRowType )
          {  
             return GetYSize();
          }
@@ -266,7 +265,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
          int lY2;
          // Row and column are turned back into X and Y cell indices according to the row
          // direction. The min/max calls let the two corners be given in either order.
-         if ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X != m_eRowType )
+         if ( MAPGRIDROWTYPE.VERTICALROWTYPE != m_eRowType )
          {
             lX1 = Math.Min( lColPos1, lColPos2 );
             lX2 = Math.Max( lColPos1, lColPos2 );
@@ -325,8 +324,8 @@ namespace Brimeto.SCS900.DataModel.Scanning
 
       public virtual bool GetGridLoc( int lRow, int lCol, out NLLocation loc )
       {
-         int lX = ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X == m_eRowType ) ? lRow : lCol;
-         int lY = ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X == m_eRowType ) ? lCol : lRow;
+         int lX = ( MAPGRIDROWTYPE.VERTICALROWTYPE == m_eRowType ) ? lRow : lCol;
+         int lY = ( MAPGRIDROWTYPE.VERTICALROWTYPE == m_eRowType ) ? lCol : lRow;
          
          loc = new NLLocation();
          for ( ; ; )
@@ -809,7 +808,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       {
          lock ( this )
          {
-            if ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X != m_eRowType )
+            if ( MAPGRIDROWTYPE.VERTICALROWTYPE != m_eRowType )
             {
                GetFilledPosArrayByCol( xPos, out posArray );
             }
@@ -824,7 +823,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       {
          lock ( this )
          {
-            if ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X != m_eRowType )
+            if ( MAPGRIDROWTYPE.VERTICALROWTYPE != m_eRowType )
             {
                GetFilledPosArrayByRow( yPos, out posArray );
             }
@@ -1299,7 +1298,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
                   lYPos2 = GetYSize() - lTemp;
                }
 
-               if ( MAPGRIDROWTYPE.GRID_ROWS_ALONG_X != m_eRowType )
+               if ( MAPGRIDROWTYPE.VERTICALROWTYPE != m_eRowType )
                {
                   lRowPos1 = lYPos1;
                   lColPos1 = lXPos1;

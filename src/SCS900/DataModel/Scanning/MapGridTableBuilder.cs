@@ -1,5 +1,4 @@
 using System;
-using Brimeto.SCS900.Data.ProData;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.Framework.Data;

@@ -1,4 +1,4 @@
-namespace Brimeto.TELMELIX.DataModel.Scanning
+namespace Brimeto.SCS900.DataModel.Scanning
 {
     public class LocationRect
     {
