@@ -91,6 +91,7 @@ namespace Brimeto.SCS900.Site
             AddRoadCommands();
             AddStakeCommands();
             AddCheckCommands();
+            AddScanCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>
