@@ -13,6 +13,12 @@ namespace Brimeto.Notelib
         {
         }
 
+        /// <summary>A segment between two named locations, such as the nodes of a section.</summary>
+        public NLLineSegment(NLLocation location1, string name1, NLLocation location2, string name2, bool hasStations, double startStation, double endStation)
+            : this(new LocationPoint(location1, name1), new LocationPoint(location2, name2), hasStations, startStation, endStation)
+        {
+        }
+
         /// <summary>A segment between two points, such as a job line's.</summary>
         public NLLineSegment(IGCPoint point1, IGCPoint point2, bool hasStations, double startStation, double endStation)
             : base(point1, point2, hasStations, startStation, endStation)

@@ -21,6 +21,12 @@ namespace Brimeto.SCS900.Site
             get { return soundManager; }
         }
 
+        /// <summary>The console program is no named platform.</summary>
+        public string PlatformInternalName
+        {
+            get { return "Site"; }
+        }
+
         public int GetMapPenWidth(UIMapPenWidth penWidth)
         {
             switch (penWidth)

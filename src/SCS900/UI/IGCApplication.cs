@@ -6,5 +6,8 @@ namespace Brimeto.SCS900.UI
     public interface IGCApplication
     {
         ISoundManager SoundManager { get; }
+
+        /// <summary>The internal name of the platform the program runs on (an AppInternalName).</summary>
+        string PlatformInternalName { get; }
     }
 }

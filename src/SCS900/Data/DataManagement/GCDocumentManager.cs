@@ -1,4 +1,5 @@
 using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.UI;
 
 namespace Brimeto.SCS900.Data.DataManagement
 {
@@ -13,6 +14,9 @@ namespace Brimeto.SCS900.Data.DataManagement
         {
             get { return instance; }
         }
+
+        /// <summary>The running program, set by the program at its start.</summary>
+        public IGCApplication Application { get; set; }
 
         /// <summary>The height of the receiver's pole for the measure mode: the job's pole height.</summary>
         public double GetCurrentPoleHeight(MEASUREMODE measureMode)

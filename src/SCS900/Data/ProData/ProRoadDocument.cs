@@ -62,6 +62,21 @@ namespace Brimeto.SCS900.Data.ProData
             return template;
         }
 
+        /// <summary>Adds the template, in place of the job's template of that name.</summary>
+        public void SetTemplate(ProTemplate template)
+        {
+            int index = templates.FindIndex(t => t.Name == template.Name);
+            if (index < 0)
+            {
+                templates.Add(template);
+            }
+            else
+            {
+                templates[index] = template;
+            }
+            ResetCrossSectionCache();
+        }
+
         public void Clear()
         {
             roads.Clear();

@@ -41,7 +41,39 @@ namespace Brimeto.SCS900.Framework.Data
             {
                 return new LocationPoint(beginning);
             }
+            if (index > 0 && index < segments.Count && string.IsNullOrEmpty(segments[index].Point1.Name))
+            {
+                // A joint is the point of the segment that names it.
+                return segments[index - 1].Point2;
+            }
             return index < segments.Count ? segments[index].Point1 : segments[index - 1].Point2;
+        }
+
+        /// <summary>The point of beginning: where the first segment starts.</summary>
+        public NLLocation POB
+        {
+            get { return segments.Count == 0 ? beginning : segments[0].Point1.Location; }
+        }
+
+        /// <summary>The box that holds the line's points (their known elevations); null for a line with none.</summary>
+        public NLBoundary Boundary
+        {
+            get
+            {
+                if (PointCount == 0)
+                {
+                    return null;
+                }
+                NLLocation min = new NLLocation(double.MaxValue, double.MaxValue, double.MaxValue);
+                NLLocation max = new NLLocation(double.MinValue, double.MinValue, double.MinValue);
+                for (int i = 0; i < PointCount; i++)
+                {
+                    NLLocation location = GetPoint(i).Location;
+                    min = new NLLocation(Math.Min(min.x, location.x), Math.Min(min.y, location.y), location.IsVerticalValid() ? Math.Min(min.z, location.z) : min.z);
+                    max = new NLLocation(Math.Max(max.x, location.x), Math.Max(max.y, location.y), location.IsVerticalValid() ? Math.Max(max.z, location.z) : max.z);
+                }
+                return new NLBoundary(min, max);
+            }
         }
 
         /// <summary>True when the line ends where it starts.</summary>
