@@ -20,15 +20,21 @@ namespace Brimeto.Notelib
         /// <summary>
         /// A text shown as it is, such as a point name.
         /// </summary>
-        public static NLSmartString FromFixedText(string text)
+        public static NLFixedTextSmartString FromFixedText(string text)
         {
-            return new NLSmartString(text);
+            return new NLFixedTextSmartString(text);
         }
 
         /// <summary>A fixed text followed by other texts, separated by spaces.</summary>
         public static NLCompoundSmartString FromFixedText(string text, params NLSmartString[] parts)
         {
             return new NLCompoundSmartString(text, parts);
+        }
+
+        /// <summary>A value's text, such as a number.</summary>
+        public static NLSmartString From(object value)
+        {
+            return FromFixedText(System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static bool IsNullOrEmpty(NLSmartString text)

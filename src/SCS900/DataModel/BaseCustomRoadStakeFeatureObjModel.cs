@@ -6,8 +6,6 @@ using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Model;
-using Brimeto.SCS900.Framework.Protocol;
-using Brimeto.SCS900.Framework.UI;
 using Brimeto.SCS900.Resources;
 
 namespace Brimeto.SCS900.DataModel
@@ -349,7 +347,7 @@ namespace Brimeto.SCS900.DataModel
             cLReportItem.AddItem(SCS900Strings.Lbl_VOffset,
                 Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.VertOffsetVOffset).ToString(dSOLocVertOffset));
             cLReportItem.AddItem(SCS900Strings.Slope_Prompt,
-                Formatters.Instance.GetDoubleFormatter(WorkflowArgs.DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(dSOLocSlope)).ToString(dSOLocSlope));
+                Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(dSOLocSlope)).ToString(dSOLocSlope));
             reportItem.AddItem(cLReportItem);
 
             return reportItem;

@@ -480,9 +480,9 @@ namespace Brimeto.SCS900.DataModel
             JOB_DESIGN_SURFACE_INFO designSurfaceInfo = new JOB_DESIGN_SURFACE_INFO();
             designSurfaceInfo.wzDesignName = designSurface.GetDesignName();
             designSurfaceInfo.dDesignOffset = StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue;
-            designSurfaceInfo.eDesignOffsetType = (StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue == 0
-                ? jobDesignOffsetType.jobDESIGN_SIDE_SLOPE
-                : jobDesignOffsetType.jobDESIGN_CROSS_SECTION);
+            designSurfaceInfo.eDesignOffsetType = (StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue == (int)ShapeOffsetType.VERTICAL
+                ? jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL
+                : jobDesignOffsetType.JOB_OFFSET_TYPE_PERPENDICULAR);
             SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo, designSurfaceInfo);
         }
 
@@ -553,7 +553,7 @@ namespace Brimeto.SCS900.DataModel
 
             var isInTolerance =
                 ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance ==
-                jobReportTolerance.jobREPORT_IN_TOLERANCE;
+                jobReportTolerance.STAKEOUT_IN;
             desPoint = (JOB_DESIGN_POINT)GetStakedPtAttribute(PointAttributes.DesignPoint);
             stationOffset = (JOB_STATIONOFFSET)GetStakedPtAttribute(PointAttributes.DesignStationOffset);
             roadFeature = (JOB_ROADWAY_FEATURE)GetStakedPtAttribute(PointAttributes.RoadFeature);
@@ -903,13 +903,13 @@ namespace Brimeto.SCS900.DataModel
 
                 // Retrieve the stake placement configuration for this report, a defined top of stake always reports as guide line
                 StakeoutSettingArgs.StakeMarkingTypes configStakePlacemnts = (dTOS != MISSING_VALUE)
-                    ? StakeoutSettingArgs.StakeMarkingTypes.tGuideLine
+                    ? StakeoutSettingArgs.StakeMarkingTypes.StakeLine
                     : (StakeoutSettingArgs.StakeMarkingTypes)StakeoutSettingArgs.StakePlacement.IntValue;
 
                 IDoubleFormatter df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Elevation);
 
                 if (configStakePlacemnts == StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt ||
-                    (configStakePlacemnts == StakeoutSettingArgs.StakeMarkingTypes.tGuideLine && NLConstants.IsMissingValue(dTOS)))
+                    (configStakePlacemnts == StakeoutSettingArgs.StakeMarkingTypes.StakeLine && NLConstants.IsMissingValue(dTOS)))
                 {
                     GetReportBitmapHandler measuredPtFind = delegate
                     {
@@ -1698,7 +1698,7 @@ namespace Brimeto.SCS900.DataModel
             NLLocation stkloc = GetStakeoutLoc(measuredLoc);
             StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stkloc.z + dGuideLineOffset, this.TopOfStake,
                                                             ref dOffset, ref dGuideLineElv, ref bCut, ref dCutFill);
-            if (dOffset != 0d || !StakeReportCalculation.IsStakeMarkOffsetValid(dGuideLineElv, !(NLConstants.IsMissingValue(this.TopOfStake))))
+            if (!StakeReportCalculation.IsStakeMarkOffsetValid(dGuideLineElv, !(NLConstants.IsMissingValue(this.TopOfStake))))
             {
                 errMsg = SCS900Strings.Err_GuideLineElvTallerThanStake;
                 return false;
@@ -1714,7 +1714,7 @@ namespace Brimeto.SCS900.DataModel
             stkloc = GetDualProjStakeoutLoc(measuredLoc);
             StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stkloc.z + dGuideLineOffset, this.TopOfStake,
                                                             ref dOffset, ref dGuideLineElv, ref bCut, ref dCutFill);
-            if (dOffset != 0d || !StakeReportCalculation.IsStakeMarkOffsetValid(dGuideLineElv, !(NLConstants.IsMissingValue(this.TopOfStake))))
+            if (!StakeReportCalculation.IsStakeMarkOffsetValid(dGuideLineElv, !(NLConstants.IsMissingValue(this.TopOfStake))))
             {
                 errMsg = SCS900Strings.Err_GuideLineElvTallerThanStake;
                 return false;

@@ -629,7 +629,7 @@ namespace Brimeto.SCS900.DataModel
             if (designSurface != null && designSurface.IsRoad())
             {
                 IGCAlignment newAlignment = SCS900ShapeObjectDB.Instance.GetWorkingAlignment();
-                if (newAlignment != null && newAlignment.PolyLine.Type == PolylineType.ALIGNMENT)
+                if (newAlignment != null && newAlignment.PolyLine.Type == PolylineType.Alignment)
                 {
                     object oRefLineInfo;
                     // Each of the three attributes must be present before the cast; if any one is
@@ -666,7 +666,7 @@ namespace Brimeto.SCS900.DataModel
                         // vertical or horizontal as stored on the point, so the station data is
                         // taken from the offset section.
                         if (designSurfaceInfo.dDesignOffset != 0)
-                            xsection = xsection.CreateGradeOffsetXSection(designSurfaceInfo.dDesignOffset, (designSurfaceInfo.eDesignOffsetType == jobDesignOffsetType.SHAPE_OFFSET_VERTICAL) ? ShapeOffsetType.VERTICAL : ShapeOffsetType.HORIZONTAL);
+                            xsection = xsection.CreateGradeOffsetXSection(designSurfaceInfo.dDesignOffset, (designSurfaceInfo.eDesignOffsetType == jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL) ? ShapeOffsetType.VERTICAL : ShapeOffsetType.HORIZONTAL);
 
                         WorkingStation = new StationPoint(xsection.StationLoc, xsection.Station);
                         WorkingStationAzimuth = xsection.PlanAzimuth;
@@ -715,7 +715,7 @@ namespace Brimeto.SCS900.DataModel
         protected virtual ReportGroupItem GetStoryBoardReport(IGCPoint startPoint, NLSmartString startPtDisplayName, uint displayOp)
         {
             NLSmartString title = SCS900Strings.Lbl_CrossSectionStoryboard;
-            if (displayOp == (uint)SCS900ReportOptions.FEATURE)
+            if (displayOp == (uint)StakeReportType.StakeFeatureSBReport)
                 title = SCS900Strings.Lbl_FeatureStoryboard;
 
 
@@ -729,7 +729,7 @@ namespace Brimeto.SCS900.DataModel
             }
 
             NLSmartString curPtDisplayName = startPtDisplayName;
-            if (displayOp == (uint)SCS900ReportOptions.XSECTION)
+            if (displayOp == (uint)StakeReportType.StakedPointSBReport)
                 curPtDisplayName = Formatters.Instance.GetStringFormatter(StringFormatTypes.STAKEOUT_REPORT_GB_FORMAT).ToString(startPtDisplayName);
             if (curPtDisplayName.IsEmpty())
             {
@@ -845,7 +845,7 @@ namespace Brimeto.SCS900.DataModel
 
                         // For a feature report every row is measured from the start point. For a
                         // cross-section report each row is measured from the point before it.
-                        if (displayOp == (uint)SCS900ReportOptions.FEATURE)
+                        if (displayOp == (uint)StakeReportType.StakeFeatureSBReport)
                             continue;
 
                         prevPoint = pt;
@@ -926,7 +926,7 @@ namespace Brimeto.SCS900.DataModel
 
                         reportGrpItem.AddItem(reportGroupItem);
 
-                        if (displayOp == (uint)SCS900ReportOptions.FEATURE)
+                        if (displayOp == (uint)StakeReportType.StakeFeatureSBReport)
                             continue;
 
                         prevPoint = pt;

@@ -268,7 +268,7 @@ namespace Brimeto.SCS900.DataModel
 
             IDoubleFormatter df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ThreeDigitWithPadding);
 
-            if (stakeMarkingLines == StakeoutSettingArgs.StakeMarkingTypes.TOSLine ||
+            if (stakeMarkingLines == StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt ||
                 (stakeMarkingLines == StakeoutSettingArgs.StakeMarkingTypes.StakeLine && NLConstants.IsMissingValue(topOfStakeElevation)))
             {
                 report.AddDiagram(new GetReportBitmapHandler(() => SCS900Bitmaps.stakemark_measuredpoint(

@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using Brimeto.Notelib;
-using Brimeto.SCS900.Base;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Model;
 using Brimeto.SCS900.Framework.WorkflowArgs;
-using Brimeto.SCS900.Framework.WorkflowArgs.StakeoutRoadSettingWorkflowArgs;
+using static Brimeto.SCS900.Framework.WorkflowArgs.StakeoutRoadSettingWorkflowArgs;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;
 

@@ -417,7 +417,7 @@ namespace Brimeto.SCS900.DataModel
             featureGroup.AddItem(SCS900Strings.Lbl_RoadStaking_ProjectedElv, dbl2Formatter.ToString(stakeLoc.z));
 
             // Placing for a machine has no marked or guide-line elevation to report.
-            if (StakeoutSettingArgs.StakePlacement.IntValue != (int)StakeoutSettingArgs.Placement.Machine)
+            if (StakeoutSettingArgs.StakePlacement.IntValue != (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt)
             {
                 // With no vertical offset the guide line is the marked elevation itself, hence the
                 // different label.

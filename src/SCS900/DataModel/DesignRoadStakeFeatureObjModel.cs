@@ -54,7 +54,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     // Horizontal offsets carry no adjacent segment, and the cast below is only
                     // made for the other offset types.
-                    if (OffsetObj.OffsetType != RoadStakeOffsetType.Horizontal)
+                    if (OffsetObj is AdjacentSegmentBasedRoadFeatureOffsetObject)
                     {
                         // Point may be different or selected after offsetObj has been set.
                         // So we may need to reset adjacent segment.
@@ -82,7 +82,7 @@ namespace Brimeto.SCS900.DataModel
 
             if (null != OffsetObj)                          // have offset specified.
             {
-                if (OffsetObj.OffsetType != RoadStakeOffsetType.Horizontal)
+                if (OffsetObj is AdjacentSegmentBasedRoadFeatureOffsetObject)
                 {
                     // check if adjacent segment is select
                     IGCSegment s = ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment;
@@ -207,7 +207,7 @@ namespace Brimeto.SCS900.DataModel
 
             if (null != FeaturePoint && null != OffsetObj)
             {
-                if (OffsetObj.OffsetType != RoadStakeOffsetType.Horizontal)
+                if (OffsetObj is AdjacentSegmentBasedRoadFeatureOffsetObject)
                 {
                     IGCSegment adjSegment = (OffsetObj as AdjacentSegmentBasedRoadFeatureOffsetObject).AdjacentSegment;
 
@@ -329,7 +329,7 @@ namespace Brimeto.SCS900.DataModel
 
             // Without the Show Grade option the group is returned empty, with no centerline
             // measurements.
-            if (displayOp != (uint)StoryBoardDisplayOptions.ShowGrade)
+            if (displayOp != (uint)StakeReportType.StakeFeatureSBReport)
                 return group;
 
             if (null == WorkingXSection)

@@ -29,6 +29,46 @@ namespace Brimeto.SCS900.Resources
             return Blank();
         }
 
+        public static Bitmap stakemark_near_far_projection_TopOfStake_cc(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_TopOfStake_cf(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_TopOfStake_fc(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_TopOfStake_ff(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_cc(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_cf(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_fc(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
+        public static Bitmap stakemark_near_far_projection_ff(NLSmartString near1, NLSmartString near2, NLSmartString near3, NLSmartString far1, NLSmartString far2, NLSmartString far3)
+        {
+            return Blank();
+        }
+
         public static Bitmap stakemark_top_cut(NLSmartString stakeMark, NLSmartString cutFillLabel, NLSmartString cutFill)
         {
             return Blank();

@@ -169,6 +169,91 @@ namespace Brimeto.SCS900.Resources
             return Format("{0}: {1}", label, value);
         }
 
+        public static NLSmartString Column_HorizOffset { get { return Text(); } }
+        public static NLSmartString Err_GuideLineElvTallerThanStake { get { return Text(); } }
+        public static NLSmartString Item_CenterLine { get { return Text(); } }
+        public static NLSmartString Item_StakeRoadCustomFeature { get { return Text(); } }
+        public static NLSmartString Lbl_CrossSectionStoryboard { get { return Text(); } }
+        public static NLSmartString Lbl_FeatureMeasurement { get { return Text(); } }
+        public static NLSmartString Lbl_FeatureStoryboard { get { return Text(); } }
+        public static NLSmartString Lbl_GuideLineOffset { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_Feature { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_FeatureElev { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_GuideLineElv { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_IntersectSlope { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_IntrsctSlopeOffset { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_MarkedElev { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_OffsetSlope { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_ProjSlopeOffset { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_ProjectedElv { get { return Text(); } }
+        public static NLSmartString Lbl_RoadStaking_ProjectedSlope { get { return Text(); } }
+        public static NLSmartString Lbl_SlopeDistance { get { return Text(); } }
+        public static NLSmartString Lbl_StakedPoint_Abbr { get { return Text(); } }
+        public static NLSmartString Lbl_Station { get { return Text(); } }
+        public static NLSmartString Lbl_SubgradeOffset { get { return Text(); } }
+        public static NLSmartString Lbl_VOffset { get { return Text(); } }
+        public static NLSmartString Offset_Prompt { get { return Text(); } }
+
+        public static NLSmartString Lbl_RoadStaking_Feature_DualFormat(NLSmartString number)
+        {
+            return Format("Feature {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_SlopeDist_DualFormat(NLSmartString number)
+        {
+            return Format("Slope Distance {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_OffsetSlope_DualFormat(NLSmartString number)
+        {
+            return Format("Offset Slope {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_ProjSlope_DualFormat(NLSmartString number)
+        {
+            return Format("Projected Slope {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_FeatureElev_DualFormat(NLSmartString number)
+        {
+            return Format("Feature Elev {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_ProjElev_DualFormat(NLSmartString number)
+        {
+            return Format("Projected Elev {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_MrkElv_DualFormat(NLSmartString number)
+        {
+            return Format("Marked Elev {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_GuideLineElv_dualFormat(NLSmartString number)
+        {
+            return Format("Guide Line Elev {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_Cut_DualFormat(NLSmartString number)
+        {
+            return Format("Cut {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_Fill_DualFormat(NLSmartString number)
+        {
+            return Format("Fill {0}", number);
+        }
+
+        public static NLSmartString Lbl_RoadStaking_CustSegNodeFormat(NLSmartString number)
+        {
+            return Format("Node {0}", number);
+        }
+
+        public static NLSmartString Value_PtToPtFormat(NLSmartString from, NLSmartString to)
+        {
+            return Format("{0} to {1}", from, to);
+        }
+
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
         private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr" };
 

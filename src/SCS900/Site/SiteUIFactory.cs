@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using Brimeto.SCS900.Framework.Sounds;
 using Brimeto.SCS900.UI;
 
@@ -33,8 +34,41 @@ namespace Brimeto.SCS900.Site
                     return 5;
                 case UIMapPenWidth.MapLargeSelectedPointWidth:
                     return 7;
+                // The road stakeout pens.
+                case UIMapPenWidth.Thin:
+                case UIMapPenWidth.LineWidth1:
+                case UIMapPenWidth.SelectedDash:
+                case UIMapPenWidth.RoadNodeHLine:
+                case UIMapPenWidth.RoadNodeVLineNormal:
+                    return 1;
+                case UIMapPenWidth.LineWidth2:
+                case UIMapPenWidth.WEDGE_2:
+                case UIMapPenWidth.Medium:
+                case UIMapPenWidth.SelectedSolid:
+                case UIMapPenWidth.END_VW_1:
+                    return 2;
+                case UIMapPenWidth.LineWidth3:
+                case UIMapPenWidth.RoadNodePointNormal:
+                case UIMapPenWidth.StakePointMarkerNormal:
+                case UIMapPenWidth.END_VW_2:
+                    return 3;
+                case UIMapPenWidth.RoadNodePointSelected:
+                    return 5;
+                case UIMapPenWidth.WEDGE_8:
+                    return 8;
+                case UIMapPenWidth.WEDGE_9:
+                    return 9;
                 default:
                     throw new ArgumentOutOfRangeException("penWidth", penWidth, "no pen width");
+            }
+        }
+
+        /// <summary>A blank placeholder icon for a road feature's stake offset point.</summary>
+        public Icon GetRoadFeatureStakeOffsetIcon()
+        {
+            using (Bitmap blank = new Bitmap(16, 16))
+            {
+                return Icon.FromHandle(blank.GetHicon());
             }
         }
     }

@@ -10,5 +10,8 @@ namespace Brimeto.SCS900.UI
 
         /// <summary>The width in pixels of the given map pen.</summary>
         int GetMapPenWidth(UIMapPenWidth penWidth);
+
+        /// <summary>The icon of a road feature's stake offset point in a section.</summary>
+        System.Drawing.Icon GetRoadFeatureStakeOffsetIcon();
     }
 }

@@ -9,6 +9,25 @@ namespace Brimeto.SCS900.UI
         MapSelectedPointWidth,
         MapLargeSelectedPointWidth,
         MapXSectionPointWidth,
-        MapXSectionSelectedPointWidth
+        MapXSectionSelectedPointWidth,
+        LARGE,
+        Light,
+        Thin,
+        LineWidth1,
+        SelectedDash,
+        RoadNodeHLine,
+        RoadNodeVLineNormal,
+        LineWidth2,
+        WEDGE_2,
+        Medium,
+        SelectedSolid,
+        END_VW_1,
+        LineWidth3,
+        RoadNodePointNormal,
+        StakePointMarkerNormal,
+        END_VW_2,
+        RoadNodePointSelected,
+        WEDGE_8,
+        WEDGE_9
     }
 }

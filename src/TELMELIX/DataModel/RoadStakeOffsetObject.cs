@@ -1,7 +1,7 @@
-using Brimeto.TELMELIX.Framework.Data;
-using Brimeto.TELMELIX.Framework.Model;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Model;
 
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
   /// <summary>
   /// Base offset, a horizontal offset only; subclasses add a slope or vertical component and report

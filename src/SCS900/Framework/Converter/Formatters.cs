@@ -49,6 +49,20 @@ namespace Brimeto.SCS900.Framework.Converter
             return new DoubleFormatter(type, this);
         }
 
+        /// <summary>Names and texts are shown as they are, a missing one as empty.</summary>
+        public IStringFormatter GetStringFormatter(StringFormatTypes type)
+        {
+            return new StringFormatter();
+        }
+
+        private sealed class StringFormatter : IStringFormatter
+        {
+            public NLSmartString ToString(NLSmartString text)
+            {
+                return text ?? NLSmartString.Empty;
+            }
+        }
+
         private sealed class DoubleFormatter : IDoubleFormatter
         {
             private readonly DoubleFormatTypes type;
@@ -65,6 +79,11 @@ namespace Brimeto.SCS900.Framework.Converter
             public NLSmartString ToString(double value)
             {
                 return ToString(value, false, false);
+            }
+
+            public NLSmartString ToString(double value, bool forEdit)
+            {
+                return ToString(value, forEdit, false);
             }
 
             public NLSmartString ToString(double value, bool forEdit, bool withUnits)
@@ -101,6 +120,8 @@ namespace Brimeto.SCS900.Framework.Converter
                         return value.ToString("0.000", inv) + (withUnits ? " m²" : string.Empty);
                     case DoubleFormatTypes.Volume:
                         return value.ToString("0.000", inv) + (withUnits ? " m³" : string.Empty);
+                    case DoubleFormatTypes.Mils:
+                        return (NormalDegrees(value) * 6400.0 / 360.0).ToString("0.0", inv) + " mil";
                     default:
                         return value.ToString("0.000", inv) + (withUnits ? " m" : string.Empty);
                 }

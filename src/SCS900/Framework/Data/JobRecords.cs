@@ -43,8 +43,33 @@ namespace Brimeto.SCS900.Framework.Data
     /// <summary>The offset from the design surface a point was staked at.</summary>
     public struct JOB_DESIGN_SURFACE_INFO
     {
+        public string wzDesignName;
         public double dDesignOffset;
         public jobDesignOffsetType eDesignOffsetType;
+    }
+
+    /// <summary>The road feature a point was staked from, and how it was offset.</summary>
+    public struct JOB_ROADWAY_FEATURE
+    {
+        public string wzFeatureName;
+        public double dFeatureE;
+        public double dFeatureN;
+        public double dFeatureElv;
+        /// <summary>The horizontal offset from the feature (negative toward the centre line).</summary>
+        public double dHorzOffset;
+        /// <summary>The guide line's height above the feature.</summary>
+        public double dVertOffset;
+        /// <summary>The grade the offset follows from the feature.</summary>
+        public double dFeatureProjSlope;
+        public double dSlopeDistance;
+        public bool bIsCenterNode;
+        public bool bIsSelectedFeature;
+    }
+
+    /// <summary>The reference line (a road's centre line) a point was staked against.</summary>
+    public struct JOB_REFERENCE_LINE_INFO
+    {
+        public string wzLineName;
     }
 
     /// <summary>Whether a result was within its tolerance.</summary>

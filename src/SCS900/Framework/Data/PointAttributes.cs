@@ -28,6 +28,8 @@ namespace Brimeto.SCS900.Framework.Data
         public static readonly ShapeAttribute RawData = new ShapeAttribute("RawData", typeof(JOB_RAW_DATA));
         public static readonly ShapeAttribute DeviceInfo = new ShapeAttribute("DeviceInfo", typeof(JOB_DEVICE_INFO));
         public static readonly ShapeAttribute DesignInfo = new ShapeAttribute("DesignInfo", typeof(JOB_DESIGN_INFO));
+        public static readonly ShapeAttribute RoadFeature = new ShapeAttribute("RoadFeature", typeof(JOB_ROADWAY_FEATURE));
+        public static readonly ShapeAttribute ReferenceLineInfo = new ShapeAttribute("ReferenceLineInfo", typeof(JOB_REFERENCE_LINE_INFO));
         public static readonly ShapeAttribute WorkOrder = new ShapeAttribute("WorkOrder", typeof(string));
     }
 }

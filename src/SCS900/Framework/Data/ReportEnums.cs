@@ -33,4 +33,17 @@ namespace Brimeto.SCS900.Framework.Data
         Vertical,
         Perpendicular
     }
+
+    /// <summary>The groups of a road stakeout report, as display options.</summary>
+    public enum StakeReportType : uint
+    {
+        StakeLocationInTolerance = 1u << 3,
+        StakeData = 1u << 9,
+        StakeStationOffset = 1u << 10,
+        /// <summary>The storyboard from the staked point across the section.</summary>
+        StakedPointSBReport = 1u << 13,
+        /// <summary>The storyboard from the feature across the section.</summary>
+        StakeFeatureSBReport = 1u << 14,
+        StakeGuideLineAttributes = 1u << 19
+    }
 }

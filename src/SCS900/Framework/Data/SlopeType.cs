@@ -8,6 +8,8 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>The slope cut up from the hinge to the ground.</summary>
         CutSlope,
         /// <summary>The slope filled down from the hinge to the ground.</summary>
-        FillSlope
+        FillSlope,
+        /// <summary>A level run from the hinge.</summary>
+        HORIZONTAL
     }
 }

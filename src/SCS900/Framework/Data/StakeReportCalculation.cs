@@ -20,5 +20,14 @@ namespace Brimeto.SCS900.Framework.Data
             cutFillToStake = NLMath.ComputeCutFill(designElevation, stakeMarkValue);
             isCut = NLMath.IsCut(cutFillToStake);
         }
+
+        /// <summary>
+        /// True when the cut or fill marked on the stake (as ComputeStakeMarkingValues gives it) can be
+        /// marked: it is known, and with a known top of stake the design lies no higher than the top.
+        /// </summary>
+        public static bool IsStakeMarkOffsetValid(double cutFillToStake, bool hasTopOfStake)
+        {
+            return !NLConstants.IsMissingValue(cutFillToStake) && (!hasTopOfStake || cutFillToStake >= 0.0);
+        }
     }
 }

@@ -10,5 +10,22 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
 
         /// <summary>The depth of the subgrade below the surface, in metres.</summary>
         public static readonly SettingValue RoadSubgrade = new SettingValue(0.0);
+
+        /// <summary>The station selected on the road, in metres.</summary>
+        public static readonly SettingValue RoadSelectedStation = new SettingValue(0.0, Converter.DoubleFormatTypes.DOUBLE_FORMAT_STATION);
+
+        /// <summary>The height (metres) of the guide line above the road feature marked on the stake.</summary>
+        public static readonly SettingValue RoadFeatureGuideLineOffset = new SettingValue(0.0);
+
+        /// <summary>How the road feature to stake is chosen.</summary>
+        public enum StakeRoadFeatureMethod
+        {
+            /// <summary>A node of the road's cross section.</summary>
+            Design,
+            /// <summary>Where a line between two nodes crosses a segment of the section.</summary>
+            Custom,
+            /// <summary>A segment between two nodes of the section.</summary>
+            CustomSegment
+        }
     }
 }

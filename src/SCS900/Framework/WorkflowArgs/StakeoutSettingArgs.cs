@@ -8,18 +8,18 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
         /// <summary>How far (metres) a staked position may lie from the design and be in tolerance.</summary>
         public static readonly SettingValue HorizontalTolerance = new SettingValue(0.05);
 
-        /// <summary>Where the stake is set: a StakeMarkingTypes member (0 at the measured point, 1 marks on a stake, 2 a top of stake line).</summary>
+        /// <summary>Where the stake is set: a StakeMarkingTypes member (0 marks on a stake from the ground, 1 from the stake's top when known, 2 at the measured point).</summary>
         public static readonly SettingValue StakePlacement = new SettingValue(0);
 
         /// <summary>How the cut or fill is marked.</summary>
         public enum StakeMarkingTypes
         {
-            /// <summary>At the measured point, from the ground.</summary>
-            tMeasuredPt,
-            /// <summary>On a stake, from its top when known.</summary>
+            /// <summary>Marked on a stake, from the ground.</summary>
+            GroundMark,
+            /// <summary>On a stake, from its top when known (a guide line).</summary>
             StakeLine,
-            /// <summary>As a line at the top of the stake.</summary>
-            TOSLine
+            /// <summary>At the measured point: the cut or fill there, and no marking.</summary>
+            tMeasuredPt
         }
     }
 
