@@ -90,6 +90,7 @@ namespace Brimeto.SCS900.Site
             AddAlignmentCommands();
             AddStakeCommands();
             AddCheckCommands();
+            AddScanCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>
@@ -233,6 +234,12 @@ namespace Brimeto.SCS900.Site
         {
             double value = NumberArgument(text);
             return AngleUnits == AngleUnits.Radians ? value : value * Math.PI / 180.0;
+        }
+
+        /// <summary>A grid azimuth typed in the angle units, as the direction (radians anticlockwise from +x).</summary>
+        private double AzimuthArgument(string text)
+        {
+            return NLMath.GridAzimuth(AngleArgument(text));
         }
 
         private void ListPoints()
