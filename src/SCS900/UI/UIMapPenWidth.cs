@@ -10,8 +10,6 @@ namespace Brimeto.SCS900.UI
         MapLargeSelectedPointWidth,
         MapXSectionPointWidth,
         MapXSectionSelectedPointWidth,
-        LARGE,
-        Light,
         Thin,
         LineWidth1,
         SelectedDash,

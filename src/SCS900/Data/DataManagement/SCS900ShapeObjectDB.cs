@@ -575,6 +575,18 @@ namespace Brimeto.SCS900.Data.DataManagement
             return roadDocument;
         }
 
+        /// <summary>The alignment selected last, or null.</summary>
+        public IGCAlignment GetWorkingAlignment()
+        {
+            return workingAlignment;
+        }
+
+        /// <summary>The design surface: the working alignment when it is a road, else null.</summary>
+        public IDesignSurface GetDesignSurface()
+        {
+            return workingAlignment as IDesignSurface;
+        }
+
         public IGCAlignment SelectWorkingAlignment(IGCPolyline polyline)
         {
             ProRoadPolyline centreLine = polyline as ProRoadPolyline;

@@ -18,5 +18,10 @@ namespace Brimeto.SCS900.Data.ProData
         {
             get { return Road.Name; }
         }
+
+        public override PolylineType Type
+        {
+            get { return PolylineType.Alignment; }
+        }
     }
 }

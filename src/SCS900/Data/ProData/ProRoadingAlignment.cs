@@ -10,7 +10,7 @@ namespace Brimeto.SCS900.Data.ProData
     /// A road as an alignment: the plan of its centre line (by SCS900PolyAlignment, stationed
     /// from the POB), the elevation of its VAL, and its design sections from its templates.
     /// </summary>
-    public class ProRoadingAlignment : IGCAlignment
+    public class ProRoadingAlignment : IGCAlignment, IDesignSurface
     {
         private readonly ProRoad road;
         private readonly SCS900PolyAlignment plan;
@@ -136,6 +136,64 @@ namespace Brimeto.SCS900.Data.ProData
         public IGCXSection GetXSection(StationPoint stationPoint, bool withTies)
         {
             return stationPoint == null ? null : road.Document.GetXSection(this, road, stationPoint.Station, withTies);
+        }
+
+        public IGCXSection GetXSection(StationPoint stationPoint)
+        {
+            return GetXSection(stationPoint, true);
+        }
+
+        public string FullName
+        {
+            get { return road.Name; }
+        }
+
+        /// <summary>The road as the design surface: its name.</summary>
+        public string GetDesignName()
+        {
+            return road.Name;
+        }
+
+        public bool IsTTM()
+        {
+            return false;
+        }
+
+        public bool IsRoad()
+        {
+            return true;
+        }
+
+        /// <summary>The elevation of the road's surface abreast of the location; false off its sections.</summary>
+        public bool GetGradeFromSurface(NLLocation location, ref double grade)
+        {
+            double elevation = GetSurfaceGradeFromXSection(location, 0.0, ShapeOffsetType.VERTICAL);
+            if (NLConstants.IsMissingValue(elevation))
+            {
+                return false;
+            }
+            grade = elevation;
+            return true;
+        }
+
+        /// <summary>The extents of the road's outline.</summary>
+        public void GetDesignExtents(out NLExtents extents)
+        {
+            extents = new NLExtents();
+            List<NLLocation> boundary = new List<NLLocation>();
+            GetDesignBoundary(boundary);
+            boundary.ForEach(extents.AddPoint);
+        }
+
+        /// <summary>The road's outline: the left edge of its sections at the ends and template stations, then the right edge back.</summary>
+        public void GetDesignBoundary(List<NLLocation> boundary)
+        {
+            List<IGCPolyline> surfaces = new[] { StartStationPoint.Station, EndStationPoint.Station }.Concat(road.TemplateStations.Keys)
+                .Where(station => station >= StartStationPoint.Station && station <= EndStationPoint.Station).Distinct().OrderBy(station => station)
+                .Select(station => GetXSection(new StationPoint(null, station), false).GetPolylines().First()).ToList();
+            boundary.AddRange(surfaces.Select(surface => surface.GetPoint(0).Location));
+            boundary.AddRange(Enumerable.Reverse(surfaces).Select(surface => surface.GetPoint(surface.PointCount - 1).Location));
+            boundary.Add(boundary[0]);
         }
 
         public bool GetFirstTemplateStation(ref StationPoint stationPoint, ref string templateName)

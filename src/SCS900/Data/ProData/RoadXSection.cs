@@ -125,6 +125,124 @@ namespace Brimeto.SCS900.Data.ProData
             return points;
         }
 
+        public IEnumerable<IGCPolyline> GetPolylines()
+        {
+            return GetPolylines(uint.MaxValue);
+        }
+
+        public IEnumerable<IGCPolyline> GetBasePolylines()
+        {
+            return GetPolylines(uint.MaxValue);
+        }
+
+        public NLLocation GetCenterLineLocation()
+        {
+            IGCPoint centre = Enumerable.Range(0, surface.PointCount).Select(surface.GetPoint).FirstOrDefault(p => p.Location.IsEqual2d(StationLoc));
+            return centre == null ? StationLoc : centre.Location;
+        }
+
+        public double GetSegmentSlope(IGCSegment segment, double distance, out double endGrade)
+        {
+            if (segment == null)
+            {
+                endGrade = NLConstants.NL_MISSING_DOUBLE;
+                return endGrade;
+            }
+            return GetSegmentSlope(segment.Point1.Location, segment.Point2.Location, distance, out endGrade);
+        }
+
+        public double GetSegmentSlope(NLLocation location1, NLLocation location2, double distance, out double endGrade)
+        {
+            NLLocation a, b;
+            XSectionPlane.MapPointOntoXSection(location1, out a);
+            XSectionPlane.MapPointOntoXSection(location2, out b);
+            // Outward: from the end nearer the centre line to the farther one.
+            double run = Math.Abs(b.x - a.x);
+            double rise = Math.Abs(b.x) >= Math.Abs(a.x) ? b.y - a.y : a.y - b.y;
+            endGrade = NLMath.IsZeroDistance(run) || NLConstants.IsMissingValue(a.y) || NLConstants.IsMissingValue(b.y) ? NLConstants.NL_MISSING_DOUBLE : rise / run;
+            return endGrade;
+        }
+
+        public IGCSegment OffsetXSectionSegment(IGCSegment segment, double offset, ShapeOffsetType offsetType)
+        {
+            if (segment == null || offset == 0.0)
+            {
+                return segment;
+            }
+            NLLocation a, b;
+            XSectionPlane.MapPointOntoXSection(segment.Point1.Location, out a);
+            XSectionPlane.MapPointOntoXSection(segment.Point2.Location, out b);
+            NLLocation down = Down(a, b, offsetType);
+            return new NLLineSegment(Moved(segment.Point1, a, down, offset), Moved(segment.Point2, b, down, offset), false, 0.0, 0.0);
+        }
+
+        public IGCSegment OffsetXSectionSegment(IGCPoint point1, IGCPoint point2, double offset, ShapeOffsetType offsetType)
+        {
+            return point1 == null || point2 == null ? null : OffsetXSectionSegment(new NLLineSegment(point1, point2, false, 0.0, 0.0), offset, offsetType);
+        }
+
+        public IGCPoint GetSimilarPoint(IGCPoint point, IGCXSection xsection)
+        {
+            NLLocation old;
+            if (point == null || xsection == null || !xsection.XSectionPlane.MapPointOntoXSection(point.Location, out old))
+            {
+                return null;
+            }
+            int side = NLMath.IsZeroDistance(old.x) ? 0 : Math.Sign(old.x);
+            return Enumerable.Range(0, surface.PointCount).Select(surface.GetPoint)
+                .Select(p => { NLLocation x; XSectionPlane.MapPointOntoXSection(p.Location, out x); return new { p, x }; })
+                .Where(n => n.p.Name == point.Name && (NLMath.IsZeroDistance(n.x.x) ? 0 : Math.Sign(n.x.x)) == side && (point.Name != null || NLMath.IsZeroDistance(n.x.x - old.x)))
+                .OrderBy(n => Math.Abs(n.x.x - old.x)).Select(n => n.p).FirstOrDefault();
+        }
+
+        public IGCSegment GetSimilarSegment(IGCSegment segment, IGCXSection xsection)
+        {
+            IGCPoint point1 = segment == null ? null : GetSimilarPoint(segment.Point1, xsection);
+            IGCPoint point2 = segment == null ? null : GetSimilarPoint(segment.Point2, xsection);
+            return Enumerable.Range(0, surface.SegmentCount).Select(surface.GetSegment)
+                .FirstOrDefault(s => point1 != null && s.Point1 == point1 && s.Point2 == point2);
+        }
+
+        public IGCXSection CreateGradeOffsetXSection(double offset, ShapeOffsetType offsetType)
+        {
+            List<NLLocation> nodes = Nodes(this).ToList();
+            SCS900Polyline moved = new SCS900Polyline();
+            moved.SetPOB(StationLoc);
+            IGCPoint previous = null;
+            for (int i = 0; i < nodes.Count; i++)
+            {
+                // A node moves square to the run of the surface through it (its neighbours).
+                NLLocation down = Down(nodes[Math.Max(i - 1, 0)], nodes[Math.Min(i + 1, nodes.Count - 1)], offsetType);
+                IGCPoint point = Moved(surface.GetPoint(i), nodes[i], down, offset);
+                if (previous != null)
+                {
+                    moved.AddSegment(new NLLineSegment(previous, point, false, 0.0, 0.0));
+                }
+                previous = point;
+            }
+            return new RoadXSection(Station, StationLoc, PlanAzimuth, moved, slopes);
+        }
+
+        /// <summary>The unit direction (in the section) that an offset moves down along: straight down, or square to the run from a to b.</summary>
+        private static NLLocation Down(NLLocation a, NLLocation b, ShapeOffsetType offsetType)
+        {
+            double run = a.Inverse(b);
+            if (offsetType == ShapeOffsetType.VERTICAL || NLMath.IsZeroDistance(run))
+            {
+                return new NLLocation(0.0, -1.0);
+            }
+            double nx = (b.y - a.y) / run, ny = -(b.x - a.x) / run;
+            return ny > 0.0 ? new NLLocation(-nx, -ny) : new NLLocation(nx, ny);
+        }
+
+        /// <summary>The point (at section location x) moved along the direction by the offset, keeping its name.</summary>
+        private IGCPoint Moved(IGCPoint point, NLLocation x, NLLocation down, double offset)
+        {
+            NLLocation mapLoc;
+            XSectionPlane.MapXSectionPtOntoMap(new NLLocation(x.x + down.x * offset, x.y + down.y * offset), out mapLoc);
+            return new LocationPoint(mapLoc, point.Name);
+        }
+
         private static double Interpolate(double before, double after, double fraction)
         {
             return before + (after - before) * fraction;

@@ -47,6 +47,12 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>The design section at the station, with its tie slopes when withTies; null when there is none.</summary>
         IGCXSection GetXSection(StationPoint stationPoint, bool withTies);
 
+        /// <summary>The design section at the station, with its tie slopes; null when there is none.</summary>
+        IGCXSection GetXSection(StationPoint stationPoint);
+
+        /// <summary>The name of the alignment's line (a road's name).</summary>
+        string FullName { get; }
+
         /// <summary>The first station that a template is applied at, and the template; false when there is none.</summary>
         bool GetFirstTemplateStation(ref StationPoint stationPoint, ref string templateName);
 

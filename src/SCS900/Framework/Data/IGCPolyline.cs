@@ -7,6 +7,9 @@ namespace Brimeto.SCS900.Framework.Data
     {
         void AddSegment(IGCSegment segment);
 
+        /// <summary>What the line is when it is a reference line: a road's centre line is an alignment.</summary>
+        PolylineType Type { get; }
+
         /// <summary>Stations the segments one after the other again, from the line's start station.</summary>
         void UpdateStationOrigin();
     }

@@ -25,5 +25,38 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The section's side slopes; the type mask is not used to filter.</summary>
         IEnumerable<IXSectionSlope> GetSlopes(uint segType);
+
+        /// <summary>The section's surfaces.</summary>
+        IEnumerable<IGCPolyline> GetPolylines();
+
+        /// <summary>The surfaces the section is built from, before any offset.</summary>
+        IEnumerable<IGCPolyline> GetBasePolylines();
+
+        /// <summary>The centre line's point of the section, with its elevation.</summary>
+        NLLocation GetCenterLineLocation();
+
+        /// <summary>
+        /// The grade (rise over run) of the segment going out from the centre line, at the distance
+        /// along it, and at its end; the "no value" marker for a vertical segment or none.
+        /// </summary>
+        double GetSegmentSlope(IGCSegment segment, double distance, out double endGrade);
+
+        /// <summary>The grade going out from the centre line between the two locations, as for a segment.</summary>
+        double GetSegmentSlope(NLLocation location1, NLLocation location2, double distance, out double endGrade);
+
+        /// <summary>The segment moved down by the offset, straight down or square to it; null for no segment.</summary>
+        IGCSegment OffsetXSectionSegment(IGCSegment segment, double offset, ShapeOffsetType offsetType);
+
+        /// <summary>The segment between the points, moved down by the offset; null when a point is missing.</summary>
+        IGCSegment OffsetXSectionSegment(IGCPoint point1, IGCPoint point2, double offset, ShapeOffsetType offsetType);
+
+        /// <summary>This section's node that matches the node of the other section (same name and side), or null.</summary>
+        IGCPoint GetSimilarPoint(IGCPoint point, IGCXSection xsection);
+
+        /// <summary>This section's segment between the nodes that match the other section's segment's, or null.</summary>
+        IGCSegment GetSimilarSegment(IGCSegment segment, IGCXSection xsection);
+
+        /// <summary>The section with its surfaces moved down by the offset (a subgrade), straight down or square to them.</summary>
+        IGCXSection CreateGradeOffsetXSection(double offset, ShapeOffsetType offsetType);
     }
 }

@@ -8,7 +8,7 @@ namespace Brimeto.SCS900.Framework.Data
     public class LocationPoint : IGCPoint
     {
         private NLLocation location;
-        private readonly string name;
+        private string name;
 
         public LocationPoint(NLLocation location)
         {
@@ -31,6 +31,7 @@ namespace Brimeto.SCS900.Framework.Data
         public string Name
         {
             get { return name; }
+            set { name = value; }
         }
 
         public bool IsVisible()

@@ -20,6 +20,12 @@ namespace Brimeto.SCS900.Framework.Data
             get { return null; }
         }
 
+        /// <summary>A line is a reference line: stations stop at its ends.</summary>
+        public virtual PolylineType Type
+        {
+            get { return PolylineType.RefIsReferenceLine; }
+        }
+
         public int SegmentCount
         {
             get { return segments.Count; }

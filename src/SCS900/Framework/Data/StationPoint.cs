@@ -7,6 +7,9 @@ namespace Brimeto.SCS900.Framework.Data
     /// </summary>
     public class StationPoint
     {
+        /// <summary>No station: an invalid location at the "no value" station.</summary>
+        public static readonly StationPoint InvalidStationPoint = new StationPoint(NLLocation.GetInvalidLoc(), NLConstants.NL_MISSING_DOUBLE);
+
         public StationPoint(NLLocation point, double station)
         {
             Point = point;

@@ -97,6 +97,16 @@ namespace Brimeto.SCS900.Data.DataManagement.Workflows
             return null;
         }
 
+        public IGCXSection GetXSection(StationPoint stationPoint)
+        {
+            return null;
+        }
+
+        public string FullName
+        {
+            get { return PolyLine.Name; }
+        }
+
         /// <summary>A line has no templates.</summary>
         public bool GetFirstTemplateStation(ref StationPoint stationPoint, ref string templateName)
         {
