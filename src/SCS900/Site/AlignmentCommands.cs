@@ -99,6 +99,7 @@ namespace Brimeto.SCS900.Site
                 model.StationPoint = new StationPoint(model.Alignment.GetOffsetLocToOriginal(station, 0.0), station);
             }
             PrintStation();
+            MoveRoadStake();
         }
 
         /// <summary>

@@ -90,6 +90,7 @@ namespace Brimeto.SCS900.Site
             AddAlignmentCommands();
             AddRoadCommands();
             AddStakeCommands();
+            AddRoadStakeCommands();
             AddCheckCommands();
             AddScanCommands();
         }
@@ -311,22 +312,34 @@ namespace Brimeto.SCS900.Site
             }
             foreach (ReportGroupItem group in report.Groups)
             {
-                string indent = "  ";
-                if (!IsEmpty(group.Title))
-                {
-                    output.WriteLine(indent + group.Title + (IsEmpty(group.Value) ? string.Empty : ": " + group.Value));
-                    indent = "    ";
-                }
-                foreach (ReportItem item in group.Items)
-                {
-                    output.WriteLine(indent + item.Label + ": " + item.Value);
-                }
+                PrintGroup(group, "  ");
             }
             foreach (GetReportBitmapHandler diagram in report.Diagrams)
             {
                 using (Bitmap bitmap = diagram())
                 {
                     output.WriteLine("  diagram {0}x{1}", bitmap.Width, bitmap.Height);
+                }
+            }
+        }
+
+        /// <summary>Prints the group's title and items, a group within it indented further.</summary>
+        private void PrintGroup(ReportGroupItem group, string indent)
+        {
+            if (!IsEmpty(group.Title))
+            {
+                output.WriteLine(indent + group.Title + (IsEmpty(group.Value) ? string.Empty : ": " + group.Value));
+                indent += "  ";
+            }
+            foreach (ReportItem item in group.Items)
+            {
+                if (item is ReportGroupItem)
+                {
+                    PrintGroup((ReportGroupItem)item, indent);
+                }
+                else
+                {
+                    output.WriteLine(indent + item.Label + ": " + item.Value);
                 }
             }
         }

@@ -99,6 +99,7 @@ namespace Brimeto.SCS900.Site
             RoadSelectionModel model = RoadSelection();
             lastModel = model;
             PrintMapObjects(model.GetXSectionMapObjects(ui));
+            PrintRoadStakeXSection();
         }
 
         private void SelectTemplates(string[] args)

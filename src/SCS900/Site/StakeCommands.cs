@@ -45,6 +45,11 @@ namespace Brimeto.SCS900.Site
 
         private void Stake(string[] args)
         {
+            if (args.Length > 0 && (args[0] == "feature" || args[0] == "custom" || args[0] == "segment"))
+            {
+                StakeRoad(args);
+                return;
+            }
             if (args.Length < 2)
             {
                 throw new CommandException("stake takes point P, line LINE [OFFSET] or plane level|sloping|three …");
@@ -67,6 +72,7 @@ namespace Brimeto.SCS900.Site
             }
             positionJob = StakePosition;
             storeJob = null;
+            roadStake = null;
         }
 
         /// <summary>Reports the stakeout at the position, and lets "store" save it.</summary>
@@ -254,6 +260,11 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException("report takes a stored point");
             }
             IGCPoint stored = Point(args[0]);
+            if (stored[PointAttributes.RoadFeature] != null)
+            {
+                RoadFeatureReport(stored);
+                return;
+            }
             if (stored[PointAttributes.DesignPoint] == null)
             {
                 throw new CommandException("point " + args[0] + " was not staked");
