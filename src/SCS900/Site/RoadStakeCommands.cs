@@ -112,16 +112,30 @@ namespace Brimeto.SCS900.Site
             }
         }
 
-        /// <summary>The section's node of that name (the leftmost when both sides have one).</summary>
-        private static IGCPoint Node(BaseRoadStakeObjModel model, string name)
+        /// <summary>
+        /// The section's node of that name; NAME:left or NAME:right picks the side where both have
+        /// one, else the node on the staked feature's side is taken, or the leftmost.
+        /// </summary>
+        private static IGCPoint Node(BaseRoadStakeFeatureObjModel model, string text)
         {
+            string[] parts = text.Split(':');
             IGCPoint selected = null;
-            IGCPoint node = model.GetSelectablePointList(SelectionRoadObjType.Point, ref selected, false).FirstOrDefault(p => p.Name == name);
-            if (node == null)
+            List<IGCPoint> nodes = model.GetSelectablePointList(SelectionRoadObjType.Point, ref selected, false).Where(p => p.Name == parts[0]).ToList();
+            int side = parts.Length == 2 && (parts[1] == "left" || parts[1] == "right") ? (parts[1] == "left" ? -1 : 1)
+                : model.FeaturePoint == null ? 0 : System.Math.Sign(SectionLoc(model, model.FeaturePoint).x);
+            IGCPoint node = nodes.FirstOrDefault(p => side == 0 || System.Math.Sign(SectionLoc(model, p).x) == side) ?? nodes.FirstOrDefault();
+            if (node == null || parts.Length > 2 || (parts.Length == 2 && side == 0))
             {
-                throw new CommandException("the section has no node " + name);
+                throw new CommandException("the section has no node " + text);
             }
             return node;
+        }
+
+        private static NLLocation SectionLoc(BaseRoadStakeObjModel model, IGCPoint point)
+        {
+            NLLocation x;
+            model.WorkingXSection.XSectionPlane.MapPointOntoXSection(point.Location, out x);
+            return x;
         }
 
         /// <summary>A custom feature (where START-END crosses the segment out from NODE) or a custom segment START-END, at a segment offset.</summary>
@@ -146,9 +160,7 @@ namespace Brimeto.SCS900.Site
             {
                 CustomRoadStakeFeatureObjModel custom = new CustomRoadStakeFeatureObjModel(section);
                 IGCPoint node = Node(custom, words[4]);
-                NLLocation x;
-                section.XSectionPlane.MapPointOntoXSection(node.Location, out x);
-                custom.CustomSegment = x.x < 0.0 ? custom.GetPreviousSegment(node) : custom.GetNextSegment(node);
+                custom.CustomSegment = SectionLoc(custom, node).x < 0.0 ? custom.GetPreviousSegment(node) : custom.GetNextSegment(node);
                 model = custom;
             }
             else if (words[0] == "segment" && words.Count == 3)
@@ -169,8 +181,7 @@ namespace Brimeto.SCS900.Site
         /// <summary>A point of the section: its name, offset and elevation.</summary>
         private static string SectionPointText(BaseRoadStakeObjModel model, IGCPoint point)
         {
-            NLLocation x;
-            model.WorkingXSection.XSectionPlane.MapPointOntoXSection(point.Location, out x);
+            NLLocation x = SectionLoc(model, point);
             return string.Format("{0}  offset {1}  elevation {2}", point.Name ?? "?", Coordinate(DoubleFormatTypes.Offset, x.x), Coordinate(DoubleFormatTypes.Elevation, x.y));
         }
 
