@@ -54,6 +54,17 @@ namespace Brimeto.SCS900.Framework.Converter
         DOUBLE_FORMAT_METRIC_L = Distance,
         DOUBLE_FORMAT_ELEVATION = Elevation,
         EASTING = Easting,
-        NORTHING = Northing
+        NORTHING = Northing,
+        STAKEOUT_REPORT_COORD_FORMAT = Distance,
+        STAKEOUT_REPORT_GRADE_FORMAT = VerticalDistance,
+        LengthPrecise5Digit = Distance,
+        Dimension = Distance,
+        Unsigned2Digit = Distance,
+        NonZeroOperation = Distance,
+        HorizOffset = Offset,
+        VertOffsetVOffset = VerticalDistance,
+        RoadStaking_Slope = Elevation,
+        Signed2Digit = SevenDigitNoPaddingWithSign,
+        SignedNonZeroOperation = SevenDigitNoPaddingWithSign
     }
 }
