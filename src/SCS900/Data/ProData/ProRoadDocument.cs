@@ -84,10 +84,11 @@ namespace Brimeto.SCS900.Data.ProData
             ResetCrossSectionCache();
         }
 
-        /// <summary>Writes the job file.</summary>
-        public void SaveRoadFile()
+        /// <summary>Writes the job file; true once written.</summary>
+        public bool SaveRoadFile()
         {
             save();
+            return true;
         }
 
         /// <summary>Drops the sections computed so far, so that they are computed again from the roads.</summary>
