@@ -36,7 +36,8 @@ namespace Brimeto.SCS900.Map
             }
             else if (polyline != null)
             {
-                text = "polyline " + string.Join(" ", polyline.Points.Select(Where));
+                text = "polyline " + string.Join(" ", polyline.Points.Select(Where))
+                    + (NLConstants.IsMissingValue(polyline.Elevation) ? string.Empty : " elevation " + polyline.Elevation.ToString("0.000", CultureInfo.InvariantCulture));
             }
             else
             {

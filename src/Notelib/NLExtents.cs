@@ -38,6 +38,12 @@ namespace Brimeto.Notelib
 
         public double Height { get { return m_dTop - m_dBottom; } }
 
+        /// <summary>The lower left corner.</summary>
+        public NLLocation Location()
+        {
+            return new NLLocation(m_dLeft, m_dBottom);
+        }
+
         /// <summary>True while no point has bounded the extents.</summary>
         public bool IsEmpty()
         {

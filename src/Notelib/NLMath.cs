@@ -236,6 +236,24 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
+        /// True when the point lies on the line through a and b, within the tolerance (metres)
+        /// in plan; with withinSegment, between a and b too.
+        /// </summary>
+        public static bool IsPointOnLine(NLLocation point, NLLocation a, NLLocation b, bool withinSegment, double tolerance)
+        {
+            double dx = b.x - a.x;
+            double dy = b.y - a.y;
+            double length = Math.Sqrt(dx * dx + dy * dy);
+            if (length == 0.0)
+            {
+                return point.Inverse(a) <= tolerance;
+            }
+            double along = ((point.x - a.x) * dx + (point.y - a.y) * dy) / length;
+            double offset = ((point.x - a.x) * dy - (point.y - a.y) * dx) / length;
+            return Math.Abs(offset) <= tolerance && (!withinSegment || (along >= -tolerance && along <= length + tolerance));
+        }
+
+        /// <summary>
         /// The centre and radius of the circle through three points; false when they lie on one
         /// line.
         /// </summary>

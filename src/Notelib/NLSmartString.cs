@@ -20,9 +20,9 @@ namespace Brimeto.Notelib
         /// <summary>
         /// A text shown as it is, such as a point name.
         /// </summary>
-        public static NLSmartString FromFixedText(string text)
+        public static NLFixedTextSmartString FromFixedText(string text)
         {
-            return new NLSmartString(text);
+            return new NLFixedTextSmartString(text);
         }
 
         /// <summary>A fixed text followed by other texts, separated by spaces.</summary>

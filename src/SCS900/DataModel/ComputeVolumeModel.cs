@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Brimeto.Notelib;
-using Brimeto.SCS900.Base.Serialization;
 using Brimeto.SCS900.Data.DataManagement;
-using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
@@ -508,10 +506,10 @@ namespace Brimeto.SCS900.DataModel
                 group.AddItem(SCS900Strings.Lbl_BoundaryName, polyline.ToSmartString());
 
             // if there was an elevation entered, output it
-            if (CurrentVolumeType == Brimeto.SCS900.Data.ProData.VOLCOMP_TYPE.VC_MEASURED_ELEVATION && Elevation != -9.99e+27)
+            if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_ELEVATION && Elevation != -9.99e+27)
                 group.AddItem(SCS900Strings.Lbl_EnteredElevation, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Elevation_s4_6).ToString(Elevation));
 
-            if (CurrentVolumeType == Brimeto.SCS900.Data.ProData.VOLCOMP_TYPE.VC_MEASURED_DESIGN)
+            if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_DESIGN)
             {
                 // The design name and offset are listed only when the offset is neither -9.99e+27
                 // nor zero, so a zero offset omits the base surface line as well.

@@ -4,19 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using Brimeto.SCS900.BaseLib;
 using Brimeto.SCS900.DataModel;
-using Brimeto.SCS900.Properties;
 using Brimeto.SCS900.UI;
-using Brimeto.SCS900.UI.ToolPanes;
-using Brimeto.SCS900.Framework.Interface;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.Data.JobData;
-using Brimeto.SCS900.UI.Status;
 using Brimeto.SCS900.Data.DataManagement;
 
 using SCS900SurfaceUnmanaged;

@@ -95,7 +95,7 @@ namespace Brimeto.SCS900.DataModel
         {
             switch (nDisplayOp)
             {
-                case (uint)DisplayFlags.DISPLAYOP_CTL_ORDER_STAKE_DATA:
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA:
 
                     ReportGroupItem reportGroupItem = new ReportGroupItem(nDisplayOp, SCS900Strings.Lbl_StakeData, null);
 
@@ -104,7 +104,7 @@ namespace Brimeto.SCS900.DataModel
 
                     // The coordinate order setting decides only the order of the rows; the
                     // northing is always y and the easting is always x.
-                    if (OpenWOWorkflowArgs.CoordinateOrder.IntValue == (int)CoordPairOrder.COORDORDER_NE)
+                    if (OpenWOWorkflowArgs.CoordinateOrder.IntValue == (int)CoordinateOrders.yx)
                     {
                         coordFmt = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.FMT_ReportData_CoordN_Meters);
                         reportGroupItem.AddItem(SCS900Strings.Lbl_Northing, coordFmt.ToString(measuredLoc.y));
@@ -150,7 +150,7 @@ namespace Brimeto.SCS900.DataModel
 
                         NLSmartString offsetType;
                         // Any offset type other than vertical is reported as perpendicular.
-                        if (surfaceInfo.eDesignOffsetType == jobDesignOffsetType.DESIGN_SURF_OFFSET_VERTICAL)
+                        if (surfaceInfo.eDesignOffsetType == jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL)
                         {
                             offsetType = SCS900Strings.Value_Vertical;
                         }
@@ -164,7 +164,7 @@ namespace Brimeto.SCS900.DataModel
 
                     return reportGroupItem;
 
-                case (uint)DisplayFlags.DISPLAYOP_CTL_ORDER_DELTAS:
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME:
 
                     // Name and code stay null when the attributes are absent, and
                     // CreateStakedPointNameGroupItem receives those nulls.
@@ -219,7 +219,7 @@ namespace Brimeto.SCS900.DataModel
                     surfaceInfo.dDesignOffset = MeasurementSettingWorkflowArgs.SurfaceOffset.DoubleValue;
                     // Setting value 0 means vertical and any other value means perpendicular,
                     // which matches the reverse mapping used in the report.
-                    surfaceInfo.eDesignOffsetType = (MeasurementSettingWorkflowArgs.SurfaceOffsetType.IntValue == 0) ? jobDesignOffsetType.DESIGN_SURF_OFFSET_VERTICAL : jobDesignOffsetType.DESIGN_SURF_OFFSET_PERP;
+                    surfaceInfo.eDesignOffsetType = (MeasurementSettingWorkflowArgs.SurfaceOffsetType.IntValue == 0) ? jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL : jobDesignOffsetType.JOB_OFFSET_TYPE_PERPENDICULAR;
 
                     SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo, surfaceInfo);
                 }
@@ -231,8 +231,8 @@ namespace Brimeto.SCS900.DataModel
             List<ReportGroupItem> reportGroup = new List<ReportGroupItem>();
 
             // The order of this list fixes the report order: name and code first, then stake data.
-            reportGroup.Add(GetReportGroupItem((uint)DisplayFlags.DISPLAYOP_CTL_ORDER_DELTAS, measuredLoc));
-            reportGroup.Add(GetReportGroupItem((uint)DisplayFlags.DISPLAYOP_CTL_ORDER_STAKE_DATA, measuredLoc));
+            reportGroup.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, measuredLoc));
+            reportGroup.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA, measuredLoc));
 
             return reportGroup;
         }

@@ -169,6 +169,53 @@ namespace Brimeto.SCS900.Resources
             return Format("{0}: {1}", label, value);
         }
 
+        public static NLSmartString Err_FailedToCreateSurface { get { return Text(); } }
+        public static NLSmartString Lbl_VolumeCloseBoundaryPrompt { get { return Text(); } }
+        public static NLSmartString Err_CannotCloseLine_CrossingSurface { get { return Text(); } }
+        public static NLSmartString Err_VolNolayer { get { return Text(); } }
+        public static NLSmartString Err_VolFailedCreateBoundary { get { return Text(); } }
+        public static NLSmartString Err_VolFailedCreateMeasuredSurface { get { return Text(); } }
+        public static NLSmartString Err_VolumeBoundaryOutsideDesign { get { return Text(); } }
+        public static NLSmartString Err_VolCantAddBreakline { get { return Text(); } }
+        public static NLSmartString Err_VolCantAddPoint { get { return Text(); } }
+        public static NLSmartString Err_VolumePartialSurface { get { return Text(); } }
+        public static NLSmartString Err_VolFailedCreateCutfillSurface { get { return Text(); } }
+        public static NLSmartString Err_VolFailedVolume { get { return Text(); } }
+        public static NLSmartString Err_FailedAreaComputation { get { return Text(); } }
+        public static NLSmartString Err_FailedTriangulation { get { return Text(); } }
+        public static NLSmartString Err_VolFailedCreateTtmSurface { get { return Text(); } }
+        public static NLSmartString Err_FailedCreateBoundarySurface { get { return Text(); } }
+        public static NLSmartString Lbl_ComputeVolume { get { return Text(); } }
+        public static NLSmartString Lbl_VolumeType { get { return Text(); } }
+        public static NLSmartString Lbl_MeasuredSurfaceToElevation { get { return Text(); } }
+        public static NLSmartString Lbl_StockpileVolume { get { return Text(); } }
+        public static NLSmartString Lbl_ExpansionFactor { get { return Text(); } }
+        public static NLSmartString Lbl_ShrinkageFactor { get { return Text(); } }
+        public static NLSmartString Lbl_TotalCutVolume { get { return Text(); } }
+        public static NLSmartString Lbl_TotalFillVolume { get { return Text(); } }
+        public static NLSmartString Lbl_NetFillBalance { get { return Text(); } }
+        public static NLSmartString Lbl_NetCutBalance { get { return Text(); } }
+        public static NLSmartString Lbl_BaseArea { get { return Text(); } }
+        public static NLSmartString Lbl_BasePerimeter { get { return Text(); } }
+        public static NLSmartString Lbl_SurfaceArea { get { return Text(); } }
+        public static NLSmartString Lbl_BoundaryName { get { return Text(); } }
+        public static NLSmartString Lbl_EnteredElevation { get { return Text(); } }
+        public static NLSmartString Lbl_BaseSurface { get { return Text(); } }
+        public static NLSmartString Lbl_EnteredVerticalOffset { get { return Text(); } }
+        public static NLSmartString Err_NeedMoreBoundaryPointsForVolume { get { return Text(); } }
+        public static NLSmartString Err_2DBoundaryForVolume { get { return NLSmartString.FromFixedText("2D Boundary For Volume"); } }
+        public static NLSmartString Lbl_ComputingVolume { get { return Text(); } }
+        public static NLSmartString Err_CannotCloseLineWithLessThan3Pts { get { return NLSmartString.FromFixedText("Cannot close a line of fewer than 3 points"); } }
+        public static NLSmartString Lbl_SurfacetoSurfaceVolume { get { return NLSmartString.FromFixedText("Surface to Surface Volume"); } }
+
+        /// <summary>The name of the file a plane surface is first written to.</summary>
+        public static string DefSurfaceFileName { get { return "PlaneSurface.ttm"; } }
+
+        public static NLSmartString Err_UnableToComputeVolumeFormat(NLSmartString reason)
+        {
+            return Format("Unable to compute volume: {0}", reason);
+        }
+
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
         private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr" };
 

@@ -89,6 +89,7 @@ namespace Brimeto.SCS900.Site
             AddLineCommands();
             AddAlignmentCommands();
             AddStakeCommands();
+            AddSurfaceCommands();
             AddCheckCommands();
             AddScanCommands();
         }

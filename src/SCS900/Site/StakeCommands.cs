@@ -45,9 +45,9 @@ namespace Brimeto.SCS900.Site
 
         private void Stake(string[] args)
         {
-            if (args.Length < 2)
+            if (args.Length < (args.FirstOrDefault() == "surface" ? 1 : 2))
             {
-                throw new CommandException("stake takes point P, line LINE [OFFSET] or plane level|sloping|three …");
+                throw new CommandException("stake takes point P, line LINE [OFFSET], plane level|sloping|three … or surface");
             }
             switch (args[0])
             {
@@ -62,8 +62,11 @@ namespace Brimeto.SCS900.Site
                 case "plane":
                     StakePlane(args.Skip(1).ToArray());
                     break;
+                case "surface":
+                    StakeSurface();
+                    break;
                 default:
-                    throw new CommandException("stake takes point, line or plane, not " + args[0]);
+                    throw new CommandException("stake takes point, line, plane or surface, not " + args[0]);
             }
             positionJob = StakePosition;
             storeJob = null;
@@ -135,6 +138,18 @@ namespace Brimeto.SCS900.Site
         /// <summary>Stakes a plane: at each position, the plane's elevation there.</summary>
         private void StakePlane(string[] args)
         {
+            SetPlane(args);
+            stakeTarget = position =>
+            {
+                double elevation = new StakeoutPlaneDataModel(null).GetDesignElevation(position);
+                return Named(new StakeoutPlaneDataModel(new LocationPoint(new NLLocation(position.x, position.y, elevation))), "plane", string.Empty);
+            };
+            output.WriteLine("staking a {0} plane", args[0]);
+        }
+
+        /// <summary>Sets the design plane of the words: level Z, sloping P AZIMUTH GRADE [LEFT RIGHT] or three P1 P2 P3.</summary>
+        private void SetPlane(string[] args)
+        {
             if (args[0] == "level" && args.Length == 2)
             {
                 StakeoutPlaneSettingsArgs.PlaneType.Set(((int)CurrentPlaneType.Level).ToString());
@@ -162,14 +177,8 @@ namespace Brimeto.SCS900.Site
             }
             else
             {
-                throw new CommandException("stake plane takes level Z, sloping P AZIMUTH GRADE% [LEFT% RIGHT%] or three P1 P2 P3");
+                throw new CommandException("a plane is level Z, sloping P AZIMUTH GRADE% [LEFT% RIGHT%] or three P1 P2 P3");
             }
-            stakeTarget = position =>
-            {
-                double elevation = new StakeoutPlaneDataModel(null).GetDesignElevation(position);
-                return Named(new StakeoutPlaneDataModel(new LocationPoint(new NLLocation(position.x, position.y, elevation))), "plane", string.Empty);
-            };
-            output.WriteLine("staking a {0} plane", args[0]);
         }
 
         /// <summary>A grade typed in percent, as rise over run.</summary>
@@ -261,7 +270,8 @@ namespace Brimeto.SCS900.Site
             JOB_DESIGN_POINT design = (JOB_DESIGN_POINT)stored[PointAttributes.DesignPoint];
             NLLocation designLocation = new NLLocation(design.dDesignE, design.dDesignN, design.dDesignElv);
             IGCPoint designPoint = db.GetPointByName(design.wzDesignPointName) ?? (IGCPoint)new LocationPoint(designLocation);
-            StakeoutPointOrLineDataModel model = new StakeoutPointOrLineDataModel(designPoint, designLocation, stored[PointAttributes.DesignStationOffset] != null);
+            BaseStakeoutModel model = stored[PointAttributes.DesignSurfaceInfo] != null ? new StakeoutSurfaceDataModel(designPoint)
+                : (BaseStakeoutModel)new StakeoutPointOrLineDataModel(designPoint, designLocation, stored[PointAttributes.DesignStationOffset] != null);
             Named(model, design.wzDesignPointName, stored[PointAttributes.Description] as string ?? string.Empty);
             lastModel = model;
             PrintReport(model.GenerateReport(stored));

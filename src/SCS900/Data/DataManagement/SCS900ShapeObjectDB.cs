@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data.JobData;
+using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Data.DataManagement
@@ -55,6 +56,9 @@ namespace Brimeto.SCS900.Data.DataManagement
             return inspections.AddInspectionCriterion(collectionId, criterionGuid, question);
         }
 
+        /// <summary>The design surface's TTM file, as the design record names it beside the job; null when there is none.</summary>
+        public string DesignFile { get; set; }
+
         /// <summary>The open job file.</summary>
         public string FileName { get; private set; }
 
@@ -78,6 +82,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             polylines.Clear();
             vclDocument.Clear();
             inspections.Clear();
+            DesignFile = null;
             FileName = fileName;
             if (!File.Exists(fileName))
             {
@@ -151,6 +156,13 @@ namespace Brimeto.SCS900.Data.DataManagement
                     break;
                 case "inspection":
                     inspections.ReadRecord(fields);
+                    break;
+                case "design":
+                    if (fields.Length != 2)
+                    {
+                        throw new FormatException("a design record is: design FILE");
+                    }
+                    DesignFile = fields[1];
                     break;
                 default:
                     if (!vclDocument.ReadRecord(fields))
@@ -374,6 +386,10 @@ namespace Brimeto.SCS900.Data.DataManagement
                     WriteAttributes(writer, "line", polyline.Name, polyline.Attributes);
                 }
                 inspections.Write(writer);
+                if (DesignFile != null)
+                {
+                    writer.WriteLine("design " + DesignFile);
+                }
             }
         }
 
@@ -481,13 +497,55 @@ namespace Brimeto.SCS900.Data.DataManagement
         }
 
         /// <summary>
-        /// The job's lines with a point within the extents. The type mask names the kinds of line
-        /// wanted; the job's lines are all design lines, which each kind that the models ask for
-        /// takes in.
+        /// The job's lines of the kinds in the type mask (StaticObjectType) with a point within
+        /// the extents: the outer boundary lines for Alignment, the breaklines for the surface
+        /// kinds; a mask with any other bit takes every line.
         /// </summary>
         public IEnumerable<IGCPolyline> GetPolylines(NLExtents extents, uint objectTypes)
         {
-            return polylines.Where(line => Enumerable.Range(0, line.PointCount).Any(i => extents.Contains(line.GetPoint(i).Location))).ToList();
+            const uint named = StaticObjectType.Alignment | StaticObjectType.SurfaceBreaklines | StaticObjectType.SurfaceInterpolationLines;
+            return polylines.Where(line => ((objectTypes & ~named) != 0
+                    || ((objectTypes & StaticObjectType.Alignment) != 0 && Equals(line[PolylineAttributes.DataGroup], jobDataGroup.eProCogoOuterBoundaryLine))
+                    || ((objectTypes & (named & ~StaticObjectType.Alignment)) != 0 && Equals(line[PolylineAttributes.DataGroup], jobDataGroup.eProCogoBreakline)))
+                && Enumerable.Range(0, line.PointCount).Any(i => extents.Contains(line.GetPoint(i).Location))).ToList();
+        }
+
+        /// <summary>The job's points within the extents; the type mask takes every point.</summary>
+        public IEnumerable<IGCPoint> GetAllPoints(NLExtents extents, uint objectTypes)
+        {
+            return points.Where(point => extents.Contains(point.Location)).ToList();
+        }
+
+        /// <summary>True when the segment between the locations crosses a segment (its chord) of a job line.</summary>
+        public bool SegmentLinesCrossed(NLLocation start, NLLocation end)
+        {
+            return polylines.Any(line => Enumerable.Range(0, line.SegmentCount).Select(line.GetSegment)
+                .Any(segment => NLMath.SegmentsCrossH(start, end, segment.Point1.Location, segment.Point2.Location)));
+        }
+
+        /// <summary>The path of a file of that name beside the job file.</summary>
+        public string PathBesideJob(string file)
+        {
+            return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FileName)), file);
+        }
+
+        /// <summary>The open road document; none is open until the roads join the job.</summary>
+        public ProRoadDocument GetRoadDoc()
+        {
+            return null;
+        }
+
+        /// <summary>The design surface the design record names, or null when there is none or its file cannot be read.</summary>
+        public IDesignSurface GetDesignSurface()
+        {
+            try
+            {
+                return DesignFile == null ? null : new TTMDesignSurface(PathBesideJob(DesignFile));
+            }
+            catch (Exception e) when (e is IOException || e is FormatException || e is UnauthorizedAccessException)
+            {
+                return null;
+            }
         }
 
         /// <summary>True, with the line, when the point is a vertex of a job line.</summary>

@@ -26,6 +26,13 @@ namespace Brimeto.SCS900.Data.DataManagement
             this.crossSlopeRight = crossSlopeRight;
         }
 
+        /// <summary>Two locations on the fold line: the origin, and a metre along the line from it.</summary>
+        public void GetBreakline(out NLLocation start, out NLLocation end)
+        {
+            start = new NLLocation(origin.x, origin.y);
+            end = start.Traverse2D(azimuth, 1.0);
+        }
+
         /// <summary>The cross slope of the side the location is on, and its distance from the fold line.</summary>
         private double CrossSlope(NLLocation location, out double along, out double away)
         {

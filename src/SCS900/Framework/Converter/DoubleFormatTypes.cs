@@ -54,6 +54,15 @@ namespace Brimeto.SCS900.Framework.Converter
         DOUBLE_FORMAT_METRIC_L = Distance,
         DOUBLE_FORMAT_ELEVATION = Elevation,
         EASTING = Easting,
-        NORTHING = Northing
+        NORTHING = Northing,
+        FMT_ReportData_CoordE_Meters = Easting,
+        FMT_ReportData_CoordN_Meters = Northing,
+        FMT_ReportData_CoordZ_Meters = Elevation,
+        FMT_ReportData_Coord_Meters = Distance,
+        eDFT_Elevation_s4_6 = Elevation,
+        eDFT_Distance_s6_5 = Distance,
+        eDFT_XY_Area_s6_5 = Area,
+        eDFT_Area_Volume = Volume,
+        eDFT_ScaleFactor = RegularNumbers
     }
 }

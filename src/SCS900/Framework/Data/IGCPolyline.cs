@@ -1,3 +1,5 @@
+using Brimeto.Notelib;
+
 namespace Brimeto.SCS900.Framework.Data
 {
     /// <summary>
@@ -6,5 +8,11 @@ namespace Brimeto.SCS900.Framework.Data
     public interface IGCPolyline : IGCReadonlyPolyline
     {
         void AddSegment(IGCSegment segment);
+
+        /// <summary>The line as a chain of straight and arc segments.</summary>
+        SCS900Polyline ConvertToPolySeg();
+
+        /// <summary>The line's name as a display text.</summary>
+        NLSmartString ToSmartString();
     }
 }

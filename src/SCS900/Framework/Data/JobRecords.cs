@@ -43,6 +43,7 @@ namespace Brimeto.SCS900.Framework.Data
     /// <summary>The offset from the design surface a point was staked at.</summary>
     public struct JOB_DESIGN_SURFACE_INFO
     {
+        public string wzDesignName;
         public double dDesignOffset;
         public jobDesignOffsetType eDesignOffsetType;
     }

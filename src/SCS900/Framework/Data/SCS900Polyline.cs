@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
@@ -80,6 +81,41 @@ namespace Brimeto.SCS900.Framework.Data
         public double Length
         {
             get { return segments.Count == 0 ? 0.0 : segments[segments.Count - 1].EndStation - segments[0].StartStation; }
+        }
+
+        public SCS900Polyline ConvertToPolySeg()
+        {
+            return this;
+        }
+
+        public NLSmartString ToSmartString()
+        {
+            return NLSmartString.FromFixedText(Name ?? string.Empty);
+        }
+
+        /// <summary>The length along the segments, and the perimeter: the length with the gap back to the start of an open line.</summary>
+        public void LengthAndPerimeter(out double length, out double perimeter)
+        {
+            length = Length;
+            perimeter = length + (PointCount > 2 && !Closed ? GetPoint(PointCount - 1).Location.Inverse(GetPoint(0).Location) : 0.0);
+        }
+
+        /// <summary>The plan area the line encloses, closed back to its start; an arc adds or takes away the segment of its circle beyond its chord.</summary>
+        public double GetArea()
+        {
+            double area = 0.0;
+            for (int i = 0; i < PointCount; i++)
+            {
+                NLLocation p = GetPoint(i).Location;
+                NLLocation q = GetPoint((i + 1) % PointCount).Location;
+                area += (p.x * q.y - q.x * p.y) / 2.0;
+            }
+            foreach (NLArcSegment arc in segments.OfType<NLArcSegment>())
+            {
+                double sweep = Math.Abs(arc.Sweep);
+                area += (arc.Left ? 1.0 : -1.0) * arc.Radius * arc.Radius * (sweep - Math.Sin(sweep)) / 2.0;
+            }
+            return Math.Abs(area);
         }
 
         /// <summary>Stations the segments one after the other from 0.</summary>
