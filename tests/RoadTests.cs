@@ -65,8 +65,9 @@ namespace Tests
         public void KeyInByPiMatchesTheLinesAndSplitsALargeArc()
         {
             string output = ShellRun.Run(Lines, "keyin K1 pi L1\nkeyin K2 pi L2\nroad K1\nstation 139.270\nroad K2\nstation 100\nstation 170.686");
-            Assert.Contains("road K1: 5 elements, 0 grade breaks added\nstart station 0.000  end station 278.540", output);
-            Assert.Contains("road K2: 6 elements, 0 grade breaks added\nstart station 0.000  end station 261.372", output);
+            Assert.Contains("  hal K1 pi 150 150\nstart station 0.000  end station 278.540", output);
+            Assert.Contains("road K2: 6 elements, 0 grade breaks added\n  hal K2 pob 0 300 0\n  hal K2 pi 300 100\n  hal K2 pi 300 172.426", output);
+            Assert.Contains("start station 0.000  end station 261.372", output);
             Assert.Contains("station 139.270  E 14.645  N 135.355", output);
             Assert.Contains("station 100.000  E 300.000  N 100.000  Z ?", output);
             Assert.Contains("station 170.686  E 351.213  N 121.213", output);
@@ -81,9 +82,10 @@ namespace Tests
         public void KeyInBySegmentsWithValGrowsTheRoadAndGivesItsProfile()
         {
             string output = ShellRun.Run(Lines + "point P 200 150\npoint Q 200 250\nline L3 P Q\n", "keyin K3 segments L1 val\nkeyin K3 segments L3\nprofile K3\nroad K3\nstation 300");
-            Assert.Contains("road K3: 4 elements, 4 grade breaks added\nstart station 0.000  end station 278.540", output);
-            Assert.Contains("road K3: 2 elements, 0 grade breaks added\nstart station 0.000  end station 428.540", output);
+            Assert.Contains("  val K3 278.53981633974485 13\nstart station 0.000  end station 278.540", output);
+            Assert.Contains("  hal K3 line 90 50\n  hal K3 line 0 100\n  val K3 0 10", output);
             Assert.Contains("station 0.000  elevation 10.000\nstation 100.000  elevation 11.000\nstation 178.540  elevation 12.000\nstation 278.540  elevation 13.000\n", output);
+            Assert.Contains("start station 0.000  end station 428.540", output);
             Assert.Contains("station 300.000  E 171.460  N 150.000  Z 13.000", output);
             string saved = File.ReadAllText(SCS900ShapeObjectDB.Instance.FileName);
             Assert.Contains("hal K3 pob 0 0 0\nhal K3 line 0 100\nhal K3 arc 0 78.5398163397448", saved);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data.ProData;
@@ -176,6 +177,13 @@ namespace Brimeto.SCS900.Site
             db.Save();
             lastModel = model;
             output.WriteLine("road {0}: {1} elements, {2} grade breaks added", words[0], halElements.Count, valElements == null ? 0 : valElements.Count);
+            // The road as its records now stand in the job file.
+            StringWriter records = new StringWriter();
+            roads.Write(records);
+            foreach (string record in records.ToString().Split('\n').Where(r => r.StartsWith("hal " + words[0] + " ") || r.StartsWith("val " + words[0] + " ")))
+            {
+                output.WriteLine("  " + record.TrimEnd());
+            }
             ProRoadingAlignment alignment = new ProRoadingAlignment(Road(words[0]));
             output.WriteLine("start station {0}  end station {1}", StationText(alignment.StartStationPoint.Station), StationText(alignment.EndStationPoint.Station));
         }
