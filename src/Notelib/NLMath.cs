@@ -187,6 +187,15 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
+        /// Where the line through loc1 along angle1 meets the line through loc2 along angle2 (angles
+        /// as Traverse2D takes them); false for parallel lines.
+        /// </summary>
+        public static bool LineXLine(NLLocation loc1, double angle1, NLLocation loc2, double angle2, out NLLocation crossing)
+        {
+            return LineXLine(loc1, loc1.Traverse2D(angle1, 1.0), loc2, loc2.Traverse2D(angle2, 1.0), out crossing, false);
+        }
+
+        /// <summary>
         /// The angle at the vertex, turned clockwise from the direction to the first point to the
         /// direction to the third, in [0, 2π); false when either leg has no length.
         /// </summary>

@@ -188,7 +188,7 @@ namespace Brimeto.SCS900.Site
                     boundaries.Add(Polyline(args[next]));
                 }
             }
-            model.RoadTMContext = db.GetRoadDoc() != null ? db.GetRoadDoc().ContextId : -1;
+            model.RoadTMContext = db.GetRoadDoc().ContextId;
             model.OnCloseLineRequest += question =>
             {
                 output.WriteLine("{0}: {1}", question, close ? "yes" : "no");

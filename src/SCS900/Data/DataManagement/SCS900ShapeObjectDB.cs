@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Brimeto.Notelib;
+using Brimeto.SCS900.Data.DataManagement.Workflows;
 using Brimeto.SCS900.Data.JobData;
 using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Framework.Data;
@@ -23,11 +24,18 @@ namespace Brimeto.SCS900.Data.DataManagement
     {
         private readonly GCVclDocument vclDocument = new GCVclDocument();
         private readonly InspectionDataManager inspections = new InspectionDataManager();
+        private readonly ProRoadDocument roadDocument;
+        private IGCAlignment workingAlignment;
 
         private static readonly SCS900ShapeObjectDB instance = new SCS900ShapeObjectDB();
 
         private readonly List<GCJobPoint> points = new List<GCJobPoint>();
         private readonly List<GCJobPolyline> polylines = new List<GCJobPolyline>();
+
+        public SCS900ShapeObjectDB()
+        {
+            roadDocument = new ProRoadDocument(Save);
+        }
 
         public static SCS900ShapeObjectDB Instance
         {
@@ -82,6 +90,8 @@ namespace Brimeto.SCS900.Data.DataManagement
             polylines.Clear();
             vclDocument.Clear();
             inspections.Clear();
+            roadDocument.Clear();
+            workingAlignment = null;
             DesignFile = null;
             FileName = fileName;
             if (!File.Exists(fileName))
@@ -165,7 +175,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                     DesignFile = fields[1];
                     break;
                 default:
-                    if (!vclDocument.ReadRecord(fields))
+                    if (!vclDocument.ReadRecord(fields) && !roadDocument.ReadRecord(fields))
                     {
                         throw new FormatException("unknown record: " + fields[0]);
                     }
@@ -377,6 +387,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                     writer.WriteLine("line " + polyline.Name + " " + polyline.Path);
                 }
                 vclDocument.Write(writer);
+                roadDocument.Write(writer);
                 foreach (GCJobPoint point in points)
                 {
                     WriteAttributes(writer, "point", point.Name, point.Attributes);
@@ -529,12 +540,6 @@ namespace Brimeto.SCS900.Data.DataManagement
             return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FileName)), file);
         }
 
-        /// <summary>The open road document; none is open until the roads join the job.</summary>
-        public ProRoadDocument GetRoadDoc()
-        {
-            return null;
-        }
-
         /// <summary>The design surface the design record names, or null when there is none or its file cannot be read.</summary>
         public IDesignSurface GetDesignSurface()
         {
@@ -616,6 +621,20 @@ namespace Brimeto.SCS900.Data.DataManagement
         }
 
         /// <summary>The job point of that name, or null.</summary>
+        public ProRoadDocument GetRoadDoc()
+        {
+            return roadDocument;
+        }
+
+        public IGCAlignment SelectWorkingAlignment(IGCPolyline polyline)
+        {
+            ProRoadPolyline centreLine = polyline as ProRoadPolyline;
+            workingAlignment = polyline == null ? null
+                : centreLine != null ? new ProRoadingAlignment(centreLine.Road, centreLine)
+                : (IGCAlignment)new SCS900PolyAlignment(polyline);
+            return workingAlignment;
+        }
+
         public GCJobPoint GetPointByName(string name)
         {
             return points.FirstOrDefault(p => p.Name == name);
@@ -670,7 +689,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
-        private static double Number(string text)
+        internal static double Number(string text)
         {
             double value;
             if (!TryNumber(text, out value))
@@ -680,7 +699,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             return value;
         }
 
-        private static string Text(double value)
+        internal static string Text(double value)
         {
             return value.ToString("R", CultureInfo.InvariantCulture);
         }

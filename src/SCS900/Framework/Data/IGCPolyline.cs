@@ -9,6 +9,9 @@ namespace Brimeto.SCS900.Framework.Data
     {
         void AddSegment(IGCSegment segment);
 
+        /// <summary>Stations the segments one after the other again, from the line's start station.</summary>
+        void UpdateStationOrigin();
+
         /// <summary>The line as a chain of straight and arc segments.</summary>
         SCS900Polyline ConvertToPolySeg();
 
