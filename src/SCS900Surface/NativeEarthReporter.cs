@@ -131,38 +131,46 @@ namespace SCS900SurfaceUnmanaged
             }
             error = VC_NO_ERROR;
             double overlap = 0.0;
-            foreach (NLLocation[] triangle in measured.TriangleCorners())
+            try
             {
-                if (cancel.WaitOne(0))
+                foreach (NLLocation[] triangle in measured.TriangleCorners())
                 {
-                    return false;
-                }
-                Geometry inside = Polygon(triangle).Intersection(outline);
-                double[] surface = SCS900TinFile.Plane(triangle);
-                foreach (NLLocation[] baseTriangle in baseTriangles)
-                {
-                    Polygon under = Polygon(baseTriangle);
-                    if (!under.EnvelopeInternal.Intersects(inside.EnvelopeInternal))
+                    if (cancel.WaitOne(0))
                     {
-                        continue;
+                        return false;
                     }
-                    double[] below = SCS900TinFile.Plane(baseTriangle);
-                    double[] height = { surface[0] - below[0], surface[1] - below[1], surface[2] - below[2] };
-                    Geometry pieces = inside.Intersection(under);
-                    for (int i = 0; i < pieces.NumGeometries; i++)
+                    Geometry inside = Polygon(triangle).Intersection(outline);
+                    double[] surface = SCS900TinFile.Plane(triangle);
+                    foreach (NLLocation[] baseTriangle in baseTriangles)
                     {
-                        Polygon piece = pieces.GetGeometryN(i) as Polygon;
-                        if (piece == null || piece.IsEmpty)
+                        Polygon under = Polygon(baseTriangle);
+                        if (!under.EnvelopeInternal.Intersects(inside.EnvelopeInternal))
                         {
                             continue;
                         }
-                        List<NLLocation> corners = piece.ExteriorRing.Coordinates.Select(c => new NLLocation(c.X, c.Y)).ToList();
-                        overlap += piece.Area;
-                        area += piece.Area * Math.Sqrt(1.0 + surface[0] * surface[0] + surface[1] * surface[1]);
-                        cut += Integral(corners, height);
-                        fill += Integral(corners, height.Select(h => -h).ToArray());
+                        double[] below = SCS900TinFile.Plane(baseTriangle);
+                        double[] height = { surface[0] - below[0], surface[1] - below[1], surface[2] - below[2] };
+                        Geometry pieces = inside.Intersection(under);
+                        for (int i = 0; i < pieces.NumGeometries; i++)
+                        {
+                            Polygon piece = pieces.GetGeometryN(i) as Polygon;
+                            if (piece == null || piece.IsEmpty)
+                            {
+                                continue;
+                            }
+                            List<NLLocation> corners = piece.ExteriorRing.Coordinates.Select(c => new NLLocation(c.X, c.Y)).ToList();
+                            overlap += piece.Area;
+                            area += piece.Area * Math.Sqrt(1.0 + surface[0] * surface[0] + surface[1] * surface[1]);
+                            cut += Integral(corners, height);
+                            fill += Integral(corners, height.Select(h => -h).ToArray());
+                        }
                     }
                 }
+            }
+            catch (TopologyException)
+            {
+                error = VC_FAILEDVOLUME;
+                return false;
             }
             if (overlap == 0.0)
             {
