@@ -66,6 +66,15 @@ namespace Brimeto.Notelib
             m_dTop = Math.Max(m_dTop, location.y);
         }
 
+        /// <summary>Widens the extents by dx on the left and right, and by dy at the top and bottom.</summary>
+        public void InflateExtents(double dx, double dy)
+        {
+            m_dLeft -= dx;
+            m_dRight += dx;
+            m_dBottom -= dy;
+            m_dTop += dy;
+        }
+
         public bool IsPointWithinExtents(NLLocation location)
         {
             return location.x >= m_dLeft && location.x <= m_dRight && location.y >= m_dBottom && location.y <= m_dTop;

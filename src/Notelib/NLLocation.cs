@@ -164,6 +164,19 @@ namespace Brimeto.Notelib
             return true;
         }
 
+        /// <summary>
+        /// Horizontal distance to the other location, with the direction to it (as the other
+        /// Inverse gives it), the slope distance, the slope (rise over run) and the elevation
+        /// difference; these three are the "no value" marker when either has no elevation.
+        /// </summary>
+        public double Inverse(NLLocation other, out double azimuth, out double slopeDistance, out double slope, out double deltaZ)
+        {
+            double distance = Inverse(other, out azimuth);
+            SlopeDistance(other, out slopeDistance);
+            slope = VerticalDistance(other, out deltaZ) && !NLMath.IsZeroDistance(distance) ? deltaZ / distance : NLConstants.NL_MISSING_DOUBLE;
+            return distance;
+        }
+
         public override string ToString()
         {
             return NLConstants.IsMissingValue(z) ? string.Format("({0}, {1})", x, y) : string.Format("({0}, {1}, {2})", x, y, z);

@@ -171,6 +171,21 @@ namespace Brimeto.Notelib
             return Math.Abs(distance) < DistanceTolerance;
         }
 
+        /// <summary>True when two distances (or stations) differ by less than the distance tolerance.</summary>
+        public static bool IsSameDistance(double distance1, double distance2)
+        {
+            return IsZeroDistance(distance1 - distance2);
+        }
+
+        /// <summary>
+        /// Where the line through loc1 along angle1 meets the line through loc2 along angle2 (angles
+        /// as Traverse2D takes them); false for parallel lines.
+        /// </summary>
+        public static bool LineXLine(NLLocation loc1, double angle1, NLLocation loc2, double angle2, out NLLocation crossing)
+        {
+            return LineXLine(loc1, loc1.Traverse2D(angle1, 1.0), loc2, loc2.Traverse2D(angle2, 1.0), out crossing, false);
+        }
+
         /// <summary>
         /// The angle at the vertex, turned clockwise from the direction to the first point to the
         /// direction to the third, in [0, 2π); false when either leg has no length.
@@ -245,6 +260,30 @@ namespace Brimeto.Notelib
             centreY = p1.y + uy;
             radius = Math.Sqrt(ux * ux + uy * uy);
             return true;
+        }
+
+        /// <summary>A quarter turn.</summary>
+        public const double HalfPI = Math.PI / 2.0;
+
+        /// <summary>The angle (radians up from the level) of a grade given as rise over run.</summary>
+        public static double SlopeToRad(double slope)
+        {
+            return Math.Atan(slope);
+        }
+
+        /// <summary>
+        /// The grade from the hinge out to the location in a section (x the offset, y the
+        /// elevation): the rise over the run going out to the left or right; the "no value"
+        /// marker when either has no elevation or the two stand one above the other.
+        /// </summary>
+        public static double SlopeBetweenXSectionLoc(NLLocation xSectionLoc, NLLocation xHingeLoc, bool left)
+        {
+            double run = left ? xHingeLoc.x - xSectionLoc.x : xSectionLoc.x - xHingeLoc.x;
+            if (IsZeroDistance(run) || NLConstants.IsMissingValue(xSectionLoc.y) || NLConstants.IsMissingValue(xHingeLoc.y))
+            {
+                return NLConstants.NL_MISSING_DOUBLE;
+            }
+            return (xSectionLoc.y - xHingeLoc.y) / run;
         }
     }
 }

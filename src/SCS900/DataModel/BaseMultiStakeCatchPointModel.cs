@@ -1,7 +1,6 @@
 namespace Brimeto.SCS900.DataModel
 {
     using Brimeto.SCS900.Framework.Map;
-    using Brimeto.SCS900.DataModel.DataChanges;
     using Brimeto.SCS900.Framework;
     using System.Collections.Generic;
     using Brimeto.SCS900.UI;

@@ -42,7 +42,7 @@ namespace Brimeto.SCS900.DataModel {
             railState = eType;
         }
 
-        SlopeType pSlopeType = SlopeType.Unknown;
+        SlopeType pSlopeType = SlopeType.None;
         NLLocation pInnerRailLoc = NLLocation.GetInvalidLoc();
         NLLocation pOuterRailLoc = NLLocation.GetInvalidLoc();
         double innerOffset = InvalidValue;
@@ -385,13 +385,14 @@ namespace Brimeto.SCS900.DataModel {
             double dDeltaZ;
 
             // Height and elevation of Guidenail
-            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Plan | DoubleFormatTypes.Vertical);
+            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.VerticalDistance);
             ReportGroupItem guideNailItem = base.RefCatchPointModel.GetReportGroupItem(512, base.m_WorkingCatchPoint.MeasuredLoc, gpsLoc);
             dDeltaZ = 0.0;
             // With a top-of-stake elevation, the nail height is measured down from the stake top.
             // A negative value is shown as "above".
-            JOB_TOPOFSTAKE_ELV topOfStakeElv = (JOB_TOPOFSTAKE_ELV) ((IStakeoutModel) this.RefCatchPointModel).GetStakedPtAttribute(PointAttributes.TopOfStakeElv);
-            if (topOfStakeElv != null) {
+            object topOfStakeElvAttribute = ((IStakeoutModel) this.RefCatchPointModel).GetStakedPtAttribute(PointAttributes.TopOfStakeElv);
+            if (topOfStakeElvAttribute != null) {
+                JOB_TOPOFSTAKE_ELV topOfStakeElv = (JOB_TOPOFSTAKE_ELV)topOfStakeElvAttribute;
                 dDeltaZ = topOfStakeElv.dTopOfStkElv - this.StakingLocation.z;
                 NLSmartString value;
                 if (dDeltaZ >= 0.0)
@@ -412,7 +413,7 @@ namespace Brimeto.SCS900.DataModel {
             }
 
             // slope distances
-            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Plan | DoubleFormatTypes.Slope);
+            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.SlopeDistance);
 
             if (this.StakeState == BatterRailStakeType.InnerRail) {
                 // Kept so GenerateExtraLogInformation can log both the inner and outer nail
@@ -502,11 +503,11 @@ namespace Brimeto.SCS900.DataModel {
             IDoubleFormatter doubleFormatter;
             ReportGroupItem reportGroupItem = new ReportGroupItem(0u, null, null);
 
-            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Plan | DoubleFormatTypes.Slope);
+            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.SlopeDistance);
             reportGroupItem.AddItem(SCS900Strings.Lbl_InnerStakeOffset, doubleFormatter.ToString(this.innerOffset));
 
             reportGroupItem.AddItem(SCS900Strings.Lbl_BatterRailWidth, doubleFormatter.ToString(this.railWidth));
-            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Plan | DoubleFormatTypes.Vertical);
+            doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.VerticalDistance);
 
             reportGroupItem.AddItem(SCS900Strings.Lbl_InnerGuideNailHeight, doubleFormatter.ToString(this.innerGuideNailHeight));
             reportGroupItem.AddItem(SCS900Strings.Lbl_OuterGuideNailHeight, doubleFormatter.ToString(this.outerGuideNailHeight));
@@ -561,7 +562,7 @@ namespace Brimeto.SCS900.DataModel {
                     list.Add(mapLine);
                     MapPoint mapPoint = this.CreatePlanMapPointObject(this.m_WorkingCatchPoint.CatchPointLoc, Color.Black, false, UI);
                     list.Add(mapPoint);
-                    MapPoint mapLoc = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon((jobPointRecType)6, (jobDataGroup)8), false, UI);
+                    MapPoint mapLoc = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon(jobPointRecType.JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE, jobDataGroup.JOB_DATA_GRP_1), false, UI);
                     list.Add(mapLoc);
                     MapPoint mapPoint2 = this.CreatePlanMapPointObject(this.pInnerRailLoc, Color.LightGreen, true, UI);
 
@@ -612,7 +613,7 @@ namespace Brimeto.SCS900.DataModel {
                     var mapPoint2 = CreatePlanMapPointObject(this.m_WorkingCatchPoint.CatchPointLoc, Color.Black, false, UI);
                     list.Add(mapPoint2);
 
-                    MapPoint midleGround = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon((jobPointRecType)6, (jobDataGroup)8), false, UI);
+                    MapPoint midleGround = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon(jobPointRecType.JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE, jobDataGroup.JOB_DATA_GRP_1), false, UI);
                     list.Add(midleGround);
 
                     var interSectionMapPoint = CreatePlanMapPointObject(this.pInnerRailLoc, Color.LightGreen, true, UI);

@@ -19,7 +19,7 @@ namespace Brimeto.SCS900.DataModel
         /// it.
         /// </summary>
         double CurrentHorizontalOffsets = -9.99e+27;
-        private SlopeType mEdgeNailType = SlopeType.Fill;
+        private SlopeType mEdgeNailType = SlopeType.FillSlope;
 
         public DualStakeCatchPointModel(IStakeoutCatchPointModel catchPtModel, NLLocation measuredLoc, IXSectionPlane xPlane)
             : base(catchPtModel, measuredLoc, xPlane)
@@ -66,7 +66,7 @@ namespace Brimeto.SCS900.DataModel
                     // With the top-of-nail method and a non-zero vertical offset to the nail,
                     // offsets are measured to the catch point location instead of the measured
                     // location.
-                    if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.TOP_OF_NAIL
+                    if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalDual
                       && StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue != 0.0)
                         {
                             loc = m_WorkingCatchPoint.CatchPointLoc;
@@ -85,7 +85,7 @@ namespace Brimeto.SCS900.DataModel
                         df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.UNIT_LINEAR);
                         catPointOffsetInfo = new ReportGroupItem(65536u, SCS900Strings.Lbl_MeasurementToCatchPt);
                         catPointOffsetInfo.AddItem(SCS900Strings.Column_HorizOffset, df.ToString(horizontalOffsetToCatPoint));
-                        df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.UNIT_ROTATION_DEG_MIN_SEC);
+                        df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.UNIT_LINEAR);
                         catPointOffsetInfo.AddItem(SCS900Strings.Lbl_VOffset, df.ToString(verticalOffset));
                         df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.UNIT_LINEAR);
                         catPointOffsetInfo.AddItem(SCS900Strings.Lbl_SlopeDistance, df.ToString(catPtslopeDistance));
@@ -131,7 +131,7 @@ namespace Brimeto.SCS900.DataModel
 
             // Only the top-of-nail method with a non-zero vertical offset to the nail gets a
             // diagram; every other case returns the report without one.
-            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.TOP_OF_NAIL) return report;
+            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalDual) return report;
             if (StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue == 0) return report;
             if (StakeoutSettingArgs.StakePlacement.IntValue == 1)
             {

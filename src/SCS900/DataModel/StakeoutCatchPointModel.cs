@@ -1,22 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Brimeto.Notelib;
-using Brimeto.Notelib.GUIElements;
-using Brimeto.Notelib.GUIElements.Modules.Display;
 using Brimeto.Notelib.Units;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Framework.Job;
-using Brimeto.SCS900.Framework.Module;
-using Brimeto.SCS900.Framework.Resource;
-using Brimeto.SCS900.Framework.SensorInterface.Model;
-using Brimeto.SCS900.Framework.Settings;
-using Brimeto.SCS900.Framework.Stakeout.Module;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Model;
 using Brimeto.SCS900.Framework.WorkflowArgs;
-using Brimeto.SCS900.Map.Modules.GraphicView;
 using Brimeto.SCS900.FeatureSet;
 using Brimeto.SCS900.Resources;
 
@@ -61,10 +52,10 @@ namespace Brimeto.SCS900.DataModel
         protected override List<ReportGroupItem> CreateReportGroupItems(NLLocation measuredLoc)
         {
             List<ReportGroupItem> grpItemList = new List<ReportGroupItem>();
-            grpItemList.Add(GetReportGroupItem((uint)DisplayOption.STKOUT_REPORT_STAKE_TOLERANCE, measuredLoc));
-            grpItemList.Add(GetReportGroupItem((uint)DisplayOption.STKOUT_REPORT_STAKE_DATA, measuredLoc));
-            grpItemList.Add(GetReportGroupItem((uint)DisplayOption.STKOUT_REPORT_SLOPE_STAKING, measuredLoc));
-            grpItemList.Add(GetReportGroupItem((uint)DisplayOption.STKOUT_MEASURED_POSN, measuredLoc));
+            grpItemList.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_IN_TOLERANCE, measuredLoc));
+            grpItemList.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, measuredLoc));
+            grpItemList.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA, measuredLoc));
+            grpItemList.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_CATCH_POINT_TO_HINGE, measuredLoc));
             return grpItemList;
         }
 
@@ -90,7 +81,7 @@ namespace Brimeto.SCS900.DataModel
                     // For a slope running right the inverse distance is negated, so the stored
                     // offset has the opposite sign to the left-running case for the same plan
                     // distance.
-                    if (WorkingSlope != null && WorkingSlope.SlopeDirection == SlopeDirectionType.RIGHT)
+                    if (WorkingSlope != null && WorkingSlope.SlopeDirection == SlopeDirectionType.Right)
                     {
                         so.dOffset = -offset;
                     }
@@ -128,26 +119,26 @@ namespace Brimeto.SCS900.DataModel
         {
             switch (nDisplayOp)
             {
-                case (uint)DisplayOption.STKOUT_REPORT_STAKE_TOLERANCE:
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_IN_TOLERANCE:
                     {
                         // Assumes the cut/fill tolerance attribute is already set; a null
                         // attribute would fail on the cast.
-                        bool inTolerance = ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance == (jobReportTolerance)JOB_CUTFILL_TOLERANCE_TYPE.JOB_PASS;
+                        bool inTolerance = ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance == jobReportTolerance.STAKEOUT_IN;
                         return new ReportGroupDataItem<bool>((uint)nDisplayOp, (inTolerance)?
                             SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
-                case (uint) DisplayOption.STKOUT_REPORT_STAKE_DATA:
+                case (uint) StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME:
                     {
                         NLSmartString pointName = GetStakedPtAttribute(PointAttributes.Name) != null? NLSmartString.FromFixedText(GetStakedPtAttribute(PointAttributes.Name).ToString()) : null;
                         NLSmartString desc = GetStakedPtAttribute(PointAttributes.Description) != null? NLSmartString.FromFixedText(GetStakedPtAttribute(PointAttributes.Description).ToString()) : null;
 
                         return CreateStakedPointNameGroupItem(pointName, desc);
                     }
-                case (uint)DisplayOption.STKOUT_REPORT_SLOPE_STAKING:
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA:
                     // The catch point report passes the measured location as both the catch point
                     // and the measured location.
-                    return GetReportGroupItem((uint)DisplayOption.STKOUT_REPORT_SLOPE_STAKING, measuredLoc, measuredLoc);
-                case (uint)DisplayOption.STKOUT_MEASURED_POSN:
+                    return GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA, measuredLoc, measuredLoc);
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_CATCH_POINT_TO_HINGE:
                     {
                         ReportGroupItem grpItem = new ReportGroupItem(nDisplayOp,
                             SCS900Strings.Value_PtToPtFormat(SCS900Strings.Item_CatchPoint, SCS900Strings.Item_HingePoint), null);
@@ -157,12 +148,12 @@ namespace Brimeto.SCS900.DataModel
                         }
 
                         double vOffset = 0;
-                        // TOPMAST uses no nail offset; TOP_NAIL takes the single-stake setting and
+                        // None uses no nail offset; VerticalSingle takes the single-stake setting and
                         // every other method takes the dual-stake setting.
-                        if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.TOPMAST)
+                        if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                         {
                             vOffset = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod ==
-                                       StakeoutCatchPointSettingWorkflowArgs.StakeType.TOP_NAIL)
+                                       StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle)
                                 ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                                 : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
                         }
@@ -180,9 +171,9 @@ namespace Brimeto.SCS900.DataModel
 
                         double inverse1, inverse2, inverse3, deltaElev;
                         double horizOffset = stakedLoc.Inverse(HingeLocation, out inverse1, out inverse2, out inverse3, out deltaElev);
-                        double vertOffset = InvalidValue.ErrorInvalid;
-                        double slope = InvalidValue.ErrorInvalid;
-                        double slopeDist = InvalidValue.ErrorInvalid;
+                        double vertOffset = NLConstants.NL_MISSING_DOUBLE;
+                        double slope = NLConstants.NL_MISSING_DOUBLE;
+                        double slopeDist = NLConstants.NL_MISSING_DOUBLE;
                         // Vertical offset, slope and slope distance need elevations at both ends;
                         // if either location is 2D they stay at the invalid marker and are
                         // formatted as such.
@@ -220,7 +211,7 @@ namespace Brimeto.SCS900.DataModel
         {
             switch (nDisplayOp)
             {
-                case (uint)DisplayOption.STKOUT_REPORT_SLOPE_STAKING:
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA:
                     ReportGroupItem grpItem =
                         new ReportGroupItem(nDisplayOp,SCS900Strings.Lbl_StakeData, null);
 
@@ -256,7 +247,7 @@ namespace Brimeto.SCS900.DataModel
                     // With nail marking the measured elevation is labelled as measured rather than
                     // ground elevation.
                     NLSmartString lbl =
-                        (StakeoutSettingArgs.StakePlacement.IntValue == (int) StakeoutSettingArgs.StakeMarkingTypes.NAIL)?
+                        (StakeoutSettingArgs.StakePlacement.IntValue == (int) StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt)?
                         SCS900Strings.Lbl_MeasuredElev:SCS900Strings.Lbl_GroundElev;
                     
                     grpItem.AddItem(lbl, formatter1.ToString(measuredLoc.z));
@@ -268,10 +259,10 @@ namespace Brimeto.SCS900.DataModel
                     }
                     // If stake nail is specified and is above or below grade show offset        
                     if (!ReportOnlyModel &&
-                        StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.TOPMAST)
+                        StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                     {
                         double vOffset = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == 
-                                          StakeoutCatchPointSettingWorkflowArgs.StakeType.TOP_NAIL)          // Methods where we store nail v offset settings
+                                          StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle)          // Methods where we store nail v offset settings
                             ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue    // Contextual offset for the specific method
                             : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
 
@@ -321,7 +312,7 @@ namespace Brimeto.SCS900.DataModel
         {
             // Stays at the invalid marker when there is no working slope or no ground intersection
             // is found.
-            double slope = InvalidValue.ErrorInvalid;
+            double slope = NLConstants.NL_MISSING_DOUBLE;
             if (WorkingSlope == null)
             {
                 return slope;
@@ -332,9 +323,9 @@ namespace Brimeto.SCS900.DataModel
             // The nail offset setting is applied here as a horizontal shift across the section
             // from the catch point, and the slope is read where that shifted point meets the
             // ground.
-            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.TOPMAST)
+            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
             {
-                hOffsetToNail = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.TOP_NAIL)
+                hOffsetToNail = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle)
                     ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                     : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
             }
@@ -381,7 +372,7 @@ namespace Brimeto.SCS900.DataModel
 
                     // A downhill slope is reported as top of slope, any other type as toe of
                     // slope.
-                    if (slopeType == SlopeType.DOWNHILL)
+                    if (slopeType == SlopeType.CutSlope)
                     {
                         return new ReportGroupItem(0, SCS900Strings.Lbl_TopOfSlopeFormat(dblFormatter.ToString(slope)), null);
                     }
@@ -415,7 +406,7 @@ namespace Brimeto.SCS900.DataModel
                 bmpHandler = delegate {
                     // The handler captures the marking type read now, so the bitmap reflects the
                     // setting at report time rather than when it is drawn.
-                    return (eType == StakeoutSettingArgs.StakeMarkingTypes.TOP_NAIL) ? SCS900Bitmaps.stakemark_nail_top : SCS900Bitmaps.stakemark_nail; };
+                    return (eType == StakeoutSettingArgs.StakeMarkingTypes.StakeLine) ? SCS900Bitmaps.stakemark_nail_top : SCS900Bitmaps.stakemark_nail; };
             report.AddDiagram(bmpHandler);
         }
         #endregion Override base for stakeout catch point requirements

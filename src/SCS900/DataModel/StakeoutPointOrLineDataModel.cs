@@ -3,13 +3,11 @@ using Brimeto.Notelib;
 using Brimeto.Notelib.Units;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Resources;
-using Brimeto.SCS900.Framework.Graphics;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.FeatureSet;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Map;
-using Brimeto.SCS900.Resources.Strings;
 
 namespace Brimeto.SCS900.DataModel
 {
@@ -237,7 +235,7 @@ namespace Brimeto.SCS900.DataModel
             IDoubleFormatter elevFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.THREE_DECIMAL_8195);
             // For 2D stake placement the elevation is labelled as measured, otherwise as ground;
             // the value is the measured z in both cases.
-            NLSmartString elevMsg = StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeOutOption.SO2DSTAKE ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
+            NLSmartString elevMsg = StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
             sectionData.AddItem(elevMsg, elevFormatter.ToString(measuredLoc.z));
 
 

@@ -38,5 +38,56 @@ namespace Brimeto.SCS900.Resources
         {
             return Blank();
         }
+    
+
+        public static Bitmap stakemark_nail
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap stakemark_nail_top
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap cut_batter_guidenail_top_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap fill_batter_guidenail_top_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap cut_batter_guidenail_bottom_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap fill_batter_guidenail_bottom_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap cut_batter_guidenail_out_top_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap fill_batter_guidenail_out_top_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap cut_batter_guidenail_out_bottom_vga
+        {
+            get { return Blank(); }
+        }
+
+        public static Bitmap fill_batter_guidenail_out_bottom_vga
+        {
+            get { return Blank(); }
+        }
     }
 }

@@ -169,6 +169,49 @@ namespace Brimeto.SCS900.Resources
             return Format("{0}: {1}", label, value);
         }
 
+        public static NLSmartString Column_HorizOffset { get { return Text(); } }
+        public static NLSmartString Item_CatchPoint { get { return Text(); } }
+        public static NLSmartString Item_HingePoint { get { return Text(); } }
+        public static NLSmartString Lbl_BatterRailSlopeDist { get { return Text(); } }
+        public static NLSmartString Lbl_BatterRailWidth { get { return Text(); } }
+        public static NLSmartString Lbl_CutSlope { get { return Text(); } }
+        public static NLSmartString Lbl_DesignOffset { get { return Text(); } }
+        public static NLSmartString Lbl_FillSlope { get { return Text(); } }
+        public static NLSmartString Lbl_GuideNailElv { get { return Text(); } }
+        public static NLSmartString Lbl_GuideNailHeight { get { return Text(); } }
+        public static NLSmartString Lbl_InnerGuideNailHeight { get { return Text(); } }
+        public static NLSmartString Lbl_InnerStakeOffset { get { return Text(); } }
+        public static NLSmartString Lbl_LatOffset_To_RefStake { get { return Text(); } }
+        public static NLSmartString Lbl_LateralOffsetToRefStake { get { return Text(); } }
+        public static NLSmartString Lbl_MeasurementToCatchPt { get { return Text(); } }
+        public static NLSmartString Lbl_NailElev { get { return Text(); } }
+        public static NLSmartString Lbl_NailHeight { get { return Text(); } }
+        public static NLSmartString Lbl_OriginAzimuth { get { return Text(); } }
+        public static NLSmartString Lbl_OriginBearing { get { return Text(); } }
+        public static NLSmartString Lbl_OuterGuideNailHeight { get { return Text(); } }
+        public static NLSmartString Lbl_SlopeDistance { get { return Text(); } }
+        public static NLSmartString Lbl_VOffset { get { return Text(); } }
+
+        public static NLSmartString Lbl_TopOfSlopeFormat(NLSmartString slope)
+        {
+            return Format("Top of slope {0}", slope);
+        }
+
+        public static NLSmartString Lbl_ToeOfSlopeFormat(NLSmartString slope)
+        {
+            return Format("Toe of slope {0}", slope);
+        }
+
+        public static NLSmartString Value_Above_NumFormat(NLSmartString value)
+        {
+            return Format("{0} above", value);
+        }
+
+        public static NLSmartString Value_PtToPtFormat(NLSmartString from, NLSmartString to)
+        {
+            return Format("{0} to {1}", from, to);
+        }
+
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
         private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr" };
 

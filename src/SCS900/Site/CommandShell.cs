@@ -89,6 +89,7 @@ namespace Brimeto.SCS900.Site
             AddLineCommands();
             AddAlignmentCommands();
             AddStakeCommands();
+            AddSlopeCommands();
             AddCheckCommands();
         }
 
@@ -305,7 +306,7 @@ namespace Brimeto.SCS900.Site
                 }
                 foreach (ReportItem item in group.Items)
                 {
-                    output.WriteLine(indent + item.Label + ": " + item.Value);
+                    output.WriteLine(indent + item.Label + (IsEmpty(item.Value) ? string.Empty : ": " + item.Value));
                 }
             }
             foreach (GetReportBitmapHandler diagram in report.Diagrams)

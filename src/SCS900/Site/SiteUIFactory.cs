@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using Brimeto.Notelib.Units;
+using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Sounds;
 using Brimeto.SCS900.UI;
 
@@ -7,7 +10,7 @@ namespace Brimeto.SCS900.Site
     /// <summary>
     /// The program's UI factory: the map pen widths, in pixels.
     /// </summary>
-    public class SiteUIFactory : IGCUIFactory, IGCApplication
+    public class SiteUIFactory : IGCUIFactory, IGCApplication, IGCGUISettings
     {
         private readonly ISoundManager soundManager = new SoundPlayer();
 
@@ -32,9 +35,32 @@ namespace Brimeto.SCS900.Site
                 case UIMapPenWidth.MapXSectionSelectedPointWidth:
                     return 5;
                 case UIMapPenWidth.MapLargeSelectedPointWidth:
+                case UIMapPenWidth.LARGE:
                     return 7;
+                case UIMapPenWidth.Light:
+                    return 1;
                 default:
                     throw new ArgumentOutOfRangeException("penWidth", penWidth, "no pen width");
+            }
+        }
+    
+        public IGCGUISettings GetGUISettings()
+        {
+            return this;
+        }
+
+        /// <summary>Directions are shown as bearings.</summary>
+        public DirectionsUnits AngleDirectionUnit
+        {
+            get { return DirectionsUnits.bearing; }
+        }
+
+        /// <summary>A blank placeholder icon, as the map's icons are not part of the program.</summary>
+        public Icon GetJobPointIcon(jobPointRecType recordType, jobDataGroup dataGroup)
+        {
+            using (Bitmap blank = new Bitmap(16, 16))
+            {
+                return Icon.FromHandle(blank.GetHicon());
             }
         }
     }

@@ -33,13 +33,17 @@ namespace Brimeto.SCS900.Site
         private void AddStakeCommands()
         {
             AddCommand("at", "at E N [Z] [tos T]", "the receiver's position (and the top of stake set there); reports the stakeout", At);
-            AddCommand("stake", "stake point P | stake line LINE [OFFSET] | stake plane …", "what to stake: a point, a line (at an offset) or a plane", Stake);
+            AddCommand("stake", "stake point P | stake line LINE [OFFSET] | stake plane … | stake slope|catch … | stake dual | stake batter [outer]", "what to stake: a point, a line (at an offset), a plane, a side slope or its catch point, and its dual stake or batter rails", Stake);
             AddCommand("store", "store [NAME] [linkdesign]", "saves the staked, checked or inspected position as a job point with its attributes", Store);
             AddCommand("report", "report NAME", "the stakeout report of a stored staked point", StakeReport);
         }
 
         private void Stake(string[] args)
         {
+            if (StakeSlope(args))
+            {
+                return;
+            }
             if (args.Length < 2)
             {
                 throw new CommandException("stake takes point P, line LINE [OFFSET] or plane level|sloping|three …");

@@ -10,5 +10,8 @@ namespace Brimeto.SCS900.UI
 
         /// <summary>The width in pixels of the given map pen.</summary>
         int GetMapPenWidth(UIMapPenWidth penWidth);
+
+        /// <summary>The user's display settings.</summary>
+        IGCGUISettings GetGUISettings();
     }
 }

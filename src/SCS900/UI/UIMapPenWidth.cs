@@ -9,6 +9,8 @@ namespace Brimeto.SCS900.UI
         MapSelectedPointWidth,
         MapLargeSelectedPointWidth,
         MapXSectionPointWidth,
-        MapXSectionSelectedPointWidth
+        MapXSectionSelectedPointWidth,
+        LARGE,
+        Light
     }
 }

@@ -54,6 +54,19 @@ namespace Brimeto.SCS900.Framework.Converter
         DOUBLE_FORMAT_METRIC_L = Distance,
         DOUBLE_FORMAT_ELEVATION = Elevation,
         EASTING = Easting,
-        NORTHING = Northing
+        NORTHING = Northing,
+        /// <summary>A direction in radians, shown as an azimuth in mils (6400 to the turn).</summary>
+        Mils = DegMinSecOrientationCorrected + 1,
+        DEGREE_DECIMAL_8211 = BearingsDegrees,
+        GRAD400_BEARING_8212 = Bearings,
+        LABEL_BEARING = Bearings,
+        LABEL_MIL = Mils,
+        LINEAR_STATION_8205 = DOUBLE_FORMAT_STATION,
+        ONE_DECIMAL_8193 = Offset,
+        THREE_DECIMAL_8193 = Offset,
+        THREE_DECIMAL_8195 = Elevation,
+        DIST_DEFAULT = Distance,
+        DIST_THOUSANDTHS_MANDATORY = Distance,
+        UNIT_LINEAR = Distance
     }
 }

@@ -67,6 +67,11 @@ namespace Brimeto.SCS900.Framework.Converter
                 return ToString(value, false, false);
             }
 
+            public NLSmartString ToString(double value, bool forEdit)
+            {
+                return ToString(value, forEdit, false);
+            }
+
             public NLSmartString ToString(double value, bool forEdit, bool withUnits)
             {
                 return NLSmartString.FromFixedText(Format(value, withUnits && !forEdit));
@@ -101,6 +106,8 @@ namespace Brimeto.SCS900.Framework.Converter
                         return value.ToString("0.000", inv) + (withUnits ? " m²" : string.Empty);
                     case DoubleFormatTypes.Volume:
                         return value.ToString("0.000", inv) + (withUnits ? " m³" : string.Empty);
+                    case DoubleFormatTypes.Mils:
+                        return (NormalDegrees(value) * 6400.0 / 360.0).ToString("0.0", inv) + " mil";
                     default:
                         return value.ToString("0.000", inv) + (withUnits ? " m" : string.Empty);
                 }

@@ -11,7 +11,8 @@ namespace Brimeto.SCS900.Framework.Data
         eProCogoFEatureLine,
         jobDataInspectionPointGroup,
         jobDataDesignInspectionPointGroup,
-        jobDataGeneralInspectionPointGroup
+        jobDataGeneralInspectionPointGroup,
+        JOB_DATA_GRP_1
     }
 
     /// <summary>The kind of record a job point was stored by.</summary>
@@ -19,7 +20,8 @@ namespace Brimeto.SCS900.Framework.Data
     {
         eLRT_ProstakeLayout,
         jobCheckedRec,
-        vclArcInspectionPointRecType
+        vclArcInspectionPointRecType,
+        JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE
     }
 
     /// <summary>What a job point was stored as, within its record kind.</summary>

@@ -60,4 +60,15 @@ namespace Brimeto.SCS900.Framework.Data
         JOB_OFFSET_TYPE_VERTICAL,
         JOB_OFFSET_TYPE_PERPENDICULAR
     }
+
+    /// <summary>The hinge a side slope was staked from: its location, the direction the slope runs out in, its side and grade.</summary>
+    public struct JOB_STAKEOUT_HINGEPT
+    {
+        public double dHingePtE;
+        public double dHingePtN;
+        public double dHingePtElv;
+        public double dAzimuth;
+        public bool bLeft;
+        public double dSlope;
+    }
 }

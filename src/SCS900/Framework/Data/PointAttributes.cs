@@ -28,6 +28,7 @@ namespace Brimeto.SCS900.Framework.Data
         public static readonly ShapeAttribute RawData = new ShapeAttribute("RawData", typeof(JOB_RAW_DATA));
         public static readonly ShapeAttribute DeviceInfo = new ShapeAttribute("DeviceInfo", typeof(JOB_DEVICE_INFO));
         public static readonly ShapeAttribute DesignInfo = new ShapeAttribute("DesignInfo", typeof(JOB_DESIGN_INFO));
+        public static readonly ShapeAttribute HingePoint = new ShapeAttribute("HingePoint", typeof(JOB_STAKEOUT_HINGEPT));
         public static readonly ShapeAttribute WorkOrder = new ShapeAttribute("WorkOrder", typeof(string));
     }
 }

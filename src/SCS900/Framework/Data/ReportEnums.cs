@@ -13,6 +13,7 @@ namespace Brimeto.SCS900.Framework.Data
         DISPLAY_ITEM_IN_TOLERANCE = 1u << 0,
         DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION = 1u << 6,
         DISPLAY_ITEM_STAKEOUT_DATA = 1u << 9,
+        DISPLAY_ITEM_CATCH_POINT_TO_HINGE = 1u << 13,
         DISPLAY_ITEM_STAKED_POINT_NAME = 1u << 15
     }
 

@@ -4,9 +4,10 @@ using Brimeto.Notelib;
 namespace Brimeto.SCS900.Framework.Data
 {
     /// <summary>
-    /// A group of report items, with an optional title row and value.
+    /// A group of report items, with an optional title row and value; a group can stand as an
+    /// item of another, its title the item's label.
     /// </summary>
-    public class ReportGroupItem
+    public class ReportGroupItem : ReportItem
     {
         private readonly List<ReportItem> items = new List<ReportItem>();
 
@@ -25,17 +26,17 @@ namespace Brimeto.SCS900.Framework.Data
         /// <param name="title">The group's title row, or null.</param>
         /// <param name="value">A value shown beside the title, or null.</param>
         public ReportGroupItem(uint displayOption, NLSmartString title, NLSmartString value)
+            : base(title, value)
         {
             DisplayOption = displayOption;
-            Title = title;
-            Value = value;
         }
 
         public uint DisplayOption { get; private set; }
 
-        public NLSmartString Title { get; private set; }
-
-        public NLSmartString Value { get; private set; }
+        public NLSmartString Title
+        {
+            get { return Label; }
+        }
 
         public IList<ReportItem> Items
         {

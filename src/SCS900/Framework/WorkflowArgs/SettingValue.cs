@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using Brimeto.Notelib;
+using Brimeto.SCS900.Framework.Converter;
 
 namespace Brimeto.SCS900.Framework.WorkflowArgs
 {
@@ -11,9 +13,24 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
     {
         private object value;
 
+        private readonly DoubleFormatTypes formatType;
+
         public SettingValue(object defaultValue)
+            : this(defaultValue, DoubleFormatTypes.Distance)
+        {
+        }
+
+        /// <summary>A setting whose number is shown as the format type shows it.</summary>
+        public SettingValue(object defaultValue, DoubleFormatTypes formatType)
         {
             value = defaultValue;
+            this.formatType = formatType;
+        }
+
+        /// <summary>The formatter of the setting's number.</summary>
+        public IDoubleFormatter Formatter
+        {
+            get { return Formatters.Instance.GetDoubleFormatter(formatType); }
         }
 
         public double DoubleValue
@@ -34,6 +51,12 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
         public string StringValue
         {
             get { return Convert.ToString(value, CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>The value as shown, a number with its unit.</summary>
+        public NLSmartString ValueWithUnit
+        {
+            get { return value is double ? Formatter.ToString(DoubleValue, false, true) : NLSmartString.FromFixedText(StringValue); }
         }
 
         /// <summary>Sets the value from its text, of the same type as the default.</summary>
