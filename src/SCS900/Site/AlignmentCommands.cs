@@ -44,6 +44,11 @@ namespace Brimeto.SCS900.Site
         {
             StationPoint station = Selection().StationPoint;
             output.WriteLine("station {0}  {1}", StationText(station.Station), PointText(new LocationPoint(station.Point)));
+            RoadSelectionModel road = alignmentSelection as RoadSelectionModel;
+            if (road != null)
+            {
+                PrintRoadSection(road);
+            }
         }
 
         private void SelectAlignment(string[] args)
@@ -193,7 +198,7 @@ namespace Brimeto.SCS900.Site
             double station = NumberArgument(words[0]);
             selection.StationPoint = new StationPoint(selection.Alignment.GetOffsetLocToOriginal(station, 0.0), station);
             DeflectionFromLineModel model = new DeflectionFromLineModel(selection);
-            model.DeflectionAngle = AngleArgument(words[1]);
+            model.DeflectionAngle = Formatters.Instance.AdjustForGridDirection(AngleArgument(words[1]));
             model.HOffset = NumberArgument(words[2]);
             if (3 + SetHeight(model, words, 3) != words.Count)
             {

@@ -88,9 +88,11 @@ namespace Brimeto.SCS900.Site
             AddCogoCommands();
             AddLineCommands();
             AddAlignmentCommands();
+            AddRoadCommands();
             AddStakeCommands();
             AddSlopeCommands();
             AddCheckCommands();
+            AddScanCommands();
         }
 
         /// <summary>True to print each command before its output, as a script's log.</summary>
@@ -236,6 +238,12 @@ namespace Brimeto.SCS900.Site
             return AngleUnits == AngleUnits.Radians ? value : value * Math.PI / 180.0;
         }
 
+        /// <summary>A grid azimuth typed in the angle units, as the direction (radians anticlockwise from +x).</summary>
+        private double AzimuthArgument(string text)
+        {
+            return NLMath.GridAzimuth(AngleArgument(text));
+        }
+
         private void ListPoints()
         {
             foreach (GCJobPoint point in db.Points)
@@ -281,6 +289,12 @@ namespace Brimeto.SCS900.Site
             IEnumerable<IMapObject> mapObjects = mapModel != null
                 ? mapModel.GetPlanMapObjects(ui)
                 : ((IPositionMapModel)lastModel).GetPlanMapObjects(GpsReceiver.Instance.Position, ui);
+            PrintMapObjects(mapObjects);
+        }
+
+        /// <summary>Prints the map objects, one a line.</summary>
+        private void PrintMapObjects(IEnumerable<IMapObject> mapObjects)
+        {
             foreach (IMapObject mapObject in mapObjects ?? Enumerable.Empty<IMapObject>())
             {
                 output.WriteLine(MapTextRenderer.Describe(mapObject));

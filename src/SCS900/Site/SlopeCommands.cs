@@ -111,9 +111,7 @@ namespace Brimeto.SCS900.Site
             {
                 throw new CommandException("point " + point.Name + " has no elevation for the hinge");
             }
-            // The typed azimuth, clockwise from north, as the direction the geometry takes.
-            double azimuth = AngleArgument(args[3]);
-            double hingeAzimuth = hinge.Azimuth(new NLLocation(hinge.x + Math.Sin(azimuth), hinge.y + Math.Cos(azimuth)));
+            double hingeAzimuth = AzimuthArgument(args[3]);
             double cut = SideSlopeGrade(args[4]);
             double fill = -SideSlopeGrade(args[5]);
             output.WriteLine("staking the slope from point {0}: cut {1}, fill {2}", point.Name, args[4], args[5]);
