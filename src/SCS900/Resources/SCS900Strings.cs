@@ -215,7 +215,7 @@ namespace Brimeto.SCS900.Resources
         }
 
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
-        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr" };
+        private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr", "Column" };
 
         private static NLSmartString Text([CallerMemberName] string name = "")
         {

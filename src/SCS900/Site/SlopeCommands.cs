@@ -137,12 +137,15 @@ namespace Brimeto.SCS900.Site
         }
 
         /// <summary>
-        /// stake dual | stake batter [outer]: the catch point last reported, marked by a stake
-        /// beyond it or by batter rails; each position is then reported against that stake or rail.
+        /// stake dual | stake batter [outer]: the catch point last reported (or last marked), marked
+        /// by a stake beyond it or by batter rails; each position is then reported against that
+        /// stake or rail.
         /// </summary>
         private void StakeMultiple(string[] args)
         {
-            StakeoutCatchPointModel catchModel = lastModel as StakeoutCatchPointModel;
+            // The catch point last reported, or the one the last dual stake or batter rails marked.
+            BaseMultiStakeCatchPointModel marked = lastModel as BaseMultiStakeCatchPointModel;
+            StakeoutCatchPointModel catchModel = (marked != null ? marked.RefCatchPointModel : lastModel) as StakeoutCatchPointModel;
             if (catchModel == null)
             {
                 throw new CommandException("stake catch and report the catch point's position first");
@@ -151,7 +154,7 @@ namespace Brimeto.SCS900.Site
             {
                 throw new CommandException("stake takes dual, or batter [outer]");
             }
-            NLLocation measured = GpsReceiver.Instance.Position;
+            NLLocation measured = marked != null ? marked.MeasuredCatchPointLocation : GpsReceiver.Instance.Position;
             CPBasedXSectionPlane plane = new CPBasedXSectionPlane(catchModel.HingeLocation, catchModel.HingeAzimuth, catchModel.WorkingSlope.IsLeftDirection());
             if (args[0] == "dual")
             {
