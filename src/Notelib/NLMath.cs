@@ -288,5 +288,29 @@ namespace Brimeto.Notelib
             radius = Math.Sqrt(ux * ux + uy * uy);
             return true;
         }
+
+        /// <summary>A quarter turn.</summary>
+        public const double HalfPI = Math.PI / 2.0;
+
+        /// <summary>The angle (radians up from the level) of a grade given as rise over run.</summary>
+        public static double SlopeToRad(double slope)
+        {
+            return Math.Atan(slope);
+        }
+
+        /// <summary>
+        /// The grade from the hinge out to the location in a section (x the offset, y the
+        /// elevation): the rise over the run going out to the left or right; the "no value"
+        /// marker when either has no elevation or the two stand one above the other.
+        /// </summary>
+        public static double SlopeBetweenXSectionLoc(NLLocation xSectionLoc, NLLocation xHingeLoc, bool left)
+        {
+            double run = left ? xHingeLoc.x - xSectionLoc.x : xSectionLoc.x - xHingeLoc.x;
+            if (IsZeroDistance(run) || NLConstants.IsMissingValue(xSectionLoc.y) || NLConstants.IsMissingValue(xHingeLoc.y))
+            {
+                return NLConstants.NL_MISSING_DOUBLE;
+            }
+            return (xSectionLoc.y - xHingeLoc.y) / run;
+        }
     }
 }

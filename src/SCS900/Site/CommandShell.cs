@@ -91,6 +91,7 @@ namespace Brimeto.SCS900.Site
             AddRoadCommands();
             AddStakeCommands();
             AddSurfaceCommands();
+            AddSlopeCommands();
             AddCheckCommands();
             AddScanCommands();
         }
@@ -320,7 +321,7 @@ namespace Brimeto.SCS900.Site
                 }
                 foreach (ReportItem item in group.Items)
                 {
-                    output.WriteLine(indent + item.Label + ": " + item.Value);
+                    output.WriteLine(indent + item.Label + (IsEmpty(item.Value) ? string.Empty : ": " + item.Value));
                 }
             }
             foreach (GetReportBitmapHandler diagram in report.Diagrams)
