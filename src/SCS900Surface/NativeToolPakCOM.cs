@@ -15,16 +15,15 @@ namespace SCS900SurfaceUnmanaged
         /// <summary>How many vertices the surfaces are sized for.</summary>
         internal int Capacity { get; private set; }
 
-        /// <summary>The road whose surfaces the context works beside (-1: none).</summary>
-        internal int RoadContext { get; private set; }
-
         /// <summary>The surface triangulated last in the context.</summary>
         internal SCS900TinFile LastSurface { get; set; }
 
+        /// <param name="capacity">How many vertices the surfaces are sized for.</param>
+        /// <param name="roadContext">The road whose surface model is open beside the job (-1: none); the
+        /// library keeps no road surface model, so a plane or contour surface stands on its own.</param>
         public void Initialize(int capacity, int roadContext)
         {
             Capacity = capacity;
-            RoadContext = roadContext;
             Current = this;
         }
 
