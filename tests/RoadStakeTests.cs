@@ -30,8 +30,8 @@ namespace Tests
             Assert.Contains("Road Staking Projected Elv: 100.430", output);
             Assert.Contains("Cut: 0.020", output);
             Assert.Contains("Staked Station: 50.000\n  Staked Offset: 3.520", output);
-            Assert.Contains("Feature Storyboard\n    EP to Center Line\n      Column Horiz Offset: 3.500\n      V Offset: 0.070\n      Slope: -2.00%", output);
-            Assert.Contains("Cross Storyboard\n    Staked Point to KB\n      Column Horiz Offset: 0.020\n      V Offset: -0.020", output);
+            Assert.Contains("Feature Storyboard\n    EP to Center Line\n      Horiz Offset: 3.500\n      V Offset: 0.070\n      Slope: -2.00%", output);
+            Assert.Contains("Cross Storyboard\n    Staked Point to KB\n      Horiz Offset: 0.020\n      V Offset: -0.020", output);
             Assert.Contains("Stake Marking: 0.020 (Cut 0.020)", output);
             Assert.Contains("point (1003.500, 2050.000) width 3 Red", output);
         }

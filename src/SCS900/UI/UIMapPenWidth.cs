@@ -10,6 +10,8 @@ namespace Brimeto.SCS900.UI
         MapLargeSelectedPointWidth,
         MapXSectionPointWidth,
         MapXSectionSelectedPointWidth,
+        LARGE,
+        Light,
         Thin,
         LineWidth1,
         SelectedDash,

@@ -64,6 +64,9 @@ namespace Brimeto.SCS900.Data.DataManagement
             return inspections.AddInspectionCriterion(collectionId, criterionGuid, question);
         }
 
+        /// <summary>The design surface's TTM file, as the design record names it beside the job; null when there is none.</summary>
+        public string DesignFile { get; set; }
+
         /// <summary>The open job file.</summary>
         public string FileName { get; private set; }
 
@@ -89,6 +92,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             inspections.Clear();
             roadDocument.Clear();
             workingAlignment = null;
+            DesignFile = null;
             FileName = fileName;
             if (!File.Exists(fileName))
             {
@@ -162,6 +166,13 @@ namespace Brimeto.SCS900.Data.DataManagement
                     break;
                 case "inspection":
                     inspections.ReadRecord(fields);
+                    break;
+                case "design":
+                    if (fields.Length != 2)
+                    {
+                        throw new FormatException("a design record is: design FILE");
+                    }
+                    DesignFile = fields[1];
                     break;
                 default:
                     if (!vclDocument.ReadRecord(fields) && !roadDocument.ReadRecord(fields))
@@ -386,6 +397,10 @@ namespace Brimeto.SCS900.Data.DataManagement
                     WriteAttributes(writer, "line", polyline.Name, polyline.Attributes);
                 }
                 inspections.Write(writer);
+                if (DesignFile != null)
+                {
+                    writer.WriteLine("design " + DesignFile);
+                }
             }
         }
 
@@ -493,13 +508,54 @@ namespace Brimeto.SCS900.Data.DataManagement
         }
 
         /// <summary>
-        /// The job's lines with a point within the extents. The type mask names the kinds of line
-        /// wanted; the job's lines are all design lines, which each kind that the models ask for
-        /// takes in.
+        /// The job's lines of the kinds in the type mask (StaticObjectType) with a point within
+        /// the extents: the outer boundary lines for Alignment, the breaklines for the surface
+        /// kinds; a mask with any other bit takes every line.
         /// </summary>
         public IEnumerable<IGCPolyline> GetPolylines(NLExtents extents, uint objectTypes)
         {
-            return polylines.Where(line => Enumerable.Range(0, line.PointCount).Any(i => extents.Contains(line.GetPoint(i).Location))).ToList();
+            const uint named = StaticObjectType.Alignment | StaticObjectType.SurfaceBreaklines | StaticObjectType.SurfaceInterpolationLines;
+            return polylines.Where(line => ((objectTypes & ~named) != 0
+                    || ((objectTypes & StaticObjectType.Alignment) != 0 && Equals(line[PolylineAttributes.DataGroup], jobDataGroup.eProCogoOuterBoundaryLine))
+                    || ((objectTypes & (named & ~StaticObjectType.Alignment)) != 0 && Equals(line[PolylineAttributes.DataGroup], jobDataGroup.eProCogoBreakline)))
+                && Enumerable.Range(0, line.PointCount).Any(i => extents.Contains(line.GetPoint(i).Location))).ToList();
+        }
+
+        /// <summary>The job's points within the extents; the type mask takes every point.</summary>
+        public IEnumerable<IGCPoint> GetAllPoints(NLExtents extents, uint objectTypes)
+        {
+            return points.Where(point => extents.Contains(point.Location)).ToList();
+        }
+
+        /// <summary>True when the segment between the locations crosses a segment (its chord) of a job line.</summary>
+        public bool SegmentLinesCrossed(NLLocation start, NLLocation end)
+        {
+            return polylines.Any(line => Enumerable.Range(0, line.SegmentCount).Select(line.GetSegment)
+                .Any(segment => NLMath.SegmentsCrossH(start, end, segment.Point1.Location, segment.Point2.Location)));
+        }
+
+        /// <summary>The path of a file of that name beside the job file.</summary>
+        public string PathBesideJob(string file)
+        {
+            return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FileName)), file);
+        }
+
+        /// <summary>The design surface the design record names, or null when there is none or its file cannot be read.</summary>
+        public IDesignSurface GetDesignSurface()
+        {
+            // A road selected as the working alignment is the design.
+            if (workingAlignment is IDesignSurface)
+            {
+                return (IDesignSurface)workingAlignment;
+            }
+            try
+            {
+                return DesignFile == null ? null : new TTMDesignSurface(PathBesideJob(DesignFile));
+            }
+            catch (Exception e) when (e is IOException || e is FormatException || e is UnauthorizedAccessException)
+            {
+                return null;
+            }
         }
 
         /// <summary>True, with the line, when the point is a vertex of a job line.</summary>
@@ -579,12 +635,6 @@ namespace Brimeto.SCS900.Data.DataManagement
         public IGCAlignment GetWorkingAlignment()
         {
             return workingAlignment;
-        }
-
-        /// <summary>The design surface: the working alignment when it is a road, else null.</summary>
-        public IDesignSurface GetDesignSurface()
-        {
-            return workingAlignment as IDesignSurface;
         }
 
         public IGCAlignment SelectWorkingAlignment(IGCPolyline polyline)
