@@ -289,6 +289,7 @@ namespace Brimeto.SCS900.Site
         private void RoadStakePosition(NLLocation position)
         {
             BaseRoadStakeFeatureObjModel model = roadStake;
+            storeJob = null;
             model.TopOfStake = topOfStake;
             lastModel = model;
             Named(model, model.FeaturePoint == null ? string.Empty : model.FeaturePoint.Name, string.Empty);
