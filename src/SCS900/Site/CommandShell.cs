@@ -90,6 +90,8 @@ namespace Brimeto.SCS900.Site
             AddAlignmentCommands();
             AddRoadCommands();
             AddStakeCommands();
+            AddSurfaceCommands();
+            AddSlopeCommands();
             AddRoadStakeCommands();
             AddCheckCommands();
             AddScanCommands();
@@ -339,7 +341,7 @@ namespace Brimeto.SCS900.Site
                 }
                 else
                 {
-                    output.WriteLine(indent + item.Label + ": " + item.Value);
+                    output.WriteLine(indent + item.Label + (IsEmpty(item.Value) ? string.Empty : ": " + item.Value));
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace Brimeto.SCS900.Site
         private void AddStakeCommands()
         {
             AddCommand("at", "at E N [Z] [tos T]", "the receiver's position (and the top of stake set there); reports the stakeout", At);
-            AddCommand("stake", "stake point P | stake line LINE [OFFSET] | stake plane …", "what to stake: a point, a line (at an offset) or a plane", Stake);
+            AddCommand("stake", "stake point|line|plane|surface|slope|catch|feature|custom|segment … | stake dual | stake batter [outer]", "what to stake: a point, a line (at an offset), a plane, the design surface, a side slope or its catch point, and its dual stake or batter rails, or a road feature", Stake);
             AddCommand("store", "store [NAME] [linkdesign]", "saves the staked, checked or inspected position as a job point with its attributes", Store);
             AddCommand("report", "report NAME", "the stakeout report of a stored staked point", StakeReport);
             // The sloping plane's direction is typed and shown as a grid azimuth in radians.
@@ -50,9 +50,13 @@ namespace Brimeto.SCS900.Site
                 StakeRoad(args);
                 return;
             }
-            if (args.Length < 2)
+            if (StakeSlope(args))
             {
-                throw new CommandException("stake takes point P, line LINE [OFFSET] or plane level|sloping|three …");
+                return;
+            }
+            if (args.Length < (args.FirstOrDefault() == "surface" ? 1 : 2))
+            {
+                throw new CommandException("stake takes point P, line LINE [OFFSET], plane level|sloping|three … or surface");
             }
             switch (args[0])
             {
@@ -67,8 +71,11 @@ namespace Brimeto.SCS900.Site
                 case "plane":
                     StakePlane(args.Skip(1).ToArray());
                     break;
+                case "surface":
+                    StakeSurface();
+                    break;
                 default:
-                    throw new CommandException("stake takes point, line or plane, not " + args[0]);
+                    throw new CommandException("stake takes point, line, plane or surface, not " + args[0]);
             }
             positionJob = StakePosition;
             storeJob = null;
@@ -141,6 +148,18 @@ namespace Brimeto.SCS900.Site
         /// <summary>Stakes a plane: at each position, the plane's elevation there.</summary>
         private void StakePlane(string[] args)
         {
+            SetPlane(args);
+            stakeTarget = position =>
+            {
+                double elevation = new StakeoutPlaneDataModel(null).GetDesignElevation(position);
+                return Named(new StakeoutPlaneDataModel(new LocationPoint(new NLLocation(position.x, position.y, elevation))), "plane", string.Empty);
+            };
+            output.WriteLine("staking a {0} plane", args[0]);
+        }
+
+        /// <summary>Sets the design plane of the words: level Z, sloping P AZIMUTH GRADE [LEFT RIGHT] or three P1 P2 P3.</summary>
+        private void SetPlane(string[] args)
+        {
             if (args[0] == "level" && args.Length == 2)
             {
                 StakeoutPlaneSettingsArgs.PlaneType.Set(((int)CurrentPlaneType.Level).ToString());
@@ -168,14 +187,8 @@ namespace Brimeto.SCS900.Site
             }
             else
             {
-                throw new CommandException("stake plane takes level Z, sloping P AZIMUTH GRADE% [LEFT% RIGHT%] or three P1 P2 P3");
+                throw new CommandException("a plane is level Z, sloping P AZIMUTH GRADE% [LEFT% RIGHT%] or three P1 P2 P3");
             }
-            stakeTarget = position =>
-            {
-                double elevation = new StakeoutPlaneDataModel(null).GetDesignElevation(position);
-                return Named(new StakeoutPlaneDataModel(new LocationPoint(new NLLocation(position.x, position.y, elevation))), "plane", string.Empty);
-            };
-            output.WriteLine("staking a {0} plane", args[0]);
         }
 
         /// <summary>A grade typed in percent, as rise over run.</summary>
@@ -272,7 +285,8 @@ namespace Brimeto.SCS900.Site
             JOB_DESIGN_POINT design = (JOB_DESIGN_POINT)stored[PointAttributes.DesignPoint];
             NLLocation designLocation = new NLLocation(design.dDesignE, design.dDesignN, design.dDesignElv);
             IGCPoint designPoint = db.GetPointByName(design.wzDesignPointName) ?? (IGCPoint)new LocationPoint(designLocation);
-            StakeoutPointOrLineDataModel model = new StakeoutPointOrLineDataModel(designPoint, designLocation, stored[PointAttributes.DesignStationOffset] != null);
+            BaseStakeoutModel model = stored[PointAttributes.DesignSurfaceInfo] != null ? new StakeoutSurfaceDataModel(designPoint)
+                : (BaseStakeoutModel)new StakeoutPointOrLineDataModel(designPoint, designLocation, stored[PointAttributes.DesignStationOffset] != null);
             Named(model, design.wzDesignPointName, stored[PointAttributes.Description] as string ?? string.Empty);
             lastModel = model;
             PrintReport(model.GenerateReport(stored));

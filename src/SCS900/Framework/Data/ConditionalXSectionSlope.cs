@@ -46,6 +46,17 @@ namespace Brimeto.SCS900.Framework.Data
             return SlopeDirection == SlopeDirectionType.Right;
         }
 
+        /// <summary>As the slope that holds when no other does, the last.</summary>
+        public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
+        {
+            return slopes.Last().IntersectingSlope(xSectionLoc, out slope, out slopeType, out xHingeLoc);
+        }
+
+        public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
+        {
+            return slopes.Last().SlopeXGround(xSectionLoc, out xSlopeLoc);
+        }
+
         public IXSectionSlope ComputeNewXSectionSlope(HingePoint hingePoint)
         {
             return new ConditionalXSectionSlope(Name, hingePoint, slopes.Select(slope => slope.ComputeNewXSectionSlope(hingePoint)), SlopeDirection);

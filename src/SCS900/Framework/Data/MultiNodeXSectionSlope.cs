@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
@@ -64,6 +65,37 @@ namespace Brimeto.SCS900.Framework.Data
         {
             double rise = Math.Atan(Slope);
             return IsLeftDirection() ? Math.PI - rise : rise;
+        }
+
+        /// <summary>The run past the last node: its grade, type and start.</summary>
+        public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
+        {
+            slope = Slope;
+            slopeType = SlopeType;
+            xHingeLoc = GetSlopeNodeLocations().Last();
+            return true;
+        }
+
+        /// <summary>Where the nodes' chain, then the run past the last node, first reaches the location's level.</summary>
+        public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
+        {
+            List<NLLocation> chain = GetSlopeNodeLocations().ToList();
+            for (int i = 1; i < chain.Count; i++)
+            {
+                if ((xSectionLoc.y - chain[i - 1].y) * (xSectionLoc.y - chain[i].y) <= 0.0 && chain[i].y != chain[i - 1].y)
+                {
+                    xSlopeLoc = NLMath.LinearInterpolate(chain[i - 1], chain[i], (xSectionLoc.y - chain[i - 1].y) / (chain[i].y - chain[i - 1].y));
+                    return true;
+                }
+            }
+            xSlopeLoc = null;
+            if (Slope == 0.0)
+            {
+                return false;
+            }
+            double run = (xSectionLoc.y - chain.Last().y) / Slope;
+            xSlopeLoc = new NLLocation(chain.Last().x + (IsLeftDirection() ? -run : run), xSectionLoc.y);
+            return true;
         }
 
         /// <summary>The slope moved to the hinge: its nodes move with it.</summary>

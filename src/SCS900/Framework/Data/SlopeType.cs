@@ -9,6 +9,10 @@ namespace Brimeto.SCS900.Framework.Data
         CutSlope,
         /// <summary>The slope filled down from the hinge to the ground.</summary>
         FillSlope,
+        /// <summary>No slope: the side has none.</summary>
+        None,
+        /// <summary>A slope the ground cannot be caught on.</summary>
+        UnStable,
         /// <summary>A level run from the hinge.</summary>
         HORIZONTAL
     }
