@@ -445,6 +445,15 @@ namespace Brimeto.SCS900.DataModel
                         //segment
                         IGCSegment seg = thisXSection.m_plineFront.GetSegment(segIndex);
 
+                        //at the centre line of a template with no right side, the last point
+                        if (seg.Point2.Location.IsEqual(currentNodeLoc) && segIndex == thisXSection.m_plineFront.SegmentCount - 1)
+                        {
+                            lastSeg = MapOffsetSeg(seg.Point2, newNodeName, -dxHorzDistance, dxVertDistance, m_originalXSection.XSectionPlane, true);
+                            seglist.Add(lastSeg);
+                            newNodeLoc = lastSeg.Point1.Location;
+                            inserted = true;
+                        }
+
                         if (inserted)
                         {
                             // Segments added after the insertion lie farther left, so they are
@@ -1097,7 +1106,7 @@ namespace Brimeto.SCS900.DataModel
         }
 
         /// <summary>
-        /// Extent in section coordinates. It covers the polyline's bounding corners, and also the
+        /// Extent in section coordinates. It covers the polyline's points, and also the
         /// node selected at creation so that node stays in view even on an empty template.
         /// </summary>
         public NLExtents GetXSectionExtent()
@@ -1108,14 +1117,13 @@ namespace Brimeto.SCS900.DataModel
 
             if (boundary != null)
             {
-                NLLocation loc;
-                // Only the boundary's min and max corners are mapped, not every point.
-                this.XSectionPlane.MapPointOntoXSection(thisXSection.m_plineFront.Boundary.MaxLoc, out loc);
-                pRet.AddPoint(loc);
-
-                NLLocation loc2;
-                this.XSectionPlane.MapPointOntoXSection(thisXSection.m_plineFront.Boundary.MinLoc, out loc2);
-                pRet.AddPoint(loc2);
+                // Every point is mapped: the plan box's corners miss nodes of a section off the grid axes.
+                for (int i = 0; i < thisXSection.m_plineFront.PointCount; i++)
+                {
+                    NLLocation loc;
+                    this.XSectionPlane.MapPointOntoXSection(thisXSection.m_plineFront.GetPoint(i).Location, out loc);
+                    pRet.AddPoint(loc);
+                }
             }
 
             if (InitialSelectedLoc != null && InitialSelectedLoc.IsValid())

@@ -60,7 +60,7 @@ namespace Brimeto.SCS900.Site
             AddCommand("help", "help", "lists the commands", args => Help());
             AddCommand("points", "points", "lists the job's points", args => ListPoints());
             AddCommand("lines", "lines", "lists the job's lines", args => ListLines());
-            AddCommand("map", "map", "prints the last job's plan map objects", args => PrintMap());
+            AddCommand("map", "map [section]", "prints the last job's plan map objects, or its section map objects", Map);
             AddCommand("set", "set [SETTING VALUE]", "changes a setting; alone, lists them", ChangeSetting);
             AddCommand("exit", "exit", "ends the program", args => { });
 
@@ -89,6 +89,7 @@ namespace Brimeto.SCS900.Site
             AddLineCommands();
             AddAlignmentCommands();
             AddRoadCommands();
+            AddTemplateCommands();
             AddStakeCommands();
             AddSurfaceCommands();
             AddSlopeCommands();

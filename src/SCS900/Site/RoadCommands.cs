@@ -21,7 +21,8 @@ namespace Brimeto.SCS900.Site
             AddCommand("road", "road NAME", "selects the road: its stations and its section at the station", SelectRoad);
             AddCommand("xsection", "xsection", "the selected road's section map objects, in section coordinates", args => PrintXSectionMap());
             AddCommand("templates", "templates NAME", "selects the road (with a VAL) to go through its template stations", SelectTemplates);
-            AddCommand("template", "template next | template prev | template remove", "moves to the next or previous template station, or removes the template station here", Template);
+            AddCommand("template", "template next | template prev | template remove | template edit | copy left|right | undo | save [NAME] | import NAME | export NAME",
+                "moves to the next or previous template station, removes the template station here, or edits the template here", Template);
             AddCommand("keyin", "keyin ROAD pi|segments LINE ... [val]", "adds the lines to the road's end, by PIs or segments, with their elevations as its VAL", KeyIn);
             AddCommand("profile", "profile ROAD", "the road's VAL: the station and elevation of each grade break", Profile);
         }
@@ -123,6 +124,10 @@ namespace Brimeto.SCS900.Site
             if (model == null)
             {
                 throw new CommandException("select a road's templates first (templates NAME)");
+            }
+            if (args.Length > 0 && EditTemplate(args, model))
+            {
+                return;
             }
             if (args.Length != 1 || !new[] { "next", "prev", "remove" }.Contains(args[0]))
             {
