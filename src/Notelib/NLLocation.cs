@@ -12,7 +12,7 @@ namespace Brimeto.Notelib
         public double z;
 
         public NLLocation()
-            : this(0.0, 0.0, NLConstants.NL_MISSING_DOUBLE)
+            : this(NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE)
         {
         }
 

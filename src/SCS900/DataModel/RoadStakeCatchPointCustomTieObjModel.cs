@@ -343,8 +343,8 @@ namespace Brimeto.SCS900.DataModel
         {
             // The label argument is not passed on; every point object gets an empty label.
             return CreatePointObject(loc, string.Empty, color, bCenter,
-                                                UI.GetMapPenWidth(UIMapPenWidth.TargetMapPointDiameter),
-                                                UI.GetMapPenWidth(UIMapPenWidth.TargetMapPointSelectionDiameter)
+                                                UI.GetMapPenWidth(UIMapPenWidth.MapPointWidth),
+                                                UI.GetMapPenWidth(UIMapPenWidth.MapSelectedPointWidth)
                 );
         }
 
@@ -352,7 +352,7 @@ namespace Brimeto.SCS900.DataModel
         {
             switch (type)
             {
-                case SelectionRoadObjType.Control:
+                case SelectionRoadObjType.Point:
                     IGCPoint pt = GetClosestPoint(loc, dSearchRadius, true);
                     if (pt != null)
                         FeaturePoint = pt;
@@ -380,7 +380,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     SingleNodeXSectionSlope singleNodeSlope = slopeTmp as SingleNodeXSectionSlope;
 
-                    if (slopeTmp.SlopeType == SlopeType.eCutSlope)
+                    if (slopeTmp.SlopeType == SlopeType.CutSlope)
                     {
                         if (!singleNodeSlope.HingePoint.xHingeLoc.IsEqual(xHingeLoc))
                             continue;
@@ -388,7 +388,7 @@ namespace Brimeto.SCS900.DataModel
                         return new CutFillXSectionSlope(null, slopeTmp, slopeTmp.Name, slopeTmp.HingePoint, slopeTmp.SlopeDirection);
                     }
 
-                    if (slopeTmp.SlopeType == SlopeType.eFillSlope)
+                    if (slopeTmp.SlopeType == SlopeType.FillSlope)
                     {
                         if (!singleNodeSlope.HingePoint.xHingeLoc.IsEqual(xHingeLoc))
                             continue;
@@ -559,9 +559,9 @@ namespace Brimeto.SCS900.DataModel
             }
             else if (WorkingSlope is SingleNodeXSectionSlope)
             {
-                if ((WorkingSlope as SingleNodeXSectionSlope).SlopeType == SlopeType.eCutSlope)
+                if ((WorkingSlope as SingleNodeXSectionSlope).SlopeType == SlopeType.CutSlope)
                     cutSlope = WorkingSlope;
-                else if ((WorkingSlope as SingleNodeXSectionSlope).SlopeType == SlopeType.eFillSlope)
+                else if ((WorkingSlope as SingleNodeXSectionSlope).SlopeType == SlopeType.FillSlope)
                     fillSlope = WorkingSlope;
             }
 
@@ -581,11 +581,11 @@ namespace Brimeto.SCS900.DataModel
                     // With an offset the side comes from the unshifted feature point, because the
                     // offset hinge may lie across the centerline; x < 0 gives left and x >= 0
                     // gives right.
-                    workingSlopeDirType = (featureXSecLoc.x < 0) ? SlopeDirectionType.eSlopeLeft : SlopeDirectionType.eSlopeRight;
+                    workingSlopeDirType = (featureXSecLoc.x < 0) ? SlopeDirectionType.Left : SlopeDirectionType.Right;
                 }
                 else
                 {
-                    workingSlopeDirType = (HIngeLoc.x < 0) ? SlopeDirectionType.eSlopeLeft : SlopeDirectionType.eSlopeRight;
+                    workingSlopeDirType = (HIngeLoc.x < 0) ? SlopeDirectionType.Left : SlopeDirectionType.Right;
                 }                
             }
 
@@ -735,10 +735,10 @@ namespace Brimeto.SCS900.DataModel
                         MapPoint ptOffset;
                         if (bSelection)
                         {
-                            ptOffset = CreateXSectionMapPointObject(featureOffsetLoc, Color.Red, false, UI.GetMapPenWidth(UIMapPenWidth.XSectionLineDiameter), UI);
+                            ptOffset = CreateXSectionMapPointObject(featureOffsetLoc, Color.Red, false, UI.GetMapPenWidth(UIMapPenWidth.MapXSectionPointWidth), UI);
                             objs.Add(ptOffset);
                         }
-                        MapLine line = CreateMapLineObject(HIngeLoc, featureOffsetLoc, Color.Red, false, UI.GetMapPenWidth(UIMapPenWidth.XSectionLinePenWidth));
+                        MapLine line = CreateMapLineObject(HIngeLoc, featureOffsetLoc, Color.Red, false, UI.GetMapPenWidth(UIMapPenWidth.normal));
                         objs.Add(line);
                     }
                 }

@@ -103,7 +103,7 @@ namespace Brimeto.SCS900.DataModel
                     // previous/next stepping depend on it.
                     foreach (SlopeType slopeType in slopeTypeArray)
                     {
-                        IEnumerable<IXSectionSlope> workingSlopes = WorkingXSection.GetSlopesByPoint(slopeType);
+                        IEnumerable<IXSectionSlope> workingSlopes = WorkingXSection.GetSlopes((uint)slopeType);
                         foreach (IXSectionSlope slope in workingSlopes)
                         {
                             yield return slope;
@@ -128,7 +128,7 @@ namespace Brimeto.SCS900.DataModel
 
             if (m_WorkingSlope != null && WorkingXSection != null)
             {
-                SlopeType nType = SlopeType.HORZIZONTAL;
+                SlopeType nType = SlopeType.None;
                 NLLocation mapPoint;
 
                 /// Add pole height properties
@@ -143,7 +143,7 @@ namespace Brimeto.SCS900.DataModel
                 // non-single method use the dual offset setting.
                 if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                 {
-                    if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.SingleNail)
+                    if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle)
                         dPoleHeightOffset = StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue;
                     else
                         dPoleHeightOffset = StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
@@ -194,7 +194,7 @@ namespace Brimeto.SCS900.DataModel
 
                 foreach (IXSectionSlope xSectionSlope in GetSlopes())
                 {
-                    dDistanceNext = GetSlopeDistance(xSectionSlope, loc);
+                    dDistanceNext = GetDistanceToSlope(xSectionSlope, loc);
 
                     /// Check if the slope is near enough and is closer than last line.
                     if (dDistanceNext <= dSearchRadius && dDistanceNext < dSelectedDistance)
@@ -361,7 +361,7 @@ namespace Brimeto.SCS900.DataModel
                 foreach (IGCPolyline grade in newXSection.GetBasePolylines(2))
                 {
                     // Left slope
-                    IXSectionSlope slope = GetSlopeObject(grade, newXSection, SlopeDirectionType.LEFT, iOuterGradeIndex);
+                    IXSectionSlope slope = CreateXSectionNode(grade, newXSection, SlopeDirectionType.Left, iOuterGradeIndex);
 
                     // This branch dereferences m_WorkingSlope, so it relies on a working slope
                     // being set before a model is made for a new cross-section.
@@ -379,7 +379,7 @@ namespace Brimeto.SCS900.DataModel
                     }
 
                     // Right slope
-                    slope = GetSlopeObject(grade, newXSection, SlopeDirectionType.RIGHT, iOuterGradeIndex);
+                    slope = CreateXSectionNode(grade, newXSection, SlopeDirectionType.Right, iOuterGradeIndex);
                     if (slope != null)
                     {
                         /// Find the same named slope.
@@ -451,11 +451,11 @@ namespace Brimeto.SCS900.DataModel
                 // list used for selection.
                 foreach (IGCPolyline grade in WorkingXSection.GetBasePolylines(2))
                 {
-                    IXSectionSlope slope = GetSlopeObject(grade, WorkingXSection, SlopeDirectionType.LEFT, iOuterGradeIndex);
+                    IXSectionSlope slope = CreateXSectionNode(grade, WorkingXSection, SlopeDirectionType.Left, iOuterGradeIndex);
                     if (slope != null)
                         m_UserDefinedSlopes.Add(slope);
 
-                    slope = GetSlopeObject(grade, WorkingXSection, SlopeDirectionType.RIGHT, iOuterGradeIndex);
+                    slope = CreateXSectionNode(grade, WorkingXSection, SlopeDirectionType.Right, iOuterGradeIndex);
                     if (slope != null)
                         m_UserDefinedSlopes.Add(slope);
                     iOuterGradeIndex++;
@@ -525,13 +525,13 @@ namespace Brimeto.SCS900.DataModel
                     listMapObject.Add(mapGPSIIC);
                     // A vertical slope gets no hinge-to-catch line. The line colour tells fixed
                     // slopes (red) from others (blue).
-                    if (s != SlopeType.Vertical)
+                    if (s != SlopeType.OUT)
                     {
                         NLLocation hingeLoc;
                         if (WorkingXSection.XSectionPlane.MapXSectionPtOntoMap(WorkingSlope.HingePoint.xHingeLoc, out hingeLoc) && hingeLoc.IsValid())
                         {
                             MapLine line = CreateMapLineObject(hingeLoc, iiLoc,
-                                s == SlopeType.Fixed ? Color.Red : Color.Blue, true, UI.GetMapPenWidth(UIMapPenWidth.normal));
+                                s == SlopeType.CutSlope ? Color.Red : Color.Blue, true, UI.GetMapPenWidth(UIMapPenWidth.normal));
                             listMapObject.Add(line);
                         } 
                     }
@@ -613,11 +613,11 @@ namespace Brimeto.SCS900.DataModel
                     NLLocation nailLocOfXSec;
                     MapLine catchLine = null;
                     WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsIIOutLoc, out nailLocOfXSec);
-                    if (Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.Horizontal)
+                    if (Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                     {
                         // Single and dual nail methods keep separate offset settings. Any
                         // non-horizontal method other than single-offset uses the dual value.
-                        double vOffset = Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalOffsetToNails
+                        double vOffset = Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                             ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                             : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
                         // A zero offset leaves no visible extension, so the nail line is skipped.
@@ -708,9 +708,9 @@ namespace Brimeto.SCS900.DataModel
                // The standard slope below the hinge takes the absolute stored gradient, and the
                // back slope above takes its negative, so the sign of the stored slope is ignored
                // here.
-               slope_below = new SingleNodeXSectionSlope(emptystr, hingept, Math.Abs(hslope), SlopeType.StandardSlope, slopeface); 
+               slope_below = new SingleNodeXSectionSlope(emptystr, hingept, Math.Abs(hslope), SlopeType.CutSlope, slopeface); 
 
-               slope_above = new SingleNodeXSectionSlope(emptystr, hingept, -1.0 * Math.Abs(hslope), SlopeType.BackSlope, slopeface); 
+               slope_above = new SingleNodeXSectionSlope(emptystr, hingept, -1.0 * Math.Abs(hslope), SlopeType.FillSlope, slopeface); 
 
                // This rebuilds the working slope from the stored hinge point; it is replaced only
                // when a working cross section exists.
@@ -733,7 +733,7 @@ namespace Brimeto.SCS900.DataModel
 
          // Offset-of-centre-line staking always uses a zero height; otherwise the single or dual
          // nail offset is chosen to match the stake method.
-         if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalNotOfCL)
+         if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
             super_ht = WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ? WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue; 
             
 
@@ -769,7 +769,7 @@ namespace Brimeto.SCS900.DataModel
          // Only the high tolerance applies to the horizontal deviation; this very large negative
          // low bound keeps the low side from ever failing.
          tolevels.dLowTolerance = -9.99e+27;   
-         tolevels.eTolerance = in_tolerance ? jobReportTolerance.INTOL : jobReportTolerance.OUTTOL;
+         tolevels.eTolerance = in_tolerance ? jobReportTolerance.STAKEOUT_IN : jobReportTolerance.STAKEOUT_OUT;
 
          SetStakedPtAttribute(PointAttributes.CutFill, cutfill); 
          SetStakedPtAttribute(PointAttributes.CutFillTolerances, tolevels); 
@@ -810,7 +810,7 @@ namespace Brimeto.SCS900.DataModel
 
                   // The slope sign is the reverse of the one used when the hinge is read back: a
                   // standard slope is stored negative and a back slope positive.
-                  double                  stake_slope = st == SlopeType.StandardSlope ? -1.0 * Math.Abs(dd) : Math.Abs(dd); 
+                  double                  stake_slope = st == SlopeType.CutSlope ? -1.0 * Math.Abs(dd) : Math.Abs(dd); 
                   JOB_STAKEOUT_HINGEPT    hingepoint = new JOB_STAKEOUT_HINGEPT();
 
                   hingepoint.bLeft = WorkingSlope.SlopeDirection == SlopeDirectionType.Left;
@@ -887,7 +887,7 @@ namespace Brimeto.SCS900.DataModel
 
          // A diagram is drawn only for vertical staking with a nonzero single nail offset; the
          // dual offset is not checked here.
-         if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalNotOfCL && WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue != 0)
+         if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None && WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue != 0)
          {
             // A placement value of 1 selects the plain offset diagram; any other value selects the
             // hinged one.
@@ -1005,8 +1005,8 @@ namespace Brimeto.SCS900.DataModel
                 // ThruTie stakes on the slope itself, so the gap is 0; the single and dual methods
                 // each use their own vertical offset to the nail. A zero offset is handled the
                 // same way as ThruTie below.
-                var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.kThruTie
-                    ? StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.kSingleVOffsetBase
+                var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None
+                    ? StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                         ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                         : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue
                     : 0; // this is kThruTie
@@ -1058,8 +1058,8 @@ namespace Brimeto.SCS900.DataModel
             // if the file doesn't have 3d coordinates then dont know elevation
             if (m_WorkingSlope != null && gpsLoc != null && gpsLoc.Is3d() && WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsLoc, out var onLoc))
             {
-                var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.kThruTie
-                    ? StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.kSingleVOffsetBase
+                var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None
+                    ? StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                         ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                         : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue
                     : 0; // this is kThruTie
@@ -1102,9 +1102,9 @@ namespace Brimeto.SCS900.DataModel
             var hingePlane = new CPBasedXSectionPlane(hingeLoc, hingePt.dAzimuth, hingePt.bLeft);
             hingePlane.MapPointOntoXSection(gpsLoc, out var xsLoc);
 
-            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.kThruTie)
+            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
             {
-                var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.kSingleVOffsetBase
+                var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                     ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                     : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
 
@@ -1149,16 +1149,16 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public IEnumerable<IMapObject> GetPlanMapObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection, bool bShowCatch)
         {
-            var tempList = GetStakeMapObjects(gpsLoc, UI, bSelection);
+            var tempList = CreateMapObjectsForSelectedStation(gpsLoc, UI, bSelection, bShowCatch);
 
             // XSMin is needed as the origin of the vertical plane used to compute the tangent
             // hinge point; without it no guide lines are added.
-            if (bShowCatch && m_WorkingSlope != null && gpsLoc != null && m_WorkingXSection != null && m_WorkingXSection.XSMin != null &&
+            if (bShowCatch && m_WorkingSlope != null && gpsLoc != null && WorkingXSection != null && WorkingXSection.XSMin != null &&
                 gpsLoc.Is3d() && WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsLoc, out var xsLoc))
             {
                 // The guide lines link the hinge to its tangent point, and the user to that same
                 // tangent point.
-                var worldPlane = new PlanarPlane(Math.PI / 2, m_WorkingXSection.XSMin.xMinLoc);
+                var worldPlane = new PlanarPlane(Math.PI / 2, WorkingXSection.XSMin.xMinLoc);
                 var tanHingeLoc = m_WorkingSlope.ComputeHingePoint(worldPlane);
                 var hingeLine = new List<NLPointF> { m_WorkingSlope.HingePoint.xHingeLoc.ToNLPointF(), tanHingeLoc.ToNLPointF() };
                 var catchLine = new List<NLPointF> { xsLoc.ToNLPointF(), tanHingeLoc.ToNLPointF() };
@@ -1183,9 +1183,9 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public IEnumerable<IMapObject> GetPlanMapObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection, NLLocation locTangent)
         {
-            var tempList = BaseRoadStakeObjModel.GetStakeMapObjects(gpsLoc, UI, bSelection);
+            var tempList = CreateMapObjectsForSelectedStation(gpsLoc, UI, bSelection, locTangent);
 
-            if (m_WorkingSlope != null && gpsLoc != null && m_WorkingXSection != null &&
+            if (m_WorkingSlope != null && gpsLoc != null && WorkingXSection != null &&
                 gpsLoc.Is3d() && locTangent != null)
             {
                 // The guide line is drawn at the slope's cross-section distance for the tangent
@@ -1317,7 +1317,7 @@ namespace Brimeto.SCS900.DataModel
 
             if (m_WorkingSlope != null)
             {
-                var dCut = SlopeGetter(m_WorkingSlope, out var isMultiTieSegment);
+                var dCut = GetCutSlope(m_WorkingSlope, out var isMultiTieSegment);
                 if (isMultiTieSegment)
                 {
                     cutValue = SCS900Strings.Lbl_MutipleTieSegments;
@@ -1330,7 +1330,7 @@ namespace Brimeto.SCS900.DataModel
                     cutValue = gradeFormatter.ToString(dCut);
                 }
 
-                var dFill = FillGetter(m_WorkingSlope, out isMultiTieSegment);
+                var dFill = GetFillSlope(m_WorkingSlope, out isMultiTieSegment);
                 if (isMultiTieSegment)
                 {
                     fillValue = SCS900Strings.Lbl_MutipleTieSegments;
@@ -1411,13 +1411,13 @@ namespace Brimeto.SCS900.DataModel
 
             if (point.GetType() == typeof(SingleNodeXSectionSlope))
             {
-                if (point.SlopeType == SlopeType.vertical || ((SingleNodeXSectionSlope)point).IsCut())
+                if (point.SlopeType == SlopeType.CutSlope || ((SingleNodeXSectionSlope)point).IsCut())
                     return ((SingleNodeXSectionSlope)point).Slope;
             }
             else if (point.GetType() == typeof(MultiNodeXSectionSlope))
             {
                 found = true;
-                if (point.SlopeType == SlopeType.vertical || ((SingleNodeXSectionSlope)(MultiNodeXSectionSlope)point).IsCut())
+                if (point.SlopeType == SlopeType.CutSlope || ((SingleNodeXSectionSlope)(MultiNodeXSectionSlope)point).IsCut())
                     return ((SingleNodeXSectionSlope)(MultiNodeXSectionSlope)point).Slope;
             }
             else if (point.GetType() == typeof(ConditionalXSectionSlope))
@@ -1439,13 +1439,13 @@ namespace Brimeto.SCS900.DataModel
 
             if (point.GetType() == typeof(SingleNodeXSectionSlope))
             {
-                if (point.SlopeType == SlopeType.horizontal || ((SingleNodeXSectionSlope)point).IsFill())
+                if (point.SlopeType == SlopeType.FillSlope || ((SingleNodeXSectionSlope)point).IsFill())
                     return ((SingleNodeXSectionSlope)point).Slope;
             }
             else if (point.GetType() == typeof(MultiNodeXSectionSlope))
             {
                 found = true;
-                if (point.SlopeType == SlopeType.horizontal || ((SingleNodeXSectionSlope)(MultiNodeXSectionSlope)point).IsFill())
+                if (point.SlopeType == SlopeType.FillSlope || ((SingleNodeXSectionSlope)(MultiNodeXSectionSlope)point).IsFill())
                     return ((SingleNodeXSectionSlope)(MultiNodeXSectionSlope)point).Slope;
             }
             else if(point.GetType() == typeof(ConditionalXSectionSlope))
@@ -1468,7 +1468,7 @@ namespace Brimeto.SCS900.DataModel
 
             NLLocation ptStartOnXSection;
             NLLocation ptEndOnXSection;
-            if (direction == SlopeDirectionType.left)
+            if (direction == SlopeDirectionType.Left)
             {
                 bool ok = xSec.XSectionPlane.MapPointOntoXSection(refSlope.GetPoint(0).Location, out ptStartOnXSection);
                 if(!ok)
@@ -1485,14 +1485,14 @@ namespace Brimeto.SCS900.DataModel
                     return null;
             }
 
-            double slope = NLMath.SlopeBetweenXSectionLoc(ptStartOnXSection, ptEndOnXSection, direction == SlopeDirectionType.left);
+            double slope = NLMath.SlopeBetweenXSectionLoc(ptStartOnXSection, ptEndOnXSection, direction == SlopeDirectionType.Left);
             NLSmartString cutFill = (slope > 0) ? SCS900Strings.Lbl_Cut : SCS900Strings.Lbl_Fill;
-            NLSmartString rightLeft = (direction == SlopeDirectionType.left) ? SCS900Strings.Left : SCS900Strings.Right;
+            NLSmartString rightLeft = (direction == SlopeDirectionType.Left) ? SCS900Strings.Left : SCS900Strings.Right;
             name = SCS900Strings.Lbl_RoadwayTieFormat((NLSmartString)NLSmartString.From(stripeIndex), NLSmartString.FromFixedText("", rightLeft, cutFill));
 
             return new SingleNodeXSectionSlope(name,
                 new HingePoint(ptEndOnXSection),
-                slope, (slope > 0) ? SlopeType.vertical : SlopeType.horizontal, direction);
+                slope, (slope > 0) ? SlopeType.CutSlope : SlopeType.FillSlope, direction);
         }
 
         #endregion
@@ -1774,8 +1774,8 @@ namespace Brimeto.SCS900.DataModel
 
                         // A cut-height stake has no vertical offset to the nail. CF_WH uses the
                         // single offset and any other method uses the dual offset.
-                        if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_Height)
-                            dVOffsetToNail = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_CF_WH ?
+                        if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
+                            dVOffsetToNail = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ?
                                 StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
 
                         LocationPoint catchPoint = new LocationPoint(measuredLoc);
@@ -1799,7 +1799,7 @@ namespace Brimeto.SCS900.DataModel
                     {
                         // Assumes the staked point carries a cut/fill tolerance attribute; the
                         // cast has no null check.
-                        bool bTolChk = ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance == jobReportTolerance.Stake_Tol_In;
+                        bool bTolChk = ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance == jobReportTolerance.STAKEOUT_IN;
                         return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck,  
                             bTolChk ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance,
                                null, bTolChk);
@@ -1839,8 +1839,8 @@ namespace Brimeto.SCS900.DataModel
                         // no vertical offset, the CF_WH method uses the single offset, and every
                         // other method uses the dual offset.
                         double dVOffsetToNail = 0.0;
-                        if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_Height)
-                            dVOffsetToNail = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_CF_WH ?
+                        if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
+                            dVOffsetToNail = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ?
                                 StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
 
                         NLLocation tmpCatchPtLoc = measuredLoc;
@@ -1941,9 +1941,9 @@ namespace Brimeto.SCS900.DataModel
 
                             NLLocation tmpLoc = catchPtLoc;
                             double dVOffsetToNail = 0;
-                            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_Height)
+                            if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                             {
-                                dVOffsetToNail = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_CF_WH) ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
+                                dVOffsetToNail = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle) ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
                             }
                             if (dVOffsetToNail != 0)
                             {
@@ -1986,9 +1986,9 @@ namespace Brimeto.SCS900.DataModel
                             if (WorkingXSection.XSectionPlane.MapPointOntoXSection(catchPtLoc, out projPt))
                             {
                                 double dVOffsetToNail = 0;
-                                if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_Height)
+                                if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                                 {
-                                    dVOffsetToNail = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_CF_WH) ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
+                                    dVOffsetToNail = (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle) ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
                                 }
                                 if (dVOffsetToNail != 0)
                                 {
@@ -2006,7 +2006,7 @@ namespace Brimeto.SCS900.DataModel
 
                                     // A step slope is labelled top of slope; every other slope
                                     // type is labelled toe of slope.
-                                    if (slopeType == SlopeType.eStep)
+                                    if (slopeType == SlopeType.CutSlope)
                                     {
                                         stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_TopOfSlopeFormat(slopetypevar.ToString(slope))));
                                     }
@@ -2045,7 +2045,7 @@ namespace Brimeto.SCS900.DataModel
                         IDoubleFormatter elevformatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Vertical);
                         // The label names the elevation as measured when stakes are placed at the
                         // measured position, and as ground otherwise.
-                        NLSmartString elevLabel = (StakeoutSettingArgs.StakePlacement.IntValue == Convert.ToInt32(StakeoutAlignmentPositionTaskData.StakeAt.StkAt_Measured)) ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
+                        NLSmartString elevLabel = (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt) ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
                         stakeDataGroup.AddItem(elevLabel, elevformatter.ToString(measuredLoc.z));
 
                         if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
@@ -2058,10 +2058,10 @@ namespace Brimeto.SCS900.DataModel
                         if (!ReportOnlyModel)
                         {
                             if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != 
-                                StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_Height)
+                                StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                             {
                                 double dSOffsetToNail = StakeoutCatchPointSettingWorkflowArgs.StakeMethod ==
-                                    StakeoutCatchPointSettingWorkflowArgs.StakeType.St_Cut_CF_WH ? 
+                                    StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ? 
                                     StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
 
                                 if (dSOffsetToNail != 0)

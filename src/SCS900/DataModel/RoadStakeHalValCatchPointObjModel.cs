@@ -6,8 +6,6 @@ using Brimeto.SCS900.Framework.Map;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Resources;
-using Brimeto.SCS900.Framework.Data.DataManagement;
-using Brimeto.SCS900.Framework.Data.ProData;
 
 namespace Brimeto.SCS900.DataModel
 {
@@ -127,11 +125,11 @@ namespace Brimeto.SCS900.DataModel
             // Nothing is recomputed until a cross section, a station with a 3D point and a slope
             // are all present. Each mapping failure below also returns early, leaving the previous
             // working slope in place.
-            if (m_WorkingXSection == null || m_WorkingStation == null || m_WorkingSlope == null || m_WorkingStation.Point.Is3d() == false)
+            if (WorkingXSection == null || WorkingStation == null || m_WorkingSlope == null || WorkingStation.Point.Is3d() == false)
                 return;
 
             // Get the point coordinates
-            NLLocation locPoint = m_WorkingStation.Point;
+            NLLocation locPoint = WorkingStation.Point;
 
             // An entered elevation replaces the station height before any offset is applied, so a
             // vertical offset adds to the entered elevation.
@@ -160,7 +158,7 @@ namespace Brimeto.SCS900.DataModel
                     NLLocation locStationXSec;
                     // The station point is mapped as stored, not the point with the entered
                     // elevation, so the cut slope always starts from the design station elevation.
-                    if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(m_WorkingStation.Point, out locStationXSec))
+                    if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(WorkingStation.Point, out locStationXSec))
                         return;
 
                     // Map the point to xsection
@@ -287,7 +285,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 // The half tie line joins the station centre to the hinge mapped back into plan
                 // view.
-                MapLine mapClosingLineBox = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.Thick));
+                MapLine mapClosingLineBox = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
 
                 // Inserted at the front, so it is drawn before the base objects and sits
                 // underneath them.
@@ -311,7 +309,7 @@ namespace Brimeto.SCS900.DataModel
             // Create the half tie line
             if (m_WorkingSlope != null && this.WorkingStation != null && this.WorkingStation.Point.IsValid() && this.WorkingXSection.XSectionPlane.MapXSectionPtOntoMap(m_WorkingSlope.HingePoint.xHingeLoc, out NLLocation locNew))
             {
-                MapLine mapClosingLineBox = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.Thick));
+                MapLine mapClosingLineBox = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
 
                 mapObjects.Insert(0, mapClosingLineBox);
             }

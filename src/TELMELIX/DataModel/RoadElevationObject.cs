@@ -1,4 +1,4 @@
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
   /// <summary>
   /// Design elevation for the stake point, plus whether the user entered it.

@@ -1,4 +1,4 @@
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
   /// <summary>
   /// Offset that adds a vertical distance to the stake elevation after the horizontal offset has
