@@ -90,6 +90,7 @@ namespace Brimeto.SCS900.Site
             AddAlignmentCommands();
             AddRoadCommands();
             AddStakeCommands();
+            AddSlopeCommands();
             AddCheckCommands();
             AddScanCommands();
         }
@@ -319,7 +320,7 @@ namespace Brimeto.SCS900.Site
                 }
                 foreach (ReportItem item in group.Items)
                 {
-                    output.WriteLine(indent + item.Label + ": " + item.Value);
+                    output.WriteLine(indent + item.Label + (IsEmpty(item.Value) ? string.Empty : ": " + item.Value));
                 }
             }
             foreach (GetReportBitmapHandler diagram in report.Diagrams)

@@ -49,5 +49,22 @@ namespace Brimeto.SCS900.Framework.Data
             return new CutFillXSectionSlope(FillSlope == null ? null : FillSlope.ComputeNewXSectionSlope(hingePoint),
                 CutSlope == null ? null : CutSlope.ComputeNewXSectionSlope(hingePoint), Name, hingePoint, SlopeDirection);
         }
+
+        /// <summary>The cut slope for a location above the hinge, else the fill slope.</summary>
+        public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
+        {
+            IXSectionSlope side = xSectionLoc.y > HingePoint.xHingeLoc.y ? CutSlope : FillSlope;
+            slope = NLConstants.NL_MISSING_DOUBLE;
+            slopeType = SlopeType.None;
+            xHingeLoc = HingePoint.xHingeLoc;
+            return side != null && side.IntersectingSlope(xSectionLoc, out slope, out slopeType, out xHingeLoc);
+        }
+
+        public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
+        {
+            IXSectionSlope side = xSectionLoc.y > HingePoint.xHingeLoc.y ? CutSlope : FillSlope;
+            xSlopeLoc = null;
+            return side != null && side.SlopeXGround(xSectionLoc, out xSlopeLoc);
+        }
     }
 }

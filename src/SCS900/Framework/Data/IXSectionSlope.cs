@@ -21,5 +21,14 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The same slope run out from another hinge.</summary>
         IXSectionSlope ComputeNewXSectionSlope(HingePoint hingePoint);
+
+        /// <summary>
+        /// The slope that a section location lies on the side of: its grade going out, its type
+        /// and its hinge; false when there is none.
+        /// </summary>
+        bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc);
+
+        /// <summary>The point of the slope level with the section location; false when the slope never reaches that level.</summary>
+        bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc);
     }
 }

@@ -63,5 +63,25 @@ namespace Brimeto.SCS900.Framework.Data
         {
             return new SingleNodeXSectionSlope(Name, hingePoint, Slope, SlopeType, SlopeDirection, Enable);
         }
+
+        public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
+        {
+            slope = Slope;
+            slopeType = SlopeType;
+            xHingeLoc = HingePoint.xHingeLoc;
+            return true;
+        }
+
+        public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
+        {
+            xSlopeLoc = null;
+            if (Slope == 0.0)
+            {
+                return false;
+            }
+            double run = (xSectionLoc.y - HingePoint.xHingeLoc.y) / Slope;
+            xSlopeLoc = new NLLocation(HingePoint.xHingeLoc.x + (IsLeftDirection() ? -run : run), xSectionLoc.y);
+            return true;
+        }
     }
 }
