@@ -173,6 +173,12 @@ namespace Brimeto.Notelib
             return distance;
         }
 
+        /// <summary>A location that is not valid.</summary>
+        public static NLLocation Invalid
+        {
+            get { return GetInvalidLoc(); }
+        }
+
         /// <summary>The sum of two locations taken as 3-D vectors.</summary>
         public static NLLocation operator +(NLLocation a, NLLocation b)
         {

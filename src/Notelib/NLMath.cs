@@ -294,5 +294,24 @@ namespace Brimeto.Notelib
             }
             return (xSectionLoc.y - xHingeLoc.y) / run;
         }
+    
+
+        /// <summary>The angle brought into [0, π/2).</summary>
+        public static double modPIHalf(double angle)
+        {
+            double result = angle % HalfPI;
+            return result < 0.0 ? result + HalfPI : result;
+        }
+
+        /// <summary>The distance in the plan from the line through p1 and p2 (the point p1 when they meet) to the location.</summary>
+        public static double DistanceFromLineToPoint2D(NLLocation p1, NLLocation p2, NLLocation location)
+        {
+            double length = p1.Inverse(p2);
+            if (IsZeroDistance(length))
+            {
+                return p1.Inverse(location);
+            }
+            return Math.Abs((p2.x - p1.x) * (location.y - p1.y) - (p2.y - p1.y) * (location.x - p1.x)) / length;
+        }
     }
 }

@@ -39,6 +39,30 @@ namespace Brimeto.SCS900.Site
                     return 7;
                 case UIMapPenWidth.Light:
                     return 1;
+                // The road stakeout pens.
+                case UIMapPenWidth.Thin:
+                case UIMapPenWidth.LineWidth1:
+                case UIMapPenWidth.SelectedDash:
+                case UIMapPenWidth.RoadNodeHLine:
+                case UIMapPenWidth.RoadNodeVLineNormal:
+                    return 1;
+                case UIMapPenWidth.LineWidth2:
+                case UIMapPenWidth.WEDGE_2:
+                case UIMapPenWidth.Medium:
+                case UIMapPenWidth.SelectedSolid:
+                case UIMapPenWidth.END_VW_1:
+                    return 2;
+                case UIMapPenWidth.LineWidth3:
+                case UIMapPenWidth.RoadNodePointNormal:
+                case UIMapPenWidth.StakePointMarkerNormal:
+                case UIMapPenWidth.END_VW_2:
+                    return 3;
+                case UIMapPenWidth.RoadNodePointSelected:
+                    return 5;
+                case UIMapPenWidth.WEDGE_8:
+                    return 8;
+                case UIMapPenWidth.WEDGE_9:
+                    return 9;
                 default:
                     throw new ArgumentOutOfRangeException("penWidth", penWidth, "no pen width");
             }
@@ -57,6 +81,12 @@ namespace Brimeto.SCS900.Site
 
         /// <summary>A blank placeholder icon, as the map's icons are not part of the program.</summary>
         public Icon GetJobPointIcon(jobPointRecType recordType, jobDataGroup dataGroup)
+        {
+            return GetRoadFeatureStakeOffsetIcon();
+        }
+
+        /// <summary>A blank placeholder icon for a road feature's stake offset point.</summary>
+        public Icon GetRoadFeatureStakeOffsetIcon()
         {
             using (Bitmap blank = new Bitmap(16, 16))
             {

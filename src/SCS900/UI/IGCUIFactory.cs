@@ -13,5 +13,8 @@ namespace Brimeto.SCS900.UI
 
         /// <summary>The user's display settings.</summary>
         IGCGUISettings GetGUISettings();
+
+        /// <summary>The icon of a road feature's stake offset point in a section.</summary>
+        System.Drawing.Icon GetRoadFeatureStakeOffsetIcon();
     }
 }

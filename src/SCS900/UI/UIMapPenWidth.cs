@@ -11,6 +11,23 @@ namespace Brimeto.SCS900.UI
         MapXSectionPointWidth,
         MapXSectionSelectedPointWidth,
         LARGE,
-        Light
+        Light,
+        Thin,
+        LineWidth1,
+        SelectedDash,
+        RoadNodeHLine,
+        RoadNodeVLineNormal,
+        LineWidth2,
+        WEDGE_2,
+        Medium,
+        SelectedSolid,
+        END_VW_1,
+        LineWidth3,
+        RoadNodePointNormal,
+        StakePointMarkerNormal,
+        END_VW_2,
+        RoadNodePointSelected,
+        WEDGE_8,
+        WEDGE_9
     }
 }

@@ -67,6 +67,17 @@ namespace Brimeto.SCS900.Framework.Converter
         THREE_DECIMAL_8195 = Elevation,
         DIST_DEFAULT = Distance,
         DIST_THOUSANDTHS_MANDATORY = Distance,
-        UNIT_LINEAR = Distance
+        UNIT_LINEAR = Distance,
+        STAKEOUT_REPORT_COORD_FORMAT = Distance,
+        STAKEOUT_REPORT_GRADE_FORMAT = VerticalDistance,
+        LengthPrecise5Digit = Distance,
+        Dimension = Distance,
+        Unsigned2Digit = Distance,
+        NonZeroOperation = Distance,
+        HorizOffset = Offset,
+        VertOffsetVOffset = VerticalDistance,
+        RoadStaking_Slope = Elevation,
+        Signed2Digit = SevenDigitNoPaddingWithSign,
+        SignedNonZeroOperation = SevenDigitNoPaddingWithSign
     }
 }

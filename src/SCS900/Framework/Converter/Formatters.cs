@@ -49,6 +49,20 @@ namespace Brimeto.SCS900.Framework.Converter
             return new DoubleFormatter(type, this);
         }
 
+        /// <summary>Names and texts are shown as they are, a missing one as empty.</summary>
+        public IStringFormatter GetStringFormatter(StringFormatTypes type)
+        {
+            return new StringFormatter();
+        }
+
+        private sealed class StringFormatter : IStringFormatter
+        {
+            public NLSmartString ToString(NLSmartString text)
+            {
+                return text ?? NLSmartString.Empty;
+            }
+        }
+
         private sealed class DoubleFormatter : IDoubleFormatter
         {
             private readonly DoubleFormatTypes type;

@@ -30,5 +30,14 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The point of the slope level with the section location; false when the slope never reaches that level.</summary>
         bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc);
+    
+        /// <summary>The point of the slope on the line through the section location along the angle (0 level, π/2 plumb); false when they do not meet.</summary>
+        bool SlopeXGround(NLLocation xSectionLoc, double angle, out NLLocation xSlopeLoc);
+
+        /// <summary>Where the slope's line, run on from its hinge, crosses the plane; invalid when it never does.</summary>
+        NLLocation ComputeHingePoint(PlanarPlane plane);
+
+        /// <summary>The unsigned offset of the slope where it stands level with the section location; the "no value" marker when it never does.</summary>
+        double GetXSABS(NLLocation xSectionLoc);
     }
 }

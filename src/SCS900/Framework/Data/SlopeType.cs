@@ -12,6 +12,16 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>No slope: the side has none.</summary>
         None,
         /// <summary>A slope the ground cannot be caught on.</summary>
-        UnStable
+        UnStable,
+        /// <summary>A level run from the hinge.</summary>
+        HORIZONTAL,
+        /// <summary>A section location inward of the hinge, off the slope.</summary>
+        OUT,
+        /// <summary>As a source of a section's slopes (a bit): the design's tie slopes.</summary>
+        DESIGN_AND_TIE = 1,
+        /// <summary>As a source of a section's slopes (a bit): ties the user made.</summary>
+        USER_DEFINED_TIE = 2,
+        /// <summary>As a source of a section's slopes (a bit): slopes the user surveyed.</summary>
+        USER_DEFINED_SURVEY = 4
     }
 }
