@@ -207,5 +207,11 @@ namespace Brimeto.Notelib
         {
             return NLConstants.IsMissingValue(z) ? string.Format("({0}, {1})", x, y) : string.Format("({0}, {1}, {2})", x, y, z);
         }
+    
+        /// <summary>The location's plan coordinates as a drawing point.</summary>
+        public NLPointF ToNLPointF()
+        {
+            return new NLPointF(x, y);
+        }
     }
 }

@@ -313,5 +313,17 @@ namespace Brimeto.Notelib
             }
             return Math.Abs((p2.x - p1.x) * (location.y - p1.y) - (p2.y - p1.y) * (location.x - p1.x)) / length;
         }
+    
+        /// <summary>The angle of the direction (x, y), as Math.Atan2, and 0 for no direction.</summary>
+        public static double RobustAtan2(double y, double x)
+        {
+            return x == 0.0 && y == 0.0 ? 0.0 : Math.Atan2(y, x);
+        }
+
+        /// <summary>The location at the distance from the origin along the direction (as Traverse2D takes it).</summary>
+        public static NLLocation GetLocation(NLLocation origin, double direction, double distance)
+        {
+            return origin.Traverse2D(direction, distance);
+        }
     }
 }

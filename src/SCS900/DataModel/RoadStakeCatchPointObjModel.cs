@@ -2115,6 +2115,18 @@ namespace Brimeto.SCS900.DataModel
             {
                 return SCS900Bitmaps.stakemark_nail;
             }
+
+            /// <summary>The diagram of a stake with its nail at the vertical offset, marked at the measured point.</summary>
+            private static Bitmap DrawReportDiaWithOffset()
+            {
+                return GetStakeMarkIcon();
+            }
+
+            /// <summary>The diagram of a stake with its nail at the vertical offset, marked from its top.</summary>
+            private static Bitmap DrawReportDiaWithOffsetHinged()
+            {
+                return GetStakeMarkTopMarkIcon();
+            }
             #endregion
 
 		public IEnumerable<IXSectionSlope> AllSlopesForCatch

@@ -142,7 +142,7 @@ namespace Brimeto.SCS900.DataModel
 
                 // Apply either the v offset or slope
                 RoadStakeOffsetType eOffsetType = m_DefinedOffset.OffsetType;
-                if (eOffsetType == RoadStakeOffsetType.Horizontal)
+                if (eOffsetType == RoadStakeOffsetType.Simple)
                 {
                     // Nothing to do here
                 }
@@ -346,7 +346,7 @@ namespace Brimeto.SCS900.DataModel
 
                     // Apply either the v offset or slope
                     RoadStakeOffsetType eOffsetType = m_DefinedOffset.OffsetType;
-                    if (eOffsetType == RoadStakeOffsetType.Horizontal)
+                    if (eOffsetType == RoadStakeOffsetType.Simple)
                     {
                         this.WorkingXSection.XSectionPlane.MapPointOntoXSection(locPoint, out locTarget);
                     }

@@ -24,6 +24,10 @@ namespace Brimeto.SCS900.DataModel
 		/// <summary>
 		/// Stake VOffset from slope/tie direction
 		/// </summary>
-		VOffset
+		VOffset,
+		/// <summary>
+		/// Stake at a grade target, where the feature stays
+		/// </summary>
+		GradeTarget
 	}
 }

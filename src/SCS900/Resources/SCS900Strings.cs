@@ -280,6 +280,18 @@ namespace Brimeto.SCS900.Resources
             return Format("Node {0}", number);
         }
 
+        public static NLSmartString Item_CatchPoint_Abbr { get { return Text(); } }
+        public static NLSmartString Lbl_Hinge { get { return Text(); } }
+        public static NLSmartString Lbl_MutipleTieSegments { get { return Text(); } }
+        public static NLSmartString Left { get { return Text(); } }
+        public static NLSmartString Right { get { return Text(); } }
+        public static NLSmartString Txt_UserDefinedTie { get { return Text(); } }
+
+        public static NLSmartString Lbl_RoadwayTieFormat(NLSmartString number, NLSmartString sideAndKind)
+        {
+            return Format("Tie {0} {1}", number, sideAndKind);
+        }
+
         /// <summary>Words that name a string's kind or use rather than its text.</summary>
         private static readonly HashSet<string> kindWords = new HashSet<string> { "Lbl", "Item", "Msg", "Err", "Txt", "Warning", "Value", "Section", "Prompt", "Abbr", "abbr" };
 

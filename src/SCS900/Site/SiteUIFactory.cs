@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using Brimeto.Notelib;
 using Brimeto.Notelib.Units;
 using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Sounds;
 using Brimeto.SCS900.UI;
 
@@ -59,6 +62,12 @@ namespace Brimeto.SCS900.Site
                     return 3;
                 case UIMapPenWidth.RoadNodePointSelected:
                     return 5;
+                case UIMapPenWidth.normal:
+                    return 2;
+                case UIMapPenWidth.thick:
+                    return 3;
+                case UIMapPenWidth.Thickest:
+                    return 4;
                 case UIMapPenWidth.WEDGE_8:
                     return 8;
                 case UIMapPenWidth.WEDGE_9:
@@ -92,6 +101,16 @@ namespace Brimeto.SCS900.Site
             {
                 return Icon.FromHandle(blank.GetHicon());
             }
+        }
+    
+        public IMapObject GetPolyLine(IList<NLPointF> points, MapColorType color, bool bSelected)
+        {
+            MapPolyline polyline = new MapPolyline { Color = Color.Gray, SelectFlag = bSelected };
+            foreach (NLPointF point in points)
+            {
+                polyline.AddPoint(new NLLocation(point.X, point.Y));
+            }
+            return polyline;
         }
     }
 }

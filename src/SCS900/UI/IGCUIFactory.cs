@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Brimeto.Notelib;
+using Brimeto.SCS900.Framework.Map;
+
 namespace Brimeto.SCS900.UI
 {
     /// <summary>
@@ -16,5 +20,8 @@ namespace Brimeto.SCS900.UI
 
         /// <summary>The icon of a road feature's stake offset point in a section.</summary>
         System.Drawing.Icon GetRoadFeatureStakeOffsetIcon();
+    
+        /// <summary>A map line through the points, in the colour; selected when bSelected.</summary>
+        IMapObject GetPolyLine(IList<NLPointF> points, MapColorType color, bool bSelected);
     }
 }

@@ -28,6 +28,9 @@ namespace Brimeto.SCS900.UI
         END_VW_2,
         RoadNodePointSelected,
         WEDGE_8,
-        WEDGE_9
+        WEDGE_9,
+        normal,
+        thick,
+        Thickest
     }
 }

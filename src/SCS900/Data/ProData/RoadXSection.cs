@@ -253,5 +253,30 @@ namespace Brimeto.SCS900.Data.ProData
         {
             return before.HasValue && after.HasValue ? Interpolate(before.Value, after.Value, fraction) : before ?? after;
         }
+    
+        public IEnumerable<IGCPolyline> GetBasePolylines(uint segType)
+        {
+            return GetBasePolylines();
+        }
+
+        public IGCPoint GetSimilarPoint(IGCPoint point, IGCXSection xsection, bool bFromBasePolylines)
+        {
+            return GetSimilarPoint(point, xsection);
+        }
+
+        public IXSectionSlope GetSimilarSlope(IXSectionSlope slope, IGCXSection xsection)
+        {
+            int place = slope == null || xsection == null ? -1 : xsection.GetSlopes(uint.MaxValue).Where(s => s.SlopeDirection == slope.SlopeDirection).ToList().IndexOf(slope);
+            return place < 0 ? null : slopes.Where(s => s.SlopeDirection == slope.SlopeDirection).ElementAtOrDefault(place);
+        }
+
+        public XSectionMinPoint XSMin
+        {
+            get
+            {
+                NLLocation lowest = Nodes(this).Where(n => !NLConstants.IsMissingValue(n.y)).OrderBy(n => n.y).FirstOrDefault();
+                return lowest == null ? null : new XSectionMinPoint(lowest);
+            }
+        }
     }
 }

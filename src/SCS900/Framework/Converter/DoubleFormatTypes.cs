@@ -78,6 +78,10 @@ namespace Brimeto.SCS900.Framework.Converter
         VertOffsetVOffset = VerticalDistance,
         RoadStaking_Slope = Elevation,
         Signed2Digit = SevenDigitNoPaddingWithSign,
-        SignedNonZeroOperation = SevenDigitNoPaddingWithSign
+        SignedNonZeroOperation = SevenDigitNoPaddingWithSign,
+        Distance2Digit = Distance,
+        Distance4Digit = VerticalDistance,
+        Horizontal = Distance,
+        Vertical = VerticalDistance
     }
 }

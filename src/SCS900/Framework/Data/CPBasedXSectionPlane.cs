@@ -35,5 +35,15 @@ namespace Brimeto.SCS900.Framework.Data
             mapLoc.z = xSectionLoc.y;
             return true;
         }
+    
+        public NLLocation Origin
+        {
+            get { return origin; }
+        }
+
+        public double NormalDirection
+        {
+            get { return left ? NLMath.Mod2PI(azimuth + Math.PI) : azimuth; }
+        }
     }
 }

@@ -58,5 +58,17 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The section with its surfaces moved down by the offset (a subgrade), straight down or square to them.</summary>
         IGCXSection CreateGradeOffsetXSection(double offset, ShapeOffsetType offsetType);
+    
+        /// <summary>The surfaces of the types in the mask that the section is built from; a road's are one surface.</summary>
+        IEnumerable<IGCPolyline> GetBasePolylines(uint segType);
+
+        /// <summary>This section's node that matches the node of the other section, among its base surfaces or all.</summary>
+        IGCPoint GetSimilarPoint(IGCPoint point, IGCXSection xsection, bool bFromBasePolylines);
+
+        /// <summary>This section's slope that matches the other section's slope (same side, same place among that side's slopes), or null.</summary>
+        IXSectionSlope GetSimilarSlope(IXSectionSlope slope, IGCXSection xsection);
+
+        /// <summary>The section's lowest node; null when the section has none with an elevation.</summary>
+        XSectionMinPoint XSMin { get; }
     }
 }

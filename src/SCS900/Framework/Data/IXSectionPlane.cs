@@ -13,5 +13,11 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The plan location (with elevation) of a section location.</summary>
         bool MapXSectionPtOntoMap(NLLocation xSectionLoc, out NLLocation mapLoc);
+    
+        /// <summary>The plan location the plane's offsets are measured from.</summary>
+        NLLocation Origin { get; }
+
+        /// <summary>The plan direction of the plane's +x (the offsets' direction).</summary>
+        double NormalDirection { get; }
     }
 }

@@ -11,6 +11,9 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
         /// <summary>The depth of the subgrade below the surface, in metres.</summary>
         public static readonly SettingValue RoadSubgrade = new SettingValue(0.0);
 
+        /// <summary>True to stake the outer segments of the road's section as its ties, instead of the design's ties.</summary>
+        public static readonly SettingValue RoadOuterSegmentAsTie = new SettingValue(false);
+
         /// <summary>The station selected on the road, in metres.</summary>
         public static readonly SettingValue RoadSelectedStation = new SettingValue(0.0, Converter.DoubleFormatTypes.DOUBLE_FORMAT_STATION);
 
