@@ -245,6 +245,24 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
+        /// True when the point lies on the line through a and b, within the tolerance (metres)
+        /// in plan; with withinSegment, between a and b too.
+        /// </summary>
+        public static bool IsPointOnLine(NLLocation point, NLLocation a, NLLocation b, bool withinSegment, double tolerance)
+        {
+            double dx = b.x - a.x;
+            double dy = b.y - a.y;
+            double length = Math.Sqrt(dx * dx + dy * dy);
+            if (length == 0.0)
+            {
+                return point.Inverse(a) <= tolerance;
+            }
+            double along = ((point.x - a.x) * dx + (point.y - a.y) * dy) / length;
+            double offset = ((point.x - a.x) * dy - (point.y - a.y) * dx) / length;
+            return Math.Abs(offset) <= tolerance && (!withinSegment || (along >= -tolerance && along <= length + tolerance));
+        }
+
+        /// <summary>
         /// The centre and radius of the circle through three points; false when they lie on one
         /// line.
         /// </summary>
@@ -294,7 +312,7 @@ namespace Brimeto.Notelib
             }
             return (xSectionLoc.y - xHingeLoc.y) / run;
         }
-    
+
 
         /// <summary>The angle brought into [0, π/2).</summary>
         public static double modPIHalf(double angle)
@@ -313,7 +331,7 @@ namespace Brimeto.Notelib
             }
             return Math.Abs((p2.x - p1.x) * (location.y - p1.y) - (p2.y - p1.y) * (location.x - p1.x)) / length;
         }
-    
+
         /// <summary>The angle of the direction (x, y), as Math.Atan2, and 0 for no direction.</summary>
         public static double RobustAtan2(double y, double x)
         {

@@ -40,8 +40,6 @@ namespace Brimeto.SCS900.Site
                 case UIMapPenWidth.MapLargeSelectedPointWidth:
                 case UIMapPenWidth.LARGE:
                     return 7;
-                case UIMapPenWidth.Light:
-                    return 1;
                 // The road stakeout pens.
                 case UIMapPenWidth.Thin:
                 case UIMapPenWidth.LineWidth1:
@@ -72,6 +70,8 @@ namespace Brimeto.SCS900.Site
                     return 8;
                 case UIMapPenWidth.WEDGE_9:
                     return 9;
+                case UIMapPenWidth.Light:
+                    return 1;
                 default:
                     throw new ArgumentOutOfRangeException("penWidth", penWidth, "no pen width");
             }
@@ -91,18 +91,18 @@ namespace Brimeto.SCS900.Site
         /// <summary>A blank placeholder icon, as the map's icons are not part of the program.</summary>
         public Icon GetJobPointIcon(jobPointRecType recordType, jobDataGroup dataGroup)
         {
-            return GetRoadFeatureStakeOffsetIcon();
-        }
-
-        /// <summary>A blank placeholder icon for a road feature's stake offset point.</summary>
-        public Icon GetRoadFeatureStakeOffsetIcon()
-        {
             using (Bitmap blank = new Bitmap(16, 16))
             {
                 return Icon.FromHandle(blank.GetHicon());
             }
         }
-    
+
+        /// <summary>The same blank placeholder icon, for a road feature's stake offset point.</summary>
+        public Icon GetRoadFeatureStakeOffsetIcon()
+        {
+            return GetJobPointIcon(default(jobPointRecType), default(jobDataGroup));
+        }
+
         public IMapObject GetPolyLine(IList<NLPointF> points, MapColorType color, bool bSelected)
         {
             MapPolyline polyline = new MapPolyline { Color = Color.Gray, SelectFlag = bSelected };

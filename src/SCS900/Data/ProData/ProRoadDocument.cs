@@ -28,6 +28,9 @@ namespace Brimeto.SCS900.Data.ProData
             this.save = save;
         }
 
+        /// <summary>The surface library's context of the roads' surface model: -1 while none is made.</summary>
+        public int ContextId { get; private set; } = -1;
+
         public IEnumerable<ProRoad> Roads
         {
             get { return roads; }

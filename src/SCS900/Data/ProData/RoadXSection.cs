@@ -253,7 +253,7 @@ namespace Brimeto.SCS900.Data.ProData
         {
             return before.HasValue && after.HasValue ? Interpolate(before.Value, after.Value, fraction) : before ?? after;
         }
-    
+
         public IEnumerable<IGCPolyline> GetBasePolylines(uint segType)
         {
             return GetBasePolylines();

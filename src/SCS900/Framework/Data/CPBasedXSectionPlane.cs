@@ -35,7 +35,7 @@ namespace Brimeto.SCS900.Framework.Data
             mapLoc.z = xSectionLoc.y;
             return true;
         }
-    
+
         public NLLocation Origin
         {
             get { return origin; }

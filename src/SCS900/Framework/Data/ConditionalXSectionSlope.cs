@@ -46,12 +46,7 @@ namespace Brimeto.SCS900.Framework.Data
             return SlopeDirection == SlopeDirectionType.Right;
         }
 
-        public IXSectionSlope ComputeNewXSectionSlope(HingePoint hingePoint)
-        {
-            return new ConditionalXSectionSlope(Name, hingePoint, slopes.Select(slope => slope.ComputeNewXSectionSlope(hingePoint)), SlopeDirection);
-        }
-    
-        /// <summary>As the last slope, the one that holds when no other does.</summary>
+        /// <summary>As the slope that holds when no other does, the last.</summary>
         public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
         {
             return slopes.Last().IntersectingSlope(xSectionLoc, out slope, out slopeType, out xHingeLoc);
@@ -60,6 +55,11 @@ namespace Brimeto.SCS900.Framework.Data
         public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
         {
             return slopes.Last().SlopeXGround(xSectionLoc, out xSlopeLoc);
+        }
+
+        public IXSectionSlope ComputeNewXSectionSlope(HingePoint hingePoint)
+        {
+            return new ConditionalXSectionSlope(Name, hingePoint, slopes.Select(slope => slope.ComputeNewXSectionSlope(hingePoint)), SlopeDirection);
         }
 
         public bool SlopeXGround(NLLocation xSectionLoc, double angle, out NLLocation xSlopeLoc)

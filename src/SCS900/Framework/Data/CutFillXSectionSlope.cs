@@ -66,7 +66,7 @@ namespace Brimeto.SCS900.Framework.Data
             xSlopeLoc = null;
             return side != null && side.SlopeXGround(xSectionLoc, out xSlopeLoc);
         }
-    
+
         /// <summary>The cut slope for a location above the hinge, else the fill slope.</summary>
         private IXSectionSlope Side(NLLocation xSectionLoc)
         {

@@ -1,3 +1,5 @@
+using Brimeto.Notelib;
+
 namespace Brimeto.SCS900.Framework.Data
 {
     /// <summary>
@@ -12,5 +14,11 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>Stations the segments one after the other again, from the line's start station.</summary>
         void UpdateStationOrigin();
+
+        /// <summary>The line as a chain of straight and arc segments.</summary>
+        SCS900Polyline ConvertToPolySeg();
+
+        /// <summary>The line's name as a display text.</summary>
+        NLSmartString ToSmartString();
     }
 }

@@ -58,7 +58,7 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The section with its surfaces moved down by the offset (a subgrade), straight down or square to them.</summary>
         IGCXSection CreateGradeOffsetXSection(double offset, ShapeOffsetType offsetType);
-    
+
         /// <summary>The surfaces of the types in the mask that the section is built from; a road's are one surface.</summary>
         IEnumerable<IGCPolyline> GetBasePolylines(uint segType);
 

@@ -13,7 +13,7 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>The plan location (with elevation) of a section location.</summary>
         bool MapXSectionPtOntoMap(NLLocation xSectionLoc, out NLLocation mapLoc);
-    
+
         /// <summary>The plan location the plane's offsets are measured from.</summary>
         NLLocation Origin { get; }
 

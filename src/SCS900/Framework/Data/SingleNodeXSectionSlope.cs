@@ -83,7 +83,7 @@ namespace Brimeto.SCS900.Framework.Data
             xSlopeLoc = new NLLocation(HingePoint.xHingeLoc.x + (IsLeftDirection() ? -run : run), xSectionLoc.y);
             return true;
         }
-    
+
         /// <summary>True for a fill slope, which falls from the hinge.</summary>
         public bool IsFill()
         {
