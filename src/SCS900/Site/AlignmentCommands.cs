@@ -100,6 +100,7 @@ namespace Brimeto.SCS900.Site
             }
             PrintStation();
             MoveRoadStake();
+            MoveRoadCatch();
         }
 
         /// <summary>

@@ -93,6 +93,7 @@ namespace Brimeto.SCS900.Site
             AddSurfaceCommands();
             AddSlopeCommands();
             AddRoadStakeCommands();
+            AddRoadCatchCommands();
             AddCheckCommands();
             AddScanCommands();
         }
@@ -288,8 +289,10 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException("no job has run yet");
             }
             IMapModel mapModel = lastModel as IMapModel;
+            IStakeoutRoadCatchPointModel catchModel = lastModel as IStakeoutRoadCatchPointModel;
             IEnumerable<IMapObject> mapObjects = mapModel != null
                 ? mapModel.GetPlanMapObjects(ui)
+                : catchModel != null ? catchModel.GetPlanMapObjects(GpsReceiver.Instance.Position, ui, false, true)
                 : ((IPositionMapModel)lastModel).GetPlanMapObjects(GpsReceiver.Instance.Position, ui);
             PrintMapObjects(mapObjects);
         }

@@ -101,6 +101,7 @@ namespace Brimeto.SCS900.Site
             lastModel = model;
             PrintMapObjects(model.GetXSectionMapObjects(ui));
             PrintRoadStakeXSection();
+            PrintRoadCatchXSection();
         }
 
         private void SelectTemplates(string[] args)

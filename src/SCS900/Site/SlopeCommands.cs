@@ -5,6 +5,7 @@ using Brimeto.SCS900.Data.JobData;
 using Brimeto.SCS900.DataModel;
 using Brimeto.SCS900.FeatureSet;
 using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Model;
 using Brimeto.SCS900.Framework.Position;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.Framework.WorkflowArgs;
@@ -145,7 +146,7 @@ namespace Brimeto.SCS900.Site
         {
             // The catch point last reported, or the one the last dual stake or batter rails marked.
             BaseMultiStakeCatchPointModel marked = lastModel as BaseMultiStakeCatchPointModel;
-            StakeoutCatchPointModel catchModel = (marked != null ? marked.RefCatchPointModel : lastModel) as StakeoutCatchPointModel;
+            IStakeoutCatchPointModel catchModel = (marked != null ? marked.RefCatchPointModel : lastModel) as IStakeoutCatchPointModel;
             if (catchModel == null)
             {
                 throw new CommandException("stake catch and report the catch point's position first");
@@ -196,18 +197,19 @@ namespace Brimeto.SCS900.Site
         }
 
         /// <summary>Reports the position against the stake or rail; "store" then keeps the catch point's attributes and logs the stakes.</summary>
-        private void MultiStakePosition(BaseMultiStakeCatchPointModel model, StakeoutCatchPointModel catchModel, NLLocation position)
+        private void MultiStakePosition(BaseMultiStakeCatchPointModel model, IStakeoutCatchPointModel catchModel, NLLocation position)
         {
             if (!position.Is3d())
             {
                 throw new CommandException("a catch point's stake is set at a position with an elevation");
             }
-            catchModel.TopOfStake = topOfStake;
+            ((BaseStakeoutModel)catchModel).TopOfStake = topOfStake;
             lastModel = model;
             PrintReport(model.GenerateReport(position));
             storeJob = args =>
             {
-                StoreStaked(catchModel, args);
+                catchModel.GenerateStakePtAttributes(model);
+                StoreStaked((BaseStakeoutModel)catchModel, args);
                 Report log = new Report();
                 model.GenerateExtraLogInformation(log);
                 PrintReport(log);

@@ -54,6 +54,11 @@ namespace Brimeto.SCS900.Site
             {
                 return;
             }
+            if (args.Length > 1 && args[0] == "road" && args[1] == "catch")
+            {
+                StakeRoadCatch(args.Skip(2).ToList());
+                return;
+            }
             if (args.Length < (args.FirstOrDefault() == "surface" ? 1 : 2))
             {
                 throw new CommandException("stake takes point P, line LINE [OFFSET], plane level|sloping|three … or surface");
@@ -273,6 +278,11 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException("report takes a stored point");
             }
             IGCPoint stored = Point(args[0]);
+            if (stored[PointAttributes.HingePoint] != null && stored[PointAttributes.ReferenceLineInfo] != null)
+            {
+                RoadCatchReport(stored);
+                return;
+            }
             if (stored[PointAttributes.RoadFeature] != null)
             {
                 RoadFeatureReport(stored);
