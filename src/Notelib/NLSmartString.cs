@@ -57,5 +57,17 @@ namespace Brimeto.Notelib
         {
             return text;
         }
+
+        /// <summary>True for a smart string of the same text.</summary>
+        public override bool Equals(object obj)
+        {
+            NLSmartString other = obj as NLSmartString;
+            return other != null && other.ToString() == ToString();
+        }
+
+        public override int GetHashCode()
+        {
+            return ToString().GetHashCode();
+        }
     }
 }

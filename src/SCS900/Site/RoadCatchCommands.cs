@@ -47,11 +47,19 @@ namespace Brimeto.SCS900.Site
             {
                 model = HalValTie(section, words);
             }
+            UseOuterSegmentsAsTies(model);
+            StartRoadCatch(model);
+        }
+
+        /// <summary>With RoadOuterSegmentAsTie, the section's outer segments become the ties to pick from; the working slope stays the one of its name.</summary>
+        private static void UseOuterSegmentsAsTies(RoadStakeCatchPointObjModel model)
+        {
             if (StakeoutRoadSettingWorkflowArgs.RoadOuterSegmentAsTie.BoolValue)
             {
+                IXSectionSlope working = model.WorkingSlope;
                 model.CreateUserDefinedTieSlopes(true);
+                model.SelectObjectFromList(working == null ? -1 : model.GetSlopes().ToList().FindIndex(slope => working.Name.Equals(slope.Name)));
             }
-            StartRoadCatch(model);
         }
 
         private void StartRoadCatch(RoadStakeCatchPointObjModel model)
@@ -305,10 +313,7 @@ namespace Brimeto.SCS900.Site
                 storeJob = null;
                 throw new CommandException("the catch point's slope is not in the section here");
             }
-            if (StakeoutRoadSettingWorkflowArgs.RoadOuterSegmentAsTie.BoolValue)
-            {
-                model.CreateUserDefinedTieSlopes(true);
-            }
+            UseOuterSegmentsAsTies(model);
             StartRoadCatch(model);
         }
 
