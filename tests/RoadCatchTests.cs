@@ -26,7 +26,7 @@ namespace Tests
             string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nmap\nstore S7\nreport S7");
             Assert.Contains("*  2 right hinge offset 6.000  elevation 99.800", output);
             Assert.Contains("cut 100.00%  fill 50.00%", output);
-            Assert.Contains("  Stake Location In Tolerance\n  Point Name\n  Stake Data\n    Toe of slope 50.00%\n    Design Station: 50.000\n    Design Offset: 9.000", output);
+            Assert.Contains("  Stake Location In Tolerance\n  Point Name: R\n  Stake Data\n    Toe of slope 50.00%\n    Design Station: 50.000\n    Design Offset: 9.000", output);
             Assert.Contains("Cross Storyboard\n    Catch Point to Hinge\n      Horiz Offset: 3.000\n      V Offset: 1.500", output);
             Assert.Contains("catch point E 1009.000  N 2050.000  Z 98.300\nslope used 50.00%", output);
             Assert.Contains("point (1009.000, 2050.000) width 5 LightGreen selected\nline (1006.000, 2050.000) to (1009.000, 2050.000) width 2 Blue", output);

@@ -274,7 +274,7 @@ namespace Brimeto.SCS900.Site
                 model.MeasuredStation = measured;
                 model.MeasuredStationOffset = measuredOffset;
             }
-            Named(model, model.WorkingSlope.Name.ToString(), string.Empty);
+            Named(model, IsEmpty(model.WorkingSlope.Name) ? alignment.FullName : model.WorkingSlope.Name.ToString(), string.Empty);
             PrintReport(model.GenerateReport(position));
             NLLocation catchPoint = model.GetStakeoutLoc(position);
             output.WriteLine("catch point {0}", catchPoint.IsValid() ? PointText(new LocationPoint(catchPoint)) : "none: the slope does not reach the position's level");
