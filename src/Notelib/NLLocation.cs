@@ -11,6 +11,7 @@ namespace Brimeto.Notelib
         public double y;
         public double z;
 
+        /// <summary>A location not known yet: x, y and z missing.</summary>
         public NLLocation()
             : this(NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE)
         {

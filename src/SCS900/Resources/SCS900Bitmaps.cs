@@ -78,7 +78,7 @@ namespace Brimeto.SCS900.Resources
         {
             return Blank();
         }
-
+    
 
         public static Bitmap stakemark_nail
         {

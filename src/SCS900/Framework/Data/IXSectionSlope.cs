@@ -24,7 +24,7 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>
         /// The slope that a section location lies on the side of: its grade going out, its type
-        /// and its hinge; false when there is none.
+        /// (OUT for a location inward of the hinge) and its hinge; false when there is none.
         /// </summary>
         bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc);
 
