@@ -68,6 +68,16 @@ namespace Tests
         }
 
         [Fact]
+        public void DualStakeAndBatterRailsMarkTheRoadCatchPoint()
+        {
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nstake dual\nat 1010 2050 97.8\nstore D1\nstake batter");
+            Assert.Contains("stake E 1010.000  N 2050.000  Z 98.300", output);
+            Assert.Contains("Measurement To Catch Pt\n    Horiz Offset: 1.000\n    V Offset: 0.500", output);
+            Assert.Contains("stored D1  E 1010.000  N 2050.000  Z 97.800\n  Lat Offset To Ref Stake: 1.000 m", output);
+            Assert.Contains("inner rail E 1010.000  N 2050.000  Z 98.800\nouter rail E 1011.000  N 2050.000  Z 98.300", output);
+        }
+
+        [Fact]
         public void NailOffsetStakesWhereTheSlopeStandsTheOffsetAboveThePosition()
         {
             try
