@@ -11,8 +11,9 @@ namespace Brimeto.Notelib
         public double y;
         public double z;
 
+        /// <summary>A location not known yet: x, y and z missing.</summary>
         public NLLocation()
-            : this(0.0, 0.0, NLConstants.NL_MISSING_DOUBLE)
+            : this(NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE)
         {
         }
 
@@ -206,6 +207,12 @@ namespace Brimeto.Notelib
         public override string ToString()
         {
             return NLConstants.IsMissingValue(z) ? string.Format("({0}, {1})", x, y) : string.Format("({0}, {1}, {2})", x, y, z);
+        }
+
+        /// <summary>The location's plan coordinates as a drawing point.</summary>
+        public NLPointF ToNLPointF()
+        {
+            return new NLPointF(x, y);
         }
     }
 }

@@ -1146,6 +1146,11 @@ namespace Brimeto.SCS900.DataModel
             return GetXSectionExtent();
         }
 
+        public XSectionMinPoint XSMin
+        {
+            get { return XSectionMinPoint.Of(this); }
+        }
+
         public bool GetXSectionSegmentLoc(double dOffset, out NLLocation loc1, out NLLocation loc2)
         {
             return m_originalXSection.GetXSectionSegmentLoc(dOffset, out loc1, out loc2);

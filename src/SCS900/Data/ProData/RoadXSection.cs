@@ -43,7 +43,7 @@ namespace Brimeto.SCS900.Data.ProData
 
         public IEnumerable<IXSectionSlope> GetSlopes(uint segType)
         {
-            return slopes;
+            return (segType & (uint)SlopeType.DESIGN_AND_TIE) != 0 ? slopes : Enumerable.Empty<IXSectionSlope>();
         }
 
         /// <summary>The points of the section's first surface in section coordinates, with their names.</summary>
@@ -300,16 +300,6 @@ namespace Brimeto.SCS900.Data.ProData
             return GetSimilarPoint(ptQuery, this);
         }
 
-        public IGCPoint GetSimilarPoint(IGCPoint ptQuery, IGCXSection xsecQuery, bool bUseBasePolylines)
-        {
-            return GetSimilarPoint(ptQuery, xsecQuery);
-        }
-
-        public IXSectionSlope GetSimilarSlope(IXSectionSlope slopeQuery, IGCXSection xsecQuery)
-        {
-            return slopeQuery == null ? null : slopes.FirstOrDefault(s => s.SlopeDirection == slopeQuery.SlopeDirection);
-        }
-
         private static double Interpolate(double before, double after, double fraction)
         {
             return before + (after - before) * fraction;
@@ -319,6 +309,22 @@ namespace Brimeto.SCS900.Data.ProData
         private static double? Interpolate(double? before, double? after, double fraction)
         {
             return before.HasValue && after.HasValue ? Interpolate(before.Value, after.Value, fraction) : before ?? after;
+        }
+
+        public IGCPoint GetSimilarPoint(IGCPoint point, IGCXSection xsection, bool bFromBasePolylines)
+        {
+            return GetSimilarPoint(point, xsection);
+        }
+
+        public IXSectionSlope GetSimilarSlope(IXSectionSlope slope, IGCXSection xsection)
+        {
+            int place = slope == null || xsection == null ? -1 : xsection.GetSlopes(uint.MaxValue).Where(s => s.SlopeDirection == slope.SlopeDirection).ToList().IndexOf(slope);
+            return place < 0 ? null : slopes.Where(s => s.SlopeDirection == slope.SlopeDirection).ElementAtOrDefault(place);
+        }
+
+        public XSectionMinPoint XSMin
+        {
+            get { return XSectionMinPoint.Of(this); }
         }
     }
 }

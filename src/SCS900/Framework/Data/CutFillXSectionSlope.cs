@@ -66,5 +66,27 @@ namespace Brimeto.SCS900.Framework.Data
             xSlopeLoc = null;
             return side != null && side.SlopeXGround(xSectionLoc, out xSlopeLoc);
         }
+
+        /// <summary>The cut slope for a location above the hinge, else the fill slope.</summary>
+        private IXSectionSlope Side(NLLocation xSectionLoc)
+        {
+            return xSectionLoc.y > HingePoint.xHingeLoc.y ? CutSlope : FillSlope;
+        }
+
+        public bool SlopeXGround(NLLocation xSectionLoc, double angle, out NLLocation xSlopeLoc)
+        {
+            xSlopeLoc = null;
+            return Side(xSectionLoc) != null && Side(xSectionLoc).SlopeXGround(xSectionLoc, angle, out xSlopeLoc);
+        }
+
+        public NLLocation ComputeHingePoint(PlanarPlane plane)
+        {
+            return Side(plane.Origin) != null ? Side(plane.Origin).ComputeHingePoint(plane) : NLLocation.GetInvalidLoc();
+        }
+
+        public double GetXSABS(NLLocation xSectionLoc)
+        {
+            return Side(xSectionLoc) != null ? Side(xSectionLoc).GetXSABS(xSectionLoc) : NLConstants.NL_MISSING_DOUBLE;
+        }
     }
 }

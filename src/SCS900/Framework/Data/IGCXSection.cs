@@ -23,7 +23,7 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>The section's surfaces; the type mask is not used to filter.</summary>
         IEnumerable<IGCPolyline> GetPolylines(uint segType = uint.MaxValue);
 
-        /// <summary>The section's side slopes; the type mask is not used to filter.</summary>
+        /// <summary>The section's side slopes of the sources in the mask (SlopeType bits); a road's are all DESIGN_AND_TIE.</summary>
         IEnumerable<IXSectionSlope> GetSlopes(uint segType);
 
         /// <summary>The surfaces the section is built from, before any offset; the type mask is not used to filter.</summary>
@@ -79,5 +79,8 @@ namespace Brimeto.SCS900.Framework.Data
 
         /// <summary>This section's slope on the same side as the other section's slope, or null.</summary>
         IXSectionSlope GetSimilarSlope(IXSectionSlope slopeQuery, IGCXSection xsecQuery);
+
+        /// <summary>The section's lowest node; null when the section has none with an elevation.</summary>
+        XSectionMinPoint XSMin { get; }
     }
 }

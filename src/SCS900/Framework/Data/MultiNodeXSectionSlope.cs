@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
@@ -9,45 +8,16 @@ namespace Brimeto.SCS900.Framework.Data
     /// A side slope that runs through fixed nodes (section locations) from its hinge, then on at
     /// its grade from the last node.
     /// </summary>
-    public class MultiNodeXSectionSlope : IXSectionSlope
+    public class MultiNodeXSectionSlope : SingleNodeXSectionSlope, IXSectionSlope
     {
         private readonly List<NLLocation> nodes;
 
         /// <param name="nodes">The section locations after the hinge, outward.</param>
         /// <param name="slope">The grade (rise over run, outward) past the last node.</param>
         public MultiNodeXSectionSlope(NLSmartString name, HingePoint hingePoint, IEnumerable<NLLocation> nodes, double slope, SlopeType slopeType, SlopeDirectionType slopeDirection)
+            : base(name, hingePoint, slope, slopeType, slopeDirection)
         {
-            Name = name;
-            HingePoint = hingePoint;
             this.nodes = new List<NLLocation>(nodes);
-            Slope = slope;
-            SlopeType = slopeType;
-            SlopeDirection = slopeDirection;
-        }
-
-        public NLSmartString Name { get; private set; }
-
-        public HingePoint HingePoint { get; private set; }
-
-        public double Slope { get; private set; }
-
-        public SlopeType SlopeType { get; private set; }
-
-        public SlopeDirectionType SlopeDirection { get; private set; }
-
-        public bool IsLeftDirection()
-        {
-            return SlopeDirection == SlopeDirectionType.Left;
-        }
-
-        public bool IsRightDirection()
-        {
-            return SlopeDirection == SlopeDirectionType.Right;
-        }
-
-        public bool IsCut()
-        {
-            return SlopeType == SlopeType.CutSlope;
         }
 
         /// <summary>The hinge, then the nodes, in section coordinates.</summary>
@@ -60,49 +30,41 @@ namespace Brimeto.SCS900.Framework.Data
             }
         }
 
-        /// <summary>The section angle of the run past the last node.</summary>
-        public double GetSlopeAzimuth()
-        {
-            double rise = Math.Atan(Slope);
-            return IsLeftDirection() ? Math.PI - rise : rise;
-        }
-
-        /// <summary>The run past the last node: its grade, type and start.</summary>
-        public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
-        {
-            slope = Slope;
-            slopeType = SlopeType;
-            xHingeLoc = GetSlopeNodeLocations().Last();
-            return true;
-        }
-
-        /// <summary>Where the nodes' chain, then the run past the last node, first reaches the location's level.</summary>
-        public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
-        {
-            List<NLLocation> chain = GetSlopeNodeLocations().ToList();
-            for (int i = 1; i < chain.Count; i++)
-            {
-                if ((xSectionLoc.y - chain[i - 1].y) * (xSectionLoc.y - chain[i].y) <= 0.0 && chain[i].y != chain[i - 1].y)
-                {
-                    xSlopeLoc = NLMath.LinearInterpolate(chain[i - 1], chain[i], (xSectionLoc.y - chain[i - 1].y) / (chain[i].y - chain[i - 1].y));
-                    return true;
-                }
-            }
-            xSlopeLoc = null;
-            if (Slope == 0.0)
-            {
-                return false;
-            }
-            double run = (xSectionLoc.y - chain.Last().y) / Slope;
-            xSlopeLoc = new NLLocation(chain.Last().x + (IsLeftDirection() ? -run : run), xSectionLoc.y);
-            return true;
-        }
-
         /// <summary>The slope moved to the hinge: its nodes move with it.</summary>
-        public IXSectionSlope ComputeNewXSectionSlope(HingePoint hingePoint)
+        public new IXSectionSlope ComputeNewXSectionSlope(HingePoint hingePoint)
         {
             double dx = hingePoint.xHingeLoc.x - HingePoint.xHingeLoc.x, dy = hingePoint.xHingeLoc.y - HingePoint.xHingeLoc.y;
             return new MultiNodeXSectionSlope(Name, hingePoint, nodes.ConvertAll(node => new NLLocation(node.x + dx, node.y + dy)), Slope, SlopeType, SlopeDirection);
+        }
+
+        /// <summary>The point of the slope level with the section location, through its nodes.</summary>
+        public new bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
+        {
+            return SlopeXGround(xSectionLoc, 0.0, out xSlopeLoc);
+        }
+
+        /// <summary>The first point, going out from the hinge through the nodes and on at the grade, on the line through the location along the angle.</summary>
+        public override bool SlopeXGround(NLLocation xSectionLoc, double angle, out NLLocation xSlopeLoc)
+        {
+            NLLocation across = xSectionLoc.Traverse2D(angle, 1.0);
+            NLLocation from = HingePoint.xHingeLoc;
+            foreach (NLLocation to in nodes)
+            {
+                if (NLMath.LineXLine(from, to, xSectionLoc, across, out xSlopeLoc, false) && Along(from, to, xSlopeLoc) >= 0.0 && Along(from, to, xSlopeLoc) <= 1.0)
+                {
+                    return true;
+                }
+                from = to;
+            }
+            NLLocation beyond = from.Traverse2D(GetSlopeAzimuth(), 1.0);
+            return NLMath.LineXLine(from, beyond, xSectionLoc, across, out xSlopeLoc, false) && Along(from, beyond, xSlopeLoc) >= 0.0;
+        }
+
+        /// <summary>How far along from start to end the location lies, as a fraction of the way.</summary>
+        private static double Along(NLLocation start, NLLocation end, NLLocation location)
+        {
+            double dx = end.x - start.x, dy = end.y - start.y;
+            return ((location.x - start.x) * dx + (location.y - start.y) * dy) / (dx * dx + dy * dy);
         }
     }
 }
