@@ -12,7 +12,7 @@ namespace Brimeto.Notelib
         public double z;
 
         public NLLocation()
-            : this(0.0, 0.0, NLConstants.NL_MISSING_DOUBLE)
+            : this(NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE, NLConstants.NL_MISSING_DOUBLE)
         {
         }
 
@@ -206,6 +206,12 @@ namespace Brimeto.Notelib
         public override string ToString()
         {
             return NLConstants.IsMissingValue(z) ? string.Format("({0}, {1})", x, y) : string.Format("({0}, {1}, {2})", x, y, z);
+        }
+
+        /// <summary>The location's plan coordinates as a drawing point.</summary>
+        public NLPointF ToNLPointF()
+        {
+            return new NLPointF(x, y);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Brimeto.SCS900.Data.ProData
 
         public IEnumerable<IXSectionSlope> GetSlopes(uint segType)
         {
-            return slopes;
+            return (segType & (uint)SlopeType.DESIGN_AND_TIE) != 0 ? slopes : Enumerable.Empty<IXSectionSlope>();
         }
 
         /// <summary>The points of the section's first surface in section coordinates, with their names.</summary>
@@ -252,6 +252,31 @@ namespace Brimeto.SCS900.Data.ProData
         private static double? Interpolate(double? before, double? after, double fraction)
         {
             return before.HasValue && after.HasValue ? Interpolate(before.Value, after.Value, fraction) : before ?? after;
+        }
+
+        public IEnumerable<IGCPolyline> GetBasePolylines(uint segType)
+        {
+            return GetBasePolylines();
+        }
+
+        public IGCPoint GetSimilarPoint(IGCPoint point, IGCXSection xsection, bool bFromBasePolylines)
+        {
+            return GetSimilarPoint(point, xsection);
+        }
+
+        public IXSectionSlope GetSimilarSlope(IXSectionSlope slope, IGCXSection xsection)
+        {
+            int place = slope == null || xsection == null ? -1 : xsection.GetSlopes(uint.MaxValue).Where(s => s.SlopeDirection == slope.SlopeDirection).ToList().IndexOf(slope);
+            return place < 0 ? null : slopes.Where(s => s.SlopeDirection == slope.SlopeDirection).ElementAtOrDefault(place);
+        }
+
+        public XSectionMinPoint XSMin
+        {
+            get
+            {
+                NLLocation lowest = Nodes(this).Where(n => !NLConstants.IsMissingValue(n.y)).OrderBy(n => n.y).FirstOrDefault();
+                return lowest == null ? null : new XSectionMinPoint(lowest);
+            }
         }
     }
 }

@@ -61,5 +61,20 @@ namespace Brimeto.SCS900.Framework.Data
         {
             return new ConditionalXSectionSlope(Name, hingePoint, slopes.Select(slope => slope.ComputeNewXSectionSlope(hingePoint)), SlopeDirection);
         }
+
+        public bool SlopeXGround(NLLocation xSectionLoc, double angle, out NLLocation xSlopeLoc)
+        {
+            return slopes.Last().SlopeXGround(xSectionLoc, angle, out xSlopeLoc);
+        }
+
+        public NLLocation ComputeHingePoint(PlanarPlane plane)
+        {
+            return slopes.Last().ComputeHingePoint(plane);
+        }
+
+        public double GetXSABS(NLLocation xSectionLoc)
+        {
+            return slopes.Last().GetXSABS(xSectionLoc);
+        }
     }
 }

@@ -67,7 +67,7 @@ namespace Brimeto.SCS900.Framework.Data
         public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
         {
             slope = Slope;
-            slopeType = SlopeType;
+            slopeType = (IsLeftDirection() ? xSectionLoc.x > HingePoint.xHingeLoc.x : xSectionLoc.x < HingePoint.xHingeLoc.x) ? SlopeType.OUT : SlopeType;
             xHingeLoc = HingePoint.xHingeLoc;
             return true;
         }
@@ -82,6 +82,29 @@ namespace Brimeto.SCS900.Framework.Data
             double run = (xSectionLoc.y - HingePoint.xHingeLoc.y) / Slope;
             xSlopeLoc = new NLLocation(HingePoint.xHingeLoc.x + (IsLeftDirection() ? -run : run), xSectionLoc.y);
             return true;
+        }
+
+        /// <summary>True for a fill slope, which falls from the hinge.</summary>
+        public bool IsFill()
+        {
+            return SlopeType == SlopeType.FillSlope;
+        }
+
+        public virtual bool SlopeXGround(NLLocation xSectionLoc, double angle, out NLLocation xSlopeLoc)
+        {
+            return NLMath.LineXLine(HingePoint.xHingeLoc, GetSlopeAzimuth(), xSectionLoc, angle, out xSlopeLoc);
+        }
+
+        public NLLocation ComputeHingePoint(PlanarPlane plane)
+        {
+            NLLocation crossing;
+            return SlopeXGround(plane.Origin, plane.Angle, out crossing) ? crossing : NLLocation.GetInvalidLoc();
+        }
+
+        public double GetXSABS(NLLocation xSectionLoc)
+        {
+            NLLocation xSlopeLoc;
+            return SlopeXGround(xSectionLoc, 0.0, out xSlopeLoc) ? Math.Abs(xSlopeLoc.x) : NLConstants.NL_MISSING_DOUBLE;
         }
     }
 }
