@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Data.JobData;
-using Brimeto.SCS900.Framework.Core;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Model;
@@ -226,7 +225,7 @@ namespace Brimeto.SCS900.DataModel
                 return objectList;
 
             MapLine mapLineProjLine = CreateMapLineObject(locStart, locEnd, Color.Red, false,
-                UI.GetMapPenWidth(UIMapPenWidth.UIMAP_PENWIDTH_PROJLINE));
+                UI.GetMapPenWidth(UIMapPenWidth.normal));
 
             objectList.Add(mapLineProjLine);
 
@@ -241,7 +240,7 @@ namespace Brimeto.SCS900.DataModel
             NLMath.LineXLine(projLoc, Math.PI / 2, locStart, dir, out intersection);
 
             mapLineProjLine = CreateMapLineObject(projLoc, intersection, Color.LightGreen, false,
-                UI.GetMapPenWidth(UIMapPenWidth.UIMAP_PENWIDTH_PROJLINE));
+                UI.GetMapPenWidth(UIMapPenWidth.normal));
 
             objectList.Add(mapLineProjLine);
 
@@ -270,7 +269,7 @@ namespace Brimeto.SCS900.DataModel
                 return objectList;
 
             MapLine mapLineProjLine = CreateMapLineObject(locStart, locEnd, Color.Red, false,
-                                        UI.GetMapPenWidth(UIMapPenWidth.UIMAP_PENWIDTH_PROJLINE));
+                                        UI.GetMapPenWidth(UIMapPenWidth.normal));
 
             objectList.Add(mapLineProjLine);
 
@@ -281,7 +280,7 @@ namespace Brimeto.SCS900.DataModel
             NLMath.LineXLine(projLoc, Math.PI / 2, locStart, dir, out intersection);
 
             mapLineProjLine = CreateMapLineObject(projLoc, intersection, Color.LightGreen, false,
-                                        UI.GetMapPenWidth(UIMapPenWidth.UIMAP_PENWIDTH_PROJLINE));
+                                        UI.GetMapPenWidth(UIMapPenWidth.normal));
 
             objectList.Add(mapLineProjLine);
 
@@ -343,11 +342,10 @@ namespace Brimeto.SCS900.DataModel
                     designSurInfoObj.wzDesignName = RoadSurface.GetDesignName();
 
                     designSurInfoObj.dDesignOffset = StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue;
-                    // Setting value 0 means a vertical offset, and any other value means a sloped
-                    // one.
+                    // The setting holds a ShapeOffsetType: vertical, else square to the surface.
                     designSurInfoObj.eDesignOffsetType = 
-                        StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue == 0 ? 
-                        jobDesignOffsetType.JOB_DESIGN_OFFSET_TYPE_VERTICAL : jobDesignOffsetType.JOB_DESIGN_OFFSET_TYPE_SLOPED;
+                        StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue == (int)ShapeOffsetType.VERTICAL ? 
+                        jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL : jobDesignOffsetType.JOB_OFFSET_TYPE_PERPENDICULAR;
 
                     SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo, designSurInfoObj);
                 }
@@ -375,10 +373,10 @@ namespace Brimeto.SCS900.DataModel
             var reportGroupItems = new List<ReportGroupItem>();
             bool bInTolerance =
                 ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances))
-                    .eTolerance == jobReportTolerance.JOB_REPORT_IN_TOL;
+                    .eTolerance == jobReportTolerance.STAKEOUT_IN;
 
             var outOfToleranceItem = new ReportGroupDataItem<bool>
-            ((uint)ReportGroupType.Tolerance, (bInTolerance) ? SCS900Strings.Msg_StakeLocationInTolerance :
+            ((uint)StakeReportType.StakeLocationInTolerance, (bInTolerance) ? SCS900Strings.Msg_StakeLocationInTolerance :
                 SCS900Strings.Msg_StakeLocationOutOfTolerance, null, bInTolerance);
 
             reportGroupItems.Add(outOfToleranceItem);
@@ -402,7 +400,7 @@ namespace Brimeto.SCS900.DataModel
             var stakePointNameItem = CreateStakedPointNameGroupItem(stakeName, stakeDescription);
             reportGroupItems.Add(stakePointNameItem);
 
-            var roadGroupItem = new ReportGroupItem((uint)ReportGroupType.Stake, SCS900Strings.Lbl_StakeData, null);
+            var roadGroupItem = new ReportGroupItem((uint)StakeReportType.StakeData, SCS900Strings.Lbl_StakeData, null);
 
             roadGroupItem.AddItem(SCS900Strings.Lbl_Station,
                 FormatStation(stakedOffsetObj.dStation));
@@ -415,10 +413,10 @@ namespace Brimeto.SCS900.DataModel
                 roadGroupItem.AddItem(SCS900Strings.Offset_Prompt, formatter.ToString(stakedOffsetObj.dOffset));
 
             formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.NEHNumber);
-            // With midcut placement the label reads as measured elevation. With any other
-            // placement it reads as ground elevation. Either way the value is measuredLoc.z.
+            // With the measured point as placement the label reads as measured elevation. With any
+            // other placement it reads as ground elevation. Either way the value is measuredLoc.z.
             NLSmartString measuredElevLabel = StakeoutSettingArgs.StakePlacement.IntValue ==
-                    (int)StakeOutPlacement.Midcut ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
+                    (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
             roadGroupItem.AddItem(measuredElevLabel, formatter.ToString(measuredLoc.z));
 
             if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
@@ -430,7 +428,7 @@ namespace Brimeto.SCS900.DataModel
             roadGroupItem.AddItem(SCS900Strings.Lbl_DesignElev, formatter.ToString(designPtObj.dDesignElv));
 
             formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance);
-            var designSurfaceGroupItem = new ReportGroupItem((uint)ReportGroupType.DesignComparison,
+            var designSurfaceGroupItem = new ReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION,
                 SCS900Strings.Lbl_DeviationFromDesign, null);
 
             designSurfaceGroupItem.AddItem(SCS900Strings.Lbl_HorzDist,
@@ -453,7 +451,7 @@ namespace Brimeto.SCS900.DataModel
                 if (stakedOffsetObj.dStation != INVALID_VALUE ||
                     stakedOffsetObj.dOffset != INVALID_VALUE)
                 {
-                    var stkOffsetRoadGroupItem = new ReportGroupItem((uint)ReportGroupType.MeasuredPt, null, null);
+                    var stkOffsetRoadGroupItem = new ReportGroupItem((uint)StakeReportType.StakeStationOffset, null, null);
 
                     stkOffsetRoadGroupItem.AddItem(SCS900Strings.Lbl_StakedStation, FormatStation(stakedOffsetObj.dStation));
 

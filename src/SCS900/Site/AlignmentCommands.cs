@@ -101,6 +101,7 @@ namespace Brimeto.SCS900.Site
             PrintStation();
             MoveRoadStake();
             MoveRoadCatch();
+            MoveRoadSurface();
         }
 
         /// <summary>

@@ -293,6 +293,7 @@ namespace Brimeto.SCS900.Site
             IEnumerable<IMapObject> mapObjects = mapModel != null
                 ? mapModel.GetPlanMapObjects(ui)
                 : catchModel != null ? catchModel.GetPlanMapObjects(GpsReceiver.Instance.Position, ui, false, true)
+                : lastModel is IStakeoutRoadSurfaceModel ? ((IStakeoutRoadSurfaceModel)lastModel).GetPlanMapObjects(GpsReceiver.Instance.Position, ui, roadSurfaceMode)
                 : ((IPositionMapModel)lastModel).GetPlanMapObjects(GpsReceiver.Instance.Position, ui);
             PrintMapObjects(mapObjects);
         }

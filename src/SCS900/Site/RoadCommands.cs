@@ -102,6 +102,7 @@ namespace Brimeto.SCS900.Site
             PrintMapObjects(model.GetXSectionMapObjects(ui));
             PrintRoadStakeXSection();
             PrintRoadCatchXSection();
+            PrintRoadSurfaceXSection();
         }
 
         private void SelectTemplates(string[] args)

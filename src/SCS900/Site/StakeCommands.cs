@@ -59,6 +59,11 @@ namespace Brimeto.SCS900.Site
                 StakeRoadCatch(args.Skip(2).ToList());
                 return;
             }
+            if (args.Length > 1 && args[0] == "road" && args[1] == "surface")
+            {
+                StakeRoadSurface(args.Skip(2).ToList());
+                return;
+            }
             if (args.Length < (args.FirstOrDefault() == "surface" ? 1 : 2))
             {
                 throw new CommandException("stake takes point P, line LINE [OFFSET], plane level|sloping|three … or surface");

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Brimeto.TELMELIX.Framework.Data;
-using Brimeto.TELMELIX.Framework.Model;
-using Brimeto.TELMELIX.Framework.WorkflowArgs;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Model;
+using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.Notelib;
-using Brimeto.TELMELIX.UI;
-using Brimeto.TELMELIX.Framework.Map;
+using Brimeto.SCS900.UI;
+using Brimeto.SCS900.Framework.Map;
 
-namespace Brimeto.TELMELIX.DataModel
+namespace Brimeto.SCS900.DataModel
 {
   /// <summary>
   /// Stakeout model that places the stake point on the working cross-section from the station
@@ -51,7 +51,7 @@ namespace Brimeto.TELMELIX.DataModel
       // The guide line from station to stake point is drawn only when both ends are valid.
       if (this.WorkingStation != null && this.WorkingStation.Point.IsValid() && stakeoutLoc.IsValid())
       {
-        MapLine mapLine = this.CreateMapLineObject(this.WorkingStation.Point, stakeoutLoc, Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth4));
+        MapLine mapLine = this.CreateMapLineObject(this.WorkingStation.Point, stakeoutLoc, Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
         mapObjectList.Add((IMapObject) mapLine);
       }
       if (stakeoutLoc.IsValid())
@@ -60,7 +60,7 @@ namespace Brimeto.TELMELIX.DataModel
         mapPoint.Color = Color.LightGreen;
         mapPoint.AlwaysDrawFlag = true;
         mapPoint.Location = stakeoutLoc;
-        mapPoint.SelectedWidth = UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth1);
+        mapPoint.SelectedWidth = UI.GetMapPenWidth(UIMapPenWidth.MapSelectedPointWidth);
         mapPoint.SelectFlag = true;
         mapObjectList.Add((IMapObject) mapPoint);
       }
@@ -91,14 +91,14 @@ namespace Brimeto.TELMELIX.DataModel
             {
               // Corner point: the station's cross-section x with the stake point's y.
               NLLocation outCoord3 = new NLLocation(outCoord2.x, outCoord1.y);
-              MapLine pointLine = this.CreateMapLineObject(outCoord1, outCoord3, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth9));
+              MapLine pointLine = this.CreateMapLineObject(outCoord1, outCoord3, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
               mapObjectList2.Add((IMapObject) pointLine);
-              MapLine mapLine = this.CreateMapLineObject(outCoord3, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth9));
+              MapLine mapLine = this.CreateMapLineObject(outCoord3, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
               mapObjectList2.Add((IMapObject) mapLine);
             }
             else
             {
-              MapLine mapLine = this.CreateMapLineObject(outCoord1, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.MapPenWidth9));
+              MapLine mapLine = this.CreateMapLineObject(outCoord1, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
               mapObjectList2.Add((IMapObject) mapLine);
             }
           }
@@ -138,9 +138,9 @@ namespace Brimeto.TELMELIX.DataModel
         double num = StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue;
         point = new NLLocation(this.WorkingStation.Point.x, this.WorkingStation.Point.y, this.DefinedElevation.Elevation + num);
       }
-      // WorkingUnits uses the fixed horizontal offset; any other mode takes the offset from the
-      // GPS position's cross-section x.
-      if (eMode == StakeIntervalMode.WorkingUnits)
+      // The interval mode uses the fixed horizontal offset; any other mode takes the offset from
+      // the GPS position's cross-section x.
+      if (eMode == StakeIntervalMode.StakeoutInterval)
       {
         if (this.DefinedOffset != null)
           point = point.Traverse2D(this.WorkingStationAzimuth, this.DefinedOffset.FixedHorizontalOffset);

@@ -50,6 +50,8 @@ namespace Brimeto.SCS900.Framework.Converter
         DistanceTolerance = Distance,
         DistanceCorrectedDisplay = Distance,
         ElevationCorrectedDisplay = Elevation,
+        /// <summary>An easting, northing or height, as an elevation.</summary>
+        NEHNumber = Elevation,
         Station = DOUBLE_FORMAT_STATION,
         DOUBLE_FORMAT_METRIC_L = Distance,
         DOUBLE_FORMAT_ELEVATION = Elevation,
