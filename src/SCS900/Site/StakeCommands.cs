@@ -33,7 +33,7 @@ namespace Brimeto.SCS900.Site
         private void AddStakeCommands()
         {
             AddCommand("at", "at E N [Z] [tos T]", "the receiver's position (and the top of stake set there); reports the stakeout", At);
-            AddCommand("stake", "stake point|line|plane|surface|slope|catch|feature|custom|segment … | stake dual | stake batter [outer]", "what to stake: a point, a line (at an offset), a plane, the design surface, a side slope or its catch point, and its dual stake or batter rails, or a road feature", Stake);
+            AddCommand("stake", "stake point|line|plane|surface|slope|catch|feature|custom|segment|road catch|road surface … | stake dual | stake batter [outer]", "what to stake: a point, a line (at an offset), a plane, the design surface, a side slope or its catch point, and its dual stake or batter rails, or a road feature, catch point or surface", Stake);
             AddCommand("store", "store [NAME] [linkdesign]", "saves the staked, checked or inspected position as a job point with its attributes", Store);
             AddCommand("report", "report NAME", "the stakeout report of a stored staked point", StakeReport);
             // The sloping plane's direction is typed and shown as a grid azimuth in radians.
