@@ -24,7 +24,6 @@ namespace Brimeto.SCS900.Site
         private void AddRoadCatchCommands()
         {
             AddCommand("slope", "slope N|next|prev|OFFSET ELEV", "picks the road catch point's tie slope: by its number in the list, the next or previous, or the one nearest a section location", PickSlope);
-            AddCommand("node", "node next|prev", "moves the custom tie to the next or previous node of the section", MoveCustomTie);
         }
 
         /// <summary>

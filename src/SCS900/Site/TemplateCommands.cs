@@ -8,6 +8,7 @@ using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Model;
+using Brimeto.SCS900.Framework.Position;
 using Brimeto.SCS900.Map;
 
 namespace Brimeto.SCS900.Site
@@ -26,7 +27,8 @@ namespace Brimeto.SCS900.Site
         {
             GCDocumentManager.Instance.Application = ui.Application;
             AddCommand("node", "node pick OFFSET ELEV | node next | node prev | node add NAME HOFFSET VOFFSET [left|right] | node delete",
-                "picks or steps to a node of the template being edited, adds one beyond the picked node (out and up from it), or deletes it", Node);
+                "picks or steps to a node of the template being edited, adds one beyond the picked node (out and up from it), or deletes it; "
+                + "outside the editor, node next|prev moves a custom tie to the next or previous node of the section", Node);
             AddCommand("tie", "tie [CUT|- FILL|-]", "the tie slopes (percent, rising outward positive) of the picked node's side; alone, prints them", Tie);
         }
 
@@ -145,6 +147,11 @@ namespace Brimeto.SCS900.Site
 
         private void Node(string[] args)
         {
+            if (templateEdit == null && roadCatch is RoadStakeCatchPointCustomTieObjModel)
+            {
+                MoveCustomTie(args);
+                return;
+            }
             CreateEditRoadTemplateModel model = TemplateEdit();
             string usage = "node takes pick OFFSET ELEV, next, prev, add NAME HOFFSET VOFFSET [left|right] or delete";
             if (args.Length == 0)
@@ -263,6 +270,14 @@ namespace Brimeto.SCS900.Site
                 return;
             }
             IMapModel model = lastModel as IMapModel;
+            IPositionMapModel positionModel = lastModel as IPositionMapModel;
+            if (model == null && positionModel != null && args.Length == 1 && args[0] == "section")
+            {
+                IStakeoutRoadSurfaceModel surface = lastModel as IStakeoutRoadSurfaceModel;
+                PrintMapObjects(surface != null ? surface.GetXSectionMapObjects(GpsReceiver.Instance.Position, ui, roadSurfaceMode)
+                    : positionModel.GetXSectionMapObjects(GpsReceiver.Instance.Position, ui));
+                return;
+            }
             if (args.Length != 1 || args[0] != "section" || model == null)
             {
                 throw new CommandException(model == null ? "the last job draws no section" : "map takes section, or nothing");

@@ -46,32 +46,6 @@ namespace Brimeto.SCS900.Data.ProData
             return (segType & (uint)SlopeType.DESIGN_AND_TIE) != 0 ? slopes : Enumerable.Empty<IXSectionSlope>();
         }
 
-        public NLLocation GetOffsetLoc(double offset)
-        {
-            NLLocation start, end;
-            bool under = GetXSectionSegmentLoc(offset, out start, out end) && !NLConstants.IsMissingValue(start.y) && !NLConstants.IsMissingValue(end.y);
-            NLLocation mapLoc;
-            XSectionPlane.MapXSectionPtOntoMap(new NLLocation(offset, under ? Interpolate(start.y, end.y, (offset - start.x) / (end.x - start.x)) : NLConstants.NL_MISSING_DOUBLE), out mapLoc);
-            return mapLoc;
-        }
-
-        public bool GetXSectionSegmentLoc(double offset, out NLLocation start, out NLLocation end)
-        {
-            List<NLLocation> nodes = Nodes(this).ToList();
-            for (int i = 1; i < nodes.Count; i++)
-            {
-                if (offset >= nodes[i - 1].x && offset <= nodes[i].x && nodes[i].x > nodes[i - 1].x)
-                {
-                    start = nodes[i - 1];
-                    end = nodes[i];
-                    return true;
-                }
-            }
-            start = null;
-            end = null;
-            return false;
-        }
-
         /// <summary>The points of the section's first surface in section coordinates, with their names.</summary>
         public static IEnumerable<NLLocation> Nodes(IGCXSection section)
         {

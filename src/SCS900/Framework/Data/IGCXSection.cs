@@ -20,12 +20,6 @@ namespace Brimeto.SCS900.Framework.Data
 
         IXSectionPlane XSectionPlane { get; }
 
-        /// <summary>The design point at the offset: its plan location, with the surface's elevation there (none past the outer nodes).</summary>
-        NLLocation GetOffsetLoc(double offset);
-
-        /// <summary>The surface segment under the offset, its ends in section coordinates; false past the outer nodes.</summary>
-        bool GetXSectionSegmentLoc(double offset, out NLLocation start, out NLLocation end);
-
         /// <summary>The section's surfaces; the type mask is not used to filter.</summary>
         IEnumerable<IGCPolyline> GetPolylines(uint segType = uint.MaxValue);
 
