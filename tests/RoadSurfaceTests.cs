@@ -28,6 +28,20 @@ namespace Tests
         }
 
         [Fact]
+        public void NegativeSubgradeLowersTheTemplateSection()
+        {
+            StakeoutRoadSettingWorkflowArgs.RoadSubgrade.Set("-0.3");
+            try
+            {
+                Assert.Contains("Design Elev: 100.130", ShellRun.Run(Job, "road M\nstation 50\nstake road surface 3.5\nat 1003.5 2050 100"));
+            }
+            finally
+            {
+                StakeoutRoadSettingWorkflowArgs.RoadSubgrade.Set("0");
+            }
+        }
+
+        [Fact]
         public void FollowingTheReceiverStakesAndStoresTheDesignAtItsOffset()
         {
             string output = ShellRun.Run(Job, "road M\nstation 50\nstake road surface follow\nat 1002 2050.01 100.5\nstore S2\nmap");

@@ -206,9 +206,9 @@ namespace Brimeto.SCS900.Data.ProData
             IGCPoint previous = null;
             for (int i = 0; i < nodes.Count; i++)
             {
-                // A node moves square to the run of the surface through it (its neighbours).
+                // A node moves up by the offset (a negative one lowers it), or square to the run of the surface through it (its neighbours).
                 NLLocation down = Down(nodes[Math.Max(i - 1, 0)], nodes[Math.Min(i + 1, nodes.Count - 1)], offsetType);
-                IGCPoint point = Moved(surface.GetPoint(i), nodes[i], down, offset);
+                IGCPoint point = Moved(surface.GetPoint(i), nodes[i], down, -offset);
                 if (previous != null)
                 {
                     moved.AddSegment(new NLLineSegment(previous, point, false, 0.0, 0.0));
