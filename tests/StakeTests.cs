@@ -45,7 +45,7 @@ namespace Tests
         public void PositionWithoutElevationHasNoCutOrFillButAReferenceStation()
         {
             string output = ShellRun.Run(Job, "alignment L\nstake point A\nat 100.03 200");
-            Assert.Contains("Measured Elev: ?", output);
+            Assert.Contains("Ground Elev: ?", output);
             Assert.Contains("Fill: ?", output);
             Assert.Contains("Ref Line Offset: 0.030", output);
         }

@@ -26,8 +26,8 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
     /// <summary>Where a point is staked.</summary>
     public enum StakePointOptions
     {
-        /// <summary>At the measured point: the report shows the measured elevation.</summary>
-        StakeMeasured
+        /// <summary>At the measured point (StakeMarkingTypes.tMeasuredPt): the report shows the measured elevation.</summary>
+        StakeMeasured = 2
     }
 
     /// <summary>The order coordinates are shown in.</summary>
