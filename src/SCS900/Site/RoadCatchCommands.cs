@@ -287,7 +287,7 @@ namespace Brimeto.SCS900.Site
         /// <summary>The road catch point's section map objects, at the receiver's position.</summary>
         private void PrintRoadCatchXSection()
         {
-            if (roadCatch != null)
+            if (roadCatch != null && positionJob == (System.Action<NLLocation>)RoadCatchPosition)
             {
                 PrintMapObjects(roadCatch.GetXSectionMapObjects(GpsReceiver.Instance.Position, ui));
             }

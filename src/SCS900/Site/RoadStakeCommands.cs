@@ -320,7 +320,7 @@ namespace Brimeto.SCS900.Site
         /// <summary>The road feature stakeout's section map objects, at the receiver's position.</summary>
         private void PrintRoadStakeXSection()
         {
-            if (roadStake != null)
+            if (roadStake != null && positionJob == (System.Action<NLLocation>)RoadStakePosition)
             {
                 PrintMapObjects(roadStake.GetXSectionMapObjects(GpsReceiver.Instance.Position, ui));
             }
@@ -330,7 +330,7 @@ namespace Brimeto.SCS900.Site
         private void MoveRoadStake()
         {
             RoadSelectionModel road = alignmentSelection as RoadSelectionModel;
-            if (roadStake == null || road == null)
+            if (roadStake == null || road == null || positionJob != (System.Action<NLLocation>)RoadStakePosition)
             {
                 return;
             }
