@@ -65,7 +65,7 @@ namespace Brimeto.SCS900.Site
             PrintFeature(model);
         }
 
-        /// <summary>The road's section at its station, moved down by the subgrade when one is set; the station becomes the road's selected station.</summary>
+        /// <summary>The road's section at its station, moved up by the subgrade (down when negative) when one is set; the station becomes the road's selected station.</summary>
         private static IGCXSection RoadStakeSection(RoadSelectionModel road)
         {
             StakeoutRoadSettingWorkflowArgs.RoadSelectedStation.Set(road.StationPoint.Station.ToString("R", CultureInfo.InvariantCulture));

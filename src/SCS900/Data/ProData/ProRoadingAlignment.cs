@@ -111,7 +111,7 @@ namespace Brimeto.SCS900.Data.ProData
 
         /// <summary>
         /// The elevation of the design section abreast of the location, between its outer nodes,
-        /// less the subgrade depth.
+        /// plus the subgrade offset (negative below it).
         /// </summary>
         public double GetSurfaceGradeFromXSection(NLLocation location, double subgrade, ShapeOffsetType offsetType)
         {
@@ -127,7 +127,7 @@ namespace Brimeto.SCS900.Data.ProData
             {
                 if (offset >= nodes[i - 1].x && offset <= nodes[i].x && nodes[i].x > nodes[i - 1].x)
                 {
-                    return nodes[i - 1].y + (nodes[i].y - nodes[i - 1].y) * (offset - nodes[i - 1].x) / (nodes[i].x - nodes[i - 1].x) - subgrade;
+                    return nodes[i - 1].y + (nodes[i].y - nodes[i - 1].y) * (offset - nodes[i - 1].x) / (nodes[i].x - nodes[i - 1].x) + subgrade;
                 }
             }
             return NLConstants.NL_MISSING_DOUBLE;

@@ -35,7 +35,7 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>The station before by the station interval or at a point of the line; null at the start.</summary>
         StationPoint GetPreviousStation(StationPoint stationPoint, bool pastEnds);
 
-        /// <summary>The elevation of the design surface abreast of the location, less the subgrade depth.</summary>
+        /// <summary>The elevation of the design surface abreast of the location, plus the subgrade offset (negative below it).</summary>
         double GetSurfaceGradeFromXSection(NLLocation location, double subgrade, ShapeOffsetType offsetType);
 
         /// <summary>True when the alignment has elevations (a road: a VAL).</summary>

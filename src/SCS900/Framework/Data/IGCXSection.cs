@@ -53,7 +53,7 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>This section's segment between the nodes that match the other section's segment's, or null.</summary>
         IGCSegment GetSimilarSegment(IGCSegment segment, IGCXSection xsection);
 
-        /// <summary>The section with its surfaces moved down by the offset (a subgrade), straight down or square to them.</summary>
+        /// <summary>The section with its surfaces moved up by the offset (down for a subgrade, which is negative), vertically or square to them.</summary>
         IGCXSection CreateGradeOffsetXSection(double offset, ShapeOffsetType offsetType);
 
         /// <summary>The plan location (with the surface's elevation) at the offset along the section.</summary>

@@ -8,7 +8,7 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
         /// <summary>How the subgrade is measured from the surface: a ShapeOffsetType member.</summary>
         public static readonly SettingValue RoadOffsetType = new SettingValue(2);
 
-        /// <summary>The depth of the subgrade below the surface, in metres.</summary>
+        /// <summary>The subgrade's offset from the surface, in metres: up positive, so a subgrade below it is negative.</summary>
         public static readonly SettingValue RoadSubgrade = new SettingValue(0.0);
 
         /// <summary>True to stake the outer segments of the road's section as its ties, instead of the design's ties.</summary>

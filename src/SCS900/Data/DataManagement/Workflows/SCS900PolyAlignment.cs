@@ -357,8 +357,8 @@ namespace Brimeto.SCS900.Data.DataManagement.Workflows
         }
 
         /// <summary>
-        /// The line's elevation abreast of the location, less the subgrade depth. A line has no
-        /// cross slope, so the depth is the same measured square or straight down.
+        /// The line's elevation abreast of the location, plus the subgrade offset (negative below it).
+        /// A line has no cross slope, so the offset is the same measured square or straight down.
         /// </summary>
         public double GetSurfaceGradeFromXSection(NLLocation location, double subgrade, ShapeOffsetType offsetType)
         {
@@ -368,7 +368,7 @@ namespace Brimeto.SCS900.Data.DataManagement.Workflows
             {
                 return NLConstants.NL_MISSING_DOUBLE;
             }
-            return stationPoint.Point.z - subgrade;
+            return stationPoint.Point.z + subgrade;
         }
     }
 }
