@@ -31,6 +31,15 @@ namespace Tests
         }
 
         [Fact]
+        public void VerticalNodeKeepsItsRiseInTheSavedTemplate()
+        {
+            ShellRun.Run(Road, "templates R\ntemplate edit\nnode add EP 3.5 -0.07 right\nnode add KB 0 0.15\ntemplate save T1");
+            string saved = File.ReadAllText(SCS900ShapeObjectDB.Instance.FileName);
+            Assert.Contains("template T1 right EP 3.5 -2 KB 0 0.15\n", saved);
+            Assert.Contains("  KB     offset 3.500  elevation 100.080\n", ShellRun.Run(saved, "templates R"));
+        }
+
+        [Fact]
         public void NodeAddedMovesTheOuterNodesAndTieOutDeleteAndUndoRestore()
         {
             string output = ShellRun.Run(Job, "templates R\ntemplate edit\nnode pick 3.5 99.93\nnode add X 1 0\nmap section\nnode delete\ntemplate undo\nnode next", true).Replace("\r", "");

@@ -74,7 +74,7 @@ namespace Brimeto.SCS900.Data.ProData
             return surface != null;
         }
 
-        /// <summary>Holds the side's nodes, from the centre line (the first point) out, as widths and grades.</summary>
+        /// <summary>Holds the side's nodes, from the centre line (the first point) out, as widths and grades (a vertical node's rise).</summary>
         private static void HoldSide(IGCXSection xsection, List<IGCPoint> points, double sign, ProTemplateSide side)
         {
             NLLocation previous;
@@ -84,9 +84,10 @@ namespace Brimeto.SCS900.Data.ProData
                 NLLocation node;
                 xsection.XSectionPlane.MapPointOntoXSection(points[k].Location, out node);
                 double width = sign * (node.x - previous.x);
+                bool vertical = NLMath.IsZeroDistance(width);
                 side.NodeNames.Add(points[k].Name);
-                side.Widths.Add(Math.Round(width, 6));
-                side.Grades.Add(NLMath.IsZeroDistance(width) ? 0.0 : Math.Round((node.y - previous.y) / width * 100.0, 6));
+                side.Widths.Add(vertical ? 0.0 : Math.Round(width, 6));
+                side.Grades.Add(Math.Round(vertical ? node.y - previous.y : (node.y - previous.y) / width * 100.0, 6));
                 previous = node;
             }
         }

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Data.ProData
 {
     /// <summary>
     /// One side of a road template: its nodes going out from the centre line, each a width and a
-    /// grade (percent, rising outward positive) on from the node before, and the tie slopes at the
+    /// grade (percent, rising outward positive) on from the node before (a node of width 0, a
+    /// vertical face, holds its rise in metres in place of the grade), and the tie slopes at the
     /// outer node (percent, cut rising and fill falling outward), each optional.
     /// </summary>
     public class ProTemplateSide
@@ -43,7 +45,7 @@ namespace Brimeto.SCS900.Data.ProData
             double rise = 0.0;
             for (int i = 0; i <= k; i++)
             {
-                rise += Widths[i] * Grades[i] / 100.0;
+                rise += NLMath.IsZeroDistance(Widths[i]) ? Grades[i] : Widths[i] * Grades[i] / 100.0;
             }
             return rise;
         }
