@@ -64,7 +64,7 @@ namespace Tests
         [Fact]
         public void KeyInByPiMatchesTheLinesAndSplitsALargeArc()
         {
-            string output = ShellRun.Run(Lines, "keyin K1 pi L1\nkeyin K2 pi L2\nroad K1\nstation 139.270\nroad K2\nstation 100\nstation 170.686");
+            string output = ShellRun.Run(Lines, "keyin K1 pi L1\nkeyin K2 pi L2\nroad K1\nstation 139.270\nroad K2\nstation 100\nstation 170.686\nkeyin K5 pi L1 L2");
             Assert.Contains("  hal K1 pi 150 150\nstart station 0.000  end station 278.540", output);
             Assert.Contains("road K2: 6 elements, 0 grade breaks added\n  hal K2 pob 0 300 0\n  hal K2 pi 300 100\n  hal K2 pi 300 172.426", output);
             Assert.Contains("start station 0.000  end station 261.372", output);
@@ -76,6 +76,9 @@ namespace Tests
             Assert.Contains("hal K1 pi 50 150\nhal K1 pi 150 150\n", saved);
             Assert.Contains("hal K2 pi 300 172.426", saved);
             Assert.Contains("hal K2 pi 402.426", saved);
+            // A second line's start is a PI on from the first line's end, not a second POB.
+            Assert.Contains("hal K5 pi 150 150\nhal K5 pi 300 0\nhal K5 pi 300 100\n", saved);
+            Assert.Contains("start station 0.000  end station 752.044", output);
         }
 
         [Fact]

@@ -205,7 +205,7 @@ namespace Brimeto.SCS900.DataModel
                     {
                         // Without a POB the first picked point is the POB at station 0; otherwise
                         // it is a plain PI, since the POB is already known.
-                        if (m_POB == null)
+                        if (m_POB == null && halElements.Count == 0)
                         {
                             halElements.Add(new HalPOBElement(0, segment.Point1.Location.y, segment.Point1.Location.x));
                         }
