@@ -48,7 +48,13 @@ namespace Brimeto.SCS900.Map
 
         private static string Where(NLLocation location)
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:0.000}, {1:0.000})", location.x, location.y);
+            return "(" + Coordinate(location.x) + ", " + Coordinate(location.y) + ")";
+        }
+
+        /// <summary>A coordinate to the millimetre; the "no value" marker as "?".</summary>
+        private static string Coordinate(double value)
+        {
+            return NLConstants.IsMissingValue(value) ? "?" : value.ToString("0.000", CultureInfo.InvariantCulture);
         }
     }
 }
