@@ -125,7 +125,7 @@ namespace Tests
         {
             try
             {
-                string output = ShellRun.Run(Job, "set RoadOuterSegmentAsTie true\nroad Q\nstation 50\nstake road catch\nslope 2\nat 1008 2050 99.3\nstation next");
+                string output = ShellRun.Run(Job, "set RoadOuterSegmentAsTie 1\nroad Q\nstation 50\nstake road catch\nslope 2\nat 1008 2050 99.3\nstation next");
                 Assert.Contains("   1 Tie 0 Left Fill hinge offset -6.000  elevation 99.800\n*  2 Tie 0 Right Fill hinge offset 6.000", output);
                 Assert.Contains("cut -  fill 25.00%", output);
                 Assert.Contains("Stake Location In Tolerance", output);

@@ -59,11 +59,12 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
             get { return value is double ? Formatter.ToString(DoubleValue, false, true) : NLSmartString.FromFixedText(StringValue); }
         }
 
-        /// <summary>Sets the value from its text, of the same type as the default.</summary>
+        /// <summary>Sets the value from its text, of the same type as the default (a switch also takes 1 or 0).</summary>
         /// <exception cref="FormatException">The text is not of that type.</exception>
         public void Set(string text)
         {
-            value = Convert.ChangeType(text, value.GetType(), CultureInfo.InvariantCulture);
+            value = value is bool && (text == "1" || text == "0") ? text == "1"
+                : Convert.ChangeType(text, value.GetType(), CultureInfo.InvariantCulture);
         }
 
         public override string ToString()
