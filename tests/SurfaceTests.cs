@@ -66,6 +66,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ContoursKeepBreaklinesAndTheirElevations()
+        {
+            string ridge = ShellRun.Run("point A 0 0 0\npoint B 10 0 2\npoint C 10 10 0\npoint D 0 10 2\nline K B D\n"
+                + "attribute line K DataGroup eProCogoBreakline\n", "contours 1");
+            Assert.Contains("polyline (0.000, 5.000) (2.500, 2.500) (5.000, 0.000) elevation 1.000", ridge);
+            string diamond = ShellRun.Run(Peak + "point Q 5 0 0\npoint R 10 5 0\npoint S 5 10 0\npoint T 0 5 0\npoint M 2 2 0.5\nline OB Q R S T Q\n"
+                + "attribute line OB DataGroup eProCogoOuterBoundaryLine\n", "contours 1");
+            Assert.Contains("(1.667, 5.000) (3.333, 3.333) (5.000, 1.667)", diamond);
+        }
+
+        [Fact]
         public void SurfacePointStakedAtAnOffsetIsStoredAndReported()
         {
             string ttm = NewSurface();

@@ -95,15 +95,11 @@ namespace SCS900SurfaceUnmanaged
             try
             {
                 GeometryFactory factory = new GeometryFactory();
-                ConformingDelaunayTriangulationBuilder builder = new ConformingDelaunayTriangulationBuilder();
-                builder.Tolerance = Tolerance / 10.0;
-                builder.SetSites(factory.CreateMultiPointFromCoords(sites.Select(s => new CoordinateZ(s.x, s.y, s.z)).ToArray()));
-                if (segments.Count > 0)
+                Geometry triangles = Triangulate(factory, sites, segments);
+                for (int pass = 0; pass < 10 && SplitCrossed(triangles, sites, segments); pass++)
                 {
-                    builder.Constraints = factory.CreateMultiLineString(segments.Select(s => factory.CreateLineString(new Coordinate[]
-                        { new CoordinateZ(s[0].x, s[0].y, s[0].z), new CoordinateZ(s[1].x, s[1].y, s[1].z) })).ToArray());
+                    triangles = Triangulate(factory, sites, segments);
                 }
-                Geometry triangles = builder.GetTriangles(factory);
                 Dictionary<Coordinate, int> index = new Dictionary<Coordinate, int>();
                 for (int i = 0; i < triangles.NumGeometries; i++)
                 {
@@ -174,6 +170,40 @@ namespace SCS900SurfaceUnmanaged
             return inside;
         }
 
+        private static Geometry Triangulate(GeometryFactory factory, List<NLLocation> sites, List<NLLocation[]> segments)
+        {
+            ConformingDelaunayTriangulationBuilder builder = new ConformingDelaunayTriangulationBuilder();
+            builder.Tolerance = Tolerance / 10.0;
+            builder.SetSites(factory.CreateMultiPointFromCoords(sites.Select(s => new CoordinateZ(s.x, s.y, s.z)).ToArray()));
+            if (segments.Count > 0)
+            {
+                builder.Constraints = factory.CreateMultiLineString(segments.Select(s => factory.CreateLineString(new Coordinate[]
+                    { new CoordinateZ(s[0].x, s[0].y, s[0].z), new CoordinateZ(s[1].x, s[1].y, s[1].z) })).ToArray());
+            }
+            return builder.GetTriangles(factory);
+        }
+
+        /// <summary>
+        /// Splits at its middle (a new site) each breakline segment that a triangle's edge crosses:
+        /// the triangulation leaves a breakline out where four sites lie on one circle, as on a
+        /// square grid. False when none is crossed.
+        /// </summary>
+        private static bool SplitCrossed(Geometry triangles, List<NLLocation> sites, List<NLLocation[]> segments)
+        {
+            List<NLLocation[]> crossed = segments.Where(s => Enumerable.Range(0, triangles.NumGeometries)
+                .Select(i => triangles.GetGeometryN(i).Coordinates.Select(c => new NLLocation(c.X, c.Y)).ToArray())
+                .Any(c => Enumerable.Range(0, 3).Any(k => NLMath.SegmentsCrossH(c[k], c[k + 1], s[0], s[1])))).ToList();
+            foreach (NLLocation[] segment in crossed)
+            {
+                NLLocation middle = NLMath.LinearInterpolate(segment[0], segment[1], 0.5);
+                sites.Add(middle);
+                segments.Remove(segment);
+                segments.Add(new[] { segment[0], middle });
+                segments.Add(new[] { middle, segment[1] });
+            }
+            return crossed.Count > 0;
+        }
+
         /// <summary>Adds the location unless a site already stands there; returns the site there.</summary>
         private static NLLocation AddSite(List<NLLocation> sites, NLLocation location)
         {
@@ -235,8 +265,9 @@ namespace SCS900SurfaceUnmanaged
 
         /// <summary>
         /// The index of the TIN vertex at the corner, added when new. A corner that the
-        /// triangulation added to keep a breakline has no elevation: it takes the breakline's
-        /// there, or else the inverse distance mean of the sites.
+        /// triangulation added to keep a breakline has no elevation of its own (NTS gives it none,
+        /// or the elevation of the site that made it): it takes the breakline's there, or else the
+        /// inverse distance mean of the sites.
         /// </summary>
         private static int Vertex(SCS900TinFile tin, Dictionary<Coordinate, int> index, Coordinate corner, List<NLLocation[]> segments, List<NLLocation> sites)
         {
@@ -246,7 +277,7 @@ namespace SCS900SurfaceUnmanaged
                 return found;
             }
             NLLocation location = new NLLocation(corner.X, corner.Y, corner.Z);
-            if (double.IsNaN(corner.Z))
+            if (double.IsNaN(corner.Z) || !sites.Any(s => s.x == corner.X && s.y == corner.Y))
             {
                 NLLocation[] segment = segments.FirstOrDefault(s => NLMath.IsPointOnLine(location, s[0], s[1], true, Tolerance));
                 location.z = segment != null ? Along(segment, location) : InverseDistanceMean(sites, location);
