@@ -190,9 +190,9 @@ namespace SCS900SurfaceUnmanaged
         /// </summary>
         private static bool SplitCrossed(Geometry triangles, List<NLLocation> sites, List<NLLocation[]> segments)
         {
-            List<NLLocation[]> crossed = segments.Where(s => Enumerable.Range(0, triangles.NumGeometries)
-                .Select(i => triangles.GetGeometryN(i).Coordinates.Select(c => new NLLocation(c.X, c.Y)).ToArray())
-                .Any(c => Enumerable.Range(0, 3).Any(k => NLMath.SegmentsCrossH(c[k], c[k + 1], s[0], s[1])))).ToList();
+            List<NLLocation[]> corners = Enumerable.Range(0, triangles.NumGeometries)
+                .Select(i => triangles.GetGeometryN(i).Coordinates.Select(c => new NLLocation(c.X, c.Y)).ToArray()).ToList();
+            List<NLLocation[]> crossed = segments.Where(s => corners.Any(c => Enumerable.Range(0, 3).Any(k => NLMath.SegmentsCrossH(c[k], c[k + 1], s[0], s[1])))).ToList();
             foreach (NLLocation[] segment in crossed)
             {
                 NLLocation middle = NLMath.LinearInterpolate(segment[0], segment[1], 0.5);
