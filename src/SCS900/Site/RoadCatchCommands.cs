@@ -265,14 +265,7 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException(model.WorkingSlope == null ? "pick a slope first (slope N|next|prev|OFFSET ELEV)"
                     : !position.Is3d() ? "the position has no elevation to stake a catch point" : "the road's station is not the section's: stake the catch point again");
             }
-            IGCAlignment alignment = RoadSelection().Alignment;
-            StationPoint measured;
-            double measuredOffset;
-            if (alignment.GetStationOffsetOfPoint(position, out measured, out measuredOffset, true))
-            {
-                model.MeasuredStation = measured;
-                model.MeasuredStationOffset = measuredOffset;
-            }
+            IGCAlignment alignment = MeasureAlongRoad(model, position);
             Named(model, IsEmpty(model.WorkingSlope.Name) ? alignment.FullName : model.WorkingSlope.Name.ToString(), string.Empty);
             PrintReport(model.GenerateReport(position));
             NLLocation catchPoint = model.GetStakeoutLoc(position);

@@ -298,14 +298,7 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException(!position.Is3d() ? "the position has no elevation to stake a road feature"
                     : "the road's station is not the section's: stake the feature again");
             }
-            IGCAlignment alignment = RoadSelection().Alignment;
-            StationPoint measured;
-            double measuredOffset;
-            if (alignment.GetStationOffsetOfPoint(position, out measured, out measuredOffset, true))
-            {
-                model.MeasuredStation = measured;
-                model.MeasuredStationOffset = measuredOffset;
-            }
+            IGCAlignment alignment = MeasureAlongRoad(model, position);
             PrintReport(model.GenerateReport(position));
             NLSmartString warning;
             if (!model.IsGuideLineOffsetValid(position, out warning))
@@ -324,6 +317,20 @@ namespace Brimeto.SCS900.Site
             {
                 PrintMapObjects(roadStake.GetXSectionMapObjects(GpsReceiver.Instance.Position, ui));
             }
+        }
+
+        /// <summary>Sets the road stakeout's measured station and offset, where the position stands along the selected road; gives the road's alignment.</summary>
+        private IGCAlignment MeasureAlongRoad(BaseRoadStakeObjModel model, NLLocation position)
+        {
+            IGCAlignment alignment = RoadSelection().Alignment;
+            StationPoint measured;
+            double measuredOffset;
+            if (alignment.GetStationOffsetOfPoint(position, out measured, out measuredOffset, true))
+            {
+                model.MeasuredStation = measured;
+                model.MeasuredStationOffset = measuredOffset;
+            }
+            return alignment;
         }
 
         /// <summary>Moves the road feature stakeout to the section at the road's new station, with its feature and offset.</summary>

@@ -67,20 +67,13 @@ namespace Brimeto.SCS900.Site
             RoadStakeSurfaceObjModel model = roadSurface;
             model.TopOfStake = topOfStake;
             lastModel = model;
-            IGCAlignment alignment = RoadSelection().Alignment;
-            Named(model, alignment.FullName, string.Empty);
+            Named(model, RoadSelection().Alignment.FullName, string.Empty);
             if (!model.IsPointStakeable(position))
             {
                 throw new CommandException(!position.Is3d() ? "the position has no elevation to stake the road surface"
                     : "the road's station is not the section's: stake the road surface again");
             }
-            StationPoint measured;
-            double measuredOffset;
-            if (alignment.GetStationOffsetOfPoint(position, out measured, out measuredOffset, true))
-            {
-                model.MeasuredStation = measured;
-                model.MeasuredStationOffset = measuredOffset;
-            }
+            MeasureAlongRoad(model, position);
             PrintReport(model.GenerateReport(position, roadSurfaceMode));
             storeJob = words => StoreStaked(model, words);
         }
