@@ -23,7 +23,7 @@ namespace Tests
         [Fact]
         public void DesignFillTieCatchesTheGroundAtTheToeAndIsReportedAgainFromItsStoredHinge()
         {
-            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nmap\nstore S7\nreport S7");
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nmap\nstore S7\nreport S7\nmap\nmap section");
             Assert.Contains("*  2 right hinge offset 6.000  elevation 99.800", output);
             Assert.Contains("cut 100.00%  fill 50.00%", output);
             Assert.Contains("  Stake Location In Tolerance\n  Point Name: R\n  Stake Data\n    Toe of slope 50.00%\n    Design Station: 50.000\n    Design Offset: 9.000", output);
@@ -32,6 +32,8 @@ namespace Tests
             Assert.Contains("point (1009.000, 2050.000) width 5 LightGreen selected\nline (1006.000, 2050.000) to (1009.000, 2050.000) width 2 Blue", output);
             Assert.Contains("Point Name: S7\n  Stake Data\n    Toe of slope 50.00%", output);
             Assert.Contains("Hinge to Catch Point\n    Horiz Offset: 3.000\n    V Offset: -1.500\n    Slope: -50.00%", output);
+            // The report's model has no section: map and map section draw nothing after it.
+            Assert.EndsWith("Slope Distance: 3.354\n  Staked Station: 50.000\n  Staked Offset: 9.000\n", output);
         }
 
         [Fact]
@@ -70,11 +72,14 @@ namespace Tests
         [Fact]
         public void DualStakeAndBatterRailsMarkTheRoadCatchPoint()
         {
-            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nstake dual\nat 1010 2050 97.8\nstore D1\nstake batter");
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nstake dual\nat 1010 2050 97.8\nstore D1\nstake batter\n"
+                + "stake road catch\nslope 2\nat 1008 2050 101.8\nstake batter");
             Assert.Contains("stake E 1010.000  N 2050.000  Z 98.300", output);
             Assert.Contains("Measurement To Catch Pt\n    Horiz Offset: 1.000\n    V Offset: 0.500", output);
             Assert.Contains("stored D1  E 1010.000  N 2050.000  Z 97.800\n  Lat Offset To Ref Stake: 1.000 m", output);
             Assert.Contains("inner rail E 1010.000  N 2050.000  Z 98.800\nouter rail E 1011.000  N 2050.000  Z 98.300", output);
+            // In cut the rails lie on the cut slope, 1 and 2 m beyond the catch point.
+            Assert.Contains("inner rail E 1009.000  N 2050.000  Z 102.800\nouter rail E 1010.000  N 2050.000  Z 103.800", output);
         }
 
         [Fact]
@@ -113,11 +118,12 @@ namespace Tests
         [Fact]
         public void PreviousAndNextWrapAroundTheSlopes()
         {
-            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope prev\nslope prev\nslope next");
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope prev\nslope prev\nslope next\nslope 9");
             Assert.Contains("no slope picked", output);
             Assert.Contains("*  1 left hinge offset -6.000  elevation 99.800\n   2 right", output);
             Assert.Contains("   1 left hinge offset -6.000  elevation 99.800\n*  2 right", output);
-            Assert.EndsWith("*  1 left hinge offset -6.000  elevation 99.800\n   2 right hinge offset 6.000  elevation 99.800\nslope left hinge offset -6.000  elevation 99.800: cut 100.00%  fill 50.00%\n", output);
+            Assert.EndsWith("*  1 left hinge offset -6.000  elevation 99.800\n   2 right hinge offset 6.000  elevation 99.800\nslope left hinge offset -6.000  elevation 99.800: cut 100.00%  fill 50.00%\n"
+                + "error: slope 9: the section has 2 ties to pick from\n", output);
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace Tests
             {
                 output = ShellRun.Run(Job, "road H\nstation 10\nstake road surface 4 slope -2\nat 510 496 99.9\n"
                     + "stake road surface -4 slope -2\nat 510 504 99.9\nstake road surface 4 vertical -0.3\nat 510 496 99.9\nxsection\n"
-                    + "set RoadSubgrade -0.2\nstake road surface elev 101\nat 510 500 100.8\nstore S9");
+                    + "set RoadSubgrade -0.2\nstake road surface elev 101\nat 510 500 100.8\nstore S9\nstake road surface 4 slope -2\nat 510 496 99.5");
             }
             finally
             {
@@ -70,6 +70,8 @@ namespace Tests
             Assert.Contains("Design Elev: 99.700", output);
             Assert.Contains("line (4.000, 99.700) to (0.000, 99.700) width 4 Red selected\nline (0.000, 99.700) to (0.000, 100.000) width 4 Red selected", output);
             Assert.Contains("Offset: 0.000\n    Ground Elev: 100.800\n    Design Elev: 100.800", output);
+            // The subgrade lowers the centre line that the cross slope runs from.
+            Assert.Contains("Ground Elev: 99.500\n    Design Elev: 99.720", output);
             // With a subgrade the stored point names the road it was staked on, and the vertical offset.
             Assert.Contains("attribute point S9 DesignSurfaceInfo wzDesignName=H dDesignOffset=-0.2 eDesignOffsetType=JOB_OFFSET_TYPE_VERTICAL", File.ReadAllText(SCS900ShapeObjectDB.Instance.FileName));
         }

@@ -156,7 +156,9 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException("stake takes dual, or batter [outer]");
             }
             NLLocation measured = marked != null ? marked.MeasuredCatchPointLocation : GpsReceiver.Instance.Position;
-            CPBasedXSectionPlane plane = new CPBasedXSectionPlane(catchModel.HingeLocation, catchModel.HingeAzimuth, catchModel.WorkingSlope.IsLeftDirection());
+            // A road's tie is held in its section's coordinates; a side slope's from its hinge.
+            IXSectionPlane plane = catchModel is BaseRoadStakeObjModel ? ((BaseRoadStakeObjModel)catchModel).WorkingXSection.XSectionPlane
+                : new CPBasedXSectionPlane(catchModel.HingeLocation, catchModel.HingeAzimuth, catchModel.WorkingSlope.IsLeftDirection());
             if (args[0] == "dual")
             {
                 DualStakeCatchPointModel dual = new DualStakeCatchPointModel(catchModel, measured, plane);

@@ -264,6 +264,11 @@ namespace Brimeto.SCS900.Site
         /// <summary>"map section": the last job's section map objects, after the template's extents when a template is edited.</summary>
         private void Map(string[] args)
         {
+            BaseRoadStakeObjModel roadModel = lastModel as BaseRoadStakeObjModel;
+            if (roadModel != null && roadModel.WorkingStation == null)
+            {
+                return; // the report of a stored road catch point: its model has no section to draw
+            }
             if (args.Length == 0)
             {
                 PrintMap();

@@ -201,8 +201,10 @@ namespace Brimeto.SCS900.Data.ProData
         public IGCXSection CreateGradeOffsetXSection(double offset, ShapeOffsetType offsetType)
         {
             List<NLLocation> nodes = Nodes(this).ToList();
+            // The centre line's station point moves up by the offset too (alone, it is the surface of a road without templates).
+            NLLocation station = StationLoc.Is3d() ? new NLLocation(StationLoc.x, StationLoc.y, StationLoc.z + offset) : StationLoc;
             SCS900Polyline moved = new SCS900Polyline();
-            moved.SetPOB(StationLoc);
+            moved.SetPOB(station);
             IGCPoint previous = null;
             for (int i = 0; i < nodes.Count; i++)
             {
@@ -215,7 +217,7 @@ namespace Brimeto.SCS900.Data.ProData
                 }
                 previous = point;
             }
-            return new RoadXSection(Station, StationLoc, PlanAzimuth, moved, slopes);
+            return new RoadXSection(Station, station, PlanAzimuth, moved, slopes);
         }
 
         /// <summary>The unit direction (in the section) that an offset moves down along: straight down, or square to the run from a to b.</summary>

@@ -27,10 +27,10 @@ namespace Brimeto.SCS900.Framework.Data
 
         public SlopeDirectionType SlopeDirection { get; private set; }
 
-        /// <summary>The type of the fill slope, or of the cut slope when there is no fill slope.</summary>
+        /// <summary>Unknown with both slopes (the ground tells), else the type of the one there is.</summary>
         public SlopeType SlopeType
         {
-            get { return (FillSlope ?? CutSlope).SlopeType; }
+            get { return FillSlope != null && CutSlope != null ? SlopeType.Unknown : (FillSlope ?? CutSlope).SlopeType; }
         }
 
         public bool IsLeftDirection()

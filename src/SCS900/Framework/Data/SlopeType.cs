@@ -17,6 +17,8 @@ namespace Brimeto.SCS900.Framework.Data
         HORIZONTAL,
         /// <summary>A section location inward of the hinge, off the slope.</summary>
         OUT,
+        /// <summary>Cut or fill as the ground lies: a tie with both.</summary>
+        Unknown,
         /// <summary>As a source of a section's slopes (a bit): the design's tie slopes.</summary>
         DESIGN_AND_TIE = 1,
         /// <summary>As a source of a section's slopes (a bit): ties the user made.</summary>
