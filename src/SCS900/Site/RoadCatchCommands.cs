@@ -123,12 +123,13 @@ namespace Brimeto.SCS900.Site
             }
             else if (args.Length == 1)
             {
+                double number = NumberArgument(args[0]);
                 int count = model.GetSlopes().Count(slope => slope != null);
-                if (NumberArgument(args[0]) < 1.0 || NumberArgument(args[0]) > count)
+                if (number < 1.0 || number > count)
                 {
                     throw new CommandException(string.Format("slope {0}: the section has {1} ties to pick from", args[0], count));
                 }
-                model.SelectObjectFromList((int)NumberArgument(args[0]) - 1);
+                model.SelectObjectFromList((int)number - 1);
             }
             else if (args.Length == 2)
             {

@@ -157,7 +157,7 @@ namespace Brimeto.SCS900.Site
             }
             NLLocation measured = marked != null ? marked.MeasuredCatchPointLocation : GpsReceiver.Instance.Position;
             // A road's tie is held in its section's coordinates; a side slope's from its hinge.
-            IXSectionPlane plane = catchModel is BaseRoadStakeObjModel ? ((BaseRoadStakeObjModel)catchModel).WorkingXSection.XSectionPlane
+            IXSectionPlane plane = catchModel is BaseRoadStakeObjModel road ? road.WorkingXSection.XSectionPlane
                 : new CPBasedXSectionPlane(catchModel.HingeLocation, catchModel.HingeAzimuth, catchModel.WorkingSlope.IsLeftDirection());
             if (args[0] == "dual")
             {
