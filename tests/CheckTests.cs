@@ -46,7 +46,8 @@ namespace Tests
         [Fact]
         public void NodeInspectionStoresItsCriteriaResults()
         {
-            string output = ShellRun.Run(Job, "inspect MH1\nat 500.03 500 20.04\nmeasure rim 20.15\nat 500.03 500 20.04\nstore I1 linkdesign");
+            string output = ShellRun.Run(Job, "inspect MH1\nat 500.03 500 20.04\nmeasure rim 20.15\nat 500.03 500 20.04\nstore I1 linkdesign\nreport I1");
+            Assert.Contains("error: point I1 was not staked", output);
             Assert.Contains("Rim of MH1? Design: 20.100 m ±0.020 m Measured: N A\n", output.Replace("\r", ""));
             Assert.Contains("Elevation of MH1? Design: 20.000 m ±0.050 m Measured: 20.040 m In Tolerance", output);
             Assert.Contains("Measured: 20.150 m Out Of Tol", output);

@@ -23,7 +23,7 @@ namespace Tests
         [Fact]
         public void DesignFillTieCatchesTheGroundAtTheToeAndIsReportedAgainFromItsStoredHinge()
         {
-            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nmap\nstore S7\nreport S7\nmap\nmap section");
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nmap\nstore S7\nreport S7\nmap\nmap section\nstake dual");
             Assert.Contains("*  2 right hinge offset 6.000  elevation 99.800", output);
             Assert.Contains("cut 100.00%  fill 50.00%", output);
             Assert.Contains("  Stake Location In Tolerance\n  Point Name: R\n  Stake Data\n    Toe of slope 50.00%\n    Design Station: 50.000\n    Design Offset: 9.000", output);
@@ -32,8 +32,8 @@ namespace Tests
             Assert.Contains("point (1009.000, 2050.000) width 5 LightGreen selected\nline (1006.000, 2050.000) to (1009.000, 2050.000) width 2 Blue", output);
             Assert.Contains("Point Name: S7\n  Stake Data\n    Toe of slope 50.00%", output);
             Assert.Contains("Hinge to Catch Point\n    Horiz Offset: 3.000\n    V Offset: -1.500\n    Slope: -50.00%", output);
-            // The report's model has no section: map and map section draw nothing after it.
-            Assert.EndsWith("Slope Distance: 3.354\n  Staked Station: 50.000\n  Staked Offset: 9.000\n", output);
+            // The report's model has no section: map and map section draw nothing after it, and it has no catch point to mark.
+            Assert.EndsWith("Staked Offset: 9.000\nerror: stake catch and report the catch point's position first\n", output);
         }
 
         [Fact]
@@ -72,8 +72,10 @@ namespace Tests
         [Fact]
         public void DualStakeAndBatterRailsMarkTheRoadCatchPoint()
         {
-            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2\nat 1009 2050 98.3\nstake dual\nat 1010 2050 97.8\nstore D1\nstake batter\n"
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nstake dual\nslope 2\nstake batter\nat 1009 2050 98.3\nstake dual\nat 1010 2050 97.8\nstore D1\nstake batter\n"
                 + "stake road catch\nslope 2\nat 1008 2050 101.8\nstake batter");
+            // No slope, or no position yet: nothing to mark.
+            Assert.Equal(2, output.Split(new[] { "error: stake catch and report the catch point's position first" }, System.StringSplitOptions.None).Length - 1);
             Assert.Contains("stake E 1010.000  N 2050.000  Z 98.300", output);
             Assert.Contains("Measurement To Catch Pt\n    Horiz Offset: 1.000\n    V Offset: 0.500", output);
             Assert.Contains("stored D1  E 1010.000  N 2050.000  Z 97.800\n  Lat Offset To Ref Stake: 1.000 m", output);

@@ -20,7 +20,8 @@ namespace Tests
         [Fact]
         public void SurfaceAtAnOffsetTwelveCentimetresBelowIsAFillInTolerance()
         {
-            string output = ShellRun.Run(Job, "road M\nstation 50\nstake road surface 3.5\nat 1003.5 2050 100.31\nstore S1\nxsection");
+            string output = ShellRun.Run(Job, "road M\nstake surface\nstation 50\nstake road surface 3.5\nat 1003.5 2050 100.31\nstore S1\nxsection");
+            Assert.Contains("error: the job's design is the road M: stake road surface stakes it", output);
             Assert.Contains("Stake Location In Tolerance\n  Point Name: M\n  Stake Data\n    Station: 50.000\n    Offset: 3.500\n    Ground Elev: 100.310\n    Design Elev: 100.430", output);
             Assert.Contains("  Deviation From Design\n    Horz Dist: 0.000\n    Fill: 0.120\n  Staked Station: 50.000\n  Staked Offset: 3.500", output);
             Assert.Contains("line (0.000, 100.500) to (3.500, 100.430) width 2 Red\nline (3.500, 100.310) to (3.500, 100.430) width 2 LightGreen", output);

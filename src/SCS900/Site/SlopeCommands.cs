@@ -147,7 +147,9 @@ namespace Brimeto.SCS900.Site
             // The catch point last reported, or the one the last dual stake or batter rails marked.
             BaseMultiStakeCatchPointModel marked = lastModel as BaseMultiStakeCatchPointModel;
             IStakeoutCatchPointModel catchModel = (marked != null ? marked.RefCatchPointModel : lastModel) as IStakeoutCatchPointModel;
-            if (catchModel == null)
+            // A road catch point is reported once a position is staked on its section's slope.
+            BaseRoadStakeObjModel roadModel = catchModel as BaseRoadStakeObjModel;
+            if (catchModel == null || roadModel != null && (roadModel.WorkingXSection == null || roadModel.GetStakedPtAttribute(PointAttributes.DesignPoint) == null))
             {
                 throw new CommandException("stake catch and report the catch point's position first");
             }
@@ -157,7 +159,7 @@ namespace Brimeto.SCS900.Site
             }
             NLLocation measured = marked != null ? marked.MeasuredCatchPointLocation : GpsReceiver.Instance.Position;
             // A road's tie is held in its section's coordinates; a side slope's from its hinge.
-            IXSectionPlane plane = catchModel is BaseRoadStakeObjModel road ? road.WorkingXSection.XSectionPlane
+            IXSectionPlane plane = roadModel != null ? roadModel.WorkingXSection.XSectionPlane
                 : new CPBasedXSectionPlane(catchModel.HingeLocation, catchModel.HingeAzimuth, catchModel.WorkingSlope.IsLeftDirection());
             if (args[0] == "dual")
             {

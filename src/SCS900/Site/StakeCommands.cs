@@ -293,7 +293,7 @@ namespace Brimeto.SCS900.Site
                 RoadFeatureReport(stored);
                 return;
             }
-            if (stored[PointAttributes.DesignPoint] == null)
+            if (stored[PointAttributes.DesignPoint] == null || stored[PointAttributes.CutFill] == null)
             {
                 throw new CommandException("point " + args[0] + " was not staked");
             }

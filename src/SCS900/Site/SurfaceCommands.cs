@@ -135,7 +135,12 @@ namespace Brimeto.SCS900.Site
         /// <summary>The design surface of the job.</summary>
         private TTMDesignSurface JobDesign()
         {
-            TTMDesignSurface design = (TTMDesignSurface)db.GetDesignSurface();
+            IDesignSurface selected = db.GetDesignSurface();
+            TTMDesignSurface design = selected as TTMDesignSurface;
+            if (selected != null && design == null)
+            {
+                throw new CommandException("the job's design is the road " + selected.GetDesignName() + ": stake road surface stakes it");
+            }
             if (design == null)
             {
                 throw new CommandException("the job has no design surface: design FILE sets one");
