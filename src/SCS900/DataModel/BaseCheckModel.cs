@@ -347,7 +347,7 @@ namespace Brimeto.SCS900.DataModel
 			GCJobPoint jobPointRowEx = measurePoint as GCJobPoint;
 			JOB_INSPECTION_RESULT_GROUP ecInspectionResult =
 				(JOB_INSPECTION_RESULT_GROUP)jobPointRowEx[PointAttributes.InspectionResultGroup];
-			if (ecInspectionResult.eInspectionResult == jobInspectionResultType.INSPECTION_NO_DATA)
+			if (ecInspectionResult.eInspectionResult == jobInspectionResultType.jobInspectionResultTypePass)
 				return true;
 			return false;
 		}

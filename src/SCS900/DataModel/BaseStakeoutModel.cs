@@ -249,6 +249,9 @@ namespace Brimeto.SCS900.DataModel
 
         protected virtual void GenerateReportDiagram(Report report, NLLocation measuredLoc)
         {
+            // A point staked without a design point has no design elevation to mark.
+            if (GetStakedPtAttribute(PointAttributes.DesignPoint) == null)
+                return;
             JOB_DESIGN_POINT stkpt = (JOB_DESIGN_POINT)(GetStakedPtAttribute(PointAttributes.DesignPoint));
             JOB_CUTFILL stkptCutFill = (JOB_CUTFILL)(GetStakedPtAttribute(PointAttributes.CutFill));
             double topOfStakeElevation = MissingValue;

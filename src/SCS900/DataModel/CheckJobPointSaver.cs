@@ -190,11 +190,11 @@ namespace Brimeto.SCS900.DataModel
 
         public void SaveOperatorName(IShapeAttributeMap attributes, string operatorName)
         {
-            if (!string.IsNullOrEmpty(OperatorName))
+            if (!string.IsNullOrEmpty(operatorName))
             {
                 var g = new JOB_OPERATOR_INFO();
                 g.eLevel = jobOperatorLevels.jobOperatorExpert;
-                g.wzName = this.OperatorName;
+                g.wzName = operatorName;
                 attributes[PointAttributes.OperatorInfo] = g;
             }
         }

@@ -320,8 +320,9 @@ namespace Brimeto.SCS900.DataModel
                 switch (CurrentManholeType)
                 {
                     case ManholeType.Eccentric:
-                        // This throws if no first measured point exists, because
-                        // FirstMeasuredPoint then returns null.
+                        // There is no orientation until a first measured point exists.
+                        if (FirstMeasuredPoint == null)
+                            return null;
                         return ComputeEccentricManholeOrientation(ManholeCenterMeasuredLoc, FirstMeasuredPoint.Location);
                     case ManholeType.BoxEccentric:
                         return null;
@@ -1019,9 +1020,8 @@ namespace Brimeto.SCS900.DataModel
                 }
 
                 // For eccentric types the centre is computed elsewhere. Only its height is
-                // replaced here, with the cover elevation. If no centre has been set yet, center.x
-                // will throw.
-                if (IsEccentric)
+                // replaced here, with the cover elevation, once a centre has been set.
+                if (IsEccentric && ManholeCenterMeasuredLoc != null)
                 {
                     NLLocation center = ManholeCenterMeasuredLoc;
                     ManholeCenterMeasuredLoc = new NLLocation(center.x, center.y, ManholeCoverElevation);

@@ -166,8 +166,8 @@ namespace Brimeto.SCS900.DataModel
 
                 formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Elevation);
                 reportGroupItem.AddItem(SCS900Strings.Lbl_Elevation, formatter.ToString(measuredLoc.z));
-                // Design elevation comes from the stakeout point's z, not from the working plane.
-                reportGroupItem.AddItem(SCS900Strings.Lbl_DesignElev, formatter.ToString(m_stakeoutPoint.Location.z));
+                // Design elevation is the working plane's at the measured position.
+                reportGroupItem.AddItem(SCS900Strings.Lbl_DesignElev, formatter.ToString(GetDesignElevation(measuredLoc)));
 
                 // Top of stake is reported only when the staked point has that attribute, and it
                 // reuses the elevation formatter.
