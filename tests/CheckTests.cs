@@ -100,6 +100,7 @@ namespace Tests
             Assert.Contains("manhole radius 1.000 m", output);
             Assert.Contains("bearing to entrance 45°00'00\"", output);
             Assert.Contains("distance to entrance 0.707 m", output);
+            Assert.Contains("\norientation ", output);
             Assert.Contains("box 2.000 m by 1.000 m, orientation 90°00'00\"", output);
         }
     }
