@@ -79,6 +79,13 @@ namespace Tests
         }
 
         [Fact]
+        public void TempLineClosedOnceIsNotClosedAgain()
+        {
+            string output = ShellRun.Run(Job, "templine A B C A A");
+            Assert.Single(output.Split('\n'), line => line.StartsWith("station 261.803  A"));
+        }
+
+        [Fact]
         public void ArcCentreFlipsAndTheArcIsSavedAsDxf()
         {
             string output = ShellRun.Run(Job + "point H 100 100\n", "arc D G radius 50\narc D G radius 50 flip dxf arc.dxf R1\narc A B H dxf arc2.dxf R2");

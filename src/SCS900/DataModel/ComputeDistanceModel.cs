@@ -365,13 +365,11 @@ namespace Brimeto.SCS900.DataModel
                 {
                     secondRowStr = SCS900Strings.ValueLabelWithValueFormat(SCS900Strings.Lbl_Bearing_Abbr, bearingDMS);
                 }
-                // The bearing row is added before the distance row, so the report lists it first.
+                // The distance row is added before the bearing row, so the report lists it first.
                 ReportGroupItem itemGroup = new ReportGroupItem(
                     0,
                     secondRowStr,
                     null);
-
-                report.AddGroupItem(itemGroup);
 
                 ReportGroupItem subGroupString = new ReportGroupItem(
                     0,
@@ -379,6 +377,7 @@ namespace Brimeto.SCS900.DataModel
                     null);
 
                 report.AddGroupItem(subGroupString);
+                report.AddGroupItem(itemGroup);
             }
 
             return report;

@@ -85,9 +85,9 @@ namespace Brimeto.SCS900.DataModel
             // if the point is same as first point, close the polyline
             if (_points.Count > 0 && _points[0].Location.IsEqual2d(point.Location))
             {
-                // With only one or two points, re-picking the start is refused rather than added,
-                // since it would close nothing.
-                if (_points.Count > 2)
+                // With only one or two points, or once the line is closed, re-picking the start is
+                // refused rather than added, since it would close nothing.
+                if (_points.Count > 2 && !IsLineClose())
                 {
                     NLSmartString closeLineMsg = SCS900Strings.Msg_CloseAlignment;
                     if (CloseLineRequest != null &&

@@ -23,8 +23,8 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         private readonly List<IGCShapeObject> m_deletedPtLines;
         /// <summary>
-        /// Maps each picked line to the user's answer on whether its points go too. A line has an
-        /// entry only when the prompt handler was attached when it was picked.
+        /// Maps each picked line to the user's answer on whether its points go too; with no prompt
+        /// handler attached when it was picked, the answer is no.
         /// </summary>
         private readonly Dictionary<IGCPolyline, bool> m_deleteTaggedPointsTracker;
 
@@ -230,10 +230,8 @@ namespace Brimeto.SCS900.DataModel
 
             // The answer is stored per line and decides in PerformDeletion whether the line's
             // points are removed with it.
-            if (OnLineAllPointsDeletionPrompt != null)
-            {
-                this.m_deleteTaggedPointsTracker[polyline] = this.OnLineAllPointsDeletionPrompt(SCS900Strings.Warning_DeleteAllPointsOnLine);
-            }
+            this.m_deleteTaggedPointsTracker[polyline] = OnLineAllPointsDeletionPrompt != null &&
+                this.OnLineAllPointsDeletionPrompt(SCS900Strings.Warning_DeleteAllPointsOnLine);
 
             m_deletedPtLines.Add(polyline);
             errorMsg = msg;
@@ -392,8 +390,7 @@ namespace Brimeto.SCS900.DataModel
             // Must delete polyline first then the corresponding points
             foreach (IGCPolyline polyline in lineDeletionList)
             {
-                // The indexer throws KeyNotFoundException for a line picked while no prompt
-                // handler was attached, since no answer was stored for it.
+                // Every picked line has its answer stored, so the indexer finds it.
                 ShapeObjectDB.DeletePolyline(polyline, m_deleteTaggedPointsTracker[polyline], null);
             }
 

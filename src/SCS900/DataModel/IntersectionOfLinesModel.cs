@@ -91,11 +91,12 @@ namespace Brimeto.SCS900.DataModel
 			get { return m_rMode; }
 			set
 			{
-				// The other mode's input is cleared only when the mode actually changes, so
-				// setting the same mode again keeps what was entered.
+				// The other mode's input and the results are cleared only when the mode actually
+				// changes, so setting the same mode again keeps what was entered.
 				if( value != m_rMode)
 				{
 					m_rMode = value; 
+					this.ClearAll();
 					if( m_rMode == Mode.PointMode)
 					{
 						this.ClearSegments();

@@ -67,10 +67,12 @@ namespace Brimeto.SCS900.DataModel
                         // inner points are added.
                         if (pitch > 0)
                         {
-                            // Stations are measured from zero and stop before the full length, so
-                            // no point is made at the end, which is already added. For example,
-                            // length 10 and segment length 3 gives points at 3, 6 and 9.
-                            for (double station = SegmentLength; station < length; station += SegmentLength)
+                            // Stations are measured from zero and stop before the full length
+                            // (within a millimetre, so a station summed short of it by rounding
+                            // counts as the end), so no point is made at the end, which is already
+                            // added. For example, length 10 and segment length 3 gives points at 3,
+                            // 6 and 9.
+                            for (double station = SegmentLength; station < length && !NLMath.IsZeroStationDistance(length - station); station += SegmentLength)
                             {
                                 NLLocation loc = alignment.GetOffsetLocToOriginal(station, 0);
                                 points.Add(new LocationPoint(loc));
