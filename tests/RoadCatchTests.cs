@@ -48,6 +48,15 @@ namespace Tests
         }
 
         [Fact]
+        public void DesignTieAtANodeComesBackAfterANodeWithNone()
+        {
+            string output = ShellRun.Run(Job, AtStation50 + "stake road catch node 6 99.8\nnode prev\nnode next\nat 1009 2050 98.3");
+            Assert.Contains("error: the node has no tie: give a cut or fill grade", output);
+            Assert.Contains("*  2 right hinge offset 6.000  elevation 99.800\nslope right hinge offset 6.000  elevation 99.800: cut 100.00%  fill 50.00%", output);
+            Assert.Contains("catch point E 1009.000  N 2050.000  Z 98.300", output);
+        }
+
+        [Fact]
         public void HalValTieHingesAtTheCentreLineOffsetAndCatchesTheGround()
         {
             string output = ShellRun.Run(Job, AtStation50 + "stake road catch 50 33.3333333333 offset 5 vertical -0.3\nat 1008 2050 98.7");
@@ -73,13 +82,15 @@ namespace Tests
         public void DualStakeAndBatterRailsMarkTheRoadCatchPoint()
         {
             string output = ShellRun.Run(Job, AtStation50 + "stake road catch\nstake dual\nslope 2\nstake batter\nat 1009 2050 98.3\nstake dual\nat 1010 2050 97.8\nstore D1\nstake batter\n"
-                + "stake road catch\nslope 2\nat 1008 2050 101.8\nstake batter");
+                + "at 1010 2050 98.8\nstake road catch\nslope 2\nat 1008 2050 101.8\nstake batter");
             // No slope, or no position yet: nothing to mark.
             Assert.Equal(2, output.Split(new[] { "error: stake catch and report the catch point's position first" }, System.StringSplitOptions.None).Length - 1);
             Assert.Contains("stake E 1010.000  N 2050.000  Z 98.300", output);
             Assert.Contains("Measurement To Catch Pt\n    Horiz Offset: 1.000\n    V Offset: 0.500", output);
             Assert.Contains("stored D1  E 1010.000  N 2050.000  Z 97.800\n  Lat Offset To Ref Stake: 1.000 m", output);
             Assert.Contains("inner rail E 1010.000  N 2050.000  Z 98.800\nouter rail E 1011.000  N 2050.000  Z 98.300", output);
+            // The inner rail on the right stands 10 m right of the centre line.
+            Assert.Contains("Design Offset: 10.000", output);
             // In cut the rails lie on the cut slope, 1 and 2 m beyond the catch point.
             Assert.Contains("inner rail E 1009.000  N 2050.000  Z 102.800\nouter rail E 1010.000  N 2050.000  Z 103.800", output);
         }
@@ -139,6 +150,9 @@ namespace Tests
                 Assert.Contains("Stake Location In Tolerance", output);
                 Assert.Contains("catch point E 1008.000  N 2050.000  Z 99.300", output);
                 Assert.Contains("catch point at station 60.000\n   1 Tie 0 Left Fill hinge offset -6.000  elevation 99.800\n*  2 Tie 0 Right Fill", output);
+                // A section of three nodes has an outer segment each side, both hinged on the centre line.
+                output = ShellRun.Run(Job, AtStation50 + "stake road catch\nslope 2");
+                Assert.Contains("   1 Tie 0 Left Fill hinge offset 0.000  elevation 100.000\n*  2 Tie 0 Right Fill hinge offset 0.000", output);
             }
             finally
             {

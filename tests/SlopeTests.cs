@@ -80,6 +80,8 @@ namespace Tests
                 string output = ShellRun.Run(Job, CatchPoint + "stake batter\nat 1005 1050 102 tos 103\nstake batter outer\nat 1006.5 1050 103 tos 103.5");
                 Assert.Contains("inner rail E 1005.000  N 1050.000  Z 102.500\nouter rail E 1006.000  N 1050.000  Z 103.000", output);
                 Assert.Contains("Guide Nail Height: 0.500\n    Guide Nail Elv: 102.500\n    Inner Stake Offset: 1.000", output);
+                // The inner rail of the right slope stands 5 m right of the line.
+                Assert.Contains("Design Offset: 5.000", output);
                 Assert.Contains("Horz Dist: 0.000", output);
                 Assert.Contains("Batter Rail Width: 1.500", output);
                 Assert.Contains("Horz Dist: 0.500", output);

@@ -75,11 +75,11 @@ namespace Brimeto.SCS900.DataModel
             {
                 extents.AddPoint(StakingLocation);
             }
-            if ((m_WorkingCatchPoint != null) && (m_WorkingCatchPoint.CatchPointLoc.IsValid()))
+            if ((m_WorkingCatchPoint != null) && m_WorkingCatchPoint.IsValidCatchPoint() && (tempLoc != null) && tempLoc.IsValid())
             {
                 // Pad by the distance to the working catch point plus 1.5 so both ends stay inside
                 // the map with a margin. A distance of 10 inflates each axis by 11.5.
-                double ptDistance = StakingLocation.Inverse(m_WorkingCatchPoint.CatchPointLoc) + 1.5;
+                double ptDistance = tempLoc.Inverse(m_WorkingCatchPoint.CatchPointLoc) + 1.5;
                 extents.InflateExtents(ptDistance, ptDistance);
             }
             return extents;

@@ -217,11 +217,11 @@ namespace Brimeto.SCS900.DataModel {
                 {
                     if (pInnerRailLoc != null)
                     {
-                        if (pInnerRailLoc.IsValid())
+                        if (pInnerRailLoc.IsValid() && gpsLoc != null && gpsLoc.IsValid())
                         {
                             // While staking the outer rail, the width is the live distance from
                             // the inner rail to the GPS position. innerOffset and hingeAzimuth
-                            // keep their earlier values.
+                            // keep their earlier values, as the width does with no GPS position.
                             railWidth = pInnerRailLoc.Inverse(gpsLoc);
                         }
                     }
@@ -281,7 +281,7 @@ namespace Brimeto.SCS900.DataModel {
                 {
                     if (pInnerRailLoc != null)
                     {
-                        if (pInnerRailLoc.IsValid())
+                        if (pInnerRailLoc.IsValid() && gpsLoc != null && gpsLoc.IsValid())
                         {
                             // Same as the cut branch: the live distance from the inner rail
                             // becomes the rail width.

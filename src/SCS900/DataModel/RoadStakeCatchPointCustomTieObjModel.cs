@@ -529,8 +529,10 @@ namespace Brimeto.SCS900.DataModel
         protected void UpdateWorkingSlope()
         {
             // Until a cross-section, station, slope and feature point are all present this does
-            // nothing, so the constructors may call it before the feature point is set.
-            if (WorkingXSection == null || WorkingStation == null || m_WorkingSlope == null || FeaturePoint == null)
+            // nothing, so the constructors may call it before the feature point is set. A tie that
+            // takes a side from the original needs no slope: a node without one left it null.
+            if (WorkingXSection == null || WorkingStation == null || FeaturePoint == null
+                || (m_WorkingSlope == null && mCutTie != TieSelectionType.UseOriginalTie && mFillTie != TieSelectionType.UseOriginalTie))
                 return;
 
             NLLocation featureXSecLoc;
@@ -674,7 +676,7 @@ namespace Brimeto.SCS900.DataModel
             }
 
             //Default is used.
-            slope = new CutFillXSectionSlope(fillSlope, cutSlope, WorkingSlope.Name, new HingePoint(HIngeLoc), workingSlopeDirType);
+            slope = new CutFillXSectionSlope(fillSlope, cutSlope, (WorkingSlope ?? originalSlope).Name, new HingePoint(HIngeLoc), workingSlopeDirType);
             if (slope != null)
                 m_WorkingSlope = slope;
 

@@ -652,11 +652,11 @@ namespace Brimeto.SCS900.DataModel
                 if(model is BatterRailStakeCatchPointModel)
                 { 
                     // The offset is the plan distance from the working station point to the design
-                    // rail location. It is positive for left or unknown slopes and negative for
-                    // right slopes.
+                    // rail location. It is negative for left slopes and positive for right or
+                    // unknown slopes.
                     double dDistance = WorkingStation.Point.Inverse(((BatterRailStakeCatchPointModel)model).DesignRailLocation);
                     stationOffset.dStation = WorkingStation.Station;
-                    stationOffset.dOffset = (WorkingSlope == null || WorkingSlope.SlopeDirection == Framework.Data.SlopeDirectionType.Left) ? dDistance : -dDistance;
+                    stationOffset.dOffset = (WorkingSlope != null && WorkingSlope.SlopeDirection == Framework.Data.SlopeDirectionType.Left) ? -dDistance : dDistance;
                     SetStakedPtAttribute(PointAttributes.DesignStationOffset, stationOffset);
                 }
             }
@@ -885,9 +885,11 @@ namespace Brimeto.SCS900.DataModel
          if (ReportOnlyModel)
             return;
 
-         // A diagram is drawn only for vertical staking with a nonzero single nail offset; the
-         // dual offset is not checked here.
-         if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None && WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue != 0)
+         // A diagram is drawn only for vertical staking with a nonzero nail offset of the stake
+         // method (single or dual).
+         if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None
+             && (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
+                 ? WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail : WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail).DoubleValue != 0)
          {
             // A placement value of 1 selects the plain offset diagram; any other value selects the
             // hinged one.
@@ -1463,7 +1465,7 @@ namespace Brimeto.SCS900.DataModel
         {
             NLSmartString name;
             const int MINPOINTCOUNT = 3;
-            if (refSlope.SegmentCount < MINPOINTCOUNT)
+            if (refSlope.PointCount < MINPOINTCOUNT)
                 return null;
 
             NLLocation ptStartOnXSection;

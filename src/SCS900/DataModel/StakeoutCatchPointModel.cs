@@ -78,10 +78,9 @@ namespace Brimeto.SCS900.DataModel
                     NLLocation planLoc = ((BatterRailStakeCatchPointModel)model).StakingLocation;
                     double offset = Feature.DesignStationLocation.Inverse(planLoc);
                     so.dStation = DesignStation;
-                    // For a slope running right the inverse distance is negated, so the stored
-                    // offset has the opposite sign to the left-running case for the same plan
-                    // distance.
-                    if (WorkingSlope != null && WorkingSlope.SlopeDirection == SlopeDirectionType.Right)
+                    // For a slope running left the inverse distance is negated, so the stored
+                    // offset is negative on the left and positive on the right.
+                    if (WorkingSlope != null && WorkingSlope.SlopeDirection == SlopeDirectionType.Left)
                     {
                         so.dOffset = -offset;
                     }
@@ -394,9 +393,11 @@ namespace Brimeto.SCS900.DataModel
         protected override void GenerateReportDiagram(Report report, NLLocation measuredLoc)
         {
             GetReportBitmapHandler bmpHandler = null;
-            // No diagram is added for report-only models or when the single-stake nail offset is
-            // zero, whatever the stake method.
-            if (ReportOnlyModel || StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue == 0)
+            // No diagram is added for report-only models, with no nail, or when the stake method's
+            // nail offset is zero.
+            if (ReportOnlyModel || StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.None
+                || (StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
+                    ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail).DoubleValue == 0)
             {
                 return;
             }
