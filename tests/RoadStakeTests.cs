@@ -63,6 +63,14 @@ namespace Tests
         }
 
         [Fact]
+        public void DualOffsetOnASectionWithoutItsReferenceSegmentReportsTheFirstProjectionAlone()
+        {
+            string output = ShellRun.Run(Job, AtStation50 + "stake feature EP:right\noffset 1 dual prev ref KB\nstation 100\nat 1004.5 2100 100.5");
+            Assert.Contains("Projected Elev 1: 100.910\n    Marked Elev 1: 100.500\n    Fill 1: 0.410\n  Staked Station: 100.000", output);
+            Assert.DoesNotContain("warning: Guide Line Elv Taller Than Stake", output);
+        }
+
+        [Fact]
         public void CustomFeatureIsWhereTheLineCrossesTheSegmentMovedDown()
         {
             string output = ShellRun.Run(Job, AtStation50 + "stake custom SH:left SH:right across CL\nat 1004.447 2050 100.5\n"

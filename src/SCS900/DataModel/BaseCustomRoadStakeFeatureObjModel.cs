@@ -251,7 +251,7 @@ namespace Brimeto.SCS900.DataModel
                     case RoadStakeOffsetType.Adjacent:
                         offSetObj.SetStakeOffsetPoint(OffsetObj.StakeOffsetPoint);
                         ((AdjacentSegmentBasedRoadFeatureOffsetObject) offSetObj).SetAdjacentSegment(null,
-                            ((AdjacentSegmentBasedRoadFeatureOffsetObject) offSetObj).AdjPreviousSegment);
+                            ((AdjacentSegmentBasedRoadFeatureOffsetObject) OffsetObj).AdjPreviousSegment);
                         break;
                 }
 

@@ -777,7 +777,8 @@ namespace Brimeto.SCS900.DataModel
             }
             featureGroup.AddItem(label, df.ToString(NLMath.Abs(dCutFill)));
 
-            if (!bDualMode)
+            // a dual offset whose reference segment is not in this section has no second projection
+            if (!bDualMode || ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).ReferenceSegment == null)
             {
                 return;
             }
@@ -1706,7 +1707,9 @@ namespace Brimeto.SCS900.DataModel
 
             // have we applied a valid adjacent projection to the current production model
             // if so we need to check again the offset in the alternative dual segments based alignment
-            if (this.OffsetObj == null || this.OffsetObj.OffsetType != RoadStakeOffsetType.Dual)
+            // (none when its reference segment is not in this section)
+            if (this.OffsetObj == null || this.OffsetObj.OffsetType != RoadStakeOffsetType.Dual
+                || ((DualSegmentsBasedRoadFeatureOffsetObject)this.OffsetObj).ReferenceSegment == null)
             {
                 return true;
             }

@@ -142,7 +142,7 @@ namespace Brimeto.SCS900.DataModel
         }
         #endregion
 
-        public void SaveTemplate(string sTemplateName, bool bShouldExportTemplate)
+        public bool SaveTemplate(string sTemplateName, bool bShouldExportTemplate)
         {
             this.m_CurrentTemplateName = sTemplateName;
             bool templateAdded = m_keyInRoadTemplateEditor.AddXSection(m_currentTemplateXSection);
@@ -155,6 +155,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 CallLineAndXSecUpdate();
             }
+            return templateAdded && roadSaved;
         }
 
         public NLExtents GetExtents()

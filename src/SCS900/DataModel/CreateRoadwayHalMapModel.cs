@@ -74,9 +74,9 @@ namespace Brimeto.SCS900.DataModel
 			{
 				if (iInitialSegmentCount - 1 - i >= 0)
 					m_Polyline.RemoveSegmentAt(iInitialSegmentCount - 1 - i);
-				// Only the local copy of the keys is trimmed, so m_TangentPoints itself keeps its
-				// entries.
-				pointKeys.RemoveAt(iInitialPointCount - 1 - i);
+				// The keys are read from the copy taken before the loop, so each removal from
+				// m_TangentPoints takes the next entry back from the end.
+				m_TangentPoints.Remove(pointKeys[iInitialPointCount - 1 - i]);
 			}
 		}
 

@@ -325,7 +325,7 @@ namespace Brimeto.SCS900.DataModel
         /// <param name="newNodeName">new node name</param>
         /// <param name="bAddToCenterLineRightSide">true, add new node to right side of center line</param>
         /// <param name="newNodeLoc">[out] new node location</param>
-        /// <returns>always true</returns>
+        /// <returns>false, when no node is at currentNodeLoc on that side</returns>
         public bool InsertNode(NLLocation currentNodeLoc, double dxHorzDistance, double dxVertDistance, string newNodeName,
             bool bAddToCenterLineRightSide, out NLLocation newNodeLoc)
         {
@@ -495,6 +495,10 @@ namespace Brimeto.SCS900.DataModel
                           centerlineLoc.x, true);
             }
 
+            //no node there: nothing inserted, the section stays as it is
+            if (!inserted)
+                return false;
+
             CreateOneXSection(plineFront, slopeFront, newNodeLoc);
             return true;
         }
@@ -504,7 +508,7 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         /// <param name="currentNodeLoc">current selected node</param>
         /// <param name="nextNodeLoc">[out] next valid node loc, when CenterLineHingePoint selected, then return null</param>
-        /// <returns>false, when the center line node is selected</returns>
+        /// <returns>false, when the center line node is selected or no node is at currentNodeLoc on that side</returns>
         public bool DeleteNode(NLLocation currentNodeLoc, out NLLocation nextNodeLoc)
         {
             nextNodeLoc = null;
@@ -592,8 +596,10 @@ namespace Brimeto.SCS900.DataModel
                 }
 
                 //slope
-                if (bIsDeleted)
-                    MapOffsetSlope(thisXSection.m_slopeFront, slopeFront, dxHorzDistance, dxVertDistance,
+                if (!bIsDeleted)
+                    //no node there: nothing deleted, the section stays as it is
+                    return false;
+                MapOffsetSlope(thisXSection.m_slopeFront, slopeFront, dxHorzDistance, dxVertDistance,
                           centerlineLoc.x, false);
 
                 CreateOneXSection(plineFront, slopeFront, nextNodeLoc);
@@ -664,8 +670,10 @@ namespace Brimeto.SCS900.DataModel
                 }
 
                 //slope
-                if (bIsDeleted)
-                    MapOffsetSlope(thisXSection.m_slopeFront, slopeFront, dxHorzDistance, dxVertDistance,
+                if (!bIsDeleted)
+                    //no node there: nothing deleted, the section stays as it is
+                    return false;
+                MapOffsetSlope(thisXSection.m_slopeFront, slopeFront, dxHorzDistance, dxVertDistance,
                           centerlineLoc.x, true);
 
                 CreateOneXSection(plineFront, slopeFront, nextNodeLoc);

@@ -50,7 +50,7 @@ namespace Brimeto.SCS900.DataModel
         {
             if (null!=OffsetObj)
             {
-                if (null != FeaturePoint)
+                if (null != point)
                 {
                     // Horizontal offsets carry no adjacent segment, and the cast below is only
                     // made for the other offset types.

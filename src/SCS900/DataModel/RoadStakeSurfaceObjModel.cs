@@ -210,10 +210,12 @@ namespace Brimeto.SCS900.DataModel
                 return objectList;
 
             NLLocation mapProjStk;
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(stkLoc, out mapProjStk);
+            if (false == WorkingXSection.XSectionPlane.MapPointOntoXSection(stkLoc, out mapProjStk))
+                return objectList;
 
             NLLocation projLoc;
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsLoc, out projLoc);
+            if (false == WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsLoc, out projLoc))
+                return objectList;
 
             objectList.Add(CreateXSectionMapPointObject(mapProjStk, Color.LightGreen, true, UI));
 

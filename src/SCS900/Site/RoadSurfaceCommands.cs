@@ -38,7 +38,7 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException("stake road surface takes [OFFSET [vertical V|slope S]] [elev Z] [follow]; vertical and slope on a road without templates");
             }
             HorizontalOffset across = new HorizontalOffset(follow ? StakeHorizontalOffset.Random : StakeHorizontalOffset.Fixed, words.Count == 1 ? NumberArgument(words[0]) : 0.0);
-            // Following the receiver needs an offset object, and the HAL/VAL model always reads one.
+            // Following the receiver needs an offset object; the HAL/VAL model is given one (0 if none) too.
             RoadStakeOffsetObject offset = vertical != null ? new VOffsetBasedRoadStakeOffsetObject(across) { VOffset = NumberArgument(vertical) }
                 : slope != null ? new SlopeBasedRoadStakeOffsetObject(across) { Slope = NumberArgument(slope) / 100.0 }
                 : words.Count == 1 || follow || halVal ? new RoadStakeOffsetObject(across) : null;

@@ -135,7 +135,10 @@ namespace Brimeto.SCS900.Site
                 throw new CommandException("a new template takes a name (template save NAME)");
             }
             StationPoint station = road.StationPoint;
-            model.SaveTemplate(name, false);
+            if (!model.SaveTemplate(name, false))
+            {
+                throw new CommandException("the template is not saved into the road");
+            }
             road.RefreshTemplateStations();
             road.UpdateTemplateInfo(station);
             templateKeyIn.Deactivate();

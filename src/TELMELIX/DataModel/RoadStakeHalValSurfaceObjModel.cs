@@ -152,7 +152,9 @@ namespace Brimeto.SCS900.DataModel
           return NLLocation.GetInvalidLoc();
         point = point.Traverse2D(this.WorkingStationAzimuth, outCoord.x);
       }
-      // DefinedOffset is read here without a null check, so it must be set when this runs.
+      // With no offset object the station-based point is the stake point.
+      if (this.DefinedOffset == null)
+        return point;
       switch (this.DefinedOffset.OffsetType)
       {
         case RoadStakeOffsetType.Simple:
