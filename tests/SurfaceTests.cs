@@ -124,15 +124,27 @@ namespace Tests
         }
 
         [Fact]
-        public void PlaneSurfaceKeepsAnExistingFileAndStakingNeedsTheSurface()
+        public void PlaneSurfaceReplacesAnExistingFileAndStakingNeedsTheSurface()
         {
             string ttm = NewSurface();
             string output = ShellRun.Run(Peak, "stake surface\nplanesurface " + ttm + " level 1\nplanesurface " + ttm + " level 2\ndesign " + ttm
                 + "\nstake surface\nat 5000 5000 1");
             Assert.Contains("error: the job has no design surface: design FILE sets one", output);
-            Assert.Contains("error: Failed To Save To File", output);
+            Assert.DoesNotContain("error: Failed To Save To File", output);
             Assert.Contains("error: the position is off the design surface " + ttm, output);
-            Assert.StartsWith("vertex -1995 2005 1", File.ReadAllText(Path.Combine(Path.GetTempPath(), ttm)));
+            Assert.StartsWith("vertex -1995 2005 2", File.ReadAllText(Path.Combine(Path.GetTempPath(), ttm)));
+        }
+
+        [Fact]
+        public void PlaneSurfaceOntoAFolderFailsAndKeepsTheFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), NewSurface());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "inside.txt"), "kept");
+            string output = ShellRun.Run(Peak, "planesurface " + Path.GetFileName(folder) + " level 1");
+            Assert.Contains("error: Failed To Save To File", output);
+            Assert.True(File.Exists(Path.Combine(folder, "inside.txt")));
+            Directory.Delete(folder, true);
         }
     }
 }

@@ -206,6 +206,7 @@ namespace Brimeto.SCS900.DataModel
 
                         try
                         {
+                            File.Delete(sTTMFilePath);
                             File.Move(outputfilepath, sTTMFilePath);
                         }
                         finally
@@ -233,9 +234,9 @@ namespace Brimeto.SCS900.DataModel
             {
                 if (cancelEvent.IsCancelled || failed)
                 {
-                    if (Directory.Exists(sTTMFilePath))
+                    if (File.Exists(sTTMFilePath))
                     {
-                        Directory.Delete(sTTMFilePath, true);
+                        File.Delete(sTTMFilePath);
                     }
                 }
             }

@@ -99,6 +99,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 var unmanagedToolPak = new SCS900SurfaceUnmanaged.NativeToolPakCOM();
                 SCS900TMSurfaceLayer tinObj = null;
+                String lTempPath = null;
                 try
                 {
                     GCJobPolyline crv = null; // Handle boundary polyline
@@ -169,9 +170,9 @@ namespace Brimeto.SCS900.DataModel
                         tinObj.AddVertex(lPoint.Location.x, lPoint.Location.y, lPoint.Location.z);
                     }
 
-                    // Add in surface interpolation polylines. Same treatment as point - no need to split
+                    // Add in surface interpolation polylines and breaklines. Same treatment as point - no need to split
                     // polylines up.
-                    foreach (IGCPolyline pt in SCS900ShapeObjectDB.Instance.GetPolylines(new NLExtents(), StaticObjectType.SurfaceInterpolationLines))
+                    foreach (IGCPolyline pt in SCS900ShapeObjectDB.Instance.GetPolylines(new NLExtents(), StaticObjectType.SurfaceInterpolationLines | StaticObjectType.SurfaceBreaklines))
                     {
                         if (pt.PointCount < 2)// Skip invalid polylines
                         {
@@ -243,7 +244,7 @@ namespace Brimeto.SCS900.DataModel
                         rootPath = "c:\\";
                     }
 
-                    String lTempPath = Path.Combine(rootPath, "temp_triangles.ttm"); // "TTM" added to this filename to satisfy ToolPak's OpenTTM() function.
+                    lTempPath = Path.Combine(rootPath, "temp_triangles.ttm"); // "TTM" added to this filename to satisfy ToolPak's OpenTTM() function.
 
                     if (!tinObj.ExportToTTM(lTempPath))
                     {
@@ -260,6 +261,8 @@ namespace Brimeto.SCS900.DataModel
                     {
                         ttm.Close();
                         ttm = null;
+                        bResult = false;
+                        errorMsg = SCS900Strings.Err_FailedToCreateSurface;
                         return false;
                     }
 
@@ -268,8 +271,6 @@ namespace Brimeto.SCS900.DataModel
                     m_dMinDistInterval = DetermineMinInterval(m_contourGenerator);
 
                     m_bContoursGenerated = true;
-
-                    File.Delete(lTempPath);
                 }
                 finally
                 {
@@ -278,6 +279,10 @@ namespace Brimeto.SCS900.DataModel
                         tinObj.Dispose();
                     }
                     unmanagedToolPak.Dispose();
+                    if (lTempPath != null)
+                    {
+                        File.Delete(lTempPath);
+                    }
                 }
             }
             catch

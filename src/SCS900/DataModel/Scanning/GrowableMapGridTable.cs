@@ -301,7 +301,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
                                 Rectangle rect;
                                 transformer.ViewToDevice(gridExents, out rect);
 
-                                SolidBrush gridBrush = new SolidBrush(Color.Black);
+                                SolidBrush gridBrush = new SolidBrush(rgbDisabledGridColor);
 
                                 g.FillRectangle(gridBrush, rect);
                                 gridBrush.Dispose();

@@ -593,7 +593,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       {
          lock ( this )
          {
-            for ( int row = 0; row < GetYSize(); ++row )
+            for ( int row = 0; row < GetRowNum(); ++row )
             {
                if ( m_gridRows[ row ].GetDisabledGridSize() > 0 )
                {
@@ -662,7 +662,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       {
          lock ( this )
          {
-            for ( int row = 0; row < GetYSize(); ++row )
+            for ( int row = 0; row < GetRowNum(); ++row )
             {
                if ( m_gridRows[ row ].GetOutOfBoundaryGridSize() > 0 )
                {
@@ -949,7 +949,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
       {
          lock ( this )
          {
-            for ( int row = 0; row < GetYSize(); ++row )
+            for ( int row = 0; row < GetRowNum(); ++row )
             {
                if ( m_gridRows[ row ].GetDisqualifiedGridSize() > 0 )
                {
