@@ -1,359 +1,345 @@
-using System;
+using System.Collections.Generic;
 using Brimeto.Notelib;
-using Brimeto.Notelib.Units;
-using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.Framework.Converter;
-using Brimeto.SCS900.Framework;
-using Brimeto.SCS900.FeatureSet;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.WorkflowArgs;
-using Brimeto.SCS900.Map;
+using Brimeto.SCS900.Resources;
+using Brimeto.SCS900.UI;
 
 namespace Brimeto.SCS900.DataModel
 {
     /// <summary>
-    /// Side slope data model
+    /// Stakeout model for a single point, or for a line whose design and measured station/offset
+    /// are also stored on the staked point. StakeoutLocation is the target for both kinds.
     /// </summary>
-    public class StakeoutSideSlopeDataModel : StakeoutPointOrLineDataModel
-    {        
-        #region Properties and methods
+    public class StakeoutPointOrLineDataModel : BaseStakeoutModel
+    {
+        // Point stakeout specific data
+        public readonly IGCPoint StakeoutPoint;
 
         /// <summary>
-        /// The side slope
+        /// Fixed at construction. It decides whether station/offset attributes are written and
+        /// which stationing rows the report shows.
         /// </summary>
-        protected IStakeoutSlope Feature { get; private set; }
+        public readonly bool IsLineStakeout;
+
+        // The point or centerline location of the stakeout point/line.
+        public NLLocation StakeoutLocation;
+
+        // Measured station and offset are only valid for line stakeout.
+        public double MeasuredStation { get; set; }
+        public double MeasuredOffset { get; set; }
+
+        public double DesignStation { get; set; }
+        public double DesignOffset { get; set; }
 
         /// <summary>
-        /// Works the side slope
+        /// A null stakeoutLocation falls back to the point's own location, and with no point at all
+        /// to an invalid location.
         /// </summary>
-        public IXSectionSlope WorkingSlope
+        public StakeoutPointOrLineDataModel(IGCPoint stakeoutPoint, NLLocation stakeoutLocation, bool isLineStakeout)
         {
-            get { return Feature.Slope;}
+            StakeoutPoint = stakeoutPoint;
+            IsLineStakeout = isLineStakeout;
+            if (null == stakeoutLocation)
+            {
+                if (null != stakeoutPoint)
+                    StakeoutLocation = ((INLPointLocation)stakeoutPoint).Location;
+                else
+                    StakeoutLocation = NLLocation.GetInvalidLoc();
+            }
+            else
+            {
+                StakeoutLocation = stakeoutLocation;
+            }
+
+            // All four values start at the invalid sentinel. Report code compares against this
+            // sentinel and leaves out station or offset rows that were never set.
+            MeasuredStation = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
+            MeasuredOffset = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
+            DesignStation = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
+            DesignOffset = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
         }
 
-        /// <summary>
-        /// Hinge location if any
-        /// </summary>
-        public NLLocation HingeLocation
+        #region BaseStakeoutModel implemented methods
+
+        public override IEnumerable<IMapObject> GetPlanMapObjects(NLLocation gpsLoc, IGCUIFactory UI)
         {
-            get { return Feature.HingeLocation; }
+            // Point/line stakeout draws nothing extra in plan view, so this yields an empty
+            // sequence.
+            yield break;
         }
-
-        /// <summary>
-        /// Hinge azimuth of the slope
-        /// </summary>
-        public double HingeAzimuth
+        public override IEnumerable<IMapObject> GetXSectionMapObjects(NLLocation gpsLoc, IGCUIFactory UI)
         {
-            get { return Feature.HingeAzimuth; }
+            return null;
         }
 
-        /// <summary>
-        /// Given the measured point, retrieves the cut fill point for the data model
-        /// The azimuth to search will be perpendicular to the staking azimuth
-        /// </summary>
-        /// <param name="gpsLoc">The measured point location</param>
-        /// <returns>Catch location</returns>
-        public NLLocation GetCutFillLoc(NLLocation gpsLoc)
-        {
-            // Apparently the slope in SCS is side slope, not road slope 
-            return Feature.CalcCatchPoint(gpsLoc, Math.PI / 2);
-        }
-
-        /// <summary>
-        /// For side slope, the stakeout location is the location of the stakeout point.
-        /// </summary>
-        /// <param name="gpsLoc"></param>
-        /// <returns></returns>
-        public override NLLocation GetStakeoutLoc(NLLocation gpsLoc)
-        {
-            return ((INLPointLocation)this.StakeoutPoint).Location;
-        }
-
-        /// <summary>
-        /// Bool whether the point is staking in 3D, that is whether a hinge azimuth is available
-        /// </summary>
-        /// <returns>The flag for staking 3D point </returns>
-        public bool Staking3dPoint
-        {
-            // HingeAzimuth equal to the -9.99e+27 sentinel means no hinge azimuth is available, so
-            // staking is 2D; any other value, including zero, counts as 3D.
-            get { return HingeAzimuth != -9.99e+27; }
-        }
-
-        #endregion
-
-        #region Constructors
-
-        /// <summary>
-        /// Constructor
-        /// </summary>
-        /// <param name="stakeCatchFeature">The feature that will be staked/caught</param>
-        /// <param name="stakeoutPoint">point to be staked</param>
-        /// <param name="isLineStakeout">Whether the stakeout point belongs to a lineset</param>
-        public StakeoutSideSlopeDataModel(IStakeoutSlope stakeCatchFeature, IGCPoint stakeoutPoint, bool isLineStakeout)
-            : base(stakeoutPoint, null, isLineStakeout)
-        {       
-            Feature = stakeCatchFeature;
-        }
-
-        #endregion
-
-        #region Helpers for creating staked point attributes
         protected override void GenerateStakePtAttributes(IGCPoint stkPoint)
         {
+            // Generate attributes in JOB_POINT structure for point/line parameters. They can be used for
+            // stored in job files, generating stakeout report and eliminating interim saving.
             base.GenerateStakePtAttributes(stkPoint);
 
-            if (stkPoint[PointAttributes.HingePoint] != null)
-            {
-                SetStakedPtAttribute(PointAttributes.HingePoint, stkPoint[PointAttributes.HingePoint]);
-            }
+            // If designed station offset data is already set previous, use it.
+            if (null != stkPoint[PointAttributes.DesignStationOffset])
+                SetStakedPtAttribute(PointAttributes.DesignStationOffset, stkPoint[PointAttributes.DesignStationOffset]);
+
+            // If measured station offset data is already set previous, use it.
+            if (null != stkPoint[PointAttributes.MeasuredStationOffset])
+                SetStakedPtAttribute(PointAttributes.MeasuredStationOffset, stkPoint[PointAttributes.MeasuredStationOffset]);
         }
 
         protected override void GenerateStakePtAttributes(NLLocation measuredLoc, NLLocation stakeLocation)
         {
+            // The base attributes come first, and the line-specific station/offset attributes are
+            // added on top of them.
             base.GenerateStakePtAttributes(measuredLoc, stakeLocation);
 
-            // Line stakeouts keep the station and offset computed by the base class; only point
-            // stakeouts are overridden here.
-            if (!this.IsLineStakeout)
+            // Only a line stakeout writes station/offset attributes. For a point stakeout they
+            // keep whatever GenerateStakePtAttributes(IGCPoint) copied from the point.
+            if (IsLineStakeout)
             {
-                //overide the design station as null for all staked/caught point type.
-                JOB_STATIONOFFSET stationOffset = new JOB_STATIONOFFSET();
-                // -9.99e+27 is the sentinel for "no value"; the report code compares against it
-                // and omits the station line, so a caught point shows no design station.
-                stationOffset.dStation = -9.99e+27;
-            
-                //The design offset is measured from the center of the hinge point of the
-                //side slopes being staked
-                stationOffset.dOffset = this.HingeLocation.Inverse(measuredLoc);
-                // The same structure is stored as both measured and design station/offset, so both
-                // report sections show identical values for a point stakeout.
-                SetStakedPtAttribute(PointAttributes.MeasuredStationOffset, stationOffset);                
-                SetStakedPtAttribute(PointAttributes.DesignStationOffset, stationOffset);
+                // Set data for design station/offset
+                JOB_STATIONOFFSET design_offset = new JOB_STATIONOFFSET();
+                // These may still hold the invalid sentinel if the caller never set them. The
+                // report then skips them.
+                design_offset.dStation = DesignStation;
+                design_offset.dOffset = DesignOffset;
+                SetStakedPtAttribute(PointAttributes.DesignStationOffset, design_offset);
+
+                // Set data for measured station/offset
+                JOB_STATIONOFFSET measured_offset = new JOB_STATIONOFFSET();
+                measured_offset.dStation = MeasuredStation;
+                measured_offset.dOffset = MeasuredOffset;
+                SetStakedPtAttribute(PointAttributes.MeasuredStationOffset, measured_offset);
             }
-           
+        }
+
+        public override bool IsPointStakeable(NLLocation gpsLoc)
+        {
+            // With no stakeout point there is nothing to stake, whatever the GPS location.
+            if (null == StakeoutPoint)
+                return false;
+            return IsPointStakeable(gpsLoc, StakeoutLocation);
+        }
+
+        public override NLLocation GetStakeoutLoc(NLLocation gpsLoc)
+        {
+            // The target is fixed, so the current GPS location has no effect on it.
+            return StakeoutLocation;
         }
 
         #endregion
 
+        #region Map and reporting methods
+
         /// <summary>
-        /// Puts all pertinant information into a report group item.
+        /// Builds one report group for the given display option from the current measured location.
+        /// An unknown option gives an empty group with id 0.
         /// </summary>
-        /// <returns>Report group item filled with necessary data for displaying </returns>
-        /// <param name="nDisplayOp">Display operator</param>
-        /// <param name="measuredLoc">Measured location</param>
-        public override ReportGroupItem GetReportGroupItem(uint nDisplayOp, NLLocation measuredLoc)
+        public virtual ReportGroupItem GetReportGroupItem(uint nDisplayOp, NLLocation measuredLoc)
         {
-            // Only display operator 512 builds the stake data section here; every other operator
-            // is left to the base class unchanged.
-            if (nDisplayOp != 512)
+            IDoubleFormatter metricFormatter;
+
+            // Build data needed for stakeout display/report from current measured location.
+            double deltaX;
+            double deltaY;
+            // The tolerance check also yields the horizontal (deltaX) and vertical (deltaY)
+            // deviations that the data and deviation groups use below.
+            bool bInTolerance = IsStakeoutPointInTolerance(StakeoutLocation, measuredLoc, out deltaX, out deltaY);
+
+            IDoubleFormatter formatter;
+
+            // Create output group item based on the display option
+            switch (nDisplayOp)
             {
-                //Let the base class deal with this
-                return base.GetReportGroupItem(nDisplayOp, measuredLoc);
-            }
-
-            ReportGroupItem sectionData = new ReportGroupItem(nDisplayOp, SCS900Strings.Lbl_StakeData, null);
-
-            if (!IsLineStakeout)
-            {
-                sectionData.AddItem(SCS900Strings.Lbl_OriginPt, NLSmartString.FromFixedText(StakeoutPoint.Name));
-
-                // The origin direction is shown as a 360 degree decimal azimuth only for that unit
-                // setting; every other setting falls back to a 400 grad bearing.
-                if (MainMapClass.theGUISettings.AngleDirectionUnit == DirectionsUnits.BASE360_AZIMUTH)
-                {
-                    //360deg decimal
-                    IDoubleFormatter azimuthFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DEGREE_DECIMAL_8211);
-                    sectionData.AddItem(SCS900Strings.Lbl_OriginAzimuth,
-                        azimuthFormatter.ToString(this.HingeAzimuth));
-                }
-                else
-                {
-                    //400grad bearing
-                    IDoubleFormatter bearingFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.GRAD400_BEARING_8212);
-                    sectionData.AddItem(SCS900Strings.Lbl_OriginBearing,
-                        bearingFormatter.ToString(this.HingeAzimuth));
-                }
-
-                //Add the design offset
-                if (this.GetStakedPtAttribute(PointAttributes.DesignStationOffset) != null)
-                {
-                    JOB_STATIONOFFSET stationOffset = (JOB_STATIONOFFSET)this.GetStakedPtAttribute(PointAttributes.DesignStationOffset);
-
-                    IDoubleFormatter offsetFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ONE_DECIMAL_8193);
-                    // The offset is written in the report only when it differs from the -9.99e+27
-                    // sentinel.
-                    if (stationOffset.dOffset != -9.99e+27)
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME:
                     {
-                        sectionData.AddItem(SCS900Strings.Column_HorizOffset, offsetFormatter.ToString(stationOffset.dOffset));
+                        // The name is only shown when the staked point has a Name attribute, and
+                        // the code only when it has a Description attribute.
+                        var ptName = (this.GetStakedPtAttribute(PointAttributes.Name) != null) ? NLSmartString.FromFixedText(this.GetStakedPtAttribute(PointAttributes.Name).ToString()) : null;
+                        var ptCode = (this.GetStakedPtAttribute(PointAttributes.Description) != null) ? this.StakePtCode : null;
+                        return CreateStakedPointNameGroupItem(ptName, ptCode);
                     }
-                }
+
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA:
+                    {
+                        var item = new ReportGroupItem(nDisplayOp, SCS900Strings.Lbl_StakeData, null);
+
+                        metricFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_METRIC_L);
+                        formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_ELEVATION);
+
+                        // Station rows come first so they sit at the top of the stake data group.
+                        AddStationInfoToReport(item, true, measuredLoc);
+
+                        // Only a point stakeout has an origin point name. StakeoutPoint must be
+                        // non-null here because its Name is read.
+                        if (!IsLineStakeout)
+                            item.AddItem(SCS900Strings.Lbl_OriginPt, NLSmartString.FromFixedText(this.StakeoutPoint.Name));
+                        item.AddItem(SCS900Strings.Lbl_DesignElev, formatter.ToString(this.StakeoutLocation.z));
+                        // The elevation label depends on the stake placement setting. Measured
+                        // placement shows the measured elevation, and any other placement shows it
+                        // as ground elevation.
+                        NLSmartString label = StakeoutSettingArgs.StakePlacement.IntValue == (int)StakePointOptions.StakeMeasured ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
+                        item.AddItem(label, formatter.ToString(measuredLoc.z));
+                        
+                        // Top of stake is only reported when that attribute was recorded on the
+                        // staked point.
+                        if (this.GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
+                        {
+                            JOB_TOPOFSTAKE_ELV topStakeElv = (JOB_TOPOFSTAKE_ELV)this.GetStakedPtAttribute(PointAttributes.TopOfStakeElv);
+                            item.AddItem(SCS900Strings.TopOfStake, formatter.ToString(topStakeElv.dTopOfStkElv));
+                        }
+
+                        AddReportItemStakedLoc(item, measuredLoc, false);
+
+                        double slope = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
+                        // The slope is computed only when the vertical deviation is valid.
+                        // Otherwise it stays at the invalid sentinel.
+                        if (deltaY != JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE)
+                        {
+                            // Slope is rise over run with the sign flipped. For example, deltaX
+                            // 2.0 and deltaY 0.1 give -0.05. A zero horizontal distance gives 0 so
+                            // there is no division by zero.
+                            slope = NLMath.IsZeroDistance(deltaX) ? 0.0 : (-deltaY / deltaX);
+                        }
+
+                        // The grade formatter type is chosen from the slope value together with
+                        // the user's display setting.
+                        IDoubleFormatter format = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
+
+                        item.AddItem(SCS900Strings.Lbl_SlopeToDesign, format.ToString(slope));
+
+                        return item;
+                    }
+
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_IN_TOLERANCE:
+                    {
+                        NLSmartString label = bInTolerance ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance;
+                        return new ReportGroupDataItem<bool>(nDisplayOp, label, null, bInTolerance);
+                    }
+
+                case (uint)StakeoutDisplayOptions.DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION:
+                    {
+                        metricFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_METRIC_L);
+                        var item = new ReportGroupItem(nDisplayOp, SCS900Strings.Lbl_DeviationFromDesign, null);
+                        item.AddItem(SCS900Strings.Lbl_HorzDist, metricFormatter.ToString(deltaX));
+                        AddReportItemForCutFill(item, deltaY);
+
+                        return item;
+                    }
+                default:
+                    {
+                        // Unknown display options get an empty placeholder group with id 0 rather
+                        // than null.
+                        return new ReportGroupItem(0, NLSmartString.Empty, NLSmartString.Empty);
+                    }
             }
-
-            // Station rows follow the origin rows and come before the slope and elevation rows,
-            // which sets their order in the report.
-            AddStationInfoToReport(sectionData, true, measuredLoc);
-
-            // A working slope with a valid hinge takes priority; the recorded hinge point
-            // attribute is used only when no such slope is available.
-            if ((null != this.WorkingSlope) && (this.WorkingSlope.HingePoint.xHingeLoc.IsValid()))
-            {
-                //This is the actual single node slope that should be staked.
-                SingleNodeXSectionSlope singleNodeSlope = this.WorkingSlope as SingleNodeXSectionSlope;                        
-                // The formatter is chosen from the signed slope, while the value shown is its
-                // absolute value; cut or fill is reported by the label instead of the sign.
-                IDoubleFormatter outputSlopeFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(singleNodeSlope.Slope));
-                NLSmartString slopeMsg = singleNodeSlope.IsCut() ? SCS900Strings.Lbl_CutSlope: SCS900Strings.Lbl_FillSlope;
-
-                sectionData.AddItem(slopeMsg, outputSlopeFormatter.ToString(NLMath.Abs(singleNodeSlope.Slope)));
-            }
-            else if (GetStakedPtAttribute(PointAttributes.HingePoint) != null)
-            {
-                JOB_STAKEOUT_HINGEPT pt = (JOB_STAKEOUT_HINGEPT)GetStakedPtAttribute(PointAttributes.HingePoint);
-
-                double slope = pt.dSlope;
-                // A non-negative slope on the left side, or a negative slope on the right side, is
-                // reported as fill; the other two combinations are cut. The sign is dropped for
-                // display, so -0.5 on the right shows as a fill slope of 0.5.
-                if (((slope >= 0.0f) && pt.bLeft) ||
-                    ((slope < 0.0f) && !pt.bLeft))
-                {
-                    NLSmartString slopeMsg = SCS900Strings.Lbl_FillSlope;
-
-                    IDoubleFormatter outputSlopeFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
-                    sectionData.AddItem(slopeMsg, outputSlopeFormatter.ToString(NLMath.Abs(slope)));
-                }
-                else
-                {
-                    NLSmartString slopeMsg = SCS900Strings.Lbl_CutSlope;
-
-                    IDoubleFormatter outputSlopeFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
-                    sectionData.AddItem(slopeMsg, outputSlopeFormatter.ToString(NLMath.Abs(slope)));
-                }
-            }
-
-            IDoubleFormatter elevFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.THREE_DECIMAL_8195);
-            // For 2D stake placement the elevation is labelled as measured, otherwise as ground;
-            // the value is the measured z in both cases.
-            NLSmartString elevMsg = StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt ? SCS900Strings.Lbl_MeasuredElev : SCS900Strings.Lbl_GroundElev;
-            sectionData.AddItem(elevMsg, elevFormatter.ToString(measuredLoc.z));
-
-
-            if (this.GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
-            {
-                JOB_TOPOFSTAKE_ELV topOfStake = (JOB_TOPOFSTAKE_ELV)this.GetStakedPtAttribute(PointAttributes.TopOfStakeElv);
-                sectionData.AddItem(SCS900Strings.TopOfStake, elevFormatter.ToString(topOfStake.dTopOfStkElv));
-            }
-
-            IDoubleFormatter designElevFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.THREE_DECIMAL_8195);
-            //Add design elevation
-            sectionData.AddItem(SCS900Strings.Lbl_DesignElev,
-                designElevFormatter.ToString(((INLPointLocation)this.StakeoutPoint).Location.z));
-
-            return sectionData;
         }
 
-        /// <summary>
-        /// This method overrides the virtual method defined in base class StakeoutPointOrLineDataModel
-        /// </summary>
-        /// <param name="reportItem">Report group item</param>
-        /// <param name="showStakedOffset">Whether the offsets are added</param>
-        /// <param name="measuredLoc">Measured location</param>
-        protected override void AddStationInfoToReport(ReportGroupItem reportItem, bool showStakedOffset, NLLocation measuredLoc)
+        protected override List<ReportGroupItem> CreateReportGroupItems(NLLocation measuredLoc)
         {
-            // The station formatter is shared by the reference, design and staked station rows, so
-            // each of them uses the station format from the work order settings.
-            IDoubleFormatter  doubleFormatterStation = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.LINEAR_STATION_8205);
-            doubleFormatterStation.FormatterUnits = OpenWOWorkflowArgs.StationFormat.IntValue;
-            //Add the reference Station if there is a reference alignment
-            if (!IsLineStakeout)
+            var reportItems = new List<ReportGroupItem>();
+            // The list order sets the report order: tolerance status, point name, stake data, then
+            // deviation.
+            reportItems.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_IN_TOLERANCE, measuredLoc));
+            reportItems.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, measuredLoc));
+            reportItems.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA, measuredLoc));
+            reportItems.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION, measuredLoc));
+            return reportItems;
+        }
+
+        /// <param name="showStakedOffset"> true if staked offset should be added to the report item </param>
+        protected virtual void AddStationInfoToReport(ReportGroupItem reportItem, bool showStakedOffset, NLLocation measuredLoc)
+        {
+            // Station values use the station formatter. Offsets use the metric length formatter.
+            IDoubleFormatter formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_STATION);
+
+            // Use OpenWorkOrderSettings option for stationing format
+            formatter.FormatterUnits = (int)OpenWOWorkflowArgs.StationFormat.IntValue;
+
+            // A point stakeout shows only reference alignment stationing. A line stakeout also
+            // shows design and staked stationing around it.
+            if (!this.IsLineStakeout)
             {
                 if (GlobalData.HasReferenceAlignment)
                 {
-                    // The offset starts at the sentinel; it is displayed only when the lookup
-                    // succeeds and returns a station point.
-                    double dOffset = -9.99e+27;
-                    StationPoint stationPoint = null;
-
-                    // The last argument tells the lookup whether the reference polyline is a
-                    // reference line rather than an alignment.
-                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out stationPoint, out dOffset, GlobalData.ReferenceLineType == PolylineType.RefIsReferenceLine))
+                    double offset = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
+                    StationPoint pt = null;
+                    // The last argument tells the lookup whether the reference line is a
+                    // centerline. The rows are added only when the lookup succeeds and returns a
+                    // station point.
+                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out pt, out offset, GlobalData.ReferenceLineType == PolylineType.Alignment))
                     {
-                        if (stationPoint != null)
+                        // Get ref alignment station and offset of the measured location
+                        if (null != pt)
                         {
-                            NLSmartString refStrStaion = doubleFormatterStation.ToString(stationPoint.Station);
+                            var station = formatter.ToString(pt.Station);
+                            NLSmartString refOffset = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_METRIC_L).ToString(offset);
 
-                            reportItem.AddItem(SCS900Strings.Lbl_RefLineStation, refStrStaion);
-
-                            NLSmartString refHorzOffset = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.THREE_DECIMAL_8193).ToString(dOffset);
-                            reportItem.AddItem(SCS900Strings.Lbl_RefLineOffset, refHorzOffset);
+                            reportItem.AddItem(SCS900Strings.Lbl_RefLineStation, station);
+                            reportItem.AddItem(SCS900Strings.Lbl_RefLineOffset, refOffset);
                         }
                     }
                 }
-                return;
             }
-
-            //Add the design location information to the report data
-            if (this.GetStakedPtAttribute(PointAttributes.DesignStationOffset) != null)
-            {          
-                //Add the station and offset
-
-                JOB_STATIONOFFSET stationOffset = (JOB_STATIONOFFSET)this.GetStakedPtAttribute(PointAttributes.DesignStationOffset);              
-                // A station equal to the sentinel is left out, while the offset below can still be
-                // shown.
-                if (stationOffset.dStation != -9.99e+27)
-                {
-                    reportItem.AddItem(SCS900Strings.Lbl_DesignStation, doubleFormatterStation.ToString(stationOffset.dStation));                    
-                }
-
-                //Add the offset, if there is one.
-                if ((showStakedOffset) && (stationOffset.dOffset != -9.99e+27))
-                {
-                    IDoubleFormatter doubleFormatterForOffset = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ONE_DECIMAL_8193);
-                    reportItem.AddItem(SCS900Strings.Lbl_DesignOffset, doubleFormatterForOffset.ToString(stationOffset.dOffset));                   
-                }
-            }
-
-            //Add the reference station if there is a reference alignment
-            if (GlobalData.HasReferenceAlignment)
+            else
             {
-                double dOffset = -9.99e+27;
-                StationPoint stationPoint = null;
-                if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out stationPoint, out dOffset, 
-                    GlobalData.ReferenceLineType == PolylineType.RefIsReferenceLine))
+                if (null != GetStakedPtAttribute(PointAttributes.DesignStationOffset))
                 {
-                    if (stationPoint != null)
+                    var designStationOffset = (JOB_STATIONOFFSET)GetStakedPtAttribute(PointAttributes.DesignStationOffset);
+                    // A station still equal to the sentinel means it was never set, so no row is
+                    // added.
+                    if (designStationOffset.dStation != JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE)
                     {
-                        reportItem.AddItem(SCS900Strings.Lbl_RefLineStation, doubleFormatterStation.ToString(stationPoint.Station));                        
-                        
-                        reportItem.AddItem(SCS900Strings.Lbl_RefLineOffset, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.THREE_DECIMAL_8193).ToString(dOffset));                        
+                        reportItem.AddItem(SCS900Strings.Lbl_DesignStation, formatter.ToString(designStationOffset.dStation));
+                    }
+                }
+
+                if (GlobalData.HasReferenceAlignment)
+                {
+                    double offset = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
+                    StationPoint pt = null;
+
+                    if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out pt, out offset, GlobalData.ReferenceLineType == PolylineType.Alignment))
+                    {
+                        // Get ref alignment station and offset of the measured location
+                        if (null != pt)
+                        {
+                            NLSmartString refStation = formatter.ToString(pt.Station);
+                            NLSmartString refOffset = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_METRIC_L).ToString(offset);
+                            
+                            reportItem.AddItem(SCS900Strings.Lbl_RefLineStation, refStation);
+                            reportItem.AddItem(SCS900Strings.Lbl_RefLineOffset, refOffset);
+                        }
+                    }
+                }
+
+                // The staked station and offset come from the attribute written for line stakeout
+                // or copied from the point, not from the MeasuredStation property.
+                if (null != GetStakedPtAttribute(PointAttributes.MeasuredStationOffset))
+                {
+                    var measuredStationOffset = (JOB_STATIONOFFSET)GetStakedPtAttribute(PointAttributes.MeasuredStationOffset);
+                    if (measuredStationOffset.dStation != JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE)
+                    {
+                        reportItem.AddItem(SCS900Strings.Lbl_StakedStation, formatter.ToString(measuredStationOffset.dStation));
+                    }
+
+                    // Callers can leave out the staked offset. The staked station is still shown
+                    // when it is valid.
+                    if (showStakedOffset)
+                    {
+                        if (measuredStationOffset.dOffset != JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE)
+                        {
+                            IDoubleFormatter metricFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_METRIC_L);
+                            reportItem.AddItem(SCS900Strings.Lbl_StakedOffset, metricFormatter.ToString(measuredStationOffset.dOffset));
+                        }
                     }
                 }
             }
-
-            //Add the measured location information to the report data
-            if (this.GetStakedPtAttribute(PointAttributes.MeasuredStationOffset) != null)
-            {               
-                JOB_STATIONOFFSET stationOffset = (JOB_STATIONOFFSET)this.GetStakedPtAttribute(PointAttributes.MeasuredStationOffset);
-                // The measured station and offset follow the same sentinel rules as the design
-                // values above.
-                if (stationOffset.dStation != -9.99e+27)
-                {
-                    reportItem.AddItem(SCS900Strings.Lbl_StakedStation, doubleFormatterStation.ToString(stationOffset.dStation));                    
-                }
-
-                //Add the offset, if there is one.
-                if (showStakedOffset)
-                {
-                    if (stationOffset.dOffset != -9.99e+27)
-                    {                        
-                        reportItem.AddItem(SCS900Strings.Lbl_StakedOffset,
-                            Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ONE_DECIMAL_8193).ToString(stationOffset.dOffset));
-                    }
-                }                
-            }
-
-            
         }
+
+        #endregion
     }
 }
