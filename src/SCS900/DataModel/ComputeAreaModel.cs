@@ -25,7 +25,7 @@ namespace Brimeto.SCS900.DataModel
 		private double _perim;
 		private double _thickness;
         
-        private readonly ISearchRadius _points;
+        private readonly ISearchRadius _searchRadius;
 
 		#endregion Fields
 
@@ -60,7 +60,7 @@ namespace Brimeto.SCS900.DataModel
 		{
 			_pts = new List<IGCPoint>();
 			
-            _points = searchRadiusGetter;
+            _searchRadius = searchRadiusGetter;
             _thickness = 0.0;
             ResetTemp();
 		}
@@ -102,7 +102,7 @@ namespace Brimeto.SCS900.DataModel
             // also closes the shape; single points must match it exactly.
             bool blIsLocToFirstPtOrCanCloseArea = point.Location.IsEqual2d(_pts[0].Location)
                    || (retryWhenCrossErrOccur == false
-                       && point.Location.Inverse(_pts[0].Location) < _points.SearchRadius);
+                       && point.Location.Inverse(_pts[0].Location) < _searchRadius.SearchRadius);
             bool blContadictionLinesExisted = false;
 
             // When closing, the check starts at the second edge because the first edge shares the

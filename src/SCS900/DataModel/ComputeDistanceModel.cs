@@ -221,9 +221,9 @@ namespace Brimeto.SCS900.DataModel
             // read without a null check.
             Report report = new Report(SCS900Strings.Lbl_ComputeDistance);
 
-            IDoubleFormatter horDistFormatter;
-            IDoubleFormatter deltaNorthEastFormatter;
-            IDoubleFormatter deltaZFormatter;
+            IDoubleFormatter eastingFormatter;
+            IDoubleFormatter northingFormatter;
+            IDoubleFormatter elevationFormatter;
 
             // -9.99e+27 is the "no value" marker: it is the initial value of az, vd and slp, and
             // the check on z below uses it to tell a point without elevation.
@@ -247,9 +247,9 @@ namespace Brimeto.SCS900.DataModel
             if (ReportType == ReportType.Short)
             {
                 ReportGroupItem itemGroup = new ReportGroupItem();
-                horDistFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Easting);
-                deltaNorthEastFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Northing);
-                deltaZFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Elevation);
+                eastingFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Easting);
+                northingFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Northing);
+                elevationFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Elevation);
 
                 NLSmartString item1Str;
                 // A point's name is shown when it has one. Otherwise its coordinates are shown,
@@ -263,15 +263,15 @@ namespace Brimeto.SCS900.DataModel
                     // The northing (y) is placed first and the easting (x) second, which matches
                     // the NE label order.
                     item1Str = SCS900Strings.Lbl_NE_ValueFormat(
-                        deltaNorthEastFormatter.ToString(Point1.Location.y),
-                        horDistFormatter.ToString(Point1.Location.x, false, true));
+                        northingFormatter.ToString(Point1.Location.y),
+                        eastingFormatter.ToString(Point1.Location.x, false, true));
                 }
                 else
                 {
                     item1Str = SCS900Strings.Lbl_NEZ_ValueFormat(
-                        deltaNorthEastFormatter.ToString(Point1.Location.y),
-                        horDistFormatter.ToString(Point1.Location.x, false, true),
-                        deltaZFormatter.ToString(Point1.Location.z));
+                        northingFormatter.ToString(Point1.Location.y),
+                        eastingFormatter.ToString(Point1.Location.x, false, true),
+                        elevationFormatter.ToString(Point1.Location.z));
                 }
 
                 ReportItem point1Item = new ReportItem(
@@ -287,15 +287,15 @@ namespace Brimeto.SCS900.DataModel
                 else if (Point2.Location.z == -9.99e+27)
                 {
                     item2Str = SCS900Strings.Lbl_NE_ValueFormat(
-                        deltaNorthEastFormatter.ToString(Point2.Location.y),
-                        horDistFormatter.ToString(Point2.Location.x, false, true));
+                        northingFormatter.ToString(Point2.Location.y),
+                        eastingFormatter.ToString(Point2.Location.x, false, true));
                 }
                 else
                 {
                     item2Str = SCS900Strings.Lbl_NEZ_ValueFormat(
-                        deltaNorthEastFormatter.ToString(Point2.Location.y),
-                        horDistFormatter.ToString(Point2.Location.x, false, true),
-                        deltaZFormatter.ToString(Point2.Location.z));
+                        northingFormatter.ToString(Point2.Location.y),
+                        eastingFormatter.ToString(Point2.Location.x, false, true),
+                        elevationFormatter.ToString(Point2.Location.z));
                 }
 
                 ReportItem point2Item = new ReportItem(

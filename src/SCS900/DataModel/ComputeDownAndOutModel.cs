@@ -85,9 +85,9 @@ namespace Brimeto.SCS900.DataModel
             {
                 // The start–end line is wrapped in a one-segment polyline so the polyline
                 // station/offset search can be reused.
-                NLLineSegment initPoly = new NLLineSegment(((INLPointLocation)points[0]).Location, ((INLPointLocation)points[1]).Location, false, 0d, 0d);
+                NLLineSegment lineSegment = new NLLineSegment(((INLPointLocation)points[0]).Location, ((INLPointLocation)points[1]).Location, false, 0d, 0d);
                 polyline = new SCS900Polyline();
-                polyline.AddSegment(initPoly as IGCSegment);
+                polyline.AddSegment(lineSegment as IGCSegment);
                 // Stations must be assigned before the search, otherwise the down distance has no
                 // origin at the start point.
                 polyline.ReStation();
@@ -220,8 +220,8 @@ namespace Brimeto.SCS900.DataModel
 
                         ReportGroupItem pointsGroup = new ReportGroupItem();
 
-                        IDoubleFormatter fmt2 = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.EASTING);
-                        IDoubleFormatter fmt3 = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.NORTHING);
+                        IDoubleFormatter eastingFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.EASTING);
+                        IDoubleFormatter northingFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.NORTHING);
 
                         // Runs over however many points are picked, so a report made before all
                         // three picks lists only those made.
@@ -235,7 +235,7 @@ namespace Brimeto.SCS900.DataModel
                             // easting (x); named points show only the name.
                             if (string.IsNullOrEmpty(point.Name))
                             {
-                                northEastString = SCS900Strings.Lbl_NE_ValueFormat(fmt3.ToString(((INLPointLocation)point).Location.y), fmt2.ToString(((INLPointLocation)point).Location.x, false, true));                                
+                                northEastString = SCS900Strings.Lbl_NE_ValueFormat(northingFormatter.ToString(((INLPointLocation)point).Location.y), eastingFormatter.ToString(((INLPointLocation)point).Location.x, false, true));                                
                             }
                             else
                             {
@@ -266,9 +266,9 @@ namespace Brimeto.SCS900.DataModel
 
                         NLSmartString resultValue = SCS900Strings.Lbl_DownOut_ValueFormat(stationString, ofsetString);
                         
-                        ReportGroupItem longGroupItem = new ReportGroupItem(0, resultValue, null);
+                        ReportGroupItem shortGroupItem = new ReportGroupItem(0, resultValue, null);
                         
-                        report.AddGroupItem(longGroupItem);
+                        report.AddGroupItem(shortGroupItem);
                     }
                     break;
             }

@@ -128,12 +128,12 @@ namespace Brimeto.SCS900.DataModel
                 // reported even when slope or vertical totals are not.
                 double temp = from.Inverse(to);
                 hd += temp;
-                double res1;
+                double legSlopeDistance;
                 // Once any leg fails, the slope total stays at NoValue for the rest of the loop;
                 // without this check later legs would be added onto the marker.
                 if (sd != NoValue)
                 {
-                    if (from.SlopeDistance(to, out res1) == false)
+                    if (from.SlopeDistance(to, out legSlopeDistance) == false)
                     {
                         // One leg without a usable result makes the whole slope total unknown, so
                         // it is marked rather than left as a partial sum.
@@ -141,15 +141,15 @@ namespace Brimeto.SCS900.DataModel
                     }
                     else
                     {
-                        sd += res1;
+                        sd += legSlopeDistance;
                     }
                 }
-                double res3;
+                double legVerticalDistance;
                 // Same rule as the slope total: after the first failed leg the vertical total is
                 // held at NoValue.
                 if (vd != NoValue)
                 {
-                    if (from.VerticalDistance(to, out res3) == false)
+                    if (from.VerticalDistance(to, out legVerticalDistance) == false)
                     {
                         vd = NoValue;
                     }
@@ -157,7 +157,7 @@ namespace Brimeto.SCS900.DataModel
                     {
                         // Vertical legs are signed and add up to a net rise or fall, so a climb of
                         // 2.0 then a drop of 3.0 gives -1.0, not 5.0.
-                        vd += res3;
+                        vd += legVerticalDistance;
                     }
                 }
             }
@@ -194,8 +194,8 @@ namespace Brimeto.SCS900.DataModel
 
                 // The compact layout puts net vertical and total slope distance together on a
                 // second line.
-                NLSmartString hdnetString = SCS900Strings.Lbl_VDSDFormat(vd1, sd1);
-                ReportGroupItem grpItem1 = new ReportGroupItem(0, hdnetString, null);
+                NLSmartString vdSdString = SCS900Strings.Lbl_VDSDFormat(vd1, sd1);
+                ReportGroupItem grpItem1 = new ReportGroupItem(0, vdSdString, null);
                 report.AddGroupItem(grpItem1);
 
                 return report;
