@@ -296,13 +296,13 @@ namespace Brimeto.SCS900.DataModel
 
             if (TopOfArcPoint != null)
             {
-                double xRoot = TopOfArcPoint.Location.x - ArcStartPoint.Location.x + tmpX;
-                double yRoot = TopOfArcPoint.Location.y - ArcStartPoint.Location.y + tmpY;
+                double topX = TopOfArcPoint.Location.x - ArcStartPoint.Location.x + tmpX;
+                double topY = TopOfArcPoint.Location.y - ArcStartPoint.Location.y + tmpY;
                 double centerX, centerY, dRadius;
 
                 VCOORD pt = new VCOORD(); pt.x = tmpX; pt.y = tmpY; pt.z = NotExistValue;
                 VCOORD pt2 = new VCOORD(); pt2.x = endX; pt2.y = endY; pt2.z = NotExistValue;
-                VCOORD pt3 = new VCOORD(); pt3.x = xRoot; pt3.y = yRoot; pt3.z = NotExistValue;
+                VCOORD pt3 = new VCOORD(); pt3.x = topX; pt3.y = topY; pt3.z = NotExistValue;
 
                 if (NLMath.GetCircleFrom3Pts(pt, pt2, pt3, out centerX, out centerY, out dRadius))
                 {
@@ -322,17 +322,17 @@ namespace Brimeto.SCS900.DataModel
                 if (NLMath.IsSameAngle(angStart, angEnd))
                     return false;
 
-                double currentAngleDif;
+                double midAngle;
                 NLLocation ptMiddle;
 
                 if (angStart < angEnd)
-                    currentAngleDif = (angStart + angEnd) / 2.0;
+                    midAngle = (angStart + angEnd) / 2.0;
                 else
-                    currentAngleDif = (angEnd + 2 * Math.PI + angStart) / 2.0;
+                    midAngle = (angEnd + 2 * Math.PI + angStart) / 2.0;
 
-                ptMiddle = center.Traverse2D(currentAngleDif, m_Radius);
+                ptMiddle = center.Traverse2D(midAngle, m_Radius);
 
-                if (new NLLocation(xRoot, yRoot).Inverse(ptMiddle) < new NLLocation(tmpX, tmpY).Inverse(ptMiddle))
+                if (new NLLocation(topX, topY).Inverse(ptMiddle) < new NLLocation(tmpX, tmpY).Inverse(ptMiddle))
                     m_bArcDirection = true;
                 else
                     m_bArcDirection = false;

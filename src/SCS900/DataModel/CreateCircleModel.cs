@@ -17,7 +17,7 @@ namespace Brimeto.SCS900.DataModel
 	public class CreateCircleModel : BaseCogoModel
 	{
 		protected List<IGCPoint> m_points;
-		private double acc;
+		private double m_radius;
 
 		public IGCPoint CenterPoint
 		{
@@ -62,7 +62,7 @@ namespace Brimeto.SCS900.DataModel
 		/// </summary>
 		public double Radius
 		{
-			get { return acc; }
+			get { return m_radius; }
 		}
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace Brimeto.SCS900.DataModel
 				if( ( m_points.Count >= 2 ) && ( m_points[ 0 ] != null ) && ( m_points[ 1 ] != null ) )
 					return true;
 				if( ( m_points.Count == 1 ) && ( m_points[ 0 ] != null ) )
-					return acc > 0;
+					return m_radius > 0;
 				return false;
 			}
 		}
@@ -91,7 +91,7 @@ namespace Brimeto.SCS900.DataModel
 		public CreateCircleModel()
 		{
 			m_points = new List<IGCPoint>();
-            acc = 0;
+            m_radius = 0;
 		}
 
 		/// <summary>
@@ -125,7 +125,7 @@ namespace Brimeto.SCS900.DataModel
 			if( m_points.Count == 2 && m_points[0] != null && m_points[1] != null )
 			{
 				// case 2
-				acc = ( (INLPointLocation)m_points[ 1 ] ).Location.Inverse( ( (INLPointLocation)m_points[ 0 ] ).Location );
+				m_radius = ( (INLPointLocation)m_points[ 1 ] ).Location.Inverse( ( (INLPointLocation)m_points[ 0 ] ).Location );
 			}
 			return true;
 		}
@@ -138,7 +138,7 @@ namespace Brimeto.SCS900.DataModel
 			if( dRadius <= 0)
 				return false;
 
-			acc = dRadius;
+			m_radius = dRadius;
 			
 			return true;
 		}
@@ -150,7 +150,7 @@ namespace Brimeto.SCS900.DataModel
 		{
 			m_points.Clear();
 
-			acc = 0;
+			m_radius = 0;
 		}
 
 		/// <summary>
@@ -170,22 +170,22 @@ namespace Brimeto.SCS900.DataModel
 			{
 				m_points.RemoveAt( 1 );
 
-				acc = 0;
+				m_radius = 0;
 
 				return;
 			}
 
 			if( m_points.Count == 1 ) // Point 2:
 			{
-				if( acc > 0 )
+				if( m_radius > 0 )
 				{
-					acc = 0;
+					m_radius = 0;
 					return;
 				}
 
 				m_points.RemoveAt( 0 );
 
-				acc = 0;
+				m_radius = 0;
 			}
 		}
 
@@ -212,9 +212,9 @@ namespace Brimeto.SCS900.DataModel
 				{
 					ops.Add( CreateMapArcToObject( ( (INLPointLocation)m_points[ 1 ] ).Location, ( (INLPointLocation)m_points[ 0 ] ).Location, ( (INLPointLocation)m_points[ 1 ] ).Location, true, false, Color.Red, false ) );
 				}
-				else if( m_points.Count == 1 && m_points[ 0 ] != null && acc > 0 )
+				else if( m_points.Count == 1 && m_points[ 0 ] != null && m_radius > 0 )
 				{ 
-					calCriclePt = new LocationPoint( new NLLocation( ((INLPointLocation)m_points[ 0 ]).Location.x - acc, ((INLPointLocation)m_points[ 0 ]).Location.y, ((INLPointLocation)m_points[ 0 ]).Location.z ) );
+					calCriclePt = new LocationPoint( new NLLocation( ((INLPointLocation)m_points[ 0 ]).Location.x - m_radius, ((INLPointLocation)m_points[ 0 ]).Location.y, ((INLPointLocation)m_points[ 0 ]).Location.z ) );
 
 					ops.Add( CreateSelectedPlanMapPointObject( calCriclePt, Color.Blue, UI ) );
 
@@ -260,7 +260,7 @@ namespace Brimeto.SCS900.DataModel
                     theWriter.StartConversion( nUnit, 3, dxfFile );
 
                     //  Exception : error occured while invoke Writer.WriteCircleToDxf(...)
-                    theWriter.WriteCircleToDxf( sCircleName, ( (INLPointLocation)CenterPoint ).Location.x, ( (INLPointLocation)CenterPoint ).Location.y, ( (INLPointLocation)CenterPoint ).Location.z, acc, "7" );
+                    theWriter.WriteCircleToDxf( sCircleName, ( (INLPointLocation)CenterPoint ).Location.x, ( (INLPointLocation)CenterPoint ).Location.y, ( (INLPointLocation)CenterPoint ).Location.z, m_radius, "7" );
 
                     theWriter.SetLayerColor( 1, "7" );
 

@@ -11,7 +11,7 @@ namespace Brimeto.SCS900.DataModel
     public class RadiusPointModel : BaseCogoModel
     {
         #region Variables
-        private IGCArcSegment km = null; // last entered segment
+        private IGCArcSegment m_arcSegment = null; // last entered segment
         #endregion
 
         #region Properties
@@ -19,8 +19,8 @@ namespace Brimeto.SCS900.DataModel
         {
             get
             {
-                if (km == null) { return null; }
-                else { return km.RadiusPoint; }
+                if (m_arcSegment == null) { return null; }
+                else { return m_arcSegment.RadiusPoint; }
             }
         }
 
@@ -30,8 +30,8 @@ namespace Brimeto.SCS900.DataModel
             {
                 // Sentinel returned when no arc has been entered; callers should check
                 // IsIntialState before using the radius.
-                if (km == null) { return -9.99e+27; }
-                return km.Radius;
+                if (m_arcSegment == null) { return -9.99e+27; }
+                return m_arcSegment.Radius;
             }
         }
 
@@ -39,13 +39,13 @@ namespace Brimeto.SCS900.DataModel
         {
             get
             {
-                return (km == null);
+                return (m_arcSegment == null);
             }
         }
 
         public override bool IsReadyToSave
         {
-            get { return (km != null); }
+            get { return (m_arcSegment != null); }
         }
         #endregion
 
@@ -54,7 +54,7 @@ namespace Brimeto.SCS900.DataModel
         public RadiusPointModel()
             : base()
         {
-            km = null;
+            m_arcSegment = null;
         }
 
         #endregion
@@ -73,22 +73,22 @@ namespace Brimeto.SCS900.DataModel
 
             // Only arc segments are accepted; any other segment type returns false with errorMsg
             // left null and keeps the current arc.
-            IGCArcSegment kmSegment = segment as IGCArcSegment;
-            if (kmSegment == null)
+            IGCArcSegment arcSegment = segment as IGCArcSegment;
+            if (arcSegment == null)
             {
                 return false;
             }
 
             // A new arc replaces the previous one rather than adding to it, so the model holds one
             // curve at most.
-            km = kmSegment;
+            m_arcSegment = arcSegment;
 
             return true;
         }
 
         public override void Reset()
         {
-            km = null;
+            m_arcSegment = null;
         }
 
         public override void Undo()
@@ -100,14 +100,14 @@ namespace Brimeto.SCS900.DataModel
         public override IEnumerable<IMapObject> GetPlanMapObjects(IGCUIFactory UI)
         {
             List<IMapObject> MapObjs = new List<IMapObject>();
-            IGCArcSegment arcSeg = km; // it may or may not be there
+            IGCArcSegment arcSeg = m_arcSegment; // it may or may not be there
 
             // The loop runs at most once: it starts from the single stored segment and clears
             // arcSeg at the end, so an empty model yields an empty list.
             while(arcSeg != null)
             {
                 // add a map point for the radius point
-                MapObjs.Add(CreateSelectedPlanMapPointObject(new LocationPoint(km.RadiusPoint), Color.Red, UI));
+                MapObjs.Add(CreateSelectedPlanMapPointObject(new LocationPoint(m_arcSegment.RadiusPoint), Color.Red, UI));
 
                 MapObjs.Add(CreateMapArcToObject(arcSeg.Point1.Location, arcSeg.RadiusPoint,
                     arcSeg.Point2.Location, arcSeg.Left, false, Color.Blue, true));
