@@ -91,13 +91,13 @@ namespace Brimeto.SCS900.DataModel
         }
 
         //check if the input polyline is the same as one already in the list
-        private bool isHaveReplaced(SCS900PolyAlignment polyline)
+        private bool isAlreadyPicked(SCS900PolyAlignment newAlignment)
         {
             SCS900PolyAlignment alignment;
             for (int k = 0; k < m_alignments.Count; k++)
             {
                 alignment = m_alignments[k];
-                if (isSameLine(alignment.PolyLine, polyline.PolyLine))
+                if (isSameLine(alignment.PolyLine, newAlignment.PolyLine))
                     return true;
             }
             return false;
@@ -112,7 +112,7 @@ namespace Brimeto.SCS900.DataModel
             polyAignment.SetParameters(0, 0, 0, false);
             // A line matching one already picked is ignored and reports false, leaving the list
             // and table unchanged.
-            if (isHaveReplaced(polyAignment))
+            if (isAlreadyPicked(polyAignment))
             {
                 return false;
             }

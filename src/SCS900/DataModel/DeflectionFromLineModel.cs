@@ -88,7 +88,7 @@ namespace Brimeto.SCS900.DataModel
         {
             Double Azimuth;
             NLLocation loc;
-            double offset;
+            double elevation;
             if (m_point != null)
                 Reset();
             m_linePoint = new LocationPoint(m_alignmentSelectionModel.StationPoint.Point);
@@ -109,19 +109,19 @@ namespace Brimeto.SCS900.DataModel
                 SCS900PolyAlignment alignment = Alignment as SCS900PolyAlignment;
                 if (alignment != null)
                 {
-                    offset = loc.z;
+                    elevation = loc.z;
                 }
                 else
                 {
-                    offset = Alignment.GetSurfaceGradeFromXSection(((INLPointLocation)m_linePoint).Location, StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue, (ShapeOffsetType)StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue);
+                    elevation = Alignment.GetSurfaceGradeFromXSection(((INLPointLocation)m_linePoint).Location, StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue, (ShapeOffsetType)StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue);
                 }
                 // VOffset is not added when no grade was found, so NullValue is kept rather than
                 // shifted.
-                if (offset != NullValue && VOffset != 0.0)
-                    offset += VOffset;
+                if (elevation != NullValue && VOffset != 0.0)
+                    elevation += VOffset;
                 // Only rebuild the location when its height actually changes.
-                if(offset!=loc.z)
-                loc = new NLLocation(loc.x, loc.y, offset);
+                if(elevation!=loc.z)
+                loc = new NLLocation(loc.x, loc.y, elevation);
             }
             else
                 loc = new NLLocation(loc.x, loc.y, Elevation);

@@ -410,7 +410,7 @@ namespace Brimeto.SCS900.DataModel
 		private bool Intersection(out NLSmartString errorMsg)
 		{
 			errorMsg = null; 
-			int parallel; // can be 0, 1 or 2, for 0, 1 or 2 intersections
+			int intersectionCount; // can be 0, 1 or 2, for 0, 1 or 2 intersections
 			IGCStationedSegment Line0, Line1;
 			NLLocation ipt1; // intersection point 1 on Line1
 			NLLocation ipt2; // intersection point 2 on Line1
@@ -443,17 +443,17 @@ namespace Brimeto.SCS900.DataModel
 			// are.
 			// Line0 = Line_p1_p2
 			// Line1 = Line_p3_p4
-			parallel = SCS900PLineSegment.ExtendedSegmentIntersect( Line0, Line1, out ipt1, out ipt2);
+			intersectionCount = SCS900PLineSegment.ExtendedSegmentIntersect( Line0, Line1, out ipt1, out ipt2);
 
 			// A successful call returns 1 or 2 intersections
-			if (parallel == 1)
+			if (intersectionCount == 1)
 			{				
 				// A count of 1 or 2 can still come with a null location. Nulls are skipped, so the
 				// list may hold fewer points than the count.
 				if(ipt1 != null)
 					m_lIntersections.Add( new LocationPoint(ipt1));
 			}
-			else if (parallel == 2)
+			else if (intersectionCount == 2)
 			{
 				if(ipt1 != null)
 					m_lIntersections.Add( new LocationPoint(ipt1));
@@ -462,7 +462,7 @@ namespace Brimeto.SCS900.DataModel
 			}
 
 			// find out stations on the points, interpolate the elevation on the two lines
-			if( parallel > 0)
+			if( intersectionCount > 0)
 			{
 				double elevOnFirst; 
 				// For each intersection point, compute an Elevation this point could be on using
@@ -524,9 +524,9 @@ namespace Brimeto.SCS900.DataModel
 			}
 			// Only a count of zero sets an error message. A positive count returns true even when
 			// every location was null.
-			if( parallel == 0)
+			if( intersectionCount == 0)
 				errorMsg = SCS900Strings.Err_LinesDoNotIntersect;
-			return parallel > 0;
+			return intersectionCount > 0;
 		}
 
 		/// <summary>
@@ -540,8 +540,8 @@ namespace Brimeto.SCS900.DataModel
 		private double InterpolateEl(NLLocation ptBeg, NLLocation ptEnd, NLLocation ptInt)
 		{
 			// profile of the line against y
-			NLLocation pBeg = new NLLocation( ptBeg.y, ptBeg.z, 0.0);
-			NLLocation pBegOth = new NLLocation( ptEnd.y, ptEnd.z, 0.0);
+			NLLocation lineBegY = new NLLocation( ptBeg.y, ptBeg.z, 0.0);
+			NLLocation lineEndY = new NLLocation( ptEnd.y, ptEnd.z, 0.0);
 			NLLocation lineInvY = new NLLocation( ptInt.y, 0.0, 0.0);
 			NLLocation lineInvYTop = new NLLocation( ptInt.y, 1, 0.0);
 			// profile of the line against x
@@ -555,7 +555,7 @@ namespace Brimeto.SCS900.DataModel
 			// line at the intersection's coordinate, and the crossing's second coordinate is the
 			// elevation. For example, with y from 0 to 10, z from 100 to 110 and the intersection
 			// at y = 4, the result is 104.
-			if( NLMath.LineXLine( pBeg, pBegOth, lineInvY, lineInvYTop, out pt, false ))
+			if( NLMath.LineXLine( lineBegY, lineEndY, lineInvY, lineInvYTop, out pt, false ))
 				return pt.y;
 			if( NLMath.LineXLine( lineBegX, lineEndX, lineInvXBot, lineInvX, out pt, false))
 				return pt.y;
