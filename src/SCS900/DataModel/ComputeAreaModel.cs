@@ -208,7 +208,7 @@ namespace Brimeto.SCS900.DataModel
 		{
 			_isCompleted = false;
 			// Sentinel marking area and perimeter as not yet computed.
-			_area = _perim = -9.99E+27;
+			_area = _perim = NLConstants.NL_MISSING_DOUBLE;
             // Thickness is cleared too, so every reset or undo needs it to be entered again.
             _thickness = 0.0;
 		}

@@ -227,10 +227,10 @@ namespace Brimeto.SCS900.DataModel
 
             // -9.99e+27 is the "no value" marker: it is the initial value of az, vd and slp, and
             // the check on z below uses it to tell a point without elevation.
-            double az = -9.99e+27;
+            double az = NLConstants.NL_MISSING_DOUBLE;
             double hd = Point1.Location.Inverse(Point2.Location, out az);
-            double vd = -9.99e+27;
-            double slp = -9.99e+27;
+            double vd = NLConstants.NL_MISSING_DOUBLE;
+            double slp = NLConstants.NL_MISSING_DOUBLE;
             // useZ is false when either point lacks an elevation, and then vd cannot be used for a
             // slope.
             bool useZ = Point1.Location.VerticalDistance(Point2.Location, out vd);
@@ -238,7 +238,7 @@ namespace Brimeto.SCS900.DataModel
             // Slope is left at the marker when there is no usable vertical distance or when the
             // points share the same plan position, which avoids dividing by zero. For example, vd
             // 1.5 over hd 30.0 gives a slope of 0.05.
-            if (useZ && vd != -9.99e+27 && hd != 0.0)
+            if (useZ && vd != NLConstants.NL_MISSING_DOUBLE && hd != 0.0)
             {
                 // Slope is a ratio of rise over run, not an angle.
                 slp = vd / hd;
@@ -258,7 +258,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     item1Str = NLSmartString.FromFixedText(Point1.Name);
                 }
-                else if (Point1.Location.z == -9.99e+27)
+                else if (Point1.Location.z == NLConstants.NL_MISSING_DOUBLE)
                 {
                     // The northing (y) is placed first and the easting (x) second, which matches
                     // the NE label order.
@@ -284,7 +284,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     item2Str = NLSmartString.FromFixedText(Point2.Name);
                 }
-                else if (Point2.Location.z == -9.99e+27)
+                else if (Point2.Location.z == NLConstants.NL_MISSING_DOUBLE)
                 {
                     item2Str = SCS900Strings.Lbl_NE_ValueFormat(
                         northingFormatter.ToString(Point2.Location.y),

@@ -56,8 +56,8 @@ namespace Brimeto.SCS900.DataModel
             polyline = null;
             // Sentinel reported while no result exists, for example before the third pick or when
             // no projection is found.
-            station = -9.99e+27;
-            offset = -9.99e+27;
+            station = NLConstants.NL_MISSING_DOUBLE;
+            offset = NLConstants.NL_MISSING_DOUBLE;
             pointProjection = null;
         }
 

@@ -30,7 +30,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 // Sentinel returned when no arc has been entered; callers should check
                 // IsIntialState before using the radius.
-                if (m_arcSegment == null) { return -9.99e+27; }
+                if (m_arcSegment == null) { return NLConstants.NL_MISSING_DOUBLE; }
                 return m_arcSegment.Radius;
             }
         }
