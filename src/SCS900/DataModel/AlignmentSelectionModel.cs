@@ -87,7 +87,7 @@ namespace Brimeto.SCS900.DataModel
             m_alignment = new SCS900PolyAlignment(polyline);
             // The current station starts at the alignment's start so the plan view has a point to
             // mark at once.
-            m_stationPoint = (Alignment).StartStationPoint;
+            m_stationPoint = Alignment.StartStationPoint;
 
 
             return true;

@@ -107,8 +107,7 @@ namespace Brimeto.SCS900.DataModel
                         pointLabel = SCS900Strings.Lbl_Third_Point;
                     }
 
-                    ReportItem temp = new ReportItem(pointLabel, pointValue);
-                    pointsGroup.AddItem(temp);
+                    pointsGroup.AddItem(new ReportItem(pointLabel, pointValue));
                 }
                 report.AddGroupItem(pointsGroup);
             }

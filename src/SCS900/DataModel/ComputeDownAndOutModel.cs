@@ -87,7 +87,7 @@ namespace Brimeto.SCS900.DataModel
                 // station/offset search can be reused.
                 NLLineSegment lineSegment = new NLLineSegment(((INLPointLocation)points[0]).Location, ((INLPointLocation)points[1]).Location, false, 0d, 0d);
                 polyline = new SCS900Polyline();
-                polyline.AddSegment(lineSegment as IGCSegment);
+                polyline.AddSegment(lineSegment);
                 // Stations must be assigned before the search, otherwise the down distance has no
                 // origin at the start point.
                 polyline.ReStation();

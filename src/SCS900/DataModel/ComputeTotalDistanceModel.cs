@@ -126,8 +126,7 @@ namespace Brimeto.SCS900.DataModel
                 NLLocation to = points[i].Location;
                 // Each leg adds its plain horizontal inverse, so the horizontal total is always
                 // reported even when slope or vertical totals are not.
-                double temp = from.Inverse(to);
-                hd += temp;
+                hd += from.Inverse(to);
                 double legSlopeDistance;
                 // Once any leg fails, the slope total stays at NoValue for the rest of the loop;
                 // without this check later legs would be added onto the marker.

@@ -483,8 +483,8 @@ namespace Brimeto.SCS900.DataModel
 						// Any segment that is not an SCS900PLineSegment keeps BadElevation.
 						if( (!seg.StationOffsetOfPoint( ((INLPointLocation) intersection).Location, 
 							out station, out offsign, out beforeStation)) || beforeStation.z == BadElevation)
-							elevOnFirst = InterpolateEl(((INLPointLocation) ((IGCSegment) Line0).Point1).Location,
-								((INLPointLocation) ((IGCSegment) Line0).Point2).Location,
+							elevOnFirst = InterpolateEl(((INLPointLocation) Line0.Point1).Location,
+								((INLPointLocation) Line0.Point2).Location,
 								((INLPointLocation) intersection).Location);
 						else
 							elevOnFirst = beforeStation.z;
@@ -513,8 +513,8 @@ namespace Brimeto.SCS900.DataModel
 							elevOnSecond = beforeStation.z;
 						else
 
-							elevOnSecond = InterpolateEl(((INLPointLocation) ((IGCSegment) Line1).Point1).Location, 
-								((INLPointLocation) ((IGCSegment) Line1).Point2).Location, 
+							elevOnSecond = InterpolateEl(((INLPointLocation) Line1.Point1).Location, 
+								((INLPointLocation) Line1.Point2).Location, 
 								((INLPointLocation) intersection).Location);
 					}
 
@@ -618,15 +618,15 @@ namespace Brimeto.SCS900.DataModel
 						continue;
 					// the first segment is blue, the second segment is lime
 					Color color = (index == 0) ? Color.Blue : Color.Lime;
-					IGCSegment seg = (IGCSegment)m_aSegments[index];
+					IGCSegment seg = m_aSegments[index];
 					mapobjs.Add(CreateSelectedPlanMapPointObject(seg.Point1, color, UI));
 					mapobjs.Add(CreateSelectedPlanMapPointObject(seg.Point2, color, UI));
 					// Arcs are drawn as arcs and get no extension line to the intersection.
 					if (m_aSegments[index] is IGCArcSegment)
 					{
 						IGCArcSegment arc = m_aSegments[index] as IGCArcSegment;
-						mapobjs.Add(CreateMapArcToObject(((INLPointLocation)((IGCSegment)arc).Point1).Location, arc.RadiusPoint,
-							((INLPointLocation)((IGCSegment)arc).Point2).Location, arc.Left, false, color, true));
+						mapobjs.Add(CreateMapArcToObject(((INLPointLocation)arc.Point1).Location, arc.RadiusPoint,
+							((INLPointLocation)arc.Point2).Location, arc.Left, false, color, true));
 					}
 					else
 					{

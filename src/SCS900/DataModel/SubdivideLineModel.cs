@@ -51,7 +51,7 @@ namespace Brimeto.SCS900.DataModel
         {
             List<IGCPoint> points = new List<IGCPoint>();
             points.Add(new LocationPoint(alignment.StartStationPoint.Point));
-            if (!((IGCReadonlyPolyline)alignment.PolyLine).Closed)
+            if (!alignment.PolyLine.Closed)
             {
                 points.Add(new LocationPoint(alignment.EndStationPoint.Point));
             }
