@@ -33,8 +33,8 @@ namespace Brimeto.SCS900.DataModel
             var pts = new List<IGCPoint>();
             // Half the total length gives the station of the midpoint, with zero offset so it lies
             // on the line; for a 40 m line that is station 20.
-            double length = alignment.GetLength() / 2;
-            pts.Add(new LocationPoint(alignment.GetOffsetLocToOriginal(length, 0)));
+            double midStation = alignment.GetLength() / 2;
+            pts.Add(new LocationPoint(alignment.GetOffsetLocToOriginal(midStation, 0)));
 
             return pts;
         }
