@@ -69,7 +69,7 @@ namespace Brimeto.SCS900.DataModel
 
 		#region Defined methods
 
-		private bool AddNewPointWithIgnoreAreaLineCannotCrossErr(IGCPoint point, out NLSmartString errorMsg, bool retryWhenCrossErrOccur)
+		private bool AddAreaPoint(IGCPoint point, out NLSmartString errorMsg, bool isSinglePoint)
 		{
             Debug.Assert(point != null);
             errorMsg = null;
@@ -101,7 +101,7 @@ namespace Brimeto.SCS900.DataModel
             // When adding from a polyline, a point within the search radius of the first vertex
             // also closes the shape; single points must match it exactly.
             bool blIsLocToFirstPtOrCanCloseArea = point.Location.IsEqual2d(_pts[0].Location)
-                   || (retryWhenCrossErrOccur == false
+                   || (isSinglePoint == false
                        && point.Location.Inverse(_pts[0].Location) < _searchRadius.SearchRadius);
             bool blContadictionLinesExisted = false;
 
@@ -143,7 +143,7 @@ namespace Brimeto.SCS900.DataModel
 
 		public override bool AddNewPoint(IGCPoint point, out NLSmartString errorMsg)
 		{
-			return AddNewPointWithIgnoreAreaLineCannotCrossErr(point, out errorMsg, true);
+			return AddAreaPoint(point, out errorMsg, true);
 		}
 
 		public override bool AddNewLine(IGCPolyline polyline, out NLSmartString errorMsg)
@@ -152,7 +152,7 @@ namespace Brimeto.SCS900.DataModel
 
 			for (var i = 0; i < polyline.PointCount; i++)
 			{
-				if (!AddNewPointWithIgnoreAreaLineCannotCrossErr(polyline.GetPoint(i), out errorMsg, false))
+				if (!AddAreaPoint(polyline.GetPoint(i), out errorMsg, false))
 				{
 					return false;
 				}

@@ -471,7 +471,7 @@ namespace Brimeto.SCS900.DataModel
 				// its elevation from the lines elevations.   Do this for all intersections...a linear interpolation.
 				double station;
 				double offsign;
-				NLLocation beforeStation;
+				NLLocation locationOnSegment;
 				foreach( IGCPoint intersection in m_lIntersections)
 				{
 					elevOnFirst = BadElevation;					
@@ -482,12 +482,12 @@ namespace Brimeto.SCS900.DataModel
 						// falls back to a linear interpolation between the segment's end points.
 						// Any segment that is not an SCS900PLineSegment keeps BadElevation.
 						if( (!seg.StationOffsetOfPoint( ((INLPointLocation) intersection).Location, 
-							out station, out offsign, out beforeStation)) || beforeStation.z == BadElevation)
+							out station, out offsign, out locationOnSegment)) || locationOnSegment.z == BadElevation)
 							elevOnFirst = InterpolateEl(((INLPointLocation) Line0.Point1).Location,
 								((INLPointLocation) Line0.Point2).Location,
 								((INLPointLocation) intersection).Location);
 						else
-							elevOnFirst = beforeStation.z;
+							elevOnFirst = locationOnSegment.z;
 
 					}
 					// Adds exactly one elevation per intersection, even BadElevation, so
@@ -508,9 +508,9 @@ namespace Brimeto.SCS900.DataModel
 						// way round: the station elevation is used only when the lookup succeeds
 						// and gives a real value.
 						if( (seg.StationOffsetOfPoint( ((INLPointLocation) intersection).Location, 
-							out station, out offsign, out beforeStation)) && beforeStation.z != BadElevation)
+							out station, out offsign, out locationOnSegment)) && locationOnSegment.z != BadElevation)
 
-							elevOnSecond = beforeStation.z;
+							elevOnSecond = locationOnSegment.z;
 						else
 
 							elevOnSecond = InterpolateEl(((INLPointLocation) Line1.Point1).Location, 
