@@ -147,8 +147,8 @@ namespace Brimeto.SCS900.Framework.Converter
                     return value.ToString("0.000", inv);
                 }
                 double unit = form == 1 ? 1000.0 : 100.0;
-                double size = System.Math.Round(System.Math.Abs(value), 3);
-                double whole = System.Math.Floor(size / unit);
+                double size = Math.Round(Math.Abs(value), 3);
+                double whole = Math.Floor(size / unit);
                 return (value < 0.0 ? "-" : string.Empty) + whole.ToString("0", inv) + "+" + (size - whole * unit).ToString(form == 1 ? "000.000" : "00.000", inv);
             }
 
