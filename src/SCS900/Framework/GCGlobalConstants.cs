@@ -1,3 +1,5 @@
+using Brimeto.Notelib;
+
 namespace Brimeto.SCS900.Framework
 {
     /// <summary>
@@ -6,6 +8,6 @@ namespace Brimeto.SCS900.Framework
     public static class GCGlobalConstants
     {
         /// <summary>The "no value" marker.</summary>
-        public const double NullDouble = -9.99e+27;
+        public const double NullDouble = NLConstants.NL_MISSING_DOUBLE;
     }
 }

@@ -1,3 +1,5 @@
+using Brimeto.Notelib;
+
 namespace Brimeto.SCS900.Framework.Data
 {
     /// <summary>The design point a point was staked or checked against.</summary>
@@ -34,7 +36,7 @@ namespace Brimeto.SCS900.Framework.Data
     public struct JOB_STATIONOFFSET
     {
         /// <summary>The value of a station or offset that is not known.</summary>
-        public const double JOB_STATION_OFFSET_INVALID_VALUE = -9.99e+27;
+        public const double JOB_STATION_OFFSET_INVALID_VALUE = NLConstants.NL_MISSING_DOUBLE;
 
         public double dStation;
         public double dOffset;
