@@ -104,7 +104,7 @@ namespace Brimeto.Notelib
 
         public override double AzimuthAt(double distance)
         {
-            return NLMath.Mod2PI(RadialAngleAt(distance) + (left ? Math.PI / 2.0 : -Math.PI / 2.0));
+            return NLMath.Mod2PI(RadialAngleAt(distance) + (left ? NLMath.HalfPI : -NLMath.HalfPI));
         }
 
         protected override bool Project(NLLocation location, out double distance, out double offset)

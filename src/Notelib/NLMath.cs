@@ -28,7 +28,7 @@ namespace Brimeto.Notelib
         /// </summary>
         public static double GridAzimuth(double angle)
         {
-            return Mod2PI(Math.PI / 2.0 - angle);
+            return Mod2PI(HalfPI - angle);
         }
 
         /// <summary>Angles closer than this (radians) count as the same.</summary>
@@ -59,7 +59,7 @@ namespace Brimeto.Notelib
         /// </summary>
         public static NLLocation ComputeLocationFromDownAndOut(NLLocation origin, double angle, double down, double offset)
         {
-            return origin.Traverse2D(angle, down).Traverse2D(angle - Math.PI / 2.0, offset);
+            return origin.Traverse2D(angle, down).Traverse2D(angle - HalfPI, offset);
         }
 
         /// <summary>The location the fraction of the way from the first to the second, elevation included when both have one.</summary>

@@ -198,7 +198,7 @@ namespace Brimeto.SCS900.Framework.Data
             {
                 return new[] { foot };
             }
-            return new[] { foot.Traverse2D(azimuth + Math.PI / 2.0, h), foot.Traverse2D(azimuth - Math.PI / 2.0, h) };
+            return new[] { foot.Traverse2D(azimuth + NLMath.HalfPI, h), foot.Traverse2D(azimuth - NLMath.HalfPI, h) };
         }
     }
 }
