@@ -53,7 +53,7 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>The cut slope for a location above the hinge, else the fill slope.</summary>
         public bool IntersectingSlope(NLLocation xSectionLoc, out double slope, out SlopeType slopeType, out NLLocation xHingeLoc)
         {
-            IXSectionSlope side = xSectionLoc.y > HingePoint.xHingeLoc.y ? CutSlope : FillSlope;
+            IXSectionSlope side = Side(xSectionLoc);
             slope = NLConstants.NL_MISSING_DOUBLE;
             slopeType = SlopeType.None;
             xHingeLoc = HingePoint.xHingeLoc;
@@ -62,7 +62,7 @@ namespace Brimeto.SCS900.Framework.Data
 
         public bool SlopeXGround(NLLocation xSectionLoc, out NLLocation xSlopeLoc)
         {
-            IXSectionSlope side = xSectionLoc.y > HingePoint.xHingeLoc.y ? CutSlope : FillSlope;
+            IXSectionSlope side = Side(xSectionLoc);
             xSlopeLoc = null;
             return side != null && side.SlopeXGround(xSectionLoc, out xSlopeLoc);
         }
