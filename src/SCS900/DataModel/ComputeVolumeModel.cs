@@ -506,14 +506,14 @@ namespace Brimeto.SCS900.DataModel
                 group.AddItem(SCS900Strings.Lbl_BoundaryName, polyline.ToSmartString());
 
             // if there was an elevation entered, output it
-            if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_ELEVATION && Elevation != -9.99e+27)
+            if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_ELEVATION && Elevation != NLConstants.NL_MISSING_DOUBLE)
                 group.AddItem(SCS900Strings.Lbl_EnteredElevation, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Elevation_s4_6).ToString(Elevation));
 
             if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_DESIGN)
             {
                 // The design name and offset are listed only when the offset is neither -9.99e+27
                 // nor zero, so a zero offset omits the base surface line as well.
-                if (VerticalDesignOffset != -9.99e+27)
+                if (VerticalDesignOffset != NLConstants.NL_MISSING_DOUBLE)
                 {
                     if (VerticalDesignOffset != 0.0)
                     {
@@ -755,7 +755,7 @@ namespace Brimeto.SCS900.DataModel
             int nNumPointsInTIN = 0;
             // dGrade is only a ref buffer for the grade lookup; the grade value itself is never
             // used.
-            double dGrade = -9.99e+27;
+            double dGrade = NLConstants.NL_MISSING_DOUBLE;
 
             int nIdx = 0;
 
@@ -803,7 +803,7 @@ namespace Brimeto.SCS900.DataModel
             while (ndx < polyline.PointCount)
             {
                 // A vertex whose z equals -9.99e+27 makes the whole boundary unusable for volumes.
-                if (((INLPointLocation)(polyline.GetPoint(ndx))).Location.z == -9.99e+27)
+                if (((INLPointLocation)(polyline.GetPoint(ndx))).Location.z == NLConstants.NL_MISSING_DOUBLE)
                     return false;
                 ++ndx;
             }

@@ -52,8 +52,8 @@ namespace Brimeto.SCS900.DataModel
 
         public GenerateContoursModel()
         {
-            DistInterval = -9.99e+27;
-            m_dMinDistInterval = -9.99e+27;
+            DistInterval = NLConstants.NL_MISSING_DOUBLE;
+            m_dMinDistInterval = NLConstants.NL_MISSING_DOUBLE;
             m_contourGenerator = new SCS900NativeTTMContourGen();
             m_bContoursGenerated = false;
         }
@@ -61,7 +61,7 @@ namespace Brimeto.SCS900.DataModel
         public override void Reset()
         {
             m_contourGenerator.Reset();
-            m_dMinDistInterval = -9.99e+27;
+            m_dMinDistInterval = NLConstants.NL_MISSING_DOUBLE;
             m_bContoursGenerated = false;
         }
         #endregion[IContourGenerator]

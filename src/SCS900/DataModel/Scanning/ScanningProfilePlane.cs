@@ -79,7 +79,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
 
         public virtual double GetPlaneProfileZ()
         {
-            return -9.99e+27;
+            return NLConstants.NL_MISSING_DOUBLE;
         }
 
     };
