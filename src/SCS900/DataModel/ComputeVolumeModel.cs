@@ -181,7 +181,7 @@ namespace Brimeto.SCS900.DataModel
                     // generate the map object
                     points = new List<NLLocation>();
                     for (int i = 0; i < polyline.PointCount; ++i)
-                        points.Add(((INLPointLocation)(polyline.GetPoint(i))).Location);
+                        points.Add(polyline.GetPoint(i).Location);
 
                     m_dictMapObjects[polyline] = CreateMapPolylineObject(points, Color.Gray, true);
                 }
@@ -250,8 +250,8 @@ namespace Brimeto.SCS900.DataModel
             // Closing is refused if the closing segment from the last point to the first would
             // cross existing lines.
             if (SCS900ShapeObjectDB.Instance.SegmentLinesCrossed(
-                                                    ((INLPointLocation)startPoint).Location,
-                                                    ((INLPointLocation)endPoint).Location))
+                                                    startPoint.Location,
+                                                    endPoint.Location))
             {
                 errorMsg = SCS900Strings.Err_CannotCloseLine_CrossingSurface;
                 return false;
@@ -262,7 +262,7 @@ namespace Brimeto.SCS900.DataModel
             if (OnBeforeCloseLine != null)
                 OnBeforeCloseLine();
 
-            polyline.AddSegment((IGCSegment)SCS900ShapeObjectDB.Instance.CreateLineSegment(
+            polyline.AddSegment(SCS900ShapeObjectDB.Instance.CreateLineSegment(
                                                 polyline,
                                                 endPoint,
                                                 startPoint,
@@ -274,7 +274,7 @@ namespace Brimeto.SCS900.DataModel
             // This keeps the gray map object in step with the newly closed polyline. The polyline
             // must already be a key in the dictionary, which holds only for polylines enumerated
             // in the constructor.
-            m_dictMapObjects[polyline].AddPoint(((INLPointLocation)startPoint).Location);
+            m_dictMapObjects[polyline].AddPoint(startPoint.Location);
 
             // (re)genesis the workflow args to make sure the object is of type polyline and not area
             WorkflowArgsQuickModifier workflowArgs;
@@ -358,7 +358,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 List<NLLocation> points = new List<NLLocation>();
                 for (int i = 0; i < polyline.PointCount; ++i)
-                    points.Add(((INLPointLocation)(polyline.GetPoint(i))).Location);
+                    points.Add(polyline.GetPoint(i).Location);
 
                 mapObjects.Add(CreateMapPolylineObject(points, Color.Blue, true));
             }
@@ -568,7 +568,7 @@ namespace Brimeto.SCS900.DataModel
                 int i;
                 for (i = 0; i < polyline.PointCount; ++i)
                 {
-                    location = ((INLPointLocation)(polyline.GetPoint(i))).Location;
+                    location = polyline.GetPoint(i).Location;
                     boundary.AddVertex(
                         location.x,
                         location.y,
@@ -765,7 +765,7 @@ namespace Brimeto.SCS900.DataModel
             NLLocation lPoint;
             for (nIdx = 0; nIdx < polyline.PointCount; ++nIdx)
             {
-                lPoint = ((INLPointLocation)(polyline.GetPoint(nIdx))).Location;
+                lPoint = polyline.GetPoint(nIdx).Location;
 
                 bbox.AddPoint(lPoint);
 
@@ -803,7 +803,7 @@ namespace Brimeto.SCS900.DataModel
             while (ndx < polyline.PointCount)
             {
                 // A vertex whose z equals -9.99e+27 makes the whole boundary unusable for volumes.
-                if (((INLPointLocation)(polyline.GetPoint(ndx))).Location.z == NLConstants.NL_MISSING_DOUBLE)
+                if (polyline.GetPoint(ndx).Location.z == NLConstants.NL_MISSING_DOUBLE)
                     return false;
                 ++ndx;
             }
@@ -821,7 +821,7 @@ namespace Brimeto.SCS900.DataModel
             // ReferenceEquals compares object identity, not coordinates. A ring counts as closed
             // only when its first and last entries are the same Location instance; otherwise the
             // wrap-around segment back to the first point is tested too.
-            bool bPolylineClosed = ReferenceEquals(((INLPointLocation)(polyline.GetPoint(0))).Location, ((INLPointLocation)(polyline.GetPoint(polyline.PointCount - 1))).Location);
+            bool bPolylineClosed = ReferenceEquals(polyline.GetPoint(0).Location, polyline.GetPoint(polyline.PointCount - 1).Location);
             bool bBoundaryClosed = ReferenceEquals(vecBdyPoints[0], vecBdyPoints[vecBdyPoints.Count - 1]);
 
             NLLocation a1, a2, b1, b2;
@@ -830,11 +830,11 @@ namespace Brimeto.SCS900.DataModel
             // The first crossing found in any pair of segments ends the search with true.
             for (int b = 0; b < polyline.PointCount; b++)
             {
-                a1 = ((INLPointLocation)(polyline.GetPoint(b))).Location;
+                a1 = polyline.GetPoint(b).Location;
 
                 if (b != polyline.PointCount - 1)
                 {
-                    a2 = ((INLPointLocation)(polyline.GetPoint(b + 1))).Location;
+                    a2 = polyline.GetPoint(b + 1).Location;
                 }
                 else
                 {
@@ -842,7 +842,7 @@ namespace Brimeto.SCS900.DataModel
                     if (bPolylineClosed)
                         break;
 
-                    a2 = ((INLPointLocation)(polyline.GetPoint(0))).Location;
+                    a2 = polyline.GetPoint(0).Location;
                 }
 
                 for (int pointLinesCounter = 0; pointLinesCounter < vecBdyPoints.Count; ++pointLinesCounter)

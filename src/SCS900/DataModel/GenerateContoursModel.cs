@@ -339,9 +339,9 @@ namespace Brimeto.SCS900.DataModel
             suHzUnit =
                 (SurveyUnits) Framework.WorkflowArgs.OpenWOWorkflowArgs.SurveyUnit.IntValue;
 
-            switch ((int) suHzUnit)
+            switch (suHzUnit)
             {
-                case 0:
+                case SurveyUnits.Meters:
                 {
                     nCalculatedIntervalDist = kDefault1;
                 }
@@ -376,7 +376,7 @@ namespace Brimeto.SCS900.DataModel
         {
             if (IsIntialState) return;
 
-            m_contourGenerator.GenerateContoursByDistance(DistInterval, (Byte) 3);
+            m_contourGenerator.GenerateContoursByDistance(DistInterval, 3);
 
             m_contourGenerator.GetEdgeLines(contours);
             m_contourGenerator.GetContours(contours);

@@ -189,13 +189,13 @@ namespace Brimeto.SCS900.DataModel
 
         protected override void GenerateStakePtAttributes(IGCPoint stkPoint)
         {
-            base.GenerateStakePtAttributes(stkPoint as IGCPoint);
+            base.GenerateStakePtAttributes(stkPoint);
 
             // Surface info is copied only if the source point carries it, so a missing attribute
             // leaves any earlier value in place.
-            if (((IGCShapeObject)stkPoint)[PointAttributes.DesignSurfaceInfo] != null)
+            if (stkPoint[PointAttributes.DesignSurfaceInfo] != null)
             {
-                SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo, ((IGCShapeObject)stkPoint)[PointAttributes.DesignSurfaceInfo]);
+                SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo, stkPoint[PointAttributes.DesignSurfaceInfo]);
             }
         }
 
