@@ -332,8 +332,7 @@ namespace Brimeto.SCS900.DataModel
             double nCalculatedInterval; // Interval, in metres.
 
             // Gets the interval to use, in metres.
-            double contourCount = 20.0;
-            nCalculatedInterval = (surfaceMax - surfaceMin)/contourCount;
+            nCalculatedInterval = (surfaceMax - surfaceMin)/kContour;
 
             // Interval default calculation.
             suHzUnit =

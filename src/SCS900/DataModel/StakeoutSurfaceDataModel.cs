@@ -219,7 +219,7 @@ namespace Brimeto.SCS900.DataModel
                     surfaceInfo.dDesignOffset = MeasurementSettingWorkflowArgs.SurfaceOffset.DoubleValue;
                     // Setting value 0 means vertical and any other value means perpendicular,
                     // which matches the reverse mapping used in the report.
-                    surfaceInfo.eDesignOffsetType = (MeasurementSettingWorkflowArgs.SurfaceOffsetType.IntValue == 0) ? jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL : jobDesignOffsetType.JOB_OFFSET_TYPE_PERPENDICULAR;
+                    surfaceInfo.eDesignOffsetType = (MeasurementSettingWorkflowArgs.SurfaceOffsetType.IntValue == (int)SurfaceOffsetType.Vertical) ? jobDesignOffsetType.JOB_OFFSET_TYPE_VERTICAL : jobDesignOffsetType.JOB_OFFSET_TYPE_PERPENDICULAR;
 
                     SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo, surfaceInfo);
                 }
