@@ -345,9 +345,8 @@ namespace Brimeto.SCS900.DataModel
             List<IMapObject> mapObjects = new List<IMapObject>();
             // Unselected polylines are drawn in gray from the cached objects, while selected ones
             // are rebuilt in blue on every call so closed-line changes show up.
-            foreach (IGCPolyline evaluate in m_dictMapObjects.Keys)
+            foreach (IGCPolyline polyline in m_dictMapObjects.Keys)
             {
-                IGCPolyline polyline = evaluate;
                 if (m_lstPolylinesAdded.Contains(polyline))
                     continue;
 

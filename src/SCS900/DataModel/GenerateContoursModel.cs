@@ -119,10 +119,6 @@ namespace Brimeto.SCS900.DataModel
                     lPoints += SCS900ShapeObjectDB.Instance.GetAllPoints(new NLExtents(), 
                         StaticObjectType.Anything).Count();
 
-                    IEnumerable<IGCPoint> points = 
-                        SCS900ShapeObjectDB.Instance.GetAllPoints(new NLExtents(), 
-                            StaticObjectType.Anything);
-                    points.Count();
                     foreach ( IGCPolyline polyline in SCS900ShapeObjectDB.Instance.GetPolylines(new NLExtents(), 
                         StaticObjectType.SurfaceInterpolationLines | 
                         StaticObjectType.SurfaceBreaklines 

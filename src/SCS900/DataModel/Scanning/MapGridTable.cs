@@ -160,8 +160,7 @@ namespace Brimeto.SCS900.DataModel.Scanning
          for (j = 0; j < rows; j++)
          {
             int size = GetColNum();
-            MapGridRow foo = new MapGridRow(size);
-            m_gridRows.Add(foo);
+            m_gridRows.Add(new MapGridRow(size));
          }
 
 
