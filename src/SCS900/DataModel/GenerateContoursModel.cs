@@ -102,14 +102,14 @@ namespace Brimeto.SCS900.DataModel
                 String lTempPath = null;
                 try
                 {
-                    GCJobPolyline crv = null; // Handle boundary polyline
+                    GCJobPolyline boundaryPolyline = null; // Handle boundary polyline
 
                     // Find the boundary polyline.
                     foreach (IGCPolyline l in SCS900ShapeObjectDB.Instance.GetPolylines(new NLExtents(), StaticObjectType.Alignment))
                     {
                         if (l is GCJobPolyline)
                         {
-                            crv = l as GCJobPolyline;
+                            boundaryPolyline = l as GCJobPolyline;
                             break;
                         }
                     }
@@ -143,11 +143,11 @@ namespace Brimeto.SCS900.DataModel
 
                     List<NLLocation> lBoundaryPoints = new List<NLLocation>();
 
-                    if (crv != null)
+                    if (boundaryPolyline != null)
                     {
-                        for (int l = 0; l < crv.PointCount; l++)
+                        for (int l = 0; l < boundaryPolyline.PointCount; l++)
                         {
-                            lBoundaryPoints.Add(crv.GetPoint(l).Location);
+                            lBoundaryPoints.Add(boundaryPolyline.GetPoint(l).Location);
                         }
 
                         // Close the polyline if it isn't closed.
@@ -168,20 +168,20 @@ namespace Brimeto.SCS900.DataModel
 
                     // Add in surface interpolation polylines and breaklines. Same treatment as point - no need to split
                     // polylines up.
-                    foreach (IGCPolyline pt in SCS900ShapeObjectDB.Instance.GetPolylines(new NLExtents(), StaticObjectType.SurfaceInterpolationLines | StaticObjectType.SurfaceBreaklines))
+                    foreach (IGCPolyline polyline in SCS900ShapeObjectDB.Instance.GetPolylines(new NLExtents(), StaticObjectType.SurfaceInterpolationLines | StaticObjectType.SurfaceBreaklines))
                     {
-                        if (pt.PointCount < 2)// Skip invalid polylines
+                        if (polyline.PointCount < 2)// Skip invalid polylines
                         {
                             continue;
                         }
 
-                        IGCPoint lstPoint = pt.GetPoint(0);
+                        IGCPoint lstPoint = polyline.GetPoint(0);
 
                         // We skip the first point initially, because we have taken it into account
                         // as lstPoint.
-                        for (int l = 1; l < pt.PointCount; l++)
+                        for (int l = 1; l < polyline.PointCount; l++)
                         {
-                            IGCPoint currentPoint = pt.GetPoint(l);
+                            IGCPoint currentPoint = polyline.GetPoint(l);
 
                             // Since we insert everything into a TIN file, we need to remove duplicates; they would have
                             // generated zero-length segments and can be safely ignored.
@@ -220,7 +220,7 @@ namespace Brimeto.SCS900.DataModel
                     }
 
                     // Triangulate surface.
-                    if (!tinObj.TriangulateSurface(crv != null))
+                    if (!tinObj.TriangulateSurface(boundaryPolyline != null))
                     {
                         bResult = false;
                         errorMsg = SCS900Strings.Err_FailedToCreateSurface;
@@ -338,12 +338,12 @@ namespace Brimeto.SCS900.DataModel
             {
                 case SurveyUnits.Meters:
                 {
-                    nCalculatedIntervalDist = kDefault1;
+                    nCalculatedIntervalDist = kDefaultMetricStep;
                 }
                     break;
                 default:
                 {
-                    nCalculatedIntervalDist = kDefault2;
+                    nCalculatedIntervalDist = kDefaultFeetStep;
                 }
                     break;
             }
@@ -384,8 +384,8 @@ namespace Brimeto.SCS900.DataModel
          */
         private const int kCounter = 2;
         private const int kContour = 20;
-        private const double kDefault1 = 0.05;
-        private const double kDefault2 = 0.1;
+        private const double kDefaultMetricStep = 0.05;
+        private const double kDefaultFeetStep = 0.1;
         ISCS900ContourGen m_contourGenerator;
         bool m_bContoursGenerated;
         double m_dMinDistInterval; // Min distance interval in meters, stored here after DetermineMinInterval() is called by GenerateContours method.
