@@ -46,7 +46,7 @@ namespace Brimeto.SCS900.DataModel
             new ERRSTRUCT{eError = VC_FAILEDCREATEBOUNDARYSURFACE, strError = SCS900Strings.Err_FailedCreateBoundarySurface}
         };
 
-        SCS900SurfaceUnmanaged.NativeEarthReporter m_dlVCVolumes;
+        SCS900SurfaceUnmanaged.NativeEarthReporter m_earthReporter;
         string m_strJobFile;
         bool m_bInitialized;
         bool m_bDesignTtmSet;
@@ -150,7 +150,7 @@ namespace Brimeto.SCS900.DataModel
             // The defaults are a stockpile computation with a zero scale factor, which means
             // unscaled volumes.
             m_eCurrentVolumeType = VOLCOMP_TYPE.VC_STOCKPILE;
-            m_dlVCVolumes = new SCS900SurfaceUnmanaged.NativeEarthReporter();
+            m_earthReporter = new SCS900SurfaceUnmanaged.NativeEarthReporter();
             m_evtOperationCanceled = new NLManualResetEvent(false);
             m_strLastError = null;
             // The road context is -1 until it is set, and that value is passed to the native
@@ -310,8 +310,8 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         public void Dispose()
         {
-            m_dlVCVolumes.Destroy();
-            m_dlVCVolumes.Dispose();
+            m_earthReporter.Destroy();
+            m_earthReporter.Dispose();
         }
 
         public bool RemoveBoundaryLine(IGCPolyline polyline)
@@ -379,7 +379,7 @@ namespace Brimeto.SCS900.DataModel
                     bool allPointsInsideDesign = false;
                     // This returns false when there is no design surface, when the design is not a
                     // TTM, or when the boundary neither touches nor encloses the design.
-                    if (!OutsideSurfaceNoExtents(polyline, out allPointsInsideDesign))
+                    if (!OverlapsDesignSurface(polyline, out allPointsInsideDesign))
                     {
                         if (DesignSurface != null && DesignSurface.IsTTM())
                         {
@@ -428,7 +428,7 @@ namespace Brimeto.SCS900.DataModel
             // The native reporter is initialised with the job file only once per model instance.
             if (m_bInitialized == false)
             {
-                m_dlVCVolumes.Init(m_strJobFile);
+                m_earthReporter.Init(m_strJobFile);
                 m_bInitialized = true;
             }
 
@@ -438,13 +438,13 @@ namespace Brimeto.SCS900.DataModel
             {
                 if (DesignTTMFile != null)
                 {
-                    m_dlVCVolumes.SetDesignTinFile(DesignTTMFile);
+                    m_earthReporter.SetDesignTinFile(DesignTTMFile);
                     m_bDesignTtmSet = true;
                 }
             }
 
             // The road context is pushed on every run, so changes to it do take effect.
-            m_dlVCVolumes.SetRoadTMContext(RoadTMContext);
+            m_earthReporter.SetRoadTMContext(RoadTMContext);
 
             double cut, fill, sarea, total;
 
@@ -463,8 +463,8 @@ namespace Brimeto.SCS900.DataModel
 
             // Base area and perimeter always succeed in the shown code, so a null report here can
             // only come from the volume step.
-            double basearea, basetotal;
-            if (!CalculateBaseAreaAndPerimeter(out basearea, out basetotal))
+            double basearea, baseperimeter;
+            if (!CalculateBaseAreaAndPerimeter(out basearea, out baseperimeter))
                 return null;
 
             // make volume type string
@@ -499,7 +499,7 @@ namespace Brimeto.SCS900.DataModel
 
             group = new ReportGroupItem();
             group.AddItem(SCS900Strings.Lbl_BaseArea, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_XY_Area_s6_5).ToString(basearea));
-            group.AddItem(SCS900Strings.Lbl_BasePerimeter, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Distance_s6_5).ToString(basetotal));
+            group.AddItem(SCS900Strings.Lbl_BasePerimeter, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Distance_s6_5).ToString(baseperimeter));
             group.AddItem(SCS900Strings.Lbl_SurfaceArea, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_XY_Area_s6_5).ToString(sarea));
             foreach (IGCPolyline polyline in m_lstPolylinesAdded)
                 group.AddItem(SCS900Strings.Lbl_BoundaryName, polyline.ToSmartString());
@@ -582,7 +582,7 @@ namespace Brimeto.SCS900.DataModel
                 if (eVolType == VOLCOMP_TYPE.VC_MEASURED_DESIGN)
                 {
                     bool isAllPointsInsideDesign;
-                    if (!OutsideSurfaceNoExtents(polyline, out isAllPointsInsideDesign))
+                    if (!OverlapsDesignSurface(polyline, out isAllPointsInsideDesign))
                     {
                         eVolType = VOLCOMP_TYPE.VC_STOCKPILE;
                     }
@@ -594,7 +594,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     case VOLCOMP_TYPE.VC_MEASURED_DESIGN:
                         //  Surface-to-Surface volume
-                        bRC = m_dlVCVolumes.GetEarthReportToDesignWithOffset(boundary, 
+                        bRC = m_earthReporter.GetEarthReportToDesignWithOffset(boundary, 
                                                   VerticalDesignOffset,
 
                                                   out boundaryFill,
@@ -606,7 +606,7 @@ namespace Brimeto.SCS900.DataModel
 
                     case VOLCOMP_TYPE.VC_MEASURED_ELEVATION:
                         //  Measured-to-specified Elevation volume
-                        bRC = m_dlVCVolumes.GetEarthReportToElevation(Elevation,
+                        bRC = m_earthReporter.GetEarthReportToElevation(Elevation,
                                                 boundary,
 
                                                 out boundaryFill,
@@ -618,7 +618,7 @@ namespace Brimeto.SCS900.DataModel
 
                     case VOLCOMP_TYPE.VC_STOCKPILE:
                         //  Stockpile volume
-                        bRC = m_dlVCVolumes.GetEarthReportStockpile(
+                        bRC = m_earthReporter.GetEarthReportStockpile(
                                                 boundary,
 
                                                 out boundaryFill,
@@ -737,7 +737,7 @@ namespace Brimeto.SCS900.DataModel
         /// <param name="polyline">polyline or boundary to verify</param>
         /// <param name="allPointsInsideDesign">true if all points of the polyline lie on the design surface</param>
         /// <returns>true if inside, false if outside</returns>
-        bool OutsideSurfaceNoExtents(IGCPolyline polyline, out bool allPointsInsideDesign)
+        bool OverlapsDesignSurface(IGCPolyline polyline, out bool allPointsInsideDesign)
         {
             allPointsInsideDesign = false;
 
@@ -787,7 +787,7 @@ namespace Brimeto.SCS900.DataModel
 
                 List<NLLocation> vecDesignBdy  = new List<NLLocation>();
                 DesignSurface.GetDesignBoundary(vecDesignBdy);
-                return WrongSelectInsideBoundary(polyline, vecDesignBdy);
+                return CrossesBoundary(polyline, vecDesignBdy);
             }
 
             // True here means at least one vertex has a grade on the TIN; the out flag is set only
@@ -809,7 +809,7 @@ namespace Brimeto.SCS900.DataModel
             return true;
         }
 
-        bool WrongSelectInsideBoundary(IGCPolyline polyline, List<NLLocation> vecBdyPoints)
+        bool CrossesBoundary(IGCPolyline polyline, List<NLLocation> vecBdyPoints)
         {
             if (polyline.PointCount < 3)
                 return false;
