@@ -277,12 +277,12 @@ namespace Brimeto.SCS900.DataModel.Scanning
                     rowCount = currentRow;
                 }
                 //Draw the disabled sections
-                for (int lLastRow = 0; lLastRow < rowCount; lLastRow++)
+                for (int lRow = 0; lRow < rowCount; lRow++)
                 {
-                    if (m_gridRows[lLastRow].GetDisabledGridSize() > 0)
+                    if (m_gridRows[lRow].GetDisabledGridSize() > 0)
                     {
-                        List<MapGridRowSection> disabledSections = m_gridRows[lLastRow].GetDisabledSections();
-                        DrawRowSections(g, transformer, lLastRow, disabledSections, rgbDisabledGridColor, gridPen, false, null);
+                        List<MapGridRowSection> disabledSections = m_gridRows[lRow].GetDisabledSections();
+                        DrawRowSections(g, transformer, lRow, disabledSections, rgbDisabledGridColor, gridPen, false, null);
                     }
                 }
 

@@ -1147,17 +1147,17 @@ namespace Brimeto.SCS900.DataModel.Scanning
       {
          lock ( this )
          {
-            int lPos1;
-            int lPos2;
-            int lPos3;
-            int lPos4;
-            if ( GetGridAreaFromExtents( boundingExtents, out lPos1, out lPos2, out lPos3, out lPos4 ) )
+            int lRowPos1;
+            int lColPos1;
+            int lRowPos2;
+            int lColPos2;
+            if ( GetGridAreaFromExtents( boundingExtents, out lRowPos1, out lColPos1, out lRowPos2, out lColPos2 ) )
             {
                // The four outputs here are row start, column start, row end and column end, and
                // both ends are inclusive. Disabled cells inside the area are not selected.
-               for ( int lRowPos = lPos1; lRowPos <= lPos3; ++lRowPos )
+               for ( int lRowPos = lRowPos1; lRowPos <= lRowPos2; ++lRowPos )
                {
-                  for ( int lColPos = lPos2; lColPos <= lPos4; ++lColPos )
+                  for ( int lColPos = lColPos1; lColPos <= lColPos2; ++lColPos )
                   {
                      if ( !IsGridDisabled( lRowPos, lColPos ) )
                      {
@@ -1422,36 +1422,36 @@ namespace Brimeto.SCS900.DataModel.Scanning
             
             if ( !tempBoundingExtents.IsEmpty() )
             {
-               int lPos1;
-               int lPos2;
-               int lPos3;
-               int lPos4;
-               if ( GetGridAreaFromExtents( tempBoundingExtents, out lPos1, out lPos2, out lPos3, out lPos4 ) )
+               int lRowPos1;
+               int lColPos1;
+               int lRowPos2;
+               int lColPos2;
+               if ( GetGridAreaFromExtents( tempBoundingExtents, out lRowPos1, out lColPos1, out lRowPos2, out lColPos2 ) )
                {
                   // Negative indices come from an empty range and are clamped to 0 so that at
                   // least the first cell can be drawn.
-                  if ( lPos2 < 0 )
+                  if ( lColPos1 < 0 )
                   {
-                     lPos2 = 0;
+                     lColPos1 = 0;
                   }
                   
-                  if ( lPos1 < 0 )
+                  if ( lRowPos1 < 0 )
                   {
-                     lPos1 = 0;
+                     lRowPos1 = 0;
                   }                
                   
-                  if ( lPos4 < 0 )
+                  if ( lColPos2 < 0 )
                   {
-                     lPos4 = 0;
+                     lColPos2 = 0;
                   }                
                   
-                  if ( lPos3 < 0 )
+                  if ( lRowPos2 < 0 )
                   {
-                     lPos3 = 0;
+                     lRowPos2 = 0;
                   }  
                                                 
                   NLExtents gridExtents;
-                  if ( GetGridExtents( lPos1, lPos2, lPos3, lPos4, out gridExtents ) )
+                  if ( GetGridExtents( lRowPos1, lColPos1, lRowPos2, lColPos2, out gridExtents ) )
                   {
                      Rectangle rect;
                      transformer.ViewToDevice( gridExtents, out rect );
