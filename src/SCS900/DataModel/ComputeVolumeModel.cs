@@ -461,7 +461,7 @@ namespace Brimeto.SCS900.DataModel
                 return null;
             }
 
-            // Base area and perimeter always succeed in the shown code, so a null report here can
+            // Base area and perimeter always succeed, so a null report here can
             // only come from the volume step.
             double basearea, baseperimeter;
             if (!CalculateBaseAreaAndPerimeter(out basearea, out baseperimeter))
