@@ -146,11 +146,11 @@ namespace Brimeto.SCS900.DataModel
                         }
                         if (null != m_breakline && 2 == m_breakline.Count)
                         {
-                            NLLocation lastloc = m_breakline[0];
+                            NLLocation breaklineStart = m_breakline[0];
                             lastlocation = m_breakline[1];
-                            if (lastlocation.Inverse(lastloc) >= 0.0001)
+                            if (lastlocation.Inverse(breaklineStart) >= 0.0001)
                             {
-                                surface.AddBreakLine(lastloc.x, lastloc.y, lastloc.z, lastlocation.x, lastlocation.y, lastlocation.z);
+                                surface.AddBreakLine(breaklineStart.x, breaklineStart.y, breaklineStart.z, lastlocation.x, lastlocation.y, lastlocation.z);
 
                                 if (cancelEvent.IsCancelled)
                                 {
