@@ -46,7 +46,7 @@ namespace Brimeto.SCS900.DataModel
             new ERRSTRUCT{eError = VC_FAILEDCREATEBOUNDARYSURFACE, strError = SCS900Strings.Err_FailedCreateBoundarySurface}
         };
 
-        SCS900SurfaceUnmanaged.NativeEarthReporter m_dlVCVolumes;
+        SCS900SurfaceUnmanaged.NativeEarthReporter m_earthReporter;
         string m_strJobFile;
         bool m_bInitialized;
         bool m_bDesignTtmSet;
@@ -150,7 +150,7 @@ namespace Brimeto.SCS900.DataModel
             // The defaults are a stockpile computation with a zero scale factor, which means
             // unscaled volumes.
             m_eCurrentVolumeType = VOLCOMP_TYPE.VC_STOCKPILE;
-            m_dlVCVolumes = new SCS900SurfaceUnmanaged.NativeEarthReporter();
+            m_earthReporter = new SCS900SurfaceUnmanaged.NativeEarthReporter();
             m_evtOperationCanceled = new NLManualResetEvent(false);
             m_strLastError = null;
             // The road context is -1 until it is set, and that value is passed to the native
@@ -181,7 +181,7 @@ namespace Brimeto.SCS900.DataModel
                     // generate the map object
                     points = new List<NLLocation>();
                     for (int i = 0; i < polyline.PointCount; ++i)
-                        points.Add(((INLPointLocation)(polyline.GetPoint(i))).Location);
+                        points.Add(polyline.GetPoint(i).Location);
 
                     m_dictMapObjects[polyline] = CreateMapPolylineObject(points, Color.Gray, true);
                 }
@@ -250,8 +250,8 @@ namespace Brimeto.SCS900.DataModel
             // Closing is refused if the closing segment from the last point to the first would
             // cross existing lines.
             if (SCS900ShapeObjectDB.Instance.SegmentLinesCrossed(
-                                                    ((INLPointLocation)startPoint).Location,
-                                                    ((INLPointLocation)endPoint).Location))
+                                                    startPoint.Location,
+                                                    endPoint.Location))
             {
                 errorMsg = SCS900Strings.Err_CannotCloseLine_CrossingSurface;
                 return false;
@@ -262,7 +262,7 @@ namespace Brimeto.SCS900.DataModel
             if (OnBeforeCloseLine != null)
                 OnBeforeCloseLine();
 
-            polyline.AddSegment((IGCSegment)SCS900ShapeObjectDB.Instance.CreateLineSegment(
+            polyline.AddSegment(SCS900ShapeObjectDB.Instance.CreateLineSegment(
                                                 polyline,
                                                 endPoint,
                                                 startPoint,
@@ -274,7 +274,7 @@ namespace Brimeto.SCS900.DataModel
             // This keeps the gray map object in step with the newly closed polyline. The polyline
             // must already be a key in the dictionary, which holds only for polylines enumerated
             // in the constructor.
-            m_dictMapObjects[polyline].AddPoint(((INLPointLocation)startPoint).Location);
+            m_dictMapObjects[polyline].AddPoint(startPoint.Location);
 
             // (re)genesis the workflow args to make sure the object is of type polyline and not area
             WorkflowArgsQuickModifier workflowArgs;
@@ -310,8 +310,8 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         public void Dispose()
         {
-            m_dlVCVolumes.Destroy();
-            m_dlVCVolumes.Dispose();
+            m_earthReporter.Destroy();
+            m_earthReporter.Dispose();
         }
 
         public bool RemoveBoundaryLine(IGCPolyline polyline)
@@ -345,9 +345,8 @@ namespace Brimeto.SCS900.DataModel
             List<IMapObject> mapObjects = new List<IMapObject>();
             // Unselected polylines are drawn in gray from the cached objects, while selected ones
             // are rebuilt in blue on every call so closed-line changes show up.
-            foreach (IGCPolyline evaluate in m_dictMapObjects.Keys)
+            foreach (IGCPolyline polyline in m_dictMapObjects.Keys)
             {
-                IGCPolyline polyline = evaluate;
                 if (m_lstPolylinesAdded.Contains(polyline))
                     continue;
 
@@ -358,7 +357,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 List<NLLocation> points = new List<NLLocation>();
                 for (int i = 0; i < polyline.PointCount; ++i)
-                    points.Add(((INLPointLocation)(polyline.GetPoint(i))).Location);
+                    points.Add(polyline.GetPoint(i).Location);
 
                 mapObjects.Add(CreateMapPolylineObject(points, Color.Blue, true));
             }
@@ -380,7 +379,7 @@ namespace Brimeto.SCS900.DataModel
                     bool allPointsInsideDesign = false;
                     // This returns false when there is no design surface, when the design is not a
                     // TTM, or when the boundary neither touches nor encloses the design.
-                    if (!OutsideSurfaceNoExtents(polyline, out allPointsInsideDesign))
+                    if (!OverlapsDesignSurface(polyline, out allPointsInsideDesign))
                     {
                         if (DesignSurface != null && DesignSurface.IsTTM())
                         {
@@ -429,7 +428,7 @@ namespace Brimeto.SCS900.DataModel
             // The native reporter is initialised with the job file only once per model instance.
             if (m_bInitialized == false)
             {
-                m_dlVCVolumes.Init(m_strJobFile);
+                m_earthReporter.Init(m_strJobFile);
                 m_bInitialized = true;
             }
 
@@ -439,13 +438,13 @@ namespace Brimeto.SCS900.DataModel
             {
                 if (DesignTTMFile != null)
                 {
-                    m_dlVCVolumes.SetDesignTinFile(DesignTTMFile);
+                    m_earthReporter.SetDesignTinFile(DesignTTMFile);
                     m_bDesignTtmSet = true;
                 }
             }
 
             // The road context is pushed on every run, so changes to it do take effect.
-            m_dlVCVolumes.SetRoadTMContext(RoadTMContext);
+            m_earthReporter.SetRoadTMContext(RoadTMContext);
 
             double cut, fill, sarea, total;
 
@@ -462,10 +461,10 @@ namespace Brimeto.SCS900.DataModel
                 return null;
             }
 
-            // Base area and perimeter always succeed in the shown code, so a null report here can
+            // Base area and perimeter always succeed, so a null report here can
             // only come from the volume step.
-            double basearea, basetotal;
-            if (!CalculateBaseAreaAndPerimeter(out basearea, out basetotal))
+            double basearea, baseperimeter;
+            if (!CalculateBaseAreaAndPerimeter(out basearea, out baseperimeter))
                 return null;
 
             // make volume type string
@@ -500,20 +499,20 @@ namespace Brimeto.SCS900.DataModel
 
             group = new ReportGroupItem();
             group.AddItem(SCS900Strings.Lbl_BaseArea, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_XY_Area_s6_5).ToString(basearea));
-            group.AddItem(SCS900Strings.Lbl_BasePerimeter, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Distance_s6_5).ToString(basetotal));
+            group.AddItem(SCS900Strings.Lbl_BasePerimeter, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Distance_s6_5).ToString(baseperimeter));
             group.AddItem(SCS900Strings.Lbl_SurfaceArea, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_XY_Area_s6_5).ToString(sarea));
             foreach (IGCPolyline polyline in m_lstPolylinesAdded)
                 group.AddItem(SCS900Strings.Lbl_BoundaryName, polyline.ToSmartString());
 
             // if there was an elevation entered, output it
-            if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_ELEVATION && Elevation != -9.99e+27)
+            if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_ELEVATION && Elevation != NLConstants.NL_MISSING_DOUBLE)
                 group.AddItem(SCS900Strings.Lbl_EnteredElevation, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.eDFT_Elevation_s4_6).ToString(Elevation));
 
             if (CurrentVolumeType == VOLCOMP_TYPE.VC_MEASURED_DESIGN)
             {
                 // The design name and offset are listed only when the offset is neither -9.99e+27
                 // nor zero, so a zero offset omits the base surface line as well.
-                if (VerticalDesignOffset != -9.99e+27)
+                if (VerticalDesignOffset != NLConstants.NL_MISSING_DOUBLE)
                 {
                     if (VerticalDesignOffset != 0.0)
                     {
@@ -568,7 +567,7 @@ namespace Brimeto.SCS900.DataModel
                 int i;
                 for (i = 0; i < polyline.PointCount; ++i)
                 {
-                    location = ((INLPointLocation)(polyline.GetPoint(i))).Location;
+                    location = polyline.GetPoint(i).Location;
                     boundary.AddVertex(
                         location.x,
                         location.y,
@@ -583,7 +582,7 @@ namespace Brimeto.SCS900.DataModel
                 if (eVolType == VOLCOMP_TYPE.VC_MEASURED_DESIGN)
                 {
                     bool isAllPointsInsideDesign;
-                    if (!OutsideSurfaceNoExtents(polyline, out isAllPointsInsideDesign))
+                    if (!OverlapsDesignSurface(polyline, out isAllPointsInsideDesign))
                     {
                         eVolType = VOLCOMP_TYPE.VC_STOCKPILE;
                     }
@@ -595,7 +594,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     case VOLCOMP_TYPE.VC_MEASURED_DESIGN:
                         //  Surface-to-Surface volume
-                        bRC = m_dlVCVolumes.GetEarthReportToDesignWithOffset(boundary, 
+                        bRC = m_earthReporter.GetEarthReportToDesignWithOffset(boundary, 
                                                   VerticalDesignOffset,
 
                                                   out boundaryFill,
@@ -607,7 +606,7 @@ namespace Brimeto.SCS900.DataModel
 
                     case VOLCOMP_TYPE.VC_MEASURED_ELEVATION:
                         //  Measured-to-specified Elevation volume
-                        bRC = m_dlVCVolumes.GetEarthReportToElevation(Elevation,
+                        bRC = m_earthReporter.GetEarthReportToElevation(Elevation,
                                                 boundary,
 
                                                 out boundaryFill,
@@ -619,7 +618,7 @@ namespace Brimeto.SCS900.DataModel
 
                     case VOLCOMP_TYPE.VC_STOCKPILE:
                         //  Stockpile volume
-                        bRC = m_dlVCVolumes.GetEarthReportStockpile(
+                        bRC = m_earthReporter.GetEarthReportStockpile(
                                                 boundary,
 
                                                 out boundaryFill,
@@ -738,7 +737,7 @@ namespace Brimeto.SCS900.DataModel
         /// <param name="polyline">polyline or boundary to verify</param>
         /// <param name="allPointsInsideDesign">true if all points of the polyline lie on the design surface</param>
         /// <returns>true if inside, false if outside</returns>
-        bool OutsideSurfaceNoExtents(IGCPolyline polyline, out bool allPointsInsideDesign)
+        bool OverlapsDesignSurface(IGCPolyline polyline, out bool allPointsInsideDesign)
         {
             allPointsInsideDesign = false;
 
@@ -755,7 +754,7 @@ namespace Brimeto.SCS900.DataModel
             int nNumPointsInTIN = 0;
             // dGrade is only a ref buffer for the grade lookup; the grade value itself is never
             // used.
-            double dGrade = -9.99e+27;
+            double dGrade = NLConstants.NL_MISSING_DOUBLE;
 
             int nIdx = 0;
 
@@ -765,7 +764,7 @@ namespace Brimeto.SCS900.DataModel
             NLLocation lPoint;
             for (nIdx = 0; nIdx < polyline.PointCount; ++nIdx)
             {
-                lPoint = ((INLPointLocation)(polyline.GetPoint(nIdx))).Location;
+                lPoint = polyline.GetPoint(nIdx).Location;
 
                 bbox.AddPoint(lPoint);
 
@@ -788,7 +787,7 @@ namespace Brimeto.SCS900.DataModel
 
                 List<NLLocation> vecDesignBdy  = new List<NLLocation>();
                 DesignSurface.GetDesignBoundary(vecDesignBdy);
-                return WrongSelectInsideBoundary(polyline, vecDesignBdy);
+                return CrossesBoundary(polyline, vecDesignBdy);
             }
 
             // True here means at least one vertex has a grade on the TIN; the out flag is set only
@@ -803,14 +802,14 @@ namespace Brimeto.SCS900.DataModel
             while (ndx < polyline.PointCount)
             {
                 // A vertex whose z equals -9.99e+27 makes the whole boundary unusable for volumes.
-                if (((INLPointLocation)(polyline.GetPoint(ndx))).Location.z == -9.99e+27)
+                if (polyline.GetPoint(ndx).Location.z == NLConstants.NL_MISSING_DOUBLE)
                     return false;
                 ++ndx;
             }
             return true;
         }
 
-        bool WrongSelectInsideBoundary(IGCPolyline polyline, List<NLLocation> vecBdyPoints)
+        bool CrossesBoundary(IGCPolyline polyline, List<NLLocation> vecBdyPoints)
         {
             if (polyline.PointCount < 3)
                 return false;
@@ -821,7 +820,7 @@ namespace Brimeto.SCS900.DataModel
             // ReferenceEquals compares object identity, not coordinates. A ring counts as closed
             // only when its first and last entries are the same Location instance; otherwise the
             // wrap-around segment back to the first point is tested too.
-            bool bPolylineClosed = ReferenceEquals(((INLPointLocation)(polyline.GetPoint(0))).Location, ((INLPointLocation)(polyline.GetPoint(polyline.PointCount - 1))).Location);
+            bool bPolylineClosed = ReferenceEquals(polyline.GetPoint(0).Location, polyline.GetPoint(polyline.PointCount - 1).Location);
             bool bBoundaryClosed = ReferenceEquals(vecBdyPoints[0], vecBdyPoints[vecBdyPoints.Count - 1]);
 
             NLLocation a1, a2, b1, b2;
@@ -830,11 +829,11 @@ namespace Brimeto.SCS900.DataModel
             // The first crossing found in any pair of segments ends the search with true.
             for (int b = 0; b < polyline.PointCount; b++)
             {
-                a1 = ((INLPointLocation)(polyline.GetPoint(b))).Location;
+                a1 = polyline.GetPoint(b).Location;
 
                 if (b != polyline.PointCount - 1)
                 {
-                    a2 = ((INLPointLocation)(polyline.GetPoint(b + 1))).Location;
+                    a2 = polyline.GetPoint(b + 1).Location;
                 }
                 else
                 {
@@ -842,7 +841,7 @@ namespace Brimeto.SCS900.DataModel
                     if (bPolylineClosed)
                         break;
 
-                    a2 = ((INLPointLocation)(polyline.GetPoint(0))).Location;
+                    a2 = polyline.GetPoint(0).Location;
                 }
 
                 for (int pointLinesCounter = 0; pointLinesCounter < vecBdyPoints.Count; ++pointLinesCounter)
