@@ -10,7 +10,7 @@ namespace Brimeto.SCS900.DataModel
 {
   internal class GCCheckReportCriterion : ICheckReportCriterion
   {
-    private CheckReportDataModel deviceDataModel;
+    private CheckReportDataModel checkReportDataModel;
     private IGCInspectionDesignCriterion inspectionCriterion;
     private DesignValue? targetDesignValue;
     private NLSmartString displayDesignValueLabel;
@@ -21,11 +21,11 @@ namespace Brimeto.SCS900.DataModel
     {
       get
       {
-        return this.deviceDataModel;
+        return this.checkReportDataModel;
       }
       private set
       {
-        this.deviceDataModel = value;
+        this.checkReportDataModel = value;
       }
     }
 
@@ -116,10 +116,10 @@ namespace Brimeto.SCS900.DataModel
     }
 
     private GCCheckReportCriterion(
-      CheckReportDataModel deviceDataModel,
+      CheckReportDataModel checkReportDataModel,
       IGCInspectionDesignCriterion designCriterion)
     {
-      this.CheckReportDataModel = deviceDataModel;
+      this.CheckReportDataModel = checkReportDataModel;
       this.DesignCriterion = designCriterion;
       this.ActualDesignValue = this.DesignCriterion.ComputePropertyValue(this.CheckReportDataModel.DesignPointLocation);
       if (this.ActualDesignValue.HasValue && this.ActualDesignValue.Value.DesignValueType == DesignValueTypes.NorthingEasting)
@@ -136,10 +136,10 @@ namespace Brimeto.SCS900.DataModel
     }
 
     internal static GCCheckReportCriterion Create(
-      CheckReportDataModel deviceDataModel,
+      CheckReportDataModel checkReportDataModel,
       IGCInspectionDesignCriterion designCriterion)
     {
-      return new GCCheckReportCriterion(deviceDataModel, designCriterion);
+      return new GCCheckReportCriterion(checkReportDataModel, designCriterion);
     }
 
     private bool IsDesignToleranceValid(double? designTol)
