@@ -273,8 +273,7 @@ namespace Brimeto.SCS900.DataModel
           return null;
         DesignValueTypes designValueType = this.ActualDesignValue.Value.DesignValueType;
         double? tolerance = this.ActualDesignValue.Value.Tolerance;
-        double num = tolerance.Value;
-        return GCCheckReportCriterion.GetDisplayStringDesignValue(designValueType, num, true);
+        return GCCheckReportCriterion.GetDisplayStringDesignValue(designValueType, tolerance.Value, true);
       }
     }
 
@@ -340,8 +339,8 @@ namespace Brimeto.SCS900.DataModel
       Brimeto.SCS900.DataModel.CheckMeasurement checkMeasurement = this.CheckReportDataModel.MeasuredLocation;
       if (checkMeasurement == null || !this.CheckReportDataModel.MeasuredLocation.Location.IsValid())
         return SCS900Strings.Value_N_A;
-      double num1 = this.CheckReportDataModel.DesignPointLocation.Inverse(this.CheckReportDataModel.MeasuredLocation.Location);
-      return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.Distance, num1, false);
+      double measuredDistance = this.CheckReportDataModel.DesignPointLocation.Inverse(this.CheckReportDataModel.MeasuredLocation.Location);
+      return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.Distance, measuredDistance, false);
     }
 
     private NLSmartString GetMeasuredValueForPipeSlope(
@@ -383,29 +382,24 @@ namespace Brimeto.SCS900.DataModel
           return new double?(z);
         return new double?();
       }
-      IGCInspectionDesignCriterion designCriterion = this.DesignCriterion;
-      actualDesignValue = this.ActualDesignValue;
-      DesignValue val = actualDesignValue.Value;
-      double? nullable2 = new double?(z);
-      return designCriterion.AdjustElevation(val, subType, nullable2);
+      return this.DesignCriterion.AdjustElevation(actualDesignValue.Value, subType, new double?(z));
     }
 
     private NLSmartString GetMeasuredValueForOrientation(
       DesignValue currentDesignLookAheadValue)
     {
       DesignValueSubTypes designValueSubType = this.ActualDesignValue.Value.DesignValueSubType;
-      double? nullable1;
+      double? measuredOrientation;
       if (designValueSubType != DesignValueSubTypes.PLOC_MinOrientationDiff)
       {
         if (designValueSubType != DesignValueSubTypes.PLOC_OrientationTolerance)
           return null;
-        nullable1 = this.CheckReportDataModel.MeasuredOrientation;
+        measuredOrientation = this.CheckReportDataModel.MeasuredOrientation;
       }
       else
-        nullable1 = this.CheckReportDataModel.MeasuredBearingToEntrance;
-      double? nullable2 = nullable1;
-      if (nullable2.HasValue)
-        return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.North, nullable2.Value, false);
+        measuredOrientation = this.CheckReportDataModel.MeasuredBearingToEntrance;
+      if (measuredOrientation.HasValue)
+        return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.North, measuredOrientation.Value, false);
       return null;
     }
 
@@ -420,13 +414,13 @@ namespace Brimeto.SCS900.DataModel
     private NLSmartString GetMeasuredValueForElevation(
       DesignValue currentDesignLookAheadValue)
     {
-      double? nullable;
+      double? measuredElevation;
       if (this.ActualDesignValue.Value.DesignValueSubType == DesignValueSubTypes.RIM_StructureType)
-        nullable = this.CheckReportDataModel.RimElevation;
+        measuredElevation = this.CheckReportDataModel.RimElevation;
       else
-        nullable = this.GetMeasuredElevation();
-      if (nullable.HasValue)
-        return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.Elevation, nullable.Value, false);
+        measuredElevation = this.GetMeasuredElevation();
+      if (measuredElevation.HasValue)
+        return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.Elevation, measuredElevation.Value, false);
       return SCS900Strings.Value_N_A;
     }
 
@@ -492,7 +486,7 @@ namespace Brimeto.SCS900.DataModel
       double currentLookAheadSlopeMeasured = pipeMeasuredSlope.Value;
       if (currentLookAheadSlopeMeasured == -9.99E+27)
         return new CheckToleranceStates?();
-      double num = currentLookAheadDesignValue.AsDouble;
+      double designSlope = currentLookAheadDesignValue.AsDouble;
       switch (currentLookAheadDesignValue.DesignValueSubType)
       {
         case DesignValueSubTypes.PIPE_SlopeTolerance:
@@ -500,9 +494,9 @@ namespace Brimeto.SCS900.DataModel
             return new CheckToleranceStates?();
           return this.ComputeToleranceStateForDistance(currentLookAheadDesignValue.AsDouble, currentLookAheadDesignValue.Tolerance.Value, currentLookAheadSlopeMeasured);
         case DesignValueSubTypes.PIPE_MinimumSlope:
-          if (num < 0.0)
+          if (designSlope < 0.0)
             return new CheckToleranceStates?(currentLookAheadSlopeMeasured <= currentLookAheadDesignValue.AsDouble ? CheckToleranceStates.InTolerance : CheckToleranceStates.OutOfTolerance);
-          if (num > 0.0)
+          if (designSlope > 0.0)
             return new CheckToleranceStates?(currentLookAheadSlopeMeasured >= currentLookAheadDesignValue.AsDouble ? CheckToleranceStates.InTolerance : CheckToleranceStates.OutOfTolerance);
           break;
       }
@@ -544,11 +538,11 @@ namespace Brimeto.SCS900.DataModel
         return new CheckToleranceStates?();
       if (this.ActualDesignValue.Value.DesignValueSubType != DesignValueSubTypes.PLOC_MinOrientationDiff)
         return new CheckToleranceStates?();
-      double? nullable = this.CheckReportDataModel.MeasuredBearingToEntrance;
-      if (!nullable.HasValue)
+      double? measuredBearing = this.CheckReportDataModel.MeasuredBearingToEntrance;
+      if (!measuredBearing.HasValue)
         return new CheckToleranceStates?(CheckToleranceStates.OutOfTolerance);
       double designOrientation = this.ActualDesignValue.Value.AsDouble;
-      return this.ComputeToleranceStateForOrientation(designOrientation, this.ActualDesignValue.Value.Tolerance.Value, nullable.Value);
+      return this.ComputeToleranceStateForOrientation(designOrientation, this.ActualDesignValue.Value.Tolerance.Value, measuredBearing.Value);
     }
 
     public IGCUIControl[] GetBottomControls(IGCUIFactory uiFactory)
