@@ -162,7 +162,7 @@ namespace Brimeto.SCS900.DataModel
 			SetStakedPtAttribute(PointAttributes.CutFillTolerances, tolerances);
 
 			//Create Top of Stake when stake placement is on and a top of stake is set.
-			if (StakeoutSettingArgs.StakePlacement.IntValue == 1 && this.TopOfStake != MissingValue)
+			if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine && this.TopOfStake != MissingValue)
 			{
 				JOB_TOPOFSTAKE_ELV topOfStk = new JOB_TOPOFSTAKE_ELV();
 				topOfStk.dTopOfStkElv = this.TopOfStake;
@@ -226,7 +226,7 @@ namespace Brimeto.SCS900.DataModel
 			NLSmartString x, y;
 			y = df.ToString(stakedLoc.y);
 			x = df.ToString(stakedLoc.x);
-            if (order == 0)
+            if (order == CoordinateOrders.xy)
 			{
 				groupItem.AddItem(xPt, x);
 				groupItem.AddItem(yPt, y);

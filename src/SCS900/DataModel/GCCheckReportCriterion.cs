@@ -348,7 +348,7 @@ namespace Brimeto.SCS900.DataModel
     {
       if (!this.CheckReportDataModel.PipeMeasuredSlope.HasValue || this.CheckReportDataModel.UsingLowAccuracyGNSS)
         return null;
-      if (this.CheckReportDataModel.PipeMeasuredSlope.Value == -9.99E+27)
+      if (this.CheckReportDataModel.PipeMeasuredSlope.Value == NLConstants.NL_MISSING_DOUBLE)
         return Brimeto.Notelib.NLConstants.NL_MISSING_SMARTSTRING;
       return GCCheckReportCriterion.GetDisplayStringDesignValue(DesignValueTypes.Slope, this.CheckReportDataModel.PipeMeasuredSlope.Value, false);
     }
@@ -484,7 +484,7 @@ namespace Brimeto.SCS900.DataModel
         return new CheckToleranceStates?();
       pipeMeasuredSlope = this.CheckReportDataModel.PipeMeasuredSlope;
       double currentLookAheadSlopeMeasured = pipeMeasuredSlope.Value;
-      if (currentLookAheadSlopeMeasured == -9.99E+27)
+      if (currentLookAheadSlopeMeasured == NLConstants.NL_MISSING_DOUBLE)
         return new CheckToleranceStates?();
       double designSlope = currentLookAheadDesignValue.AsDouble;
       switch (currentLookAheadDesignValue.DesignValueSubType)

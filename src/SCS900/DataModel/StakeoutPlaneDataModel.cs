@@ -22,11 +22,6 @@ namespace Brimeto.SCS900.DataModel
         // Plane used to store 3d plane information 
         private IPlane m_workingPlane = null;
 
-        /// <summary>
-        /// Single-bit report selectors: 1 &lt;&lt; 15 is 32768 and 1 &lt;&lt; 9 is 512.
-        /// </summary>
-        private const uint ReportStakePointLoc = 1 << 15;
-        private const uint ReportStakeData = 1 << 9;
 		#region Base Overrides
 
         //--Properties--
@@ -135,14 +130,14 @@ namespace Brimeto.SCS900.DataModel
 
             // Sentinel returned when there is no working plane, far outside any real elevation so
             // callers can tell it apart.
-            return -9.99e+27;
+            return NLConstants.NL_MISSING_DOUBLE;
         }
         
         public virtual ReportGroupItem GetReportGroupItem(uint nDisplayOp, NLLocation measuredLoc)
         {
             // Compared with ==, so only this exact selector matches; a value that combines both
             // bits falls through to the empty item at the end.
-            if (nDisplayOp == ReportStakeData)
+            if (nDisplayOp == (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA)
             {
                 ReportGroupItem reportGroupItem = new ReportGroupItem(nDisplayOp, SCS900Strings.Lbl_StakeData);
 
@@ -197,7 +192,7 @@ namespace Brimeto.SCS900.DataModel
                 return reportGroupItem;
             }
 
-            if (nDisplayOp == ReportStakePointLoc)
+            if (nDisplayOp == (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME)
             {
                 NLSmartString pointName = GetStakedPtAttribute(Framework.Data.PointAttributes.Name) != null
                     ? NLSmartString.FromFixedText(GetStakedPtAttribute(Framework.Data.PointAttributes.Name).ToString())
@@ -229,8 +224,8 @@ namespace Brimeto.SCS900.DataModel
         protected override List<ReportGroupItem> CreateReportGroupItems(NLLocation measuredLoc)
         {
             List<ReportGroupItem> rgItemList = new List<ReportGroupItem>();
-            rgItemList.Add(GetReportGroupItem(ReportStakePointLoc, measuredLoc));
-            rgItemList.Add(GetReportGroupItem(ReportStakeData, measuredLoc));
+            rgItemList.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, measuredLoc));
+            rgItemList.Add(GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA, measuredLoc));
             
             return  rgItemList;
         }
