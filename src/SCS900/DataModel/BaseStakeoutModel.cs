@@ -93,14 +93,14 @@ namespace Brimeto.SCS900.DataModel
 					this.ReportOnlyModel = true;
 
 					GenerateStakePtAttributes(stkPoint);
-					foreach (ReportGroupItem groupItem in CreateReportGroupItems(((INLPointLocation)stkPoint).Location))
+					foreach (ReportGroupItem groupItem in CreateReportGroupItems(stkPoint.Location))
 						report.AddGroupItem(groupItem);
 
-					GenerateReportDiagram(report, ((INLPointLocation)stkPoint).Location);
+					GenerateReportDiagram(report, stkPoint.Location);
 				}
 				else
 					Log.Instance.LogMessage("Stkpoint not of INLPointLocation type",
-						new object[] { new LoggingDataItem((IGCShapeObject)stkPoint), 
+						new object[] { new LoggingDataItem(stkPoint), 
 						new LoggingDataItem("Stkpoint type - " + stkPoint.GetType().ToString())});
 			}
 
@@ -144,9 +144,8 @@ namespace Brimeto.SCS900.DataModel
 			Boolean stakeoutStatus = IsStakeoutPointInTolerance(stakeLocation, measuredLoc, out horizError, out vertError);
 
 			//Create cutfill structure.
-			Double cutFillToStake = NLMath.ComputeCutFill(stakeLocation.z, measuredLoc.z);
 			JOB_CUTFILL cutFill = new JOB_CUTFILL();
-			cutFill.dCutFill = cutFillToStake;
+			cutFill.dCutFill = NLMath.ComputeCutFill(stakeLocation.z, measuredLoc.z);
 			cutFill.dHorzDeviation = horizError;
 
 			//Set Design Point & Cut Fill Attributes.
@@ -209,9 +208,8 @@ namespace Brimeto.SCS900.DataModel
 
 		protected void AddReportItemForCutFill(ReportGroupItem groupItem, Double cutFillValue) 
 		{
-			Double cutFillToStake = cutFillValue;
 			IDoubleFormatter df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.SevenDigitNoPaddingWithSign);
-			groupItem.AddItem(NLMath.IsCut(cutFillToStake) ? SCS900Strings.Lbl_Cut : SCS900Strings.Lbl_Fill, df.ToString(NLMath.Abs(cutFillToStake)));
+			groupItem.AddItem(NLMath.IsCut(cutFillValue) ? SCS900Strings.Lbl_Cut : SCS900Strings.Lbl_Fill, df.ToString(NLMath.Abs(cutFillValue)));
 		}
 
 		protected void AddReportItemStakedLoc(ReportGroupItem groupItem, NLLocation stakedLoc, Boolean includeElevation) {
@@ -285,7 +283,7 @@ namespace Brimeto.SCS900.DataModel
             NLSmartString stakeMarkingDiff = df.ToString(cutFillToStake);
 
             NLSmartString stakeMarkInfo = SCS900Strings.Log_StakeMarkInfoFormat(stakeMarkingDiff,
-                (NLSmartString)NLSmartString.FromFixedText("", lbl_Cut_Fill, subGradeDiff));
+                NLSmartString.FromFixedText("", lbl_Cut_Fill, subGradeDiff));
             ReportGroupItem groupItem = new ReportGroupItem((uint)ReportGroupItemTag.StakeMarking_RGItem,
                 SCS900Strings.Lbl_StakeMarking, stakeMarkInfo);
             report.AddGroupItem(groupItem);

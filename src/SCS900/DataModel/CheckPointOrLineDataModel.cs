@@ -102,12 +102,12 @@ namespace Brimeto.SCS900.DataModel
             base.GenerateCheckPtAttributes(chkPoint);
             // Each attribute is copied only when the source point carries it, so an absent value
             // never overwrites an existing checked attribute.
-            if (((IGCShapeObject)chkPoint)[PointAttributes.DesignStationOffset] != null)
+            if (chkPoint[PointAttributes.DesignStationOffset] != null)
                 SetCheckedPtAttribute(PointAttributes.DesignStationOffset,
-            ((IGCShapeObject)chkPoint)[PointAttributes.DesignStationOffset]);
-            if (((IGCShapeObject)chkPoint)[PointAttributes.MeasuredStationOffset] != null)
+            chkPoint[PointAttributes.DesignStationOffset]);
+            if (chkPoint[PointAttributes.MeasuredStationOffset] != null)
                 SetCheckedPtAttribute(PointAttributes.MeasuredStationOffset,
-                    ((IGCShapeObject)chkPoint)[PointAttributes.MeasuredStationOffset]);
+                    chkPoint[PointAttributes.MeasuredStationOffset]);
         }
 
         protected override void GenerateCheckPtAttributes(NLLocation measuredLoc, NLLocation checkLocation)
@@ -249,9 +249,7 @@ namespace Brimeto.SCS900.DataModel
             retList.Add(GetReportGroupItem(ReportGroup.Section_Location, measuredLoc));
             retList.Add(GetReportGroupItem(ReportGroup.Section_Point, measuredLoc));
 
-            ReportGroupItem RefData = GetReportGroupItem(ReportGroup.Section_CheckedData, measuredLoc);
-            
-            retList.Add(RefData);
+            retList.Add(GetReportGroupItem(ReportGroup.Section_CheckedData, measuredLoc));
             retList.Add(GetReportGroupItem(ReportGroup.Section_XTrackData, measuredLoc));
             
             return retList;

@@ -45,7 +45,7 @@ namespace Brimeto.SCS900.DataModel
             if (null == stakeoutLocation)
             {
                 if (null != stakeoutPoint)
-                    StakeoutLocation = ((INLPointLocation)stakeoutPoint).Location;
+                    StakeoutLocation = stakeoutPoint.Location;
                 else
                     StakeoutLocation = NLLocation.GetInvalidLoc();
             }
@@ -257,7 +257,7 @@ namespace Brimeto.SCS900.DataModel
             IDoubleFormatter formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_STATION);
 
             // Use OpenWorkOrderSettings option for stationing format
-            formatter.FormatterUnits = (int)OpenWOWorkflowArgs.StationFormat.IntValue;
+            formatter.FormatterUnits = OpenWOWorkflowArgs.StationFormat.IntValue;
 
             // A point stakeout shows only reference alignment stationing. A line stakeout also
             // shows design and staked stationing around it.
