@@ -155,18 +155,18 @@ namespace Brimeto.SCS900.DataModel
             vclObjRef.gProject = CheckPoint.ProjectGuid;
             vclObjRef.gObject = this.CheckReportType;
             uint collectionId = Data.DataManagement.SCS900ShapeObjectDB.Instance.AddInspectionCriteriaCollection(vclObjRef, CheckPoint.OriginalObject.DisplayObjectTypeString.ToUSEnglish(), CheckPoint.OriginalObject.NetworkTypeString.ToUSEnglish());
-            JOB_INSPECTION_RESULT[] array = new JOB_INSPECTION_RESULT[this.DesignCriteria.Length];
+            JOB_INSPECTION_RESULT[] results = new JOB_INSPECTION_RESULT[this.DesignCriteria.Length];
             for (int i = 0; i < this.DesignCriteria.Length; i++)
             {
                 IGCInspectionDesignCriterion c = this.DesignCriteria[i];
-                uint addServerRecId = Data.DataManagement.SCS900ShapeObjectDB.Instance.AddInspectionCriterion(collectionId, c.CriteriaGuid, c.CriteriaQuestion.ToString());
+                uint criterionId = Data.DataManagement.SCS900ShapeObjectDB.Instance.AddInspectionCriterion(collectionId, c.CriteriaGuid, c.CriteriaQuestion.ToString());
                 JOB_INSPECTION_RESULT inspResult = new JOB_INSPECTION_RESULT();
                 inspResult.iCollectionId = collectionId;
-                inspResult.iCriterionId = addServerRecId;
+                inspResult.iCriterionId = criterionId;
                 inspResult.eInspectionResult = c.PassedInspection ? jobInspectionResultType.jobInspectionResultTypePass : jobInspectionResultType.jobInspectionResultTypeFail;
-                array[i] = inspResult;
+                results[i] = inspResult;
             }
-            attributes[PointAttributes.InspectionCritieraResults] = array;
+            attributes[PointAttributes.InspectionCritieraResults] = results;
         }
 
         public void SaveVclObjRef(IShapeAttributeMap attributes, Guid projectId, Guid objectId)
@@ -179,23 +179,23 @@ namespace Brimeto.SCS900.DataModel
 
         public void SaveVclObjProps(IShapeAttributeMap attributes, string networkName, string structureName, string structureType, string additionalData, string runName)
         {
-            JOB_VCL_OBJ_PROPS obj = new JOB_VCL_OBJ_PROPS();
-            obj.wzNetworkName = networkName;
-            obj.wzStructureName = structureName;
-            obj.wzStructureType = structureType;
-            obj.wzAdditionalData = additionalData;
-            obj.wzRunName = runName;
-            attributes[PointAttributes.VclDesignProps] = obj;
+            JOB_VCL_OBJ_PROPS vclObjProps = new JOB_VCL_OBJ_PROPS();
+            vclObjProps.wzNetworkName = networkName;
+            vclObjProps.wzStructureName = structureName;
+            vclObjProps.wzStructureType = structureType;
+            vclObjProps.wzAdditionalData = additionalData;
+            vclObjProps.wzRunName = runName;
+            attributes[PointAttributes.VclDesignProps] = vclObjProps;
         }
 
         public void SaveOperatorName(IShapeAttributeMap attributes, string operatorName)
         {
             if (!string.IsNullOrEmpty(operatorName))
             {
-                var g = new JOB_OPERATOR_INFO();
-                g.eLevel = jobOperatorLevels.jobOperatorExpert;
-                g.wzName = operatorName;
-                attributes[PointAttributes.OperatorInfo] = g;
+                var operatorInfo = new JOB_OPERATOR_INFO();
+                operatorInfo.eLevel = jobOperatorLevels.jobOperatorExpert;
+                operatorInfo.wzName = operatorName;
+                attributes[PointAttributes.OperatorInfo] = operatorInfo;
             }
         }
 
@@ -248,32 +248,32 @@ namespace Brimeto.SCS900.DataModel
             {
                 batch.StartUpdateDrawing(null);
                 newPoint = SCS900ShapeObjectDB.Instance.CreateJobPoint(this.MeasuredLocation, this.CheckedPointName);
-                IShapeAttributeMap g = SCS900ShapeObjectDB.Instance.CreateAttributeMap(newPoint);
-                g[PointAttributes.DataGroup] = jobDataGroup.jobDataInspectionPointGroup;
+                IShapeAttributeMap attributes = SCS900ShapeObjectDB.Instance.CreateAttributeMap(newPoint);
+                attributes[PointAttributes.DataGroup] = jobDataGroup.jobDataInspectionPointGroup;
                 var inspID = new JOB_INSPECTION_ID();
                 Guid resultId = this.ShouldStoreInspectionResults ? this.ResultId : Guid.NewGuid();
                 inspID.gInspectionID = resultId;
-                g[PointAttributes.InspectionID] = inspID;
+                attributes[PointAttributes.InspectionID] = inspID;
                 if (!string.IsNullOrEmpty(this.CheckedPointDescription))
-                    g[PointAttributes.Description] = this.CheckedPointDescription;
-                g[PointAttributes.RecordType] = new JOB_POINT_RECORD_TYPE(
+                    attributes[PointAttributes.Description] = this.CheckedPointDescription;
+                attributes[PointAttributes.RecordType] = new JOB_POINT_RECORD_TYPE(
                     this.MeasuredPointRecType, this.MeasuredPointSubType, AddPointToDBWorkflow.GetPrecisionType(this.MeasuredLocationRawData));
                 if (this.ShouldStoreInspectionResults)
                 {
-                    SaveInspectionResults(g);
+                    SaveInspectionResults(attributes);
                 }
                 if (!string.IsNullOrEmpty(this.OperatorName))
                 {
-                    var obj = new JOB_OPERATOR_INFO();
-                    obj.eLevel = jobOperatorLevels.jobOperatorExpert;
-                    obj.wzName = this.OperatorName;
-                    g[PointAttributes.OperatorInfo] = obj;
+                    var operatorInfo = new JOB_OPERATOR_INFO();
+                    operatorInfo.eLevel = jobOperatorLevels.jobOperatorExpert;
+                    operatorInfo.wzName = this.OperatorName;
+                    attributes[PointAttributes.OperatorInfo] = operatorInfo;
                 }
-                SaveVclObjRef(g, this.CheckPoint.ProjectGuid, this.CheckPoint.ObjectGuid);
-                SaveVclObjProps(g, this.NetworkName, this.StructureName, this.StructureType, this.AdditionalData, this.RunName);
-                SaveRawAndDeviceDetails(g, this.MeasuredLocationRawData, MEASUREMODE.NED, this.CustomRawGpsData);
-                SaveDesignPointInfo(g, this.CheckPoint.Location, this.CheckDesignPointName);
-                AddPointToDBWorkflow.SaveWorkOrderAttributes(g);
+                SaveVclObjRef(attributes, this.CheckPoint.ProjectGuid, this.CheckPoint.ObjectGuid);
+                SaveVclObjProps(attributes, this.NetworkName, this.StructureName, this.StructureType, this.AdditionalData, this.RunName);
+                SaveRawAndDeviceDetails(attributes, this.MeasuredLocationRawData, MEASUREMODE.NED, this.CustomRawGpsData);
+                SaveDesignPointInfo(attributes, this.CheckPoint.Location, this.CheckDesignPointName);
+                AddPointToDBWorkflow.SaveWorkOrderAttributes(attributes);
                 if (this.ShouldCreateCheckDesignPoint)
                 {
                     IGCPoint designPt = CreateCheckDesignPoint(this.CheckDesignPointName, this.MeasuredPointSubType, this.CheckDesignPointLocation, this.ResultId);
@@ -281,13 +281,13 @@ namespace Brimeto.SCS900.DataModel
                     {
                         var linkedResultId = new JOB_LINKED_RESULT_ID();
                         linkedResultId.gInspectionID = this.ResultId;
-                        g[PointAttributes.LinkedResultID] = linkedResultId;
+                        attributes[PointAttributes.LinkedResultID] = linkedResultId;
                     }
                     var inspId = (JOB_INSPECTION_ID)designPt[PointAttributes.InspectionID];
                     var inspInfo = new JOB_INSPECTION_INFO();
                     inspInfo.gInspectionDesignPointID = inspId.gInspectionID;
                     inspInfo.eInspectionMeasurementType = this.MeasurementType;
-                    g[PointAttributes.InspectionInfo] = inspInfo;
+                    attributes[PointAttributes.InspectionInfo] = inspInfo;
                 }
                 else
                 {
@@ -297,16 +297,16 @@ namespace Brimeto.SCS900.DataModel
                         {
                             var linkedResultId = new JOB_LINKED_RESULT_ID();
                             linkedResultId.gInspectionID = this.ResultId;
-                            g[PointAttributes.LinkedResultID] = linkedResultId;
+                            attributes[PointAttributes.LinkedResultID] = linkedResultId;
                         }
                     }
-                    AddPointToDBWorkflow.SaveDesignInfo(g, this.FeatureType);
+                    AddPointToDBWorkflow.SaveDesignInfo(attributes, this.FeatureType);
                     var inspInfo = new JOB_INSPECTION_INFO();
                     // The design object's guid: a node's own, or the pipe's for a point on a pipe.
                     inspInfo.gInspectionDesignPointID = this.CheckPoint.ObjectGuid;
-                    g[PointAttributes.InspectionInfo] = inspInfo;
+                    attributes[PointAttributes.InspectionInfo] = inspInfo;
                 }
-                SCS900ShapeObjectDB.Instance.SetAttributeValues(newPoint, g);
+                SCS900ShapeObjectDB.Instance.SetAttributeValues(newPoint, attributes);
                 batch.FinishUpdateDrawing();
             }
             return newPoint;
