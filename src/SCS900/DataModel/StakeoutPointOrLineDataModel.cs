@@ -143,11 +143,11 @@ namespace Brimeto.SCS900.DataModel
             IDoubleFormatter metricFormatter;
 
             // Build data needed for stakeout display/report from current measured location.
-            double deltaX;
-            double deltaY;
-            // The tolerance check also yields the horizontal (deltaX) and vertical (deltaY)
+            double horzDeviation;
+            double vertDeviation;
+            // The tolerance check also yields the horizontal (horzDeviation) and vertical (vertDeviation)
             // deviations that the data and deviation groups use below.
-            bool bInTolerance = IsStakeoutPointInTolerance(StakeoutLocation, measuredLoc, out deltaX, out deltaY);
+            bool bInTolerance = IsStakeoutPointInTolerance(StakeoutLocation, measuredLoc, out horzDeviation, out vertDeviation);
 
             IDoubleFormatter formatter;
 
@@ -197,12 +197,12 @@ namespace Brimeto.SCS900.DataModel
                         double slope = JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE;
                         // The slope is computed only when the vertical deviation is valid.
                         // Otherwise it stays at the invalid sentinel.
-                        if (deltaY != JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE)
+                        if (vertDeviation != JOB_STATIONOFFSET.JOB_STATION_OFFSET_INVALID_VALUE)
                         {
-                            // Slope is rise over run with the sign flipped. For example, deltaX
-                            // 2.0 and deltaY 0.1 give -0.05. A zero horizontal distance gives 0 so
+                            // Slope is rise over run with the sign flipped. For example, horzDeviation
+                            // 2.0 and vertDeviation 0.1 give -0.05. A zero horizontal distance gives 0 so
                             // there is no division by zero.
-                            slope = NLMath.IsZeroDistance(deltaX) ? 0.0 : (-deltaY / deltaX);
+                            slope = NLMath.IsZeroDistance(horzDeviation) ? 0.0 : (-vertDeviation / horzDeviation);
                         }
 
                         // The grade formatter type is chosen from the slope value together with
@@ -224,8 +224,8 @@ namespace Brimeto.SCS900.DataModel
                     {
                         metricFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DOUBLE_FORMAT_METRIC_L);
                         var item = new ReportGroupItem(nDisplayOp, SCS900Strings.Lbl_DeviationFromDesign, null);
-                        item.AddItem(SCS900Strings.Lbl_HorzDist, metricFormatter.ToString(deltaX));
-                        AddReportItemForCutFill(item, deltaY);
+                        item.AddItem(SCS900Strings.Lbl_HorzDist, metricFormatter.ToString(horzDeviation));
+                        AddReportItemForCutFill(item, vertDeviation);
 
                         return item;
                     }
