@@ -832,7 +832,7 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         public bool IsValidRadius(IGCPoint centerPoint, IGCPoint newPoint, double dRadius, double dTolerance)
         {
-            double temp;
+            double distance;
 
             if (m_points == null)
                 return true;
@@ -849,20 +849,20 @@ namespace Brimeto.SCS900.DataModel
             {
                 if (m_points[0] != null && m_points[0] == newPoint)
                 {
-                    temp = (centerPoint).Location.Inverse(m_points[0].Location);
-                    return dRadius >= (temp - dTolerance) && dRadius <= (temp + dTolerance);
+                    distance = (centerPoint).Location.Inverse(m_points[0].Location);
+                    return dRadius >= (distance - dTolerance) && dRadius <= (distance + dTolerance);
                 }
 
                 if (m_points[1] != null && m_points[1] == newPoint)
                 {
-                    temp = (centerPoint).Location.Inverse(m_points[1].Location);
-                    return dRadius >= (temp - dTolerance) && dRadius <= (temp + dTolerance);
+                    distance = (centerPoint).Location.Inverse(m_points[1].Location);
+                    return dRadius >= (distance - dTolerance) && dRadius <= (distance + dTolerance);
                 }
 
                 if (m_points[2] != null && m_points[2] == newPoint)
                 {
-                    temp = (centerPoint).Location.Inverse(m_points[2].Location);
-                    return dRadius >= (temp - dTolerance) && dRadius <= (temp + dTolerance);
+                    distance = (centerPoint).Location.Inverse(m_points[2].Location);
+                    return dRadius >= (distance - dTolerance) && dRadius <= (distance + dTolerance);
                 }
             }
 
@@ -870,24 +870,24 @@ namespace Brimeto.SCS900.DataModel
             {
                 if (m_points[0] != null && m_points[0] == newPoint)
                 {
-                    temp = (centerPoint).Location.Inverse(m_points[0].Location);
-                    return dRadius >= (temp - dTolerance) && dRadius <= (temp + dTolerance);
+                    distance = (centerPoint).Location.Inverse(m_points[0].Location);
+                    return dRadius >= (distance - dTolerance) && dRadius <= (distance + dTolerance);
                 }
                 else if (m_points[1] != null && m_points[1] == newPoint)
                 {
-                    temp = (centerPoint).Location.Inverse(m_points[1].Location);
-                    if (dRadius < (temp - dTolerance))
+                    distance = (centerPoint).Location.Inverse(m_points[1].Location);
+                    if (dRadius < (distance - dTolerance))
                         return false;
 
-                    return dRadius <= (temp + dTolerance);
+                    return dRadius <= (distance + dTolerance);
                 }
                 else if (m_points[2] != null && m_points[2] == newPoint)
                 {
-                    temp = (centerPoint).Location.Inverse(m_points[2].Location);
-                    if (dRadius < (temp - dTolerance))
+                    distance = (centerPoint).Location.Inverse(m_points[2].Location);
+                    if (dRadius < (distance - dTolerance))
                         return false;
 
-                    return dRadius <= (temp + dTolerance);
+                    return dRadius <= (distance + dTolerance);
                 }
             }
             return true;
@@ -951,10 +951,10 @@ namespace Brimeto.SCS900.DataModel
             {
                 IGCPoint[] linePoints = m_points.Where(g => g != null).Take(2).ToArray();
 
-                double temp1 = centerLoc.Inverse(linePoints[0].Location);
-                double temp2 = centerLoc.Inverse(linePoints[1].Location);
+                double distance1 = centerLoc.Inverse(linePoints[0].Location);
+                double distance2 = centerLoc.Inverse(linePoints[1].Location);
 
-                ManholeCoverMeasuredRadius = (temp1 + temp2) / 2.0;
+                ManholeCoverMeasuredRadius = (distance1 + distance2) / 2.0;
                 return;
             }
 
@@ -968,33 +968,33 @@ namespace Brimeto.SCS900.DataModel
             // their offsets from it. This keeps the circle fit working on small numbers instead of
             // large grid coordinates. Example: points at x 1000.0, 1003.0, 1001.5 become 5000.0,
             // 5003.0, 5001.5.
-            double ad = 5000.0;
+            double shift = 5000.0;
 
-            double side1 = ad + m_points[1].Location.x - m_points[0].Location.x;
-            double side2 = ad + m_points[1].Location.y - m_points[0].Location.y;
-            double side3 = ad + m_points[2].Location.x - m_points[0].Location.x;
-            double side4 = ad + m_points[2].Location.y - m_points[0].Location.y;
+            double point2X = shift + m_points[1].Location.x - m_points[0].Location.x;
+            double point2Y = shift + m_points[1].Location.y - m_points[0].Location.y;
+            double point3X = shift + m_points[2].Location.x - m_points[0].Location.x;
+            double point3Y = shift + m_points[2].Location.y - m_points[0].Location.y;
 
             // This is the squared plan distance between the first and second points. Zero means
             // the two points share the same plan position, and the fit is skipped, leaving the
             // previous cover values unchanged.
-            double temp = (ad - side1) * (ad - side1) + (ad - side2) * (ad - side2);
+            double squaredDistance12 = (shift - point2X) * (shift - point2X) + (shift - point2Y) * (shift - point2Y);
 
-            if (temp > 0)
+            if (squaredDistance12 > 0)
             {
                 VCOORD pt1 = new VCOORD();
-                pt1.x = ad;
-                pt1.y = ad;
+                pt1.x = shift;
+                pt1.y = shift;
                 pt1.z = NullCoordinate;
 
                 VCOORD pt2 = new VCOORD();
-                pt2.x = side1;
-                pt2.y = side2;
+                pt2.x = point2X;
+                pt2.y = point2Y;
                 pt2.z = NullCoordinate;
 
                 VCOORD pt3 = new VCOORD();
-                pt3.x = side3;
-                pt3.y = side4;
+                pt3.x = point3X;
+                pt3.y = point3Y;
                 pt3.z = NullCoordinate;
 
                 double cx;
@@ -1003,14 +1003,14 @@ namespace Brimeto.SCS900.DataModel
                 if (NLMath.GetCircleFrom3Pts(pt1, pt2, pt3, out cx, out cy, out r) == false)
                     return;
 
-                NLLocation tl = new NLLocation(cx, cy);
+                NLLocation shiftedCenter = new NLLocation(cx, cy);
 
                 ManholeCoverElevation = (m_points[0].Location.z + m_points[1].Location.z + m_points[2].Location.z) / 3.0;
 
                 // The fitted centre is moved back to grid coordinates by removing the 5000 shift
                 // and adding the first point's offset. The result takes the average cover
                 // elevation as its height.
-                ManholeCoverMeasuredLoc = new NLLocation(tl.x + m_points[0].Location.x - ad, tl.y + m_points[0].Location.y - ad, ManholeCoverElevation);
+                ManholeCoverMeasuredLoc = new NLLocation(shiftedCenter.x + m_points[0].Location.x - shift, shiftedCenter.y + m_points[0].Location.y - shift, ManholeCoverElevation);
 
                 // For concentric types the manhole centre is the same as the cover centre, so both
                 // refer to the same location object.
@@ -1053,10 +1053,10 @@ namespace Brimeto.SCS900.DataModel
             {
                 IGCPoint[] linePoints = m_points.Where(g => g != null).Take(2).ToArray();
 
-                double temp1 = centerLoc.Inverse(linePoints[0].Location);
-                double temp2 = centerLoc.Inverse(linePoints[1].Location);
+                double distance1 = centerLoc.Inverse(linePoints[0].Location);
+                double distance2 = centerLoc.Inverse(linePoints[1].Location);
 
-                ManholeMeasuredRadius = (temp1 + temp2) / 2.0;
+                ManholeMeasuredRadius = (distance1 + distance2) / 2.0;
                 return;
             }
 
@@ -1068,32 +1068,32 @@ namespace Brimeto.SCS900.DataModel
 
             // The fit uses the same 5000 shift as UpdateRadius. Only the radius is kept, and
             // neither a centre nor an elevation is stored for the outer edge.
-            double ad = 5000.0;
+            double shift = 5000.0;
 
-            double side1 = ad + m_points[1].Location.x - m_points[0].Location.x;
-            double side2 = ad + m_points[1].Location.y - m_points[0].Location.y;
-            double side3 = ad + m_points[2].Location.x - m_points[0].Location.x;
-            double side4 = ad + m_points[2].Location.y - m_points[0].Location.y;
+            double point2X = shift + m_points[1].Location.x - m_points[0].Location.x;
+            double point2Y = shift + m_points[1].Location.y - m_points[0].Location.y;
+            double point3X = shift + m_points[2].Location.x - m_points[0].Location.x;
+            double point3Y = shift + m_points[2].Location.y - m_points[0].Location.y;
 
             // Zero means the first two points share the same plan position. The fit is skipped and
             // ManholeMeasuredRadius keeps its earlier value.
-            double temp = (ad - side1) * (ad - side1) + (ad - side2) * (ad - side2);
+            double squaredDistance12 = (shift - point2X) * (shift - point2X) + (shift - point2Y) * (shift - point2Y);
 
-            if (temp > 0)
+            if (squaredDistance12 > 0)
             {
                 VCOORD pt1 = new VCOORD();
-                pt1.x = ad;
-                pt1.y = ad;
+                pt1.x = shift;
+                pt1.y = shift;
                 pt1.z = NullCoordinate;
 
                 VCOORD pt2 = new VCOORD();
-                pt2.x = side1;
-                pt2.y = side2;
+                pt2.x = point2X;
+                pt2.y = point2Y;
                 pt2.z = NullCoordinate;
 
                 VCOORD pt3 = new VCOORD();
-                pt3.x = side3;
-                pt3.y = side4;
+                pt3.x = point3X;
+                pt3.y = point3Y;
                 pt3.z = NullCoordinate;
 
                 double cx;
