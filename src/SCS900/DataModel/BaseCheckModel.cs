@@ -201,7 +201,7 @@ namespace Brimeto.SCS900.DataModel
 		/// <param name="vertErr">Vertical error</param>
 		/// <returns>True if the vertical error is within the predefined tolernace value.</returns>
 		public bool IsCheckPointVertInTolerence(double vertErr)
-		{ //##106
+		{
 			const double MIN_VERT_ERR_TOLERANCE = 5;
 			return (Math.Abs(vertErr) < MIN_VERT_ERR_TOLERANCE);
 		}
