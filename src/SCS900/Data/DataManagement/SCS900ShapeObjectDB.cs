@@ -625,7 +625,6 @@ namespace Brimeto.SCS900.Data.DataManagement
             points.Remove((GCJobPoint)point);
         }
 
-        /// <summary>The job point of that name, or null.</summary>
         public ProRoadDocument GetRoadDoc()
         {
             return roadDocument;
@@ -646,6 +645,7 @@ namespace Brimeto.SCS900.Data.DataManagement
             return workingAlignment;
         }
 
+        /// <summary>The job point of that name, or null.</summary>
         public GCJobPoint GetPointByName(string name)
         {
             return points.FirstOrDefault(p => p.Name == name);
