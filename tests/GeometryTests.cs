@@ -47,7 +47,7 @@ namespace Tests
         {
             foreach (DoubleFormatTypes type in Enum.GetValues(typeof(DoubleFormatTypes)))
             {
-                Assert.Equal("?", Formatters.Instance.GetDoubleFormatter(type).ToString(-9.99e+27, false, true).ToString());
+                Assert.Equal("?", Formatters.Instance.GetDoubleFormatter(type).ToString(NLConstants.NL_MISSING_DOUBLE, false, true).ToString());
             }
         }
 

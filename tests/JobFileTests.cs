@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Brimeto.Notelib;
 using Brimeto.SCS900.Data.DataManagement;
 using Brimeto.SCS900.Framework.Data;
 using Xunit;
@@ -20,7 +21,7 @@ namespace Tests
             Assert.Equal(1.25, db.GetPointByName("A").Location.x);
             Assert.Equal(3, db.GetPointByName("A").Location.z);
             Assert.Equal("CP", db.GetPointByName("A").Code);
-            Assert.Equal(-9.99e+27, db.GetPointByName("B").Location.z);
+            Assert.Equal(NLConstants.NL_MISSING_DOUBLE, db.GetPointByName("B").Location.z);
             Assert.Null(db.GetPointByName("B").Code);
             Assert.Equal("KERB", db.GetPointByName("C").Code);
             Assert.Equal("A B arc 5 right C through A B", db.GetPolyline("L").Path);
