@@ -269,7 +269,7 @@ namespace Brimeto.SCS900.Site
                     throw new CommandException("the position is off the design surface " + design.GetDesignName());
                 }
                 double offset = MeasurementSettingWorkflowArgs.SurfaceOffset.DoubleValue;
-                elevation += MeasurementSettingWorkflowArgs.SurfaceOffsetType.IntValue == 0 ? offset : offset * Math.Sqrt(1.0 + slope * slope);
+                elevation += (SurfaceOffsetType)MeasurementSettingWorkflowArgs.SurfaceOffsetType.IntValue == SurfaceOffsetType.Vertical ? offset : offset * Math.Sqrt(1.0 + slope * slope);
                 return Named(new StakeoutSurfaceDataModel(new LocationPoint(new NLLocation(position.x, position.y, elevation))), design.GetDesignName(), string.Empty);
             };
             output.WriteLine("staking design surface " + design.GetDesignName());
