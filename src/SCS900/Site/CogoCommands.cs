@@ -182,8 +182,8 @@ namespace Brimeto.SCS900.Site
                 // The new point takes its elevation on the first line, else on the second.
                 double z = NLConstants.IsMissingValue(model.Line1Elevations[i]) ? model.Line2Elevations[i] : model.Line1Elevations[i];
                 NLLocation location = model.IntersectionPoints[i].Location;
-                output.WriteLine("elevation on line 1: {0}  on line 2: {1}", Coordinate(DoubleFormatTypes.Elevation, model.Line1Elevations[i]),
-                    Coordinate(DoubleFormatTypes.Elevation, model.Line2Elevations[i]));
+                output.WriteLine("elevation on line 1: {0}  on line 2: {1}", ValueText(DoubleFormatTypes.Elevation, model.Line1Elevations[i]),
+                    ValueText(DoubleFormatTypes.Elevation, model.Line2Elevations[i]));
                 AddJobPoint(new NLLocation(location.x, location.y, z));
             }
             db.Save();

@@ -260,8 +260,8 @@ namespace Brimeto.SCS900.Site
         private static string PointText(IGCPoint point)
         {
             return string.Format("{0}E {1}  N {2}  Z {3}", string.IsNullOrEmpty(point.Name) ? string.Empty : point.Name + "  ",
-                Coordinate(DoubleFormatTypes.Easting, point.Location.x), Coordinate(DoubleFormatTypes.Northing, point.Location.y),
-                Coordinate(DoubleFormatTypes.Elevation, point.Location.z));
+                ValueText(DoubleFormatTypes.Easting, point.Location.x), ValueText(DoubleFormatTypes.Northing, point.Location.y),
+                ValueText(DoubleFormatTypes.Elevation, point.Location.z));
         }
 
         /// <summary>Adds a computed point to the job under the next free name, and prints it.</summary>
@@ -270,7 +270,7 @@ namespace Brimeto.SCS900.Site
             output.WriteLine("new point " + PointText(db.CreateJobPoint(location, db.GetNextAvailablePointName())));
         }
 
-        private static NLSmartString Coordinate(DoubleFormatTypes type, double value)
+        private static NLSmartString ValueText(DoubleFormatTypes type, double value)
         {
             return Formatters.Instance.GetDoubleFormatter(type).ToString(value);
         }

@@ -95,7 +95,7 @@ namespace Brimeto.SCS900.Site
         {
             NLLocation hinge = slope.HingePoint.xHingeLoc;
             return string.Format("{0}{1} hinge offset {2}  elevation {3}", slope.Name, IsEmpty(slope.Name) ? slope.IsLeftDirection() ? "left" : "right" : string.Empty,
-                Coordinate(DoubleFormatTypes.Offset, hinge.x), Coordinate(DoubleFormatTypes.Elevation, hinge.y));
+                ValueText(DoubleFormatTypes.Offset, hinge.x), ValueText(DoubleFormatTypes.Elevation, hinge.y));
         }
 
         private RoadStakeCatchPointObjModel RoadCatch()
@@ -277,7 +277,7 @@ namespace Brimeto.SCS900.Site
             NLLocation catchPoint = model.GetStakeoutLoc(position);
             output.WriteLine("catch point {0}", catchPoint.IsValid() ? PointText(new LocationPoint(catchPoint)) : "none: the slope does not reach the position's level");
             double slopeUsed = model.SlopeUsed(position);
-            output.WriteLine("slope used {0}", NLConstants.IsMissingValue(slopeUsed) ? "none" : Coordinate(DoubleFormatTypes.Slope, slopeUsed).ToString());
+            output.WriteLine("slope used {0}", NLConstants.IsMissingValue(slopeUsed) ? "none" : ValueText(DoubleFormatTypes.Slope, slopeUsed).ToString());
             string roadName = alignment.FullName;
             storeJob = words => StoreWithAttributes(words, model.GetStakedPtAttributes(), model.GetStakedPtAttribute,
                 attributes => attributes[PointAttributes.ReferenceLineInfo] = new JOB_REFERENCE_LINE_INFO { wzLineName = roadName });

@@ -82,7 +82,7 @@ namespace Brimeto.SCS900.Site
             for (int i = 0; i < nodes.Count; i++)
             {
                 output.WriteLine("  {0,-6} offset {1}  elevation {2}", surface.GetPoint(i).Name ?? "CL",
-                    Coordinate(DoubleFormatTypes.Offset, nodes[i].x), Coordinate(DoubleFormatTypes.Elevation, nodes[i].y));
+                    ValueText(DoubleFormatTypes.Offset, nodes[i].x), ValueText(DoubleFormatTypes.Elevation, nodes[i].y));
             }
             foreach (CutFillXSectionSlope tie in section.GetSlopes(uint.MaxValue).OfType<CutFillXSectionSlope>())
             {
@@ -93,7 +93,7 @@ namespace Brimeto.SCS900.Site
         private static NLSmartString SlopeText(IXSectionSlope slope)
         {
             SingleNodeXSectionSlope single = slope as SingleNodeXSectionSlope;
-            return single == null ? NLSmartString.FromFixedText("-") : Coordinate(DoubleFormatTypes.Slope, single.Slope);
+            return single == null ? NLSmartString.FromFixedText("-") : ValueText(DoubleFormatTypes.Slope, single.Slope);
         }
 
         private void PrintXSectionMap()
@@ -209,7 +209,7 @@ namespace Brimeto.SCS900.Site
             }
             foreach (StationPoint point in model.TangentPoints.Keys)
             {
-                output.WriteLine("station {0}  elevation {1}", StationText(point.Station), Coordinate(DoubleFormatTypes.Elevation, point.Point.z));
+                output.WriteLine("station {0}  elevation {1}", StationText(point.Station), ValueText(DoubleFormatTypes.Elevation, point.Point.z));
             }
         }
     }

@@ -182,7 +182,7 @@ namespace Brimeto.SCS900.Site
         private static string SectionPointText(BaseRoadStakeObjModel model, IGCPoint point)
         {
             NLLocation x = SectionLoc(model, point);
-            return string.Format("{0}  offset {1}  elevation {2}", point.Name ?? "?", Coordinate(DoubleFormatTypes.Offset, x.x), Coordinate(DoubleFormatTypes.Elevation, x.y));
+            return string.Format("{0}  offset {1}  elevation {2}", point.Name ?? "?", ValueText(DoubleFormatTypes.Offset, x.x), ValueText(DoubleFormatTypes.Elevation, x.y));
         }
 
         private void PrintFeature(BaseRoadStakeFeatureObjModel model)

@@ -57,8 +57,8 @@ namespace Brimeto.SCS900.Site
             storeJob = null;
             RoadStakeOffsetObject offset = model.DefinedOffset;
             output.WriteLine("staking the road surface at station {0}, {1}{2}", model.FormatStation(model.WorkingStation.Station),
-                roadSurfaceMode == StakeIntervalMode.StakeoutGPSLoc ? "at the receiver's offset" : offset == null ? "on the centre line" : "offset " + Coordinate(DoubleFormatTypes.Offset, offset.FixedHorizontalOffset),
-                model.DefinedElevation == null ? string.Empty : ", elevation " + Coordinate(DoubleFormatTypes.Elevation, model.DefinedElevation.Elevation));
+                roadSurfaceMode == StakeIntervalMode.StakeoutGPSLoc ? "at the receiver's offset" : offset == null ? "on the centre line" : "offset " + ValueText(DoubleFormatTypes.Offset, offset.FixedHorizontalOffset),
+                model.DefinedElevation == null ? string.Empty : ", elevation " + ValueText(DoubleFormatTypes.Elevation, model.DefinedElevation.Elevation));
         }
 
         /// <summary>Reports the road surface staked at the position, and lets "store" save it.</summary>

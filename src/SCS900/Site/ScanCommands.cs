@@ -142,9 +142,9 @@ namespace Brimeto.SCS900.Site
             lastScanShot = null;
             NLExtents extents = table.GetExtents();
             output.WriteLine("grid {0} columns x {1} rows, {2} cells of {3} x {4}", table.GetXSize(), table.GetYSize(), table.GetTotalGrids(),
-                Coordinate(DoubleFormatTypes.Distance, h), Coordinate(DoubleFormatTypes.Distance, v));
-            output.WriteLine("size {0} x {1}, elevation {2} to {3}", Coordinate(DoubleFormatTypes.Distance, extents.Width),
-                Coordinate(DoubleFormatTypes.Distance, extents.Height), Coordinate(DoubleFormatTypes.Elevation, extents.Bottom), Coordinate(DoubleFormatTypes.Elevation, extents.Top));
+                ValueText(DoubleFormatTypes.Distance, h), ValueText(DoubleFormatTypes.Distance, v));
+            output.WriteLine("size {0} x {1}, elevation {2} to {3}", ValueText(DoubleFormatTypes.Distance, extents.Width),
+                ValueText(DoubleFormatTypes.Distance, extents.Height), ValueText(DoubleFormatTypes.Elevation, extents.Bottom), ValueText(DoubleFormatTypes.Elevation, extents.Top));
             output.WriteLine("top " + PointText(new LocationPoint(table.GetScanRect().GetTopPoint().GetLocation())));
             output.WriteLine("bottom " + PointText(new LocationPoint(table.GetScanRect().GetBottomPoint().GetLocation())));
             ScanAim(table.GetNextPos(-1));
@@ -192,9 +192,9 @@ namespace Brimeto.SCS900.Site
             bool qualified = crosses && Within(onFace.x, extents.Left, extents.Right) && Within(onFace.y, extents.Bottom, extents.Top);
             if (crosses)
             {
-                output.WriteLine("on the face {0} along, elevation {1}", Coordinate(DoubleFormatTypes.Distance, onFace.x - extents.Left), Coordinate(DoubleFormatTypes.Elevation, onFace.y));
+                output.WriteLine("on the face {0} along, elevation {1}", ValueText(DoubleFormatTypes.Distance, onFace.x - extents.Left), ValueText(DoubleFormatTypes.Elevation, onFace.y));
             }
-            output.WriteLine("depth behind the face {0}", Coordinate(DoubleFormatTypes.Distance, shot.z - plane.GetPlaneProfileZ()));
+            output.WriteLine("depth behind the face {0}", ValueText(DoubleFormatTypes.Distance, shot.z - plane.GetPlaneProfileZ()));
             lastScanShot = position;
             ScanFill(position, qualified);
         }
@@ -242,7 +242,7 @@ namespace Brimeto.SCS900.Site
                     cells.Append(pos == table.GetHighlightPos() ? '@' : table.IsGridSelected(pos) ? '*' : table.IsGridDisqualified(pos) ? 'x'
                         : table.IsGridOutOfBoundary(pos) ? 'o' : table.IsGridFilled(pos) ? '#' : table.IsGridDisabled(pos) ? '-' : '.');
                 }
-                output.WriteLine("row {0,3}  elevation {1}  {2,3} filled  {3}", row + 1, Coordinate(DoubleFormatTypes.Elevation, corner.y), filled.Count, cells);
+                output.WriteLine("row {0,3}  elevation {1}  {2,3} filled  {3}", row + 1, ValueText(DoubleFormatTypes.Elevation, corner.y), filled.Count, cells);
             }
         }
 

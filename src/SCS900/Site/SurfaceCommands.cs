@@ -128,8 +128,8 @@ namespace Brimeto.SCS900.Site
             NLExtents extents;
             design.GetDesignExtents(out extents);
             output.WriteLine("design surface {0}: E {1} to {2}, N {3} to {4}", design.GetDesignName(),
-                Coordinate(DoubleFormatTypes.Easting, extents.Left), Coordinate(DoubleFormatTypes.Easting, extents.Right),
-                Coordinate(DoubleFormatTypes.Northing, extents.Bottom), Coordinate(DoubleFormatTypes.Northing, extents.Top));
+                ValueText(DoubleFormatTypes.Easting, extents.Left), ValueText(DoubleFormatTypes.Easting, extents.Right),
+                ValueText(DoubleFormatTypes.Northing, extents.Bottom), ValueText(DoubleFormatTypes.Northing, extents.Top));
         }
 
         /// <summary>The design surface of the job.</summary>
@@ -246,7 +246,7 @@ namespace Brimeto.SCS900.Site
             {
                 throw new CommandException(error != null ? error.ToString() : "the surface could not be read back");
             }
-            output.WriteLine("minimum interval: " + Coordinate(DoubleFormatTypes.Distance, model.MinDistInterval));
+            output.WriteLine("minimum interval: " + ValueText(DoubleFormatTypes.Distance, model.MinDistInterval));
             model.DistInterval = args.Length == 1 ? DistanceArgument(args[0]) : model.MinDistInterval;
             List<IMapPolyLine> lines = new List<IMapPolyLine>();
             model.GenerateSurfaceInPlanView(lines);

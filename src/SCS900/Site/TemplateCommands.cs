@@ -227,7 +227,7 @@ namespace Brimeto.SCS900.Site
 
         private static NLSmartString TieText(double slope)
         {
-            return NLConstants.IsMissingValue(slope) ? NLSmartString.FromFixedText("-") : Coordinate(DoubleFormatTypes.Slope, slope);
+            return NLConstants.IsMissingValue(slope) ? NLSmartString.FromFixedText("-") : ValueText(DoubleFormatTypes.Slope, slope);
         }
 
         /// <summary>The picked node, in section coordinates: the feature point the editor draws first.</summary>
@@ -255,8 +255,8 @@ namespace Brimeto.SCS900.Site
                 NLLocation node;
                 section.XSectionPlane.MapPointOntoXSection(point.Location, out node);
                 output.WriteLine("{0} {1,-6} offset {2}  rise {3}", selected != null && node.IsEqual2d(selected) ? "*" : " ",
-                    string.IsNullOrEmpty(point.Name) ? "CL" : point.Name, Coordinate(DoubleFormatTypes.Offset, node.x - centre.x),
-                    Coordinate(DoubleFormatTypes.Elevation, node.y - centre.y));
+                    string.IsNullOrEmpty(point.Name) ? "CL" : point.Name, ValueText(DoubleFormatTypes.Offset, node.x - centre.x),
+                    ValueText(DoubleFormatTypes.Elevation, node.y - centre.y));
             }
             foreach (CutFillXSectionSlope tie in section.GetSlopes(uint.MaxValue).OfType<CutFillXSectionSlope>())
             {
@@ -294,8 +294,8 @@ namespace Brimeto.SCS900.Site
             if (template != null)
             {
                 NLExtents extents = template.GetExtents();
-                output.WriteLine("extents offset {0} to {1}  elevation {2} to {3}", Coordinate(DoubleFormatTypes.Offset, extents.Left),
-                    Coordinate(DoubleFormatTypes.Offset, extents.Right), Coordinate(DoubleFormatTypes.Elevation, extents.Bottom), Coordinate(DoubleFormatTypes.Elevation, extents.Top));
+                output.WriteLine("extents offset {0} to {1}  elevation {2} to {3}", ValueText(DoubleFormatTypes.Offset, extents.Left),
+                    ValueText(DoubleFormatTypes.Offset, extents.Right), ValueText(DoubleFormatTypes.Elevation, extents.Bottom), ValueText(DoubleFormatTypes.Elevation, extents.Top));
             }
             PrintMapObjects(model.GetXSectionMapObjects(ui));
         }
