@@ -24,7 +24,7 @@ namespace Brimeto.SCS900.DataModel
         /// <summary>
         /// Value used for report values that could not be computed.
         /// </summary>
-        private const double UndefinedReportValue = -9.99e+27;
+        private const double UndefinedReportValue = NLConstants.NL_MISSING_DOUBLE;
 
         private IGCPoint _customStartPoint;
         private IGCPoint _customEndPoint;

@@ -19,7 +19,7 @@ namespace Brimeto.SCS900.DataModel
     public abstract class BaseRoadStakeFeatureObjModel : BaseRoadStakeObjModel, IStakeoutRoadFeatureModel
     {
         // Missing value marker used by the stake marking computations
-        private const double MISSING_VALUE = -9.99e+27;
+        private const double MISSING_VALUE = NLConstants.NL_MISSING_DOUBLE;
 
         private IGCPoint m_FeaturePoint = null;
 

@@ -356,14 +356,14 @@ namespace Brimeto.SCS900.DataModel
             double dVerticalStakeOffset = roadFeatPtAtt.dVertOffset;
             // -9.99e+27 marks "no value" for the grades that ComputeStakeMarkingValues fills in.
             // It is kept when no top-of-stake elevation is stored.
-            double dThirdGrade = -9.99e+27;
+            double dThirdGrade = NLConstants.NL_MISSING_DOUBLE;
             if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
                 dThirdGrade = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
 
-            double dCutFill = -9.99e+27;
-            double dGrade = -9.99e+27;
+            double dCutFill = NLConstants.NL_MISSING_DOUBLE;
+            double dGrade = NLConstants.NL_MISSING_DOUBLE;
             bool bMarkStake = false;
-            double dFirstGrade = -9.99e+27;
+            double dFirstGrade = NLConstants.NL_MISSING_DOUBLE;
             // The design elevation passed in is the stake elevation raised by the stored vertical
             // offset.
             StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stakeLoc.z + dVerticalStakeOffset, dThirdGrade,

@@ -316,7 +316,7 @@ namespace Brimeto.SCS900.DataModel
             NLSmartString labelFormat;
             // -9.99e27 marks "not computed"; ComputeStakeMarkingValues overwrites these through
             // ref only when it has a reference.
-            double delta = -9.99e27; // assign a bogus value in case we don't have a reference point
+            double delta = NLConstants.NL_MISSING_DOUBLE; // assign a bogus value in case we don't have a reference point
 
             double markedOffset = delta; // assign a bogus value in case we don't have a reference point
             double guideLineElv = delta; // assign a bogus value in case we don't have a reference point
@@ -326,7 +326,7 @@ namespace Brimeto.SCS900.DataModel
             IDoubleFormatter dbl2Formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Signed2Digit);
 
             double vertOffset = curbLinjob.dVertOffset;
-            double signedVertOffset = -9.99e27; // assign a bogus value in case we don't have a top of stake elevation
+            double signedVertOffset = NLConstants.NL_MISSING_DOUBLE; // assign a bogus value in case we don't have a top of stake elevation
 
             if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
             {

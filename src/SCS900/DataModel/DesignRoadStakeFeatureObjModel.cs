@@ -17,7 +17,7 @@ namespace Brimeto.SCS900.DataModel
 {
     public class DesignRoadStakeFeatureObjModel : BaseRoadStakeFeatureObjModel
     {
-        private const double MissingValue = -9.99e+27;
+        private const double MissingValue = NLConstants.NL_MISSING_DOUBLE;
 
         #region Public methods
 
