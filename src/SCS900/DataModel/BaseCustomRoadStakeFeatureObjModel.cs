@@ -17,11 +17,6 @@ namespace Brimeto.SCS900.DataModel
     public abstract class BaseCustomRoadStakeFeatureObjModel : BaseRoadStakeFeatureObjModel
     {
         /// <summary>
-        /// Display option for which the feature measurement report is filled.
-        /// </summary>
-        private const uint FeatureMeasurementDisplayOp = 16384;
-
-        /// <summary>
         /// Value used for report values that could not be computed.
         /// </summary>
         private const double UndefinedReportValue = NLConstants.NL_MISSING_DOUBLE;
@@ -294,7 +289,7 @@ namespace Brimeto.SCS900.DataModel
 
             // Only the feature measurement display option fills the report. Any other option gets
             // back an empty group that still carries its header.
-            if (displayOp != FeatureMeasurementDisplayOp)
+            if (displayOp != (uint)StakeReportType.StakeFeatureSBReport)
             {
                 return reportItem;
             }

@@ -444,9 +444,9 @@ namespace Brimeto.SCS900.DataModel
             featureGroup.AddItem(SCS900Strings.Lbl_RoadStaking_ProjectedElv, 
                 doubleFormatter2.ToString(stakeLoc.z));
 
-            // When StakePlacement is 2, the marked or guide-line elevation row is left out. The
+            // When StakePlacement is tMeasuredPt, the marked or guide-line elevation row is left out. The
             // label depends on whether a vertical offset was applied.
-            if (StakeoutSettingArgs.StakePlacement.IntValue != 2)
+            if (StakeoutSettingArgs.StakePlacement.IntValue != (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt)
             {
                 featureGroup.AddItem((roadFeatPtAtt.dVertOffset == 0) ?
                     SCS900Strings.Lbl_RoadStaking_MarkedElev :
