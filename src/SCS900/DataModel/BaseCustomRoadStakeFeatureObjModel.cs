@@ -190,14 +190,13 @@ namespace Brimeto.SCS900.DataModel
             {
                 return false;
             }
-            RoadStakeOffsetObject newCustomOffSetObj = this.OffsetObj;
             #region New offset object with new offset type
 
             // With no offset object, the offset step is skipped and only the custom points and
             // attributes are carried over.
-            if (null != newCustomOffSetObj)
+            if (null != this.OffsetObj)
             {
-                RoadStakeOffsetType type = newCustomOffSetObj.OffsetType;
+                RoadStakeOffsetType type = this.OffsetObj.OffsetType;
 
 
                 //Set stake out offset for selected oject
@@ -297,8 +296,7 @@ namespace Brimeto.SCS900.DataModel
             // The caller's start point and display name are replaced. The report is always
             // measured from this model's feature point and labelled with that point's name.
             startPoint = this.FeaturePoint;
-            NLFixedTextSmartString stationString = NLSmartString.FromFixedText(this.FeaturePoint.Name);
-            startPtDisplayName = stationString;
+            startPtDisplayName = NLSmartString.FromFixedText(this.FeaturePoint.Name);
 
             IGCXSection workingSection = this.WorkingXSection;
             NLLocation centerLineLoc = workingSection.GetCenterLineLocation();

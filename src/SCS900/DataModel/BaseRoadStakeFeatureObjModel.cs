@@ -226,11 +226,9 @@ namespace Brimeto.SCS900.DataModel
         /// <param name="newXSection">The new XSECT.</param>
         protected override void UpdateSelectedObjects(IGCXSection newXSection)
         {
-            IGCPoint offsetPoint = newXSection.GetSimilarPoint(FeaturePoint, WorkingXSection);
-            FeaturePoint = offsetPoint;
+            FeaturePoint = newXSection.GetSimilarPoint(FeaturePoint, WorkingXSection);
 
-            var offsetObj = OffsetObj;
-            if (offsetObj == null)
+            if (OffsetObj == null)
             {
                 return;
             }
@@ -1238,18 +1236,15 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public virtual bool WasOffsetCreated(IStakeoutRoadFeatureModel newModel)
         {
-            var newOffsetObj = newModel;
-            if (newOffsetObj == null)
+            if (newModel == null)
             {
                 return false;
             }
-            var offsetObj1 = OffsetObj;
-            if (offsetObj1 == null)
+            if (OffsetObj == null)
             {
                 return false;
             }
-            var offsetObj2 = OffsetObj;
-            if (offsetObj2 != null)
+            if (OffsetObj != null)
             {
                 if ((((BaseRoadStakeFeatureObjModel)newModel).OffsetObj == null))
                 {

@@ -183,9 +183,7 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         protected override List<IMapObject> CreateMapObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection)
         {
-            List<IMapObject> mapObjects = base.CreateMapObjects(gpsLoc, UI, bSelection);
-
-            return mapObjects;
+            return base.CreateMapObjects(gpsLoc, UI, bSelection);
         }
 
         /// <summary>

@@ -267,10 +267,9 @@ namespace Brimeto.SCS900.DataModel
         {
             JOB_ROADWAY_FEATURE attrib = base.GetRoadFeatureStakePtAttribute(measuredLoc, stakeLoc);
             double slopeDist = 0.0;
-            bool isCenter = false;
 
             attrib.bIsSelectedFeature = false;
-            attrib.bIsCenterNode = isCenter;
+            attrib.bIsCenterNode = false;
 
             double s1;
             // The projected slope defaults to the custom segment's own slope; a slope offset
