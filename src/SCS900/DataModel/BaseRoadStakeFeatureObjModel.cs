@@ -301,7 +301,7 @@ namespace Brimeto.SCS900.DataModel
                 // adjacent or dual reference segment
                 case RoadStakeOffsetType.Adjacent:
                 case RoadStakeOffsetType.Dual:
-                    IGCSegment previousSeg = null;
+                    IGCSegment adjacentSeg = null;
                     // Does the adjacent segment exist in the current cross section
                     if(((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment != null)
                     {
@@ -309,14 +309,14 @@ namespace Brimeto.SCS900.DataModel
                             ? ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment.Point2
                             : ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment.Point1;
                         IGCPoint segPt = newXSection.GetSimilarPoint(segPoint, WorkingXSection);
-                        previousSeg = (((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment)
+                        adjacentSeg = (((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment)
                             ? GetPreviousSegment(segPt, newXSection)
                             : GetNextSegment(segPt, newXSection);
                     }
                     if (OffsetObj.OffsetType == RoadStakeOffsetType.Adjacent)
                     {
                         offsetObj = new AdjacentSegmentBasedRoadFeatureOffsetObject(new HorizontalOffset(OffsetObj.HorizontalOffsetType, OffsetObj.HorizontalOffset.FixedHorizontalOffset));
-                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(previousSeg, ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
+                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(adjacentSeg, ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
                     }
                     else
                     {
@@ -331,7 +331,7 @@ namespace Brimeto.SCS900.DataModel
                             SegmentOffsetType = ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).SegmentOffsetType,
                             ReferenceSegment = refSeg
                         };
-                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(previousSeg, ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
+                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(adjacentSeg, ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
                         ((DualSegmentsBasedRoadFeatureOffsetObject)offsetObj).SegmentOffset = ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).SegmentOffset;
                     }
                     break;
@@ -405,12 +405,12 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public bool GetHorzAndVertOffsets(NLLocation measuredLoc, out double dHorzOffset, out double dVertOffset)
         {
-            var ptFeatureLoc = GetRoadFeatureStakePtAttribute(measuredLoc, GetStakeoutLoc(measuredLoc));
+            var roadFeature = GetRoadFeatureStakePtAttribute(measuredLoc, GetStakeoutLoc(measuredLoc));
 
-            dHorzOffset = ptFeatureLoc.dHorzOffset;
+            dHorzOffset = roadFeature.dHorzOffset;
 
             // the vertical offset follows the projection slope of the feature
-            dVertOffset = Math.Abs(ptFeatureLoc.dHorzOffset) * ptFeatureLoc.dFeatureProjSlope;
+            dVertOffset = Math.Abs(roadFeature.dHorzOffset) * roadFeature.dFeatureProjSlope;
 
             // if given point does not exist in this cross section, keep the offsets as they are
             NLLocation ptNode;
@@ -1525,25 +1525,25 @@ namespace Brimeto.SCS900.DataModel
                 return NLLocation.GetInvalidLoc();
             }
 
-            var adjacentSeg = offsetObj.ReferenceSegment;
-            if (adjacentSeg == null)
+            var refSeg = offsetObj.ReferenceSegment;
+            if (refSeg == null)
             {
                 return NLLocation.GetInvalidLoc();
             }
 
             if (offsetObj.SegmentOffset != 0d)
             {
-                adjacentSeg = WorkingXSection.OffsetXSectionSegment(adjacentSeg, offsetObj.SegmentOffset,
+                refSeg = WorkingXSection.OffsetXSectionSegment(refSeg, offsetObj.SegmentOffset,
                                                                         offsetObj.SegmentOffsetType);
-                if (adjacentSeg == null)
+                if (refSeg == null)
                 {
                     return NLLocation.GetInvalidLoc();
                 }
             }
 
             // find the projected locations of the two segments, pt1 and pt2
-            descLoc = GetIntersectXSectionLocation(((INLPointLocation)adjacentSeg.Point1).Location,
-                                                       ((INLPointLocation)adjacentSeg.Point2).Location, descLoc,
+            descLoc = GetIntersectXSectionLocation(((INLPointLocation)refSeg.Point1).Location,
+                                                       ((INLPointLocation)refSeg.Point2).Location, descLoc,
                                                        Math.PI * 0.5);
             return descLoc;
         }
