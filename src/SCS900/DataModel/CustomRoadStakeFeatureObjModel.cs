@@ -354,18 +354,18 @@ namespace Brimeto.SCS900.DataModel
             double dVerticalStakeOffset = roadFeatPtAtt.dVertOffset;
             // -9.99e+27 marks "no value" for the grades that ComputeStakeMarkingValues fills in.
             // It is kept when no top-of-stake elevation is stored.
-            double dThirdGrade = NLConstants.NL_MISSING_DOUBLE;
+            double dTOS = NLConstants.NL_MISSING_DOUBLE;
             if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
-                dThirdGrade = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
+                dTOS = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
 
             double dCutFill = NLConstants.NL_MISSING_DOUBLE;
-            double dGrade = NLConstants.NL_MISSING_DOUBLE;
-            bool bMarkStake = false;
-            double dFirstGrade = NLConstants.NL_MISSING_DOUBLE;
+            double dCutFillToStake = NLConstants.NL_MISSING_DOUBLE;
+            bool bCut = false;
+            double dMarkingValue = NLConstants.NL_MISSING_DOUBLE;
             // The design elevation passed in is the stake elevation raised by the stored vertical
             // offset.
-            StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stakeLoc.z + dVerticalStakeOffset, dThirdGrade,
-                ref dCutFill, ref dGrade, ref bMarkStake, ref dFirstGrade);
+            StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stakeLoc.z + dVerticalStakeOffset, dTOS,
+                ref dCutFill, ref dCutFillToStake, ref bCut, ref dMarkingValue);
 
             #region Report Segment/ Feature RF
             featureGroup.AddItem(SCS900Strings.Lbl_RoadStaking_Feature,
@@ -449,7 +449,7 @@ namespace Brimeto.SCS900.DataModel
                 featureGroup.AddItem((roadFeatPtAtt.dVertOffset == 0) ?
                     SCS900Strings.Lbl_RoadStaking_MarkedElev :
                     SCS900Strings.Lbl_RoadStaking_GuideLineElv,
-                    doubleFormatter2.ToString(dFirstGrade));
+                    doubleFormatter2.ToString(dMarkingValue));
             }
 
             AddReportItemForCutFill(featureGroup, stakeLoc, measuredLoc);
