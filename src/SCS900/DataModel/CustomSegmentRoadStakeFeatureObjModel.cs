@@ -271,10 +271,10 @@ namespace Brimeto.SCS900.DataModel
             attrib.bIsSelectedFeature = false;
             attrib.bIsCenterNode = false;
 
-            double s1;
+            double endGrade;
             // The projected slope defaults to the custom segment's own slope; a slope offset
             // overrides it below.
-            double slope = WorkingXSection.GetSegmentSlope(customSegment, 0.0f, out s1);
+            double slope = WorkingXSection.GetSegmentSlope(customSegment, 0.0, out endGrade);
             attrib.dFeatureProjSlope = slope;
 
             if (OffsetObj != null)
@@ -308,7 +308,7 @@ namespace Brimeto.SCS900.DataModel
                                                             NLLocation stakeLoc, NLLocation measuredLoc)
         {
             // add report item for road feature name
-            JOB_ROADWAY_FEATURE curbLinjob = 
+            JOB_ROADWAY_FEATURE roadFeature = 
                         (JOB_ROADWAY_FEATURE)GetStakedPtAttribute(PointAttributes.RoadFeature);
             NLSmartString value;
             
@@ -324,19 +324,19 @@ namespace Brimeto.SCS900.DataModel
 
             IDoubleFormatter dbl2Formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Signed2Digit);
 
-            double vertOffset = curbLinjob.dVertOffset;
-            double signedVertOffset = NLConstants.NL_MISSING_DOUBLE; // assign a bogus value in case we don't have a top of stake elevation
+            double vertOffset = roadFeature.dVertOffset;
+            double topOfStakeElv = NLConstants.NL_MISSING_DOUBLE; // assign a bogus value in case we don't have a top of stake elevation
 
             if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
             {
-                signedVertOffset = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
+                topOfStakeElv = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
             }
 
             // The target elevation includes the vertical offset, so a design z of 100.00 with a
             // 0.50 offset gives a target of 100.50.
             StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z,
                                                              stakeLoc.z + vertOffset,
-                                                             signedVertOffset, // staking parameter
+                                                             topOfStakeElv, // staking parameter
                                                              ref delta,
                                                              ref markedOffset,
                                                              ref bMarked,
@@ -374,10 +374,10 @@ namespace Brimeto.SCS900.DataModel
                 featureGroup.AddItem(SCS900Strings.Lbl_RoadStaking_ProjSlopeOffset, dbl2Formatter.ToString(CustomSegmentOffset));
             }
 
-            double slopeDist;
+            double endGrade;
             // The slope picks its own grade formatter, so the signed two-digit formatter must be
             // restored before the elevation rows.
-            double slope = WorkingXSection.GetSegmentSlope(customSegment, 0d, out slopeDist);
+            double slope = WorkingXSection.GetSegmentSlope(customSegment, 0d, out endGrade);
 
             // format the slope
             dbl2Formatter = Formatters.Instance.GetDoubleFormatter(
