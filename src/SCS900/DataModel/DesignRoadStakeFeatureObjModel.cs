@@ -97,13 +97,13 @@ namespace Brimeto.SCS900.DataModel
                             return false;                   // Reference segment not specified.
                     }
 
-                    double d = 0;
-                    double a = WorkingXSection.GetSegmentSlope(((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment, 0.0, out d);
+                    double endGrade = 0;
+                    double adjSlope = WorkingXSection.GetSegmentSlope(((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment, 0.0, out endGrade);
                     // A missing slope or one equal to pi/2 after wrapping into 0..2pi means the
                     // adjacent segment is vertical on the cross-section, so the feature cannot be
                     // projected onto it; bInvalidProjection tells the caller to warn about
                     // projection rather than about an unselected segment.
-                    if (NLConstants.IsMissingValue(a) || NLMath.IsZeroDistance(NLMath.Mod2PI(a) - (Math.PI / 2.0)))
+                    if (NLConstants.IsMissingValue(adjSlope) || NLMath.IsZeroDistance(NLMath.Mod2PI(adjSlope) - (Math.PI / 2.0)))
                     {
                         bInvalidProjection = true;
                         return false;
@@ -114,12 +114,12 @@ namespace Brimeto.SCS900.DataModel
                     if (OffsetObj.OffsetType != RoadStakeOffsetType.Dual)
                         return true;
 
-                    d = 0;
-                    double v = WorkingXSection.GetSegmentSlope(((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).ReferenceSegment, 0.0, out d);
+                    endGrade = 0;
+                    double refSlope = WorkingXSection.GetSegmentSlope(((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).ReferenceSegment, 0.0, out endGrade);
 
                     // Same vertical-segment test as for the adjacent segment, applied to the
                     // reference segment; both must be non-vertical for a dual projection.
-                    if (NLConstants.IsMissingValue(v) || NLMath.IsZeroDistance(NLMath.Mod2PI(v) - (Math.PI / 2.0)))
+                    if (NLConstants.IsMissingValue(refSlope) || NLMath.IsZeroDistance(NLMath.Mod2PI(refSlope) - (Math.PI / 2.0)))
                     {
                         bInvalidProjection = true;
                         return false;
@@ -350,13 +350,13 @@ namespace Brimeto.SCS900.DataModel
             {
                 horzOffset = ((INLPointLocation)startPoint).Location.Inverse(
                     cntLoc,             // using design center line
-                    out double gAz,
-                    out double hSlope,
-                    out double qDist,
-                    out double vSlope); // vertical offset
+                    out double azimuth,
+                    out double slopeDistance,
+                    out double inverseSlope,
+                    out double deltaZ); // vertical offset
 
                 if ((((INLPointLocation)startPoint).Location.Is3d()) && (cntLoc.Is3d()))
-                    vertOffset = vSlope;
+                    vertOffset = deltaZ;
 
                 // Compute slope between feature location and centerline position.
                 NLLocation featureXSecLoc = NLLocation.Invalid, cntXSecLoc = NLLocation.Invalid;
