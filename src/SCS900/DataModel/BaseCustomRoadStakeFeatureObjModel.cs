@@ -316,10 +316,10 @@ namespace Brimeto.SCS900.DataModel
             if (stakeLoc.Is3d() && centerLineLoc.Is3d())
                 dSOLocVertOffset = dHeightDiff;
 
-            NLLocation nlSOLoc;
+            NLLocation xCenterLineLoc;
             // Both the centre line and the stake location are projected onto the cross-section
             // plane. The slope then compares points in one plane, not raw positions.
-            workingSection.XSectionPlane.MapPointOntoXSection(centerLineLoc, out nlSOLoc);
+            workingSection.XSectionPlane.MapPointOntoXSection(centerLineLoc, out xCenterLineLoc);
 
             //Stake location projecting to xsection.
             NLLocation poleLoc;
@@ -329,7 +329,7 @@ namespace Brimeto.SCS900.DataModel
             // line, and the last argument passes whether the stake lies on the negative x side of
             // the section, so a stake left of the centre line is handled differently from one on
             // the right.
-            double dSOLocSlope = NLMath.SlopeBetweenXSectionLoc(poleLoc, nlSOLoc, poleLoc.x < 0d);
+            double dSOLocSlope = NLMath.SlopeBetweenXSectionLoc(poleLoc, xCenterLineLoc, poleLoc.x < 0d);
 
             NLSmartString displayCLName = SCS900Strings.Item_CenterLine;
 
