@@ -13,7 +13,7 @@ namespace Brimeto.SCS900.DataModel
   {
     private IGCSegment m_ReferenceSegment;
     private ShapeOffsetType m_SegmentOffsetType;
-    private double m_Offset;
+    private double m_SegmentOffset;
 
     public IGCSegment ReferenceSegment
     {
@@ -29,8 +29,8 @@ namespace Brimeto.SCS900.DataModel
 
     public double SegmentOffset
     {
-      get { return m_Offset; }
-      set { m_Offset = value; }
+      get { return m_SegmentOffset; }
+      set { m_SegmentOffset = value; }
     }
 
     public override RoadStakeOffsetType OffsetType
@@ -44,7 +44,7 @@ namespace Brimeto.SCS900.DataModel
       m_ReferenceSegment = null;
       // Undefined with a zero offset means no reference-segment offset has been chosen yet.
       m_SegmentOffsetType = ShapeOffsetType.Undefined;
-      m_Offset = 0;
+      m_SegmentOffset = 0;
     }
   }
 }
