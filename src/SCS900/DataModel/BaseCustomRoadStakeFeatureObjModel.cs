@@ -17,14 +17,9 @@ namespace Brimeto.SCS900.DataModel
     public abstract class BaseCustomRoadStakeFeatureObjModel : BaseRoadStakeFeatureObjModel
     {
         /// <summary>
-        /// Display option for which the feature measurement report is filled.
-        /// </summary>
-        private const uint FeatureMeasurementDisplayOp = 16384;
-
-        /// <summary>
         /// Value used for report values that could not be computed.
         /// </summary>
-        private const double UndefinedReportValue = -9.99e+27;
+        private const double UndefinedReportValue = NLConstants.NL_MISSING_DOUBLE;
 
         private IGCPoint _customStartPoint;
         private IGCPoint _customEndPoint;
@@ -195,14 +190,13 @@ namespace Brimeto.SCS900.DataModel
             {
                 return false;
             }
-            RoadStakeOffsetObject newCustomOffSetObj = this.OffsetObj;
             #region New offset object with new offset type
 
             // With no offset object, the offset step is skipped and only the custom points and
             // attributes are carried over.
-            if (null != newCustomOffSetObj)
+            if (null != this.OffsetObj)
             {
-                RoadStakeOffsetType type = newCustomOffSetObj.OffsetType;
+                RoadStakeOffsetType type = this.OffsetObj.OffsetType;
 
 
                 //Set stake out offset for selected oject
@@ -294,7 +288,7 @@ namespace Brimeto.SCS900.DataModel
 
             // Only the feature measurement display option fills the report. Any other option gets
             // back an empty group that still carries its header.
-            if (displayOp != FeatureMeasurementDisplayOp)
+            if (displayOp != (uint)StakeReportType.StakeFeatureSBReport)
             {
                 return reportItem;
             }
@@ -302,8 +296,7 @@ namespace Brimeto.SCS900.DataModel
             // The caller's start point and display name are replaced. The report is always
             // measured from this model's feature point and labelled with that point's name.
             startPoint = this.FeaturePoint;
-            NLFixedTextSmartString stationString = NLSmartString.FromFixedText(this.FeaturePoint.Name);
-            startPtDisplayName = stationString;
+            startPtDisplayName = NLSmartString.FromFixedText(this.FeaturePoint.Name);
 
             IGCXSection workingSection = this.WorkingXSection;
             NLLocation centerLineLoc = workingSection.GetCenterLineLocation();
@@ -323,10 +316,10 @@ namespace Brimeto.SCS900.DataModel
             if (stakeLoc.Is3d() && centerLineLoc.Is3d())
                 dSOLocVertOffset = dHeightDiff;
 
-            NLLocation nlSOLoc;
+            NLLocation xCenterLineLoc;
             // Both the centre line and the stake location are projected onto the cross-section
             // plane. The slope then compares points in one plane, not raw positions.
-            workingSection.XSectionPlane.MapPointOntoXSection(centerLineLoc, out nlSOLoc);
+            workingSection.XSectionPlane.MapPointOntoXSection(centerLineLoc, out xCenterLineLoc);
 
             //Stake location projecting to xsection.
             NLLocation poleLoc;
@@ -336,7 +329,7 @@ namespace Brimeto.SCS900.DataModel
             // line, and the last argument passes whether the stake lies on the negative x side of
             // the section, so a stake left of the centre line is handled differently from one on
             // the right.
-            double dSOLocSlope = NLMath.SlopeBetweenXSectionLoc(poleLoc, nlSOLoc, poleLoc.x < 0d);
+            double dSOLocSlope = NLMath.SlopeBetweenXSectionLoc(poleLoc, xCenterLineLoc, poleLoc.x < 0d);
 
             NLSmartString displayCLName = SCS900Strings.Item_CenterLine;
 

@@ -19,7 +19,7 @@ namespace Brimeto.SCS900.DataModel
     public abstract class BaseRoadStakeFeatureObjModel : BaseRoadStakeObjModel, IStakeoutRoadFeatureModel
     {
         // Missing value marker used by the stake marking computations
-        private const double MISSING_VALUE = -9.99e+27;
+        private const double MISSING_VALUE = NLConstants.NL_MISSING_DOUBLE;
 
         private IGCPoint m_FeaturePoint = null;
 
@@ -226,11 +226,9 @@ namespace Brimeto.SCS900.DataModel
         /// <param name="newXSection">The new XSECT.</param>
         protected override void UpdateSelectedObjects(IGCXSection newXSection)
         {
-            IGCPoint offsetPoint = newXSection.GetSimilarPoint(FeaturePoint, WorkingXSection);
-            FeaturePoint = offsetPoint;
+            FeaturePoint = newXSection.GetSimilarPoint(FeaturePoint, WorkingXSection);
 
-            var offsetObj = OffsetObj;
-            if (offsetObj == null)
+            if (OffsetObj == null)
             {
                 return;
             }
@@ -303,7 +301,7 @@ namespace Brimeto.SCS900.DataModel
                 // adjacent or dual reference segment
                 case RoadStakeOffsetType.Adjacent:
                 case RoadStakeOffsetType.Dual:
-                    IGCSegment previousSeg = null;
+                    IGCSegment adjacentSeg = null;
                     // Does the adjacent segment exist in the current cross section
                     if(((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment != null)
                     {
@@ -311,14 +309,14 @@ namespace Brimeto.SCS900.DataModel
                             ? ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment.Point2
                             : ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjacentSegment.Point1;
                         IGCPoint segPt = newXSection.GetSimilarPoint(segPoint, WorkingXSection);
-                        previousSeg = (((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment)
+                        adjacentSeg = (((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment)
                             ? GetPreviousSegment(segPt, newXSection)
                             : GetNextSegment(segPt, newXSection);
                     }
                     if (OffsetObj.OffsetType == RoadStakeOffsetType.Adjacent)
                     {
                         offsetObj = new AdjacentSegmentBasedRoadFeatureOffsetObject(new HorizontalOffset(OffsetObj.HorizontalOffsetType, OffsetObj.HorizontalOffset.FixedHorizontalOffset));
-                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(previousSeg, ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
+                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(adjacentSeg, ((AdjacentSegmentBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
                     }
                     else
                     {
@@ -333,7 +331,7 @@ namespace Brimeto.SCS900.DataModel
                             SegmentOffsetType = ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).SegmentOffsetType,
                             ReferenceSegment = refSeg
                         };
-                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(previousSeg, ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
+                        ((AdjacentSegmentBasedRoadFeatureOffsetObject)offsetObj).SetAdjacentSegment(adjacentSeg, ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).AdjPreviousSegment);
                         ((DualSegmentsBasedRoadFeatureOffsetObject)offsetObj).SegmentOffset = ((DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj).SegmentOffset;
                     }
                     break;
@@ -407,12 +405,12 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public bool GetHorzAndVertOffsets(NLLocation measuredLoc, out double dHorzOffset, out double dVertOffset)
         {
-            var ptFeatureLoc = GetRoadFeatureStakePtAttribute(measuredLoc, GetStakeoutLoc(measuredLoc));
+            var roadFeature = GetRoadFeatureStakePtAttribute(measuredLoc, GetStakeoutLoc(measuredLoc));
 
-            dHorzOffset = ptFeatureLoc.dHorzOffset;
+            dHorzOffset = roadFeature.dHorzOffset;
 
             // the vertical offset follows the projection slope of the feature
-            dVertOffset = Math.Abs(ptFeatureLoc.dHorzOffset) * ptFeatureLoc.dFeatureProjSlope;
+            dVertOffset = Math.Abs(roadFeature.dHorzOffset) * roadFeature.dFeatureProjSlope;
 
             // if given point does not exist in this cross section, keep the offsets as they are
             NLLocation ptNode;
@@ -1238,18 +1236,15 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public virtual bool WasOffsetCreated(IStakeoutRoadFeatureModel newModel)
         {
-            var newOffsetObj = newModel;
-            if (newOffsetObj == null)
+            if (newModel == null)
             {
                 return false;
             }
-            var offsetObj1 = OffsetObj;
-            if (offsetObj1 == null)
+            if (OffsetObj == null)
             {
                 return false;
             }
-            var offsetObj2 = OffsetObj;
-            if (offsetObj2 != null)
+            if (OffsetObj != null)
             {
                 if ((((BaseRoadStakeFeatureObjModel)newModel).OffsetObj == null))
                 {
@@ -1530,25 +1525,25 @@ namespace Brimeto.SCS900.DataModel
                 return NLLocation.GetInvalidLoc();
             }
 
-            var adjacentSeg = offsetObj.ReferenceSegment;
-            if (adjacentSeg == null)
+            var refSeg = offsetObj.ReferenceSegment;
+            if (refSeg == null)
             {
                 return NLLocation.GetInvalidLoc();
             }
 
             if (offsetObj.SegmentOffset != 0d)
             {
-                adjacentSeg = WorkingXSection.OffsetXSectionSegment(adjacentSeg, offsetObj.SegmentOffset,
+                refSeg = WorkingXSection.OffsetXSectionSegment(refSeg, offsetObj.SegmentOffset,
                                                                         offsetObj.SegmentOffsetType);
-                if (adjacentSeg == null)
+                if (refSeg == null)
                 {
                     return NLLocation.GetInvalidLoc();
                 }
             }
 
             // find the projected locations of the two segments, pt1 and pt2
-            descLoc = GetIntersectXSectionLocation(((INLPointLocation)adjacentSeg.Point1).Location,
-                                                       ((INLPointLocation)adjacentSeg.Point2).Location, descLoc,
+            descLoc = GetIntersectXSectionLocation(((INLPointLocation)refSeg.Point1).Location,
+                                                       ((INLPointLocation)refSeg.Point2).Location, descLoc,
                                                        Math.PI * 0.5);
             return descLoc;
         }

@@ -183,9 +183,7 @@ namespace Brimeto.SCS900.DataModel
         /// </summary>
         protected override List<IMapObject> CreateMapObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection)
         {
-            List<IMapObject> mapObjects = base.CreateMapObjects(gpsLoc, UI, bSelection);
-
-            return mapObjects;
+            return base.CreateMapObjects(gpsLoc, UI, bSelection);
         }
 
         /// <summary>
@@ -356,18 +354,18 @@ namespace Brimeto.SCS900.DataModel
             double dVerticalStakeOffset = roadFeatPtAtt.dVertOffset;
             // -9.99e+27 marks "no value" for the grades that ComputeStakeMarkingValues fills in.
             // It is kept when no top-of-stake elevation is stored.
-            double dThirdGrade = -9.99e+27;
+            double dTOS = NLConstants.NL_MISSING_DOUBLE;
             if (GetStakedPtAttribute(PointAttributes.TopOfStakeElv) != null)
-                dThirdGrade = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
+                dTOS = ((JOB_TOPOFSTAKE_ELV)GetStakedPtAttribute(PointAttributes.TopOfStakeElv)).dTopOfStkElv;
 
-            double dCutFill = -9.99e+27;
-            double dGrade = -9.99e+27;
-            bool bMarkStake = false;
-            double dFirstGrade = -9.99e+27;
+            double dCutFill = NLConstants.NL_MISSING_DOUBLE;
+            double dCutFillToStake = NLConstants.NL_MISSING_DOUBLE;
+            bool bCut = false;
+            double dMarkingValue = NLConstants.NL_MISSING_DOUBLE;
             // The design elevation passed in is the stake elevation raised by the stored vertical
             // offset.
-            StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stakeLoc.z + dVerticalStakeOffset, dThirdGrade,
-                ref dCutFill, ref dGrade, ref bMarkStake, ref dFirstGrade);
+            StakeReportCalculation.ComputeStakeMarkingValues(measuredLoc.z, stakeLoc.z + dVerticalStakeOffset, dTOS,
+                ref dCutFill, ref dCutFillToStake, ref bCut, ref dMarkingValue);
 
             #region Report Segment/ Feature RF
             featureGroup.AddItem(SCS900Strings.Lbl_RoadStaking_Feature,
@@ -444,14 +442,14 @@ namespace Brimeto.SCS900.DataModel
             featureGroup.AddItem(SCS900Strings.Lbl_RoadStaking_ProjectedElv, 
                 doubleFormatter2.ToString(stakeLoc.z));
 
-            // When StakePlacement is 2, the marked or guide-line elevation row is left out. The
+            // When StakePlacement is tMeasuredPt, the marked or guide-line elevation row is left out. The
             // label depends on whether a vertical offset was applied.
-            if (StakeoutSettingArgs.StakePlacement.IntValue != 2)
+            if (StakeoutSettingArgs.StakePlacement.IntValue != (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt)
             {
                 featureGroup.AddItem((roadFeatPtAtt.dVertOffset == 0) ?
                     SCS900Strings.Lbl_RoadStaking_MarkedElev :
                     SCS900Strings.Lbl_RoadStaking_GuideLineElv,
-                    doubleFormatter2.ToString(dFirstGrade));
+                    doubleFormatter2.ToString(dMarkingValue));
             }
 
             AddReportItemForCutFill(featureGroup, stakeLoc, measuredLoc);
