@@ -18,7 +18,7 @@ namespace Brimeto.SCS900.DataModel
         /// valid measured point has been inverted in GenerateReport, so the extra log line can show
         /// it.
         /// </summary>
-        double CurrentHorizontalOffsets = -9.99e+27;
+        double CurrentHorizontalOffsets = NLConstants.NL_MISSING_DOUBLE;
         private SlopeType mEdgeNailType = SlopeType.FillSlope;
 
         public DualStakeCatchPointModel(IStakeoutCatchPointModel catchPtModel, NLLocation measuredLoc, IXSectionPlane xPlane)
@@ -47,8 +47,8 @@ namespace Brimeto.SCS900.DataModel
         {
             Report   report   = base.GenerateReport(gpsLoc);
             
-            double verticalOffset = -9.99e+27;
-            double horizontalOffsetToCatPoint = -9.99e+27;
+            double verticalOffset = NLConstants.NL_MISSING_DOUBLE;
+            double horizontalOffsetToCatPoint = NLConstants.NL_MISSING_DOUBLE;
 
             ReportGroupItem catPointOffsetInfo = null;
             IDoubleFormatter df = null;
@@ -78,7 +78,7 @@ namespace Brimeto.SCS900.DataModel
                         // otherwise it is reset to the no-value marker.
                         if (!loc.Is3d() || !gpsLoc.Is3d())
                         {
-                            verticalOffset = -9.99e+27;
+                            verticalOffset = NLConstants.NL_MISSING_DOUBLE;
                         }
                         gpsLoc.SlopeDistance(loc, out double  catPtslopeDistance);
                     
@@ -219,8 +219,8 @@ namespace Brimeto.SCS900.DataModel
             bool isInTolerance = false;
             if (gpsLoc.IsValid())
             {
-                double dist = -9.99e+27;
-                double deltaZ = -9.99e+27;
+                double dist = NLConstants.NL_MISSING_DOUBLE;
+                double deltaZ = NLConstants.NL_MISSING_DOUBLE;
 
                 // Before a catch point has been captured, tolerance is judged against the
                 // reference model's stakeout location for this GPS position.

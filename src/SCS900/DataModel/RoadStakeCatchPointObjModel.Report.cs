@@ -123,9 +123,9 @@ namespace Brimeto.SCS900.DataModel
                         // -9.99e+27 is the value reported when there is no 3D answer; vertical
                         // offset, slope and slope distance keep it unless both points carry
                         // elevation.
-                        double dVOffset = -9.99e+27;
-                        double dPtSlope = -9.99e+27;
-                        double dSlopeDist = -9.99e+27;
+                        double dVOffset = NLConstants.NL_MISSING_DOUBLE;
+                        double dPtSlope = NLConstants.NL_MISSING_DOUBLE;
+                        double dSlopeDist = NLConstants.NL_MISSING_DOUBLE;
                         if (tmpCatchPtLoc.Is3d() && cntrLnLoc.Is3d())
                         {
                             dVOffset = catchPtVDist;
@@ -287,13 +287,13 @@ namespace Brimeto.SCS900.DataModel
                         stakeDataGroup.AddItem(SCS900Strings.Lbl_DesignStation, FormatStation(catchPtStaOffset.dStation));
                         // The design offset row is left out when the offset holds the -9.99e+27
                         // no-value marker.
-                        if (catchPtStaOffset.dOffset != -9.99e+27)
+                        if (catchPtStaOffset.dOffset != NLConstants.NL_MISSING_DOUBLE)
                         {
                             stakeDataGroup.AddItem(SCS900Strings.Lbl_DesignOffset, chanceformatter.ToString(catchPtStaOffset.dOffset));
                         }
                         if (GlobalData.HasReferenceAlignment)
                         {
-                            double offset = -9.99e+27;
+                            double offset = NLConstants.NL_MISSING_DOUBLE;
                             StationPoint staED = null;
                             // The last argument asks for an alignment-style station/offset only
                             // when the reference line is an alignment. Rows are added only when

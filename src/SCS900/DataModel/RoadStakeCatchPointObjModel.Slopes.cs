@@ -69,7 +69,7 @@ namespace Brimeto.SCS900.DataModel
         {
             found = false;
             if (point == null)
-                return -9.99e+27;
+                return NLConstants.NL_MISSING_DOUBLE;
 
             if (point.GetType() == typeof(SingleNodeXSectionSlope))
             {
@@ -90,14 +90,14 @@ namespace Brimeto.SCS900.DataModel
             {
                 return GetCutSlope(((CutFillXSectionSlope)point).CutSlope, out found);
             }
-            return -9.99e+27;
+            return NLConstants.NL_MISSING_DOUBLE;
         }
 
         double GetFillSlope(IXSectionSlope point, out bool found)
         {
             found = false;
             if (point == null)
-                return -9.99e+27;
+                return NLConstants.NL_MISSING_DOUBLE;
 
             if (point.GetType() == typeof(SingleNodeXSectionSlope))
             {
@@ -118,7 +118,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 return GetFillSlope(((CutFillXSectionSlope)point).FillSlope, out found);
             }
-            return -9.99e+27;
+            return NLConstants.NL_MISSING_DOUBLE;
         }
 
         IXSectionSlope CreateXSectionNode(IGCPolyline refSlope, IGCXSection xSec, SlopeDirectionType direction, int stripeIndex)

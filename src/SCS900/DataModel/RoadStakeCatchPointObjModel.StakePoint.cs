@@ -125,7 +125,7 @@ namespace Brimeto.SCS900.DataModel
          tolevels.dHighTolerance = WorkflowArgs.StakeoutSettingArgs.HorizontalTolerance.DoubleValue;
          // Only the high tolerance applies to the horizontal deviation; this very large negative
          // low bound keeps the low side from ever failing.
-         tolevels.dLowTolerance = -9.99e+27;   
+         tolevels.dLowTolerance = NLConstants.NL_MISSING_DOUBLE;   
          tolevels.eTolerance = in_tolerance ? jobReportTolerance.STAKEOUT_IN : jobReportTolerance.STAKEOUT_OUT;
 
          SetStakedPtAttribute(PointAttributes.CutFill, cutfill); 

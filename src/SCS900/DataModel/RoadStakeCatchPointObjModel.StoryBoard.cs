@@ -72,8 +72,8 @@ namespace Brimeto.SCS900.DataModel
                     // The -9.99e+27 sentinel stays in vertOffset unless both ends are 3D. A 2D
                     // point then shows that sentinel instead of a vertical difference. horzOffset
                     // is overwritten on the next line.
-                    horzOffset = -9.99e+27;
-                    vertOffset = -9.99e+27;
+                    horzOffset = NLConstants.NL_MISSING_DOUBLE;
+                    vertOffset = NLConstants.NL_MISSING_DOUBLE;
                     horzOffset = startPoint.Location.Inverse(hingeCLPoint.Location, out double dh, out double dv, out double av, out double gr);
                     if (startPoint.Location.Is3d() == true)
                     {
@@ -153,8 +153,8 @@ namespace Brimeto.SCS900.DataModel
 
                                     // Same sentinel rule as for the hinge segment: vertOffset is
                                     // filled only when both locations are 3D.
-                                    horzOffset = -9.99e+27;
-                                    vertOffset = -9.99e+27;
+                                    horzOffset = NLConstants.NL_MISSING_DOUBLE;
+                                    vertOffset = NLConstants.NL_MISSING_DOUBLE;
                                     horzOffset = startPoint.Location.Inverse(basePt.Location, out double dh,
                                     out double dv, out double av, out double gr);
                                     if (startPoint.Location.Is3d() == true)
@@ -227,8 +227,8 @@ namespace Brimeto.SCS900.DataModel
 
                                     // Same sentinel rule: the vertical offset is set only from two
                                     // 3D locations.
-                                    horzOffset = -9.99e+27;
-                                    vertOffset = -9.99e+27;
+                                    horzOffset = NLConstants.NL_MISSING_DOUBLE;
+                                    vertOffset = NLConstants.NL_MISSING_DOUBLE;
                                     horzOffset = startPoint.Location.Inverse(basePt.Location, out double dh, out double dv, out double av, out double gr);
                                     if (startPoint.Location.Is3d() == true)
                                     {

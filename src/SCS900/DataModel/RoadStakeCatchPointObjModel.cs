@@ -115,7 +115,7 @@ namespace Brimeto.SCS900.DataModel
             // Sentinel returned when there is no working slope, no cross-section, the point cannot
             // be mapped onto the section plane, or the slope does not cross the ground; callers
             // must test for it rather than treat it as a distance.
-            double dReturnValue = -9.99e+27;
+            double dReturnValue = NLConstants.NL_MISSING_DOUBLE;
 
             if (m_WorkingSlope != null && WorkingXSection != null)
             {

@@ -77,7 +77,7 @@ namespace Brimeto.SCS900.DataModel
         {
             // HingeAzimuth equal to the -9.99e+27 sentinel means no hinge azimuth is available, so
             // staking is 2D; any other value, including zero, counts as 3D.
-            get { return HingeAzimuth != -9.99e+27; }
+            get { return HingeAzimuth != NLConstants.NL_MISSING_DOUBLE; }
         }
 
         #endregion
@@ -121,7 +121,7 @@ namespace Brimeto.SCS900.DataModel
                 JOB_STATIONOFFSET stationOffset = new JOB_STATIONOFFSET();
                 // -9.99e+27 is the sentinel for "no value"; the report code compares against it
                 // and omits the station line, so a caught point shows no design station.
-                stationOffset.dStation = -9.99e+27;
+                stationOffset.dStation = NLConstants.NL_MISSING_DOUBLE;
             
                 //The design offset is measured from the center of the hinge point of the
                 //side slopes being staked
@@ -183,7 +183,7 @@ namespace Brimeto.SCS900.DataModel
                     IDoubleFormatter offsetFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ONE_DECIMAL_8193);
                     // The offset is written in the report only when it differs from the -9.99e+27
                     // sentinel.
-                    if (stationOffset.dOffset != -9.99e+27)
+                    if (stationOffset.dOffset != NLConstants.NL_MISSING_DOUBLE)
                     {
                         sectionData.AddItem(SCS900Strings.Column_HorizOffset, offsetFormatter.ToString(stationOffset.dOffset));
                     }
@@ -272,7 +272,7 @@ namespace Brimeto.SCS900.DataModel
                 {
                     // The offset starts at the sentinel; it is displayed only when the lookup
                     // succeeds and returns a station point.
-                    double dOffset = -9.99e+27;
+                    double dOffset = NLConstants.NL_MISSING_DOUBLE;
                     StationPoint stationPoint = null;
 
                     // The last argument tells the lookup whether the reference polyline is a
@@ -301,13 +301,13 @@ namespace Brimeto.SCS900.DataModel
                 JOB_STATIONOFFSET stationOffset = (JOB_STATIONOFFSET)this.GetStakedPtAttribute(PointAttributes.DesignStationOffset);              
                 // A station equal to the sentinel is left out, while the offset below can still be
                 // shown.
-                if (stationOffset.dStation != -9.99e+27)
+                if (stationOffset.dStation != NLConstants.NL_MISSING_DOUBLE)
                 {
                     reportItem.AddItem(SCS900Strings.Lbl_DesignStation, doubleFormatterStation.ToString(stationOffset.dStation));                    
                 }
 
                 //Add the offset, if there is one.
-                if ((showStakedOffset) && (stationOffset.dOffset != -9.99e+27))
+                if ((showStakedOffset) && (stationOffset.dOffset != NLConstants.NL_MISSING_DOUBLE))
                 {
                     IDoubleFormatter doubleFormatterForOffset = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ONE_DECIMAL_8193);
                     reportItem.AddItem(SCS900Strings.Lbl_DesignOffset, doubleFormatterForOffset.ToString(stationOffset.dOffset));                   
@@ -317,7 +317,7 @@ namespace Brimeto.SCS900.DataModel
             //Add the reference station if there is a reference alignment
             if (GlobalData.HasReferenceAlignment)
             {
-                double dOffset = -9.99e+27;
+                double dOffset = NLConstants.NL_MISSING_DOUBLE;
                 StationPoint stationPoint = null;
                 if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(measuredLoc, out stationPoint, out dOffset, 
                     GlobalData.ReferenceLineType == PolylineType.RefIsReferenceLine))
@@ -337,7 +337,7 @@ namespace Brimeto.SCS900.DataModel
                 JOB_STATIONOFFSET stationOffset = (JOB_STATIONOFFSET)this.GetStakedPtAttribute(PointAttributes.MeasuredStationOffset);
                 // The measured station and offset follow the same sentinel rules as the design
                 // values above.
-                if (stationOffset.dStation != -9.99e+27)
+                if (stationOffset.dStation != NLConstants.NL_MISSING_DOUBLE)
                 {
                     reportItem.AddItem(SCS900Strings.Lbl_StakedStation, doubleFormatterStation.ToString(stationOffset.dStation));                    
                 }
@@ -345,7 +345,7 @@ namespace Brimeto.SCS900.DataModel
                 //Add the offset, if there is one.
                 if (showStakedOffset)
                 {
-                    if (stationOffset.dOffset != -9.99e+27)
+                    if (stationOffset.dOffset != NLConstants.NL_MISSING_DOUBLE)
                     {                        
                         reportItem.AddItem(SCS900Strings.Lbl_StakedOffset,
                             Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.ONE_DECIMAL_8193).ToString(stationOffset.dOffset));
