@@ -95,7 +95,7 @@ namespace Brimeto.SCS900.DataModel
             // The in-tolerance group is added before the reference catch point group, which fixes
             // their order in the report.
             moRBCCReport.AddGroupItem(GetInToleranceReport(gpsLoc));
-            ReportGroupItem rbccReportBlock = RefCatchPointModel.GetReportGroupItem(32768u, gpsLoc);
+            ReportGroupItem rbccReportBlock = RefCatchPointModel.GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, gpsLoc);
             moRBCCReport.AddGroupItem(rbccReportBlock);
 
             return moRBCCReport;

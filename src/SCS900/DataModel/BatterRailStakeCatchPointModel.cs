@@ -386,7 +386,7 @@ namespace Brimeto.SCS900.DataModel {
 
             // Height and elevation of Guidenail
             doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.VerticalDistance);
-            ReportGroupItem guideNailItem = base.RefCatchPointModel.GetReportGroupItem(512, base.m_WorkingCatchPoint.MeasuredLoc, gpsLoc);
+            ReportGroupItem guideNailItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, base.m_WorkingCatchPoint.MeasuredLoc, gpsLoc);
             dDeltaZ = 0.0;
             // With a top-of-stake elevation, the nail height is measured down from the stake top.
             // A negative value is shown as "above".
@@ -428,7 +428,7 @@ namespace Brimeto.SCS900.DataModel {
 
             report.AddGroupItem(guideNailItem);
 
-            ReportGroupItem deviationItem = new ReportGroupItem(64, SCS900Strings.Lbl_DeviationFromDesign, null);
+            ReportGroupItem deviationItem = new ReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION, SCS900Strings.Lbl_DeviationFromDesign, null);
             if (this.StakeState == BatterRailStakeType.InnerRail) {
                 // Deviation is measured against the design rail from the previous calculation, not
                 // against the rail just recomputed.
@@ -439,20 +439,20 @@ namespace Brimeto.SCS900.DataModel {
 
             report.AddGroupItem(deviationItem);
 
-            ReportGroupItem reportGroupItem = base.RefCatchPointModel.GetReportGroupItem(1024, base.m_WorkingCatchPoint.MeasuredLoc);
+            ReportGroupItem reportGroupItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_CatchPointInverse, base.m_WorkingCatchPoint.MeasuredLoc);
 
             report.AddGroupItem(reportGroupItem);
 
-            ReportGroupItem reportGroupItem8192 = base.RefCatchPointModel.GetReportGroupItem(8192, base.m_WorkingCatchPoint.MeasuredLoc);
+            ReportGroupItem offsetSlopeItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope, base.m_WorkingCatchPoint.MeasuredLoc);
 
-            report.AddGroupItem(reportGroupItem8192);
+            report.AddGroupItem(offsetSlopeItem);
 
-            ReportGroupItem reportGroupItem16384 = base.RefCatchPointModel.GetReportGroupItem(16384, base.m_WorkingCatchPoint.MeasuredLoc);
+            ReportGroupItem toeOffsetSlopeItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope, base.m_WorkingCatchPoint.MeasuredLoc);
 
-            report.AddGroupItem(reportGroupItem16384);
+            report.AddGroupItem(toeOffsetSlopeItem);
 
             // Placement type 2 gets no cross-section diagram.
-            if (StakeoutSettingArgs.StakePlacement.IntValue == 2) {
+            if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt) {
                 return report;
             }
 
@@ -471,7 +471,7 @@ namespace Brimeto.SCS900.DataModel {
                 if (StakeState == BatterRailStakeType.InnerRail) {
                     // Placement 1 uses the top-of-stake diagrams. Any other placement uses the
                     // bottom diagrams.
-                    if (StakeoutSettingArgs.StakePlacement.IntValue == 1) {
+                    if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine) {
                         report.AddDiagram(() => slopeType == SlopeType.CutSlope
                             ? SCS900Bitmaps.cut_batter_guidenail_top_vga
                             : SCS900Bitmaps.fill_batter_guidenail_top_vga);
@@ -481,7 +481,7 @@ namespace Brimeto.SCS900.DataModel {
                             : SCS900Bitmaps.fill_batter_guidenail_bottom_vga);
                     }
                 } else {
-                    if (StakeoutSettingArgs.StakePlacement.IntValue == 1) {
+                    if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine) {
                         report.AddDiagram(() => slopeType == SlopeType.CutSlope
                             ? SCS900Bitmaps.cut_batter_guidenail_out_top_vga
                             : SCS900Bitmaps.fill_batter_guidenail_out_top_vga);
@@ -658,7 +658,7 @@ namespace Brimeto.SCS900.DataModel {
             if (gpsLoc.IsValid()) {
                 if (this.StakeState == BatterRailStakeType.InnerRail) {
                     if (this.previousRailLoc.IsValid() == false) {
-                        return new ReportGroupDataItem<bool>(8, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
                     }
 
                     dist = gpsLoc.Inverse(this.previousRailLoc);
@@ -671,7 +671,7 @@ namespace Brimeto.SCS900.DataModel {
                     flag = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
                 } else {
                     if (this.previousOuterRailLoc.IsValid() == false) {
-                        return new ReportGroupDataItem<bool>(8, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
                     }
 
                     dist = gpsLoc.Inverse(this.previousOuterRailLoc);
@@ -683,7 +683,7 @@ namespace Brimeto.SCS900.DataModel {
                 flag = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
             }
 
-            return new ReportGroupDataItem<bool>(8, (flag) ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+            return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, (flag) ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
         }
     }
 }

@@ -55,11 +55,11 @@ namespace Brimeto.SCS900.DataModel
 
             if (m_WorkingCatchPoint == null)
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(512u, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, gpsLoc));
             }
             else
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(512u, m_WorkingCatchPoint.MeasuredLoc, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, m_WorkingCatchPoint.MeasuredLoc, gpsLoc));
                 if (m_WorkingCatchPoint.IsValidMeasuredPoint())
                 {
                     NLLocation loc = m_WorkingCatchPoint.MeasuredLoc;
@@ -93,19 +93,19 @@ namespace Brimeto.SCS900.DataModel
                 }
             }
 
-            // The 1024 group uses the working catch point if there is one, falling back to the GPS
-            // position before the point is captured.
-            report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(1024u, (m_WorkingCatchPoint == null ? gpsLoc : m_WorkingCatchPoint.MeasuredLoc)));
+            // The catch point inverse group uses the working catch point if there is one, falling
+            // back to the GPS position before the point is captured.
+            report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_CatchPointInverse, (m_WorkingCatchPoint == null ? gpsLoc : m_WorkingCatchPoint.MeasuredLoc)));
             if (m_WorkingCatchPoint == null)
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(8192u, gpsLoc));
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(16384u, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope, gpsLoc));
             }
             else
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(8192u,
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope,
                                                                           m_WorkingCatchPoint.MeasuredLoc));
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(16384u,
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope,
                                                                           m_WorkingCatchPoint.MeasuredLoc));
             }
 
@@ -133,7 +133,7 @@ namespace Brimeto.SCS900.DataModel
             // diagram; every other case returns the report without one.
             if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalDual) return report;
             if (StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue == 0) return report;
-            if (StakeoutSettingArgs.StakePlacement.IntValue == 1)
+            if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine)
             {
                 report.AddDiagram(() =>  SCS900Bitmaps.stakemark_nail_top);
             }
@@ -236,7 +236,7 @@ namespace Brimeto.SCS900.DataModel
                 // of tolerance; deltaZ plays no part.
                 isInTolerance = (dist < hzTol);
             }
-            return new ReportGroupDataItem<bool>(8u, 
+            return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, 
                                                             isInTolerance ? SCS900Strings.Msg_StakeLocationInTolerance
                                                                           : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, isInTolerance);
         }

@@ -208,26 +208,26 @@ namespace Brimeto.SCS900.DataModel
 
          // Items are added in this order and appear in the report in the same order; a null result
          // is skipped, so the list may be shorter or empty.
-         if ((item = GetReportGroupItem(8u, measuredLoc)) != null)
+         if ((item = GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, measuredLoc)) != null)
             items.Add(item); 
 
-         if ((item = GetReportGroupItem(32768u, measuredLoc)) != null)
+         if ((item = GetReportGroupItem((uint)StakeoutABPointPositionTaskData.DisplayDataOption_StakedPtName, measuredLoc)) != null)
             items.Add(item); 
 
-         if ((item = GetReportGroupItem(512u, measuredLoc)) != null)
+         if ((item = GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, measuredLoc)) != null)
             items.Add(item); 
 
-         if ((item = GetReportGroupItem(1024u, measuredLoc)) != null)
+         if ((item = GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_CatchPointInverse, measuredLoc)) != null)
             items.Add(item); 
 
-         if ((item = GetReportGroupItem(8192u, measuredLoc)) != null)
+         if ((item = GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope, measuredLoc)) != null)
             items.Add(item); 
 
 
-         if ((item = GetReportGroupItem(16384u, measuredLoc)) != null)
+         if ((item = GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope, measuredLoc)) != null)
             items.Add(item); 
 
-         if ((item = GetReportGroupItem(524288u, measuredLoc))
+         if ((item = GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedStationOffset, measuredLoc))
                      != null)
             items.Add(item); 
 

@@ -146,7 +146,7 @@ namespace Brimeto.SCS900.DataModel
         {
             // Only display operator 512 builds the stake data section here; every other operator
             // is left to the base class unchanged.
-            if (nDisplayOp != 512)
+            if (nDisplayOp != (uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKEOUT_DATA)
             {
                 //Let the base class deal with this
                 return base.GetReportGroupItem(nDisplayOp, measuredLoc);
