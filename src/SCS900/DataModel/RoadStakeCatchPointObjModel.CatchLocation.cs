@@ -27,14 +27,14 @@ namespace Brimeto.SCS900.DataModel
             // if the file doesn't have 3d coordinates then dont know elevation
             if (m_WorkingSlope != null && gpsLoc != null && gpsLoc.Is3d() && WorkingXSection.XSectionPlane.MapPointOntoXSection(gpsLoc, out var onLoc))
             {
-                // ThruTie stakes on the slope itself, so the gap is 0; the single and dual methods
+                // None stakes on the slope itself, so the gap is 0; the single and dual methods
                 // each use their own vertical offset to the nail. A zero offset is handled the
-                // same way as ThruTie below.
+                // same way as None below.
                 var dGapSize = StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None
                     ? StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                         ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                         : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue
-                    : 0; // this is kThruTie
+                    : 0; // this is None
 
                 if (dGapSize != 0)
                 {
@@ -87,7 +87,7 @@ namespace Brimeto.SCS900.DataModel
                     ? StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                         ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                         : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue
-                    : 0; // this is kThruTie
+                    : 0; // this is None
 
                 if (dGapSize != 0)
                 {

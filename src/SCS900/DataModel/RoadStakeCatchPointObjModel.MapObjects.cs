@@ -60,8 +60,8 @@ namespace Brimeto.SCS900.DataModel
                 {
                     MapPoint mapGPSIIC = CreatePlanMapPointObject(iiLoc, Color.LightGreen, true, UI);
                     listMapObject.Add(mapGPSIIC);
-                    // A vertical slope gets no hinge-to-catch line. The line colour tells fixed
-                    // slopes (red) from others (blue).
+                    // A location off the slope (OUT) gets no hinge-to-catch line. The line colour
+                    // tells cut slopes (red) from others (blue).
                     if (s != SlopeType.OUT)
                     {
                         NLLocation hingeLoc;

@@ -37,8 +37,8 @@ namespace Brimeto.SCS900.DataModel
                             break;
                         double dVOffsetToNail = 0.0;
 
-                        // A cut-height stake has no vertical offset to the nail. CF_WH uses the
-                        // single offset and any other method uses the dual offset.
+                        // The None method has no vertical offset to the nail. VerticalSingle uses
+                        // the single offset and any other method uses the dual offset.
                         if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                             dVOffsetToNail = StakeoutCatchPointSettingWorkflowArgs.StakeMethod == StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ?
                                 StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;
@@ -100,8 +100,8 @@ namespace Brimeto.SCS900.DataModel
                         if (!cntrLnLoc.IsValid())
                             return inverseGroup;
 
-                        // Same nail-offset choice as the offset/slope case: a cut-height stake has
-                        // no vertical offset, the CF_WH method uses the single offset, and every
+                        // Same nail-offset choice as the offset/slope case: the None method has
+                        // no vertical offset, VerticalSingle uses the single offset, and every
                         // other method uses the dual offset.
                         double dVOffsetToNail = 0.0;
                         if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
@@ -269,7 +269,7 @@ namespace Brimeto.SCS900.DataModel
                                     IDoubleFormatter slopetypevar = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
                                     slope = System.Math.Abs(slope);
 
-                                    // A step slope is labelled top of slope; every other slope
+                                    // A cut slope is labelled top of slope; every other slope
                                     // type is labelled toe of slope.
                                     if (slopeType == SlopeType.CutSlope)
                                     {
