@@ -400,7 +400,7 @@ namespace Brimeto.SCS900.DataModel {
                 else
                     value = SCS900Strings.Value_Above_NumFormat(doubleFormatter.ToString(-dDeltaZ));
 
-                guideNailItem.AddItem(SCS900Strings.Lbl_GuideNailHeight, (NLSmartString) value);
+                guideNailItem.AddItem(SCS900Strings.Lbl_GuideNailHeight, value);
                 // topOfStakeElv - dDeltaZ equals the staking elevation, so the reported nail
                 // elevation is the design rail elevation.
                 guideNailItem.AddItem(SCS900Strings.Lbl_GuideNailElv, doubleFormatter.ToString(topOfStakeElv.dTopOfStkElv - dDeltaZ));

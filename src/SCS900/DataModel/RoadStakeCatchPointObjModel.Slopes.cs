@@ -150,7 +150,7 @@ namespace Brimeto.SCS900.DataModel
             double slope = NLMath.SlopeBetweenXSectionLoc(ptStartOnXSection, ptEndOnXSection, direction == SlopeDirectionType.Left);
             NLSmartString cutFill = (slope > 0) ? SCS900Strings.Lbl_Cut : SCS900Strings.Lbl_Fill;
             NLSmartString rightLeft = (direction == SlopeDirectionType.Left) ? SCS900Strings.Left : SCS900Strings.Right;
-            name = SCS900Strings.Lbl_RoadwayTieFormat((NLSmartString)NLSmartString.From(stripeIndex), NLSmartString.FromFixedText("", rightLeft, cutFill));
+            name = SCS900Strings.Lbl_RoadwayTieFormat(NLSmartString.From(stripeIndex), NLSmartString.FromFixedText("", rightLeft, cutFill));
 
             return new SingleNodeXSectionSlope(name,
                 new HingePoint(ptEndOnXSection),

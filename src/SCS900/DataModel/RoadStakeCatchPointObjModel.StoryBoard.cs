@@ -84,7 +84,7 @@ namespace Brimeto.SCS900.DataModel
                     }
                     slope = WorkingXSection.GetSegmentSlope(startPoint.Location, hingeCLPoint.Location, 0, out segmentDistance);
                     startPoint.Location.SlopeDistance(hingeCLPoint.Location, out slopeDistance);
-                    var segmentReport = new ReportGroupItem((uint)0, (NLSmartString)SCS900Strings.Value_PtToPtFormat(basePtName, hingeCLDisplayName));
+                    var segmentReport = new ReportGroupItem(0u, SCS900Strings.Value_PtToPtFormat(basePtName, hingeCLDisplayName));
                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance2Digit);
                     segmentReport.AddItem(SCS900Strings.Column_HorizOffset, formatter.ToString(horzOffset));
                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance4Digit);
@@ -166,7 +166,7 @@ namespace Brimeto.SCS900.DataModel
                                     }
                                     slope = WorkingXSection.GetSegmentSlope(startPoint.Location, basePt.Location, 0, out segmentDistance);
                                     startPoint.Location.SlopeDistance(basePt.Location, out slopeDistance);
-                                    var segmentReport = new ReportGroupItem((uint)0, (NLSmartString)SCS900Strings.Value_PtToPtFormat(basePtName, hingeCLDisplayName));
+                                    var segmentReport = new ReportGroupItem(0u, SCS900Strings.Value_PtToPtFormat(basePtName, hingeCLDisplayName));
                                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance2Digit);
                                     segmentReport.AddItem(SCS900Strings.Column_HorizOffset, formatter.ToString(horzOffset));
                                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance4Digit);
@@ -239,7 +239,7 @@ namespace Brimeto.SCS900.DataModel
                                     }
                                     slope = WorkingXSection.GetSegmentSlope(startPoint.Location, basePt.Location, 0, out segmentDistance);
                                     startPoint.Location.SlopeDistance(basePt.Location, out slopeDistance);
-                                    var segmentReport = new ReportGroupItem((uint)0, (NLSmartString)SCS900Strings.Value_PtToPtFormat(basePtName, hingeCLDisplayName));
+                                    var segmentReport = new ReportGroupItem(0u, SCS900Strings.Value_PtToPtFormat(basePtName, hingeCLDisplayName));
                                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance2Digit);
                                     segmentReport.AddItem(SCS900Strings.Column_HorizOffset, formatter.ToString(horzOffset));
                                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance4Digit);

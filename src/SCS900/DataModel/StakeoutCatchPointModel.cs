@@ -123,7 +123,7 @@ namespace Brimeto.SCS900.DataModel
                         // Assumes the cut/fill tolerance attribute is already set; a null
                         // attribute would fail on the cast.
                         bool inTolerance = ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance == jobReportTolerance.STAKEOUT_IN;
-                        return new ReportGroupDataItem<bool>((uint)nDisplayOp, (inTolerance)?
+                        return new ReportGroupDataItem<bool>(nDisplayOp, (inTolerance)?
                             SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
                 case (uint) StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME:
