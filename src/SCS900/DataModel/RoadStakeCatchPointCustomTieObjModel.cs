@@ -159,7 +159,7 @@ namespace Brimeto.SCS900.DataModel
                 #region Return the original slope
                 // The slopes are copied to a list before enumeration, so the yield-driven loop
                 // works on a fixed snapshot.
-                foreach (IXSectionSlope slopeTmp in WorkingXSection.GetSlopes(1u).ToList())
+                foreach (IXSectionSlope slopeTmp in WorkingXSection.GetSlopes((uint)SlopeType.DESIGN_AND_TIE).ToList())
                 {
                     if (m_CustomTieSlope != null)
                     {

@@ -43,7 +43,7 @@ namespace Brimeto.SCS900.DataModel
 					// Reads WorkingXSection again rather than the local captured at the start, so
 					// the null check above only holds if the working section is unchanged while
 					// the sequence is enumerated.
-					foreach (var slope in WorkingXSection.GetSlopes(1).ToList())
+					foreach (var slope in WorkingXSection.GetSlopes((uint)SlopeType.DESIGN_AND_TIE).ToList())
 					{
 						yield return slope;
 					}
