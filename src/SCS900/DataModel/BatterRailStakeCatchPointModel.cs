@@ -189,7 +189,7 @@ namespace Brimeto.SCS900.DataModel {
             // Snapshot the last computed rails before overwriting them; DesignRailLocation, the
             // tolerance check and the deviation report all read these previous values, and
             // RestorePreviousState copies them back.
-            previousCalculatedData();
+            SavePreviousState();
             // Cleared on every call so that an outer-rail calculation, which never sets it, cannot
             // leave a stale inner slope distance behind.
             innerGuideNailSlopeDist = InvalidValue;
@@ -336,24 +336,24 @@ namespace Brimeto.SCS900.DataModel {
                     traverserStartLoc = new NLLocation(sideSlopeStartLoc.x, sideSlopeStartLoc.y + StakeoutCatchPointSettingWorkflowArgs.StakeCPBatterRailTravelerLen.DoubleValue);
                 }
 
-                NLLocation innerletterRailLoc;
+                NLLocation innerRailSlopeLoc;
 
                 // Intersects the slope line through the traveller start with the vertical line at
                 // the inner rail's offset. The y of the result is the rail's elevation in the
                 // cross-section.
-                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, innerXSectionLoc, Math.PI / 2, out innerletterRailLoc);
+                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, innerXSectionLoc, Math.PI / 2, out innerRailSlopeLoc);
 
                 this.pInnerRailLoc = this.m_WorkingCatchPoint.MeasuredLoc.Traverse2D(this.hingeAzimuth, this.innerOffset);
                 // Horizontal position comes from the plan traverse. Elevation comes from the
                 // cross-section intersection.
-                this.pInnerRailLoc = new NLLocation(pInnerRailLoc.x, pInnerRailLoc.y, innerletterRailLoc.y);
+                this.pInnerRailLoc = new NLLocation(pInnerRailLoc.x, pInnerRailLoc.y, innerRailSlopeLoc.y);
 
-                NLLocation outerRailLoc;
+                NLLocation outerRailSlopeLoc;
 
-                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, outerXSectionLoc, Math.PI / 2, out outerRailLoc);
+                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, outerXSectionLoc, Math.PI / 2, out outerRailSlopeLoc);
 
                 this.pOuterRailLoc = this.pInnerRailLoc.Traverse2D(dHingeAzimuth, railWidth);
-                this.pOuterRailLoc = new NLLocation(pOuterRailLoc.x, pOuterRailLoc.y, outerRailLoc.y);
+                this.pOuterRailLoc = new NLLocation(pOuterRailLoc.x, pOuterRailLoc.y, outerRailSlopeLoc.y);
 
                 if (StakeState == BatterRailStakeType.InnerRail)
                 {
@@ -364,11 +364,11 @@ namespace Brimeto.SCS900.DataModel {
                         NLLocation hingeTravellerLoc;
 
                         NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, sideSlopeStartLoc, Math.PI / 2, out hingeTravellerLoc);
-                        innerGuideNailSlopeDist = hingeTravellerLoc.Inverse(innerletterRailLoc);
+                        innerGuideNailSlopeDist = hingeTravellerLoc.Inverse(innerRailSlopeLoc);
                     }
                     else
                     {
-                        innerGuideNailSlopeDist = traverserStartLoc.Inverse(innerletterRailLoc);
+                        innerGuideNailSlopeDist = traverserStartLoc.Inverse(innerRailSlopeLoc);
                     }
                 }
 
@@ -613,8 +613,8 @@ namespace Brimeto.SCS900.DataModel {
                     var mapPoint2 = CreatePlanMapPointObject(this.m_WorkingCatchPoint.CatchPointLoc, Color.Black, false, UI);
                     list.Add(mapPoint2);
 
-                    MapPoint midleGround = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon(jobPointRecType.JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE, jobDataGroup.JOB_DATA_GRP_1), false, UI);
-                    list.Add(midleGround);
+                    MapPoint topEdgePoint = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon(jobPointRecType.JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE, jobDataGroup.JOB_DATA_GRP_1), false, UI);
+                    list.Add(topEdgePoint);
 
                     var interSectionMapPoint = CreatePlanMapPointObject(this.pInnerRailLoc, Color.LightGreen, true, UI);
                     list.Add(interSectionMapPoint);
@@ -637,7 +637,7 @@ namespace Brimeto.SCS900.DataModel {
         /// Must run before any rail value is overwritten, or the previous state and the design
         /// locations would take the new values.
         /// </summary>
-        void previousCalculatedData() {
+        void SavePreviousState() {
             previousRailLoc = pInnerRailLoc;
             previousOuterRailLoc = pOuterRailLoc;
             previousInnerGuideNailSlopeDist = innerGuideNailSlopeDist;
@@ -651,39 +651,39 @@ namespace Brimeto.SCS900.DataModel {
         /// horizontal tolerance. The vertical distance is computed but does not affect the result.
         /// </summary>
         protected override ReportGroupItem GetInToleranceReport(NLLocation gpsLoc) {
-            double dist = InvalidValue;
-            double dist2 = InvalidValue;
-            bool flag = false;
+            double horizontalDist = InvalidValue;
+            double verticalDist = InvalidValue;
+            bool inTolerance = false;
             // An invalid GPS fix or an invalid design rail reports out of tolerance.
             if (gpsLoc.IsValid()) {
                 if (this.StakeState == BatterRailStakeType.InnerRail) {
                     if (this.previousRailLoc.IsValid() == false) {
-                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, inTolerance ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
 
-                    dist = gpsLoc.Inverse(this.previousRailLoc);
+                    horizontalDist = gpsLoc.Inverse(this.previousRailLoc);
                     if (gpsLoc.Is3d()) {
                         if (this.previousRailLoc.Is3d()) {
-                            gpsLoc.VerticalDistance(this.previousRailLoc, out dist2);
+                            gpsLoc.VerticalDistance(this.previousRailLoc, out verticalDist);
                         }
                     }
 
-                    flag = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
+                    inTolerance = (horizontalDist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
                 } else {
                     if (this.previousOuterRailLoc.IsValid() == false) {
-                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, inTolerance ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
 
-                    dist = gpsLoc.Inverse(this.previousOuterRailLoc);
+                    horizontalDist = gpsLoc.Inverse(this.previousOuterRailLoc);
                     if (gpsLoc.Is3d() && this.previousOuterRailLoc.Is3d()) {
-                        gpsLoc.VerticalDistance(this.previousOuterRailLoc, out dist2);
+                        gpsLoc.VerticalDistance(this.previousOuterRailLoc, out verticalDist);
                     }
                 }
 
-                flag = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
+                inTolerance = (horizontalDist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
             }
 
-            return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, (flag) ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+            return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, (inTolerance) ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
         }
     }
 }
