@@ -227,17 +227,17 @@ namespace Brimeto.SCS900.DataModel
                             if (tmpLoc.z > hingePtLoc.z)
                                 slopeType = 1;
 
-                            IDoubleFormatter slopetypevar = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
+                            IDoubleFormatter slopeFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
                             switch (slopeType)
                             {
                                 case 1:
                                     {
-                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_TopOfSlopeFormat(slopetypevar.ToString(slope))));
+                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_TopOfSlopeFormat(slopeFormatter.ToString(slope))));
                                     }
                                     break;
                                 case 2:
                                     {
-                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_ToeOfSlopeFormat(slopetypevar.ToString(slope))));
+                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_ToeOfSlopeFormat(slopeFormatter.ToString(slope))));
                                     }
                                     break;
                             }
@@ -266,44 +266,44 @@ namespace Brimeto.SCS900.DataModel
                                 {
                                     // The formatter type is picked from the signed slope before
                                     // the sign is dropped for display.
-                                    IDoubleFormatter slopetypevar = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
+                                    IDoubleFormatter slopeFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
                                     slope = System.Math.Abs(slope);
 
                                     // A cut slope is labelled top of slope; every other slope
                                     // type is labelled toe of slope.
                                     if (slopeType == SlopeType.CutSlope)
                                     {
-                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_TopOfSlopeFormat(slopetypevar.ToString(slope))));
+                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_TopOfSlopeFormat(slopeFormatter.ToString(slope))));
                                     }
                                     else
                                     {
-                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_ToeOfSlopeFormat(slopetypevar.ToString(slope))));
+                                        stakeDataGroup.AddItem(new ReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, SCS900Strings.Lbl_ToeOfSlopeFormat(slopeFormatter.ToString(slope))));
                                     }
                                 }
                             }
                         }
-                        IDoubleFormatter chanceformatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Horizontal);
+                        IDoubleFormatter horizFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Horizontal);
                         JOB_STATIONOFFSET catchPtStaOffset = (JOB_STATIONOFFSET)GetStakedPtAttribute(PointAttributes.DesignStationOffset);
                         stakeDataGroup.AddItem(SCS900Strings.Lbl_DesignStation, FormatStation(catchPtStaOffset.dStation));
                         // The design offset row is left out when the offset holds the -9.99e+27
                         // no-value marker.
                         if (catchPtStaOffset.dOffset != NLConstants.NL_MISSING_DOUBLE)
                         {
-                            stakeDataGroup.AddItem(SCS900Strings.Lbl_DesignOffset, chanceformatter.ToString(catchPtStaOffset.dOffset));
+                            stakeDataGroup.AddItem(SCS900Strings.Lbl_DesignOffset, horizFormatter.ToString(catchPtStaOffset.dOffset));
                         }
                         if (GlobalData.HasReferenceAlignment)
                         {
                             double offset = NLConstants.NL_MISSING_DOUBLE;
-                            StationPoint staED = null;
+                            StationPoint stationPoint = null;
                             // The last argument asks for an alignment-style station/offset only
                             // when the reference line is an alignment. Rows are added only when
                             // both the lookup succeeds and a station comes back.
-                            if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(catchPtLoc, out staED, out offset, GlobalData.ReferenceLineType == PolylineType.Alignment))
+                            if (GlobalData.ReferenceAlignment.GetStationOffsetOfPoint(catchPtLoc, out stationPoint, out offset, GlobalData.ReferenceLineType == PolylineType.Alignment))
                             {
-                                if (staED != null)
+                                if (stationPoint != null)
                                 {
-                                    stakeDataGroup.AddItem(SCS900Strings.Lbl_RefLineStation, this.FormatStation(staED.Station));
-                                    stakeDataGroup.AddItem(SCS900Strings.Lbl_RefLineOffset, chanceformatter.ToString(offset));
+                                    stakeDataGroup.AddItem(SCS900Strings.Lbl_RefLineStation, this.FormatStation(stationPoint.Station));
+                                    stakeDataGroup.AddItem(SCS900Strings.Lbl_RefLineOffset, horizFormatter.ToString(offset));
                                 }
                             }
                         }
@@ -342,15 +342,15 @@ namespace Brimeto.SCS900.DataModel
                                         // means the nail sits above the top of stake and is shown
                                         // as a positive "above" value. For example, top 10.20 and
                                         // nail 10.50 give -0.30, shown as 0.30 above.
-                                        double status = TopOfStake - loc.z;
-                                        if (status < 0)
+                                        double nailHeight = TopOfStake - loc.z;
+                                        if (nailHeight < 0)
                                         {
-                                            NLSmartString str = SCS900Strings.Value_Above_NumFormat(elevformatter.ToString(-status));
+                                            NLSmartString str = SCS900Strings.Value_Above_NumFormat(elevformatter.ToString(-nailHeight));
                                             stakeDataGroup.AddItem(SCS900Strings.Lbl_NailHeight, str);
                                         }
                                         else
                                         {
-                                            stakeDataGroup.AddItem(SCS900Strings.Lbl_NailHeight, elevformatter.ToString(status));
+                                            stakeDataGroup.AddItem(SCS900Strings.Lbl_NailHeight, elevformatter.ToString(nailHeight));
                                         }
                                     }
                                     else

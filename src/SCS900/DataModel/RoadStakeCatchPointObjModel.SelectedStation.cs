@@ -53,8 +53,8 @@ namespace Brimeto.SCS900.DataModel
 
 		private IEnumerable<IMapObject> CreateMapObjectsForSelectedStation(NLLocation location,
 			IGCUIFactory uiFactory,
-			bool takeAlignmentDirectionCatch,
-			bool drawBothOffsetDirections)
+			bool bSelection,
+			bool bShowCatch)
 		{
 			// Yields nothing unless the working station matches the selected station within the
 			// station-distance tolerance, so map objects appear only at the chosen station.
@@ -62,7 +62,7 @@ namespace Brimeto.SCS900.DataModel
 			{
 				yield break;
 			}
-			foreach (IMapObject mapObject in CreateMapObjects(location, uiFactory, takeAlignmentDirectionCatch, drawBothOffsetDirections))
+			foreach (IMapObject mapObject in CreateMapObjects(location, uiFactory, bSelection, bShowCatch))
 			{
 				yield return mapObject;
 			}
@@ -70,14 +70,14 @@ namespace Brimeto.SCS900.DataModel
 
 		private IEnumerable<IMapObject> CreateMapObjectsForSelectedStation(NLLocation location,
 			IGCUIFactory uiFactory,
-			bool takeAlignmentDirectionCatch,
-			NLLocation referenceLocation)
+			bool bSelection,
+			NLLocation locTangent)
 		{
 			if (!NLMath.IsZeroStationDistance(StakeoutRoadSettingWorkflowArgs.RoadSelectedStation.DoubleValue - WorkingStation.Station))
 			{
 				yield break;
 			}
-			foreach (IMapObject mapObject in CreateMapObjects(location, uiFactory, takeAlignmentDirectionCatch, referenceLocation))
+			foreach (IMapObject mapObject in CreateMapObjects(location, uiFactory, bSelection, locTangent))
 			{
 				yield return mapObject;
 			}

@@ -56,8 +56,8 @@ namespace Brimeto.SCS900.DataModel
                 NLLocation startLocInXSection;
                 var formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance2Digit);
                 hingeCLPoint = new LocationPoint(HingeLocation);
-                var hinged = SCS900Strings.Lbl_Hinge;
-                hingeCLPoint.Name = hinged.ToString();
+                var hingeName = SCS900Strings.Lbl_Hinge;
+                hingeCLPoint.Name = hingeName.ToString();
                 // If the measured point cannot be projected onto the cross-section plane, the
                 // report is returned with its title only.
                 if (WorkingXSection.XSectionPlane.MapPointOntoXSection(startPoint.Location, out startLocInXSection) == false)
@@ -68,18 +68,18 @@ namespace Brimeto.SCS900.DataModel
                 // plan, because that segment would duplicate the centerline.
                 if (hingeCLPoint.Location.IsEqual2d(WorkingStation.Point) == false)
                 {
-                    hingeCLDisplayName = hinged;
+                    hingeCLDisplayName = hingeName;
                     // The -9.99e+27 sentinel stays in vertOffset unless both ends are 3D. A 2D
                     // point then shows that sentinel instead of a vertical difference. horzOffset
                     // is overwritten on the next line.
                     horzOffset = NLConstants.NL_MISSING_DOUBLE;
                     vertOffset = NLConstants.NL_MISSING_DOUBLE;
-                    horzOffset = startPoint.Location.Inverse(hingeCLPoint.Location, out double dh, out double dv, out double av, out double gr);
+                    horzOffset = startPoint.Location.Inverse(hingeCLPoint.Location, out _, out _, out _, out double deltaZ);
                     if (startPoint.Location.Is3d() == true)
                     {
                         if (hingeCLPoint.Location.Is3d() == true)
                         {
-                            vertOffset = gr;
+                            vertOffset = deltaZ;
                         }
                     }
                     slope = WorkingXSection.GetSegmentSlope(startPoint.Location, hingeCLPoint.Location, 0, out segmentDistance);
@@ -103,7 +103,7 @@ namespace Brimeto.SCS900.DataModel
                 if (displayOp != 0x4000)
                 {
                     startPoint = hingeCLPoint;
-                    basePtName = hinged;
+                    basePtName = hingeName;
                 }
                 // A measured point left of the centerline (x < 0) walks the base points in stored
                 // order toward x = 0. Otherwise the polylines and their points are walked in
@@ -155,13 +155,13 @@ namespace Brimeto.SCS900.DataModel
                                     // filled only when both locations are 3D.
                                     horzOffset = NLConstants.NL_MISSING_DOUBLE;
                                     vertOffset = NLConstants.NL_MISSING_DOUBLE;
-                                    horzOffset = startPoint.Location.Inverse(basePt.Location, out double dh,
-                                    out double dv, out double av, out double gr);
+                                    horzOffset = startPoint.Location.Inverse(basePt.Location, out _,
+                                    out _, out _, out double deltaZ);
                                     if (startPoint.Location.Is3d() == true)
                                     {
                                         if (basePt.Location.Is3d() == true)
                                         {
-                                            vertOffset = gr;
+                                            vertOffset = deltaZ;
                                         }
                                     }
                                     slope = WorkingXSection.GetSegmentSlope(startPoint.Location, basePt.Location, 0, out segmentDistance);
@@ -229,12 +229,12 @@ namespace Brimeto.SCS900.DataModel
                                     // 3D locations.
                                     horzOffset = NLConstants.NL_MISSING_DOUBLE;
                                     vertOffset = NLConstants.NL_MISSING_DOUBLE;
-                                    horzOffset = startPoint.Location.Inverse(basePt.Location, out double dh, out double dv, out double av, out double gr);
+                                    horzOffset = startPoint.Location.Inverse(basePt.Location, out _, out _, out _, out double deltaZ);
                                     if (startPoint.Location.Is3d() == true)
                                     {
                                         if (basePt.Location.Is3d() == true)
                                         {
-                                            vertOffset = gr;
+                                            vertOffset = deltaZ;
                                         }
                                     }
                                     slope = WorkingXSection.GetSegmentSlope(startPoint.Location, basePt.Location, 0, out segmentDistance);
