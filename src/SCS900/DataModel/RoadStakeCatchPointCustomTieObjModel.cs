@@ -452,7 +452,7 @@ namespace Brimeto.SCS900.DataModel
             if (mOffset.FixedHorizontalOffset == 0)
                 return refPoint;
 
-            double xOFset = mOffset.FixedHorizontalOffset;
+            double xOffset = mOffset.FixedHorizontalOffset;
 
             // The offset is mirrored to point away from the centerline. For example, an offset of
             // 2 at reference x = -5 moves it to x = -7; at exactly x = 0 the offset stays
@@ -460,11 +460,11 @@ namespace Brimeto.SCS900.DataModel
             if (!NLMath.IsZeroDistance(refPoint.x))
             {
                 if (refPoint.x < 0)
-                    xOFset *= -1;
+                    xOffset *= -1;
             }
             
             //traverse in 2D.
-            refPoint = refPoint.Traverse2D(0, xOFset);
+            refPoint = refPoint.Traverse2D(0, xOffset);
 
             return refPoint;
         }
@@ -694,21 +694,21 @@ namespace Brimeto.SCS900.DataModel
             //Add the other slopes while selecting.
             if (bSelection)
             {
-                foreach (IXSectionSlope osldope in GetSlopes())
+                foreach (IXSectionSlope otherSlope in GetSlopes())
                 {
                     if (m_WorkingSlope != null)
                     {
                         // While selecting, slopes at the working hinge and the feature hinge are
                         // skipped so they are not drawn twice, since the working slope is drawn
                         // highlighted below.
-                        if (osldope.HingePoint.xHingeLoc.IsEqual(m_WorkingSlope.HingePoint.xHingeLoc))
+                        if (otherSlope.HingePoint.xHingeLoc.IsEqual(m_WorkingSlope.HingePoint.xHingeLoc))
                             continue;
 
-                        if (HIngeLoc.IsValid() && osldope.HingePoint.xHingeLoc.IsEqual(HIngeLoc))
+                        if (HIngeLoc.IsValid() && otherSlope.HingePoint.xHingeLoc.IsEqual(HIngeLoc))
                             continue;
                     }
 
-                    AddSlopeXSectionMapObject(osldope, UI, false, ref objs);
+                    AddSlopeXSectionMapObject(otherSlope, UI, false, ref objs);
                 }
             }
 
