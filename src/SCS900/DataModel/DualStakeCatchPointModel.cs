@@ -229,12 +229,10 @@ namespace Brimeto.SCS900.DataModel
                 if (stakingLoc.Is3d() && gpsLoc.Is3d())
                     gpsLoc.VerticalDistance(stakingLoc, out deltaZ);
                 
-                double hzTol = StakeoutSettingArgs.HorizontalTolerance.DoubleValue;
-                    
                 // Only the horizontal distance decides tolerance, and it must be strictly below
                 // the tolerance. For example, a distance of 0.05 with a tolerance of 0.05 is out
                 // of tolerance; deltaZ plays no part.
-                isInTolerance = (dist < hzTol);
+                isInTolerance = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
             }
             return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, 
                                                             isInTolerance ? SCS900Strings.Msg_StakeLocationInTolerance

@@ -30,8 +30,7 @@ namespace Brimeto.SCS900.DataModel
 				// User-defined slopes replace the cross-section slopes only when the
 				// outer-segment-as-tie setting is on and a user list exists; otherwise the
 				// section's own slopes are used.
-				bool virtualRoadFromDrnRoadCenterToTies = StakeoutRoadSettingWorkflowArgs.RoadOuterSegmentAsTie.BoolValue;
-				if (virtualRoadFromDrnRoadCenterToTies && m_UserDefinedSlopes != null)
+				if (StakeoutRoadSettingWorkflowArgs.RoadOuterSegmentAsTie.BoolValue && m_UserDefinedSlopes != null)
 				{
 					foreach (var slope in m_UserDefinedSlopes)
 					{

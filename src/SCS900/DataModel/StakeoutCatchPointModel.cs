@@ -214,10 +214,9 @@ namespace Brimeto.SCS900.DataModel
                     ReportGroupItem grpItem =
                         new ReportGroupItem(nDisplayOp,SCS900Strings.Lbl_StakeData, null);
 
-                    bool isLineStakeout = IsLineStakeout;
                     // Origin point and bearing only apply to point stakeout; line stakeout has no
                     // single origin point.
-                    if (!isLineStakeout)
+                    if (!IsLineStakeout)
                     {
                         grpItem.AddItem(SCS900Strings.Lbl_OriginPt, NLSmartString.FromFixedText(StakeoutPoint.Name));
 
@@ -357,12 +356,11 @@ namespace Brimeto.SCS900.DataModel
 
             if (catchPtLoc != null)
             {
-                NLLocation planLoc = catchPtLoc;
                 double slope;
                 SlopeType slopeType;
                 NLLocation planLocOnSlope;
 
-                if (WorkingSlope.IntersectingSlope(planLoc, out slope, out slopeType, out planLocOnSlope))
+                if (WorkingSlope.IntersectingSlope(catchPtLoc, out slope, out slopeType, out planLocOnSlope))
                 {
                     dblFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
                     // The sign is used to pick the formatter, then dropped; direction is given by
