@@ -153,7 +153,7 @@ namespace Brimeto.SCS900.DataModel
                     if (Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
                     {
                         // Single and dual nail methods keep separate offset settings. Any
-                        // non-horizontal method other than single-offset uses the dual value.
+                        // method other than None and VerticalSingle uses the dual value.
                         double vOffset = Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == Brimeto.SCS900.Framework.WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle
                             ? StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue
                             : StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue;

@@ -62,8 +62,8 @@ namespace Brimeto.SCS900.DataModel
 
 
 
-               // The standard slope below the hinge takes the absolute stored gradient, and the
-               // back slope above takes its negative, so the sign of the stored slope is ignored
+               // The cut slope below the hinge takes the absolute stored gradient, and the
+               // fill slope above takes its negative, so the sign of the stored slope is ignored
                // here.
                slope_below = new SingleNodeXSectionSlope(emptystr, hingept, Math.Abs(hslope), SlopeType.CutSlope, slopeface); 
 
@@ -88,7 +88,7 @@ namespace Brimeto.SCS900.DataModel
          NLLocation              super_loc = measuredLoc;
          double                  super_ht = 0;
 
-         // Offset-of-centre-line staking always uses a zero height; otherwise the single or dual
+         // The None stake method always uses a zero height; otherwise the single or dual
          // nail offset is chosen to match the stake method.
          if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
             super_ht = WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ? WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue; 
@@ -166,7 +166,7 @@ namespace Brimeto.SCS900.DataModel
 
 
                   // The slope sign is the reverse of the one used when the hinge is read back: a
-                  // standard slope is stored negative and a back slope positive.
+                  // cut slope is stored negative and a fill slope positive.
                   double                  stake_slope = st == SlopeType.CutSlope ? -1.0 * Math.Abs(dd) : Math.Abs(dd); 
                   JOB_STAKEOUT_HINGEPT    hingepoint = new JOB_STAKEOUT_HINGEPT();
 
@@ -293,7 +293,7 @@ namespace Brimeto.SCS900.DataModel
                else if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle)
                   off = WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue; 
 
-               // With a zero offset, or for offset-of-centre-line staking, the slope is
+               // With a zero offset, or for the None stake method, the slope is
                // intersected at the measured point itself.
                if (off != 0)
                {
