@@ -250,7 +250,7 @@ namespace Brimeto.SCS900.DataModel
          {
             // A placement value of 1 selects the plain offset diagram; any other value selects the
             // hinged one.
-            if (WorkflowArgs.StakeoutSettingArgs.StakePlacement.IntValue == 1)
+            if (WorkflowArgs.StakeoutSettingArgs.StakePlacement.IntValue == (int)WorkflowArgs.StakeoutSettingArgs.StakeMarkingTypes.StakeLine)
                report.AddDiagram(DrawReportDiaWithOffset); 
             else
                report.AddDiagram(DrawReportDiaWithOffsetHinged);
