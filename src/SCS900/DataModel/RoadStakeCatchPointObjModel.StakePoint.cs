@@ -86,20 +86,20 @@ namespace Brimeto.SCS900.DataModel
          double                  plan_projection;
 
          NLLocation              super_loc = measuredLoc;
-         double                  super_ht = 0;
+         double                  nail_offset = 0;
 
          // The None stake method always uses a zero height; otherwise the single or dual
          // nail offset is chosen to match the stake method.
          if (WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod != WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.None)
-            super_ht = WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ? WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue; 
+            nail_offset = WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeMethod == WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalSingle ? WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPSingleVOffsetToNail.DoubleValue : WorkflowArgs.StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue; 
             
 
          // A zero offset leaves the measured location and the design point unchanged; any other
          // value raises both by the nail offset, e.g. a ground z of 102.40 with an offset of 0.50
          // gives 102.90.
-         if (super_ht != 0)
+         if (nail_offset != 0)
          {
-            super_loc = new NLLocation(measuredLoc.x, measuredLoc.y, measuredLoc.z + super_ht); 
+            super_loc = new NLLocation(measuredLoc.x, measuredLoc.y, measuredLoc.z + nail_offset); 
 
             JOB_DESIGN_POINT        designpt = (JOB_DESIGN_POINT)GetStakedPtAttribute(PointAttributes.DesignPoint);
 
@@ -132,10 +132,10 @@ namespace Brimeto.SCS900.DataModel
          SetStakedPtAttribute(PointAttributes.CutFillTolerances, tolevels); 
 
 
-         double                  dev_station = WorkingStation.Point.Inverse(stakeLocation);
+         double                  offset_dist = WorkingStation.Point.Inverse(stakeLocation);
          // On a left-facing slope the offset is negated, so left offsets are negative and right
          // offsets positive.
-         double                  off_set = WorkingSlope != null && WorkingSlope.SlopeDirection == SlopeDirectionType.Left ? -dev_station : dev_station;
+         double                  off_set = WorkingSlope != null && WorkingSlope.SlopeDirection == SlopeDirectionType.Left ? -offset_dist : offset_dist;
 
          JOB_STATIONOFFSET       stationoffset = new JOB_STATIONOFFSET();
 
