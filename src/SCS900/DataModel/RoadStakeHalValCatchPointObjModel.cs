@@ -285,11 +285,11 @@ namespace Brimeto.SCS900.DataModel
             {
                 // The half tie line joins the station centre to the hinge mapped back into plan
                 // view.
-                MapLine mapClosingLineBox = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
+                MapLine halfTieLine = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
 
                 // Inserted at the front, so it is drawn before the base objects and sits
                 // underneath them.
-                mapObjects.Insert(0, mapClosingLineBox);
+                mapObjects.Insert(0, halfTieLine);
             }
 
             return mapObjects;
@@ -309,9 +309,9 @@ namespace Brimeto.SCS900.DataModel
             // Create the half tie line
             if (m_WorkingSlope != null && this.WorkingStation != null && this.WorkingStation.Point.IsValid() && this.WorkingXSection.XSectionPlane.MapXSectionPtOntoMap(m_WorkingSlope.HingePoint.xHingeLoc, out NLLocation locNew))
             {
-                MapLine mapClosingLineBox = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
+                MapLine halfTieLine = this.CreateMapLineObject(this.WorkingStation.Point, locNew, System.Drawing.Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
 
-                mapObjects.Insert(0, mapClosingLineBox);
+                mapObjects.Insert(0, halfTieLine);
             }
 
             return mapObjects;
@@ -394,19 +394,19 @@ namespace Brimeto.SCS900.DataModel
                         // on its own.
                         NLLocation locElevationTarget = new NLLocation(locStation.x, locTarget.y);
 
-                        MapLine mapClosingLineBox = this.CreateMapLineObject(locTarget, locElevationTarget, System.Drawing.Color.Black, false, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
+                        MapLine targetLine = this.CreateMapLineObject(locTarget, locElevationTarget, System.Drawing.Color.Black, false, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
 
-                        mapXSectionObjects.Add(mapClosingLineBox);
+                        mapXSectionObjects.Add(targetLine);
 
-                        mapClosingLineBox = this.CreateMapLineObject(locElevationTarget, locStation, System.Drawing.Color.Black, false, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
+                        targetLine = this.CreateMapLineObject(locElevationTarget, locStation, System.Drawing.Color.Black, false, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
 
-                        mapXSectionObjects.Add(mapClosingLineBox);
+                        mapXSectionObjects.Add(targetLine);
                     }
                     else
                     {
-                        MapLine mapClosingLineBox = this.CreateMapLineObject(locTarget, locStation, System.Drawing.Color.Black, false, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
+                        MapLine targetLine = this.CreateMapLineObject(locTarget, locStation, System.Drawing.Color.Black, false, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
 
-                        mapXSectionObjects.Add(mapClosingLineBox);
+                        mapXSectionObjects.Add(targetLine);
                     }
                 }
 
