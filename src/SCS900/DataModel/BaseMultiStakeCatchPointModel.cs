@@ -90,15 +90,15 @@ namespace Brimeto.SCS900.DataModel
             // Runs first so the stake point attributes are in place before the reference model's
             // report block is built from this model.
             RefCatchPointModel.GenerateStakePtAttributes(this);
-            Report moRBCCReport = new Report();
+            Report report = new Report();
 
             // The in-tolerance group is added before the reference catch point group, which fixes
             // their order in the report.
-            moRBCCReport.AddGroupItem(GetInToleranceReport(gpsLoc));
-            ReportGroupItem rbccReportBlock = RefCatchPointModel.GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, gpsLoc);
-            moRBCCReport.AddGroupItem(rbccReportBlock);
+            report.AddGroupItem(GetInToleranceReport(gpsLoc));
+            ReportGroupItem catchPointReportBlock = RefCatchPointModel.GetReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME, gpsLoc);
+            report.AddGroupItem(catchPointReportBlock);
 
-            return moRBCCReport;
+            return report;
         }
 
         public abstract void GenerateExtraLogInformation(Report report);
