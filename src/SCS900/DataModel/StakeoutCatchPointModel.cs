@@ -168,8 +168,8 @@ namespace Brimeto.SCS900.DataModel
                             stakedLoc = new NLLocation(stakedLoc.x, stakedLoc.y, nailLoc.z);
                         }
 
-                        double inverse1, inverse2, inverse3, deltaElev;
-                        double horizOffset = stakedLoc.Inverse(HingeLocation, out inverse1, out inverse2, out inverse3, out deltaElev);
+                        double deltaElev;
+                        double horizOffset = stakedLoc.Inverse(HingeLocation, out _, out _, out _, out deltaElev);
                         double vertOffset = NLConstants.NL_MISSING_DOUBLE;
                         double slope = NLConstants.NL_MISSING_DOUBLE;
                         double slopeDist = NLConstants.NL_MISSING_DOUBLE;
