@@ -189,7 +189,7 @@ namespace Brimeto.SCS900.DataModel {
             // Snapshot the last computed rails before overwriting them; DesignRailLocation, the
             // tolerance check and the deviation report all read these previous values, and
             // RestorePreviousState copies them back.
-            previousCalculatedData();
+            SavePreviousState();
             // Cleared on every call so that an outer-rail calculation, which never sets it, cannot
             // leave a stale inner slope distance behind.
             innerGuideNailSlopeDist = InvalidValue;
@@ -336,24 +336,24 @@ namespace Brimeto.SCS900.DataModel {
                     traverserStartLoc = new NLLocation(sideSlopeStartLoc.x, sideSlopeStartLoc.y + StakeoutCatchPointSettingWorkflowArgs.StakeCPBatterRailTravelerLen.DoubleValue);
                 }
 
-                NLLocation innerletterRailLoc;
+                NLLocation innerRailSlopeLoc;
 
                 // Intersects the slope line through the traveller start with the vertical line at
                 // the inner rail's offset. The y of the result is the rail's elevation in the
                 // cross-section.
-                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, innerXSectionLoc, Math.PI / 2, out innerletterRailLoc);
+                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, innerXSectionLoc, Math.PI / 2, out innerRailSlopeLoc);
 
                 this.pInnerRailLoc = this.m_WorkingCatchPoint.MeasuredLoc.Traverse2D(this.hingeAzimuth, this.innerOffset);
                 // Horizontal position comes from the plan traverse. Elevation comes from the
                 // cross-section intersection.
-                this.pInnerRailLoc = new NLLocation(pInnerRailLoc.x, pInnerRailLoc.y, innerletterRailLoc.y);
+                this.pInnerRailLoc = new NLLocation(pInnerRailLoc.x, pInnerRailLoc.y, innerRailSlopeLoc.y);
 
-                NLLocation outerRailLoc;
+                NLLocation outerRailSlopeLoc;
 
-                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, outerXSectionLoc, Math.PI / 2, out outerRailLoc);
+                NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, outerXSectionLoc, Math.PI / 2, out outerRailSlopeLoc);
 
                 this.pOuterRailLoc = this.pInnerRailLoc.Traverse2D(dHingeAzimuth, railWidth);
-                this.pOuterRailLoc = new NLLocation(pOuterRailLoc.x, pOuterRailLoc.y, outerRailLoc.y);
+                this.pOuterRailLoc = new NLLocation(pOuterRailLoc.x, pOuterRailLoc.y, outerRailSlopeLoc.y);
 
                 if (StakeState == BatterRailStakeType.InnerRail)
                 {
@@ -364,11 +364,11 @@ namespace Brimeto.SCS900.DataModel {
                         NLLocation hingeTravellerLoc;
 
                         NLMath.LineXLine(traverserStartLoc, sideSlopeAzimuth, sideSlopeStartLoc, Math.PI / 2, out hingeTravellerLoc);
-                        innerGuideNailSlopeDist = hingeTravellerLoc.Inverse(innerletterRailLoc);
+                        innerGuideNailSlopeDist = hingeTravellerLoc.Inverse(innerRailSlopeLoc);
                     }
                     else
                     {
-                        innerGuideNailSlopeDist = traverserStartLoc.Inverse(innerletterRailLoc);
+                        innerGuideNailSlopeDist = traverserStartLoc.Inverse(innerRailSlopeLoc);
                     }
                 }
 
@@ -386,7 +386,7 @@ namespace Brimeto.SCS900.DataModel {
 
             // Height and elevation of Guidenail
             doubleFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.VerticalDistance);
-            ReportGroupItem guideNailItem = base.RefCatchPointModel.GetReportGroupItem(512, base.m_WorkingCatchPoint.MeasuredLoc, gpsLoc);
+            ReportGroupItem guideNailItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, base.m_WorkingCatchPoint.MeasuredLoc, gpsLoc);
             dDeltaZ = 0.0;
             // With a top-of-stake elevation, the nail height is measured down from the stake top.
             // A negative value is shown as "above".
@@ -400,7 +400,7 @@ namespace Brimeto.SCS900.DataModel {
                 else
                     value = SCS900Strings.Value_Above_NumFormat(doubleFormatter.ToString(-dDeltaZ));
 
-                guideNailItem.AddItem(SCS900Strings.Lbl_GuideNailHeight, (NLSmartString) value);
+                guideNailItem.AddItem(SCS900Strings.Lbl_GuideNailHeight, value);
                 // topOfStakeElv - dDeltaZ equals the staking elevation, so the reported nail
                 // elevation is the design rail elevation.
                 guideNailItem.AddItem(SCS900Strings.Lbl_GuideNailElv, doubleFormatter.ToString(topOfStakeElv.dTopOfStkElv - dDeltaZ));
@@ -428,7 +428,7 @@ namespace Brimeto.SCS900.DataModel {
 
             report.AddGroupItem(guideNailItem);
 
-            ReportGroupItem deviationItem = new ReportGroupItem(64, SCS900Strings.Lbl_DeviationFromDesign, null);
+            ReportGroupItem deviationItem = new ReportGroupItem((uint)StakeoutDisplayOptions.DISPLAY_ITEM_HORZ_AND_VERT_DEVIATION, SCS900Strings.Lbl_DeviationFromDesign, null);
             if (this.StakeState == BatterRailStakeType.InnerRail) {
                 // Deviation is measured against the design rail from the previous calculation, not
                 // against the rail just recomputed.
@@ -439,20 +439,20 @@ namespace Brimeto.SCS900.DataModel {
 
             report.AddGroupItem(deviationItem);
 
-            ReportGroupItem reportGroupItem = base.RefCatchPointModel.GetReportGroupItem(1024, base.m_WorkingCatchPoint.MeasuredLoc);
+            ReportGroupItem reportGroupItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_CatchPointInverse, base.m_WorkingCatchPoint.MeasuredLoc);
 
             report.AddGroupItem(reportGroupItem);
 
-            ReportGroupItem reportGroupItem8192 = base.RefCatchPointModel.GetReportGroupItem(8192, base.m_WorkingCatchPoint.MeasuredLoc);
+            ReportGroupItem offsetSlopeItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope, base.m_WorkingCatchPoint.MeasuredLoc);
 
-            report.AddGroupItem(reportGroupItem8192);
+            report.AddGroupItem(offsetSlopeItem);
 
-            ReportGroupItem reportGroupItem16384 = base.RefCatchPointModel.GetReportGroupItem(16384, base.m_WorkingCatchPoint.MeasuredLoc);
+            ReportGroupItem toeOffsetSlopeItem = base.RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope, base.m_WorkingCatchPoint.MeasuredLoc);
 
-            report.AddGroupItem(reportGroupItem16384);
+            report.AddGroupItem(toeOffsetSlopeItem);
 
             // Placement type 2 gets no cross-section diagram.
-            if (StakeoutSettingArgs.StakePlacement.IntValue == 2) {
+            if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.tMeasuredPt) {
                 return report;
             }
 
@@ -471,7 +471,7 @@ namespace Brimeto.SCS900.DataModel {
                 if (StakeState == BatterRailStakeType.InnerRail) {
                     // Placement 1 uses the top-of-stake diagrams. Any other placement uses the
                     // bottom diagrams.
-                    if (StakeoutSettingArgs.StakePlacement.IntValue == 1) {
+                    if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine) {
                         report.AddDiagram(() => slopeType == SlopeType.CutSlope
                             ? SCS900Bitmaps.cut_batter_guidenail_top_vga
                             : SCS900Bitmaps.fill_batter_guidenail_top_vga);
@@ -481,7 +481,7 @@ namespace Brimeto.SCS900.DataModel {
                             : SCS900Bitmaps.fill_batter_guidenail_bottom_vga);
                     }
                 } else {
-                    if (StakeoutSettingArgs.StakePlacement.IntValue == 1) {
+                    if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine) {
                         report.AddDiagram(() => slopeType == SlopeType.CutSlope
                             ? SCS900Bitmaps.cut_batter_guidenail_out_top_vga
                             : SCS900Bitmaps.fill_batter_guidenail_out_top_vga);
@@ -613,8 +613,8 @@ namespace Brimeto.SCS900.DataModel {
                     var mapPoint2 = CreatePlanMapPointObject(this.m_WorkingCatchPoint.CatchPointLoc, Color.Black, false, UI);
                     list.Add(mapPoint2);
 
-                    MapPoint midleGround = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon(jobPointRecType.JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE, jobDataGroup.JOB_DATA_GRP_1), false, UI);
-                    list.Add(midleGround);
+                    MapPoint topEdgePoint = CreatePlanMapPointObject(xSectionTopEdge, string.Empty, UI.GetGUISettings().GetJobPointIcon(jobPointRecType.JOB_REC_TYPE_SLIGHT_RIGHT_OF_GRADE, jobDataGroup.JOB_DATA_GRP_1), false, UI);
+                    list.Add(topEdgePoint);
 
                     var interSectionMapPoint = CreatePlanMapPointObject(this.pInnerRailLoc, Color.LightGreen, true, UI);
                     list.Add(interSectionMapPoint);
@@ -637,7 +637,7 @@ namespace Brimeto.SCS900.DataModel {
         /// Must run before any rail value is overwritten, or the previous state and the design
         /// locations would take the new values.
         /// </summary>
-        void previousCalculatedData() {
+        void SavePreviousState() {
             previousRailLoc = pInnerRailLoc;
             previousOuterRailLoc = pOuterRailLoc;
             previousInnerGuideNailSlopeDist = innerGuideNailSlopeDist;
@@ -651,39 +651,39 @@ namespace Brimeto.SCS900.DataModel {
         /// horizontal tolerance. The vertical distance is computed but does not affect the result.
         /// </summary>
         protected override ReportGroupItem GetInToleranceReport(NLLocation gpsLoc) {
-            double dist = InvalidValue;
-            double dist2 = InvalidValue;
-            bool flag = false;
+            double horizontalDist = InvalidValue;
+            double verticalDist = InvalidValue;
+            bool inTolerance = false;
             // An invalid GPS fix or an invalid design rail reports out of tolerance.
             if (gpsLoc.IsValid()) {
                 if (this.StakeState == BatterRailStakeType.InnerRail) {
                     if (this.previousRailLoc.IsValid() == false) {
-                        return new ReportGroupDataItem<bool>(8, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, inTolerance ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
 
-                    dist = gpsLoc.Inverse(this.previousRailLoc);
+                    horizontalDist = gpsLoc.Inverse(this.previousRailLoc);
                     if (gpsLoc.Is3d()) {
                         if (this.previousRailLoc.Is3d()) {
-                            gpsLoc.VerticalDistance(this.previousRailLoc, out dist2);
+                            gpsLoc.VerticalDistance(this.previousRailLoc, out verticalDist);
                         }
                     }
 
-                    flag = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
+                    inTolerance = (horizontalDist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
                 } else {
                     if (this.previousOuterRailLoc.IsValid() == false) {
-                        return new ReportGroupDataItem<bool>(8, flag ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+                        return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, inTolerance ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
 
-                    dist = gpsLoc.Inverse(this.previousOuterRailLoc);
+                    horizontalDist = gpsLoc.Inverse(this.previousOuterRailLoc);
                     if (gpsLoc.Is3d() && this.previousOuterRailLoc.Is3d()) {
-                        gpsLoc.VerticalDistance(this.previousOuterRailLoc, out dist2);
+                        gpsLoc.VerticalDistance(this.previousOuterRailLoc, out verticalDist);
                     }
                 }
 
-                flag = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
+                inTolerance = (horizontalDist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
             }
 
-            return new ReportGroupDataItem<bool>(8, (flag) ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, flag);
+            return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, (inTolerance) ? SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
         }
     }
 }

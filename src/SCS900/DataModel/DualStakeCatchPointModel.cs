@@ -18,7 +18,7 @@ namespace Brimeto.SCS900.DataModel
         /// valid measured point has been inverted in GenerateReport, so the extra log line can show
         /// it.
         /// </summary>
-        double CurrentHorizontalOffsets = -9.99e+27;
+        double CurrentHorizontalOffsets = NLConstants.NL_MISSING_DOUBLE;
         private SlopeType mEdgeNailType = SlopeType.FillSlope;
 
         public DualStakeCatchPointModel(IStakeoutCatchPointModel catchPtModel, NLLocation measuredLoc, IXSectionPlane xPlane)
@@ -47,19 +47,19 @@ namespace Brimeto.SCS900.DataModel
         {
             Report   report   = base.GenerateReport(gpsLoc);
             
-            double verticalOffset = -9.99e+27;
-            double horizontalOffsetToCatPoint = -9.99e+27;
+            double verticalOffset = NLConstants.NL_MISSING_DOUBLE;
+            double horizontalOffsetToCatPoint = NLConstants.NL_MISSING_DOUBLE;
 
             ReportGroupItem catPointOffsetInfo = null;
             IDoubleFormatter df = null;
 
             if (m_WorkingCatchPoint == null)
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(512u, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, gpsLoc));
             }
             else
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(512u, m_WorkingCatchPoint.MeasuredLoc, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakeData, m_WorkingCatchPoint.MeasuredLoc, gpsLoc));
                 if (m_WorkingCatchPoint.IsValidMeasuredPoint())
                 {
                     NLLocation loc = m_WorkingCatchPoint.MeasuredLoc;
@@ -78,7 +78,7 @@ namespace Brimeto.SCS900.DataModel
                         // otherwise it is reset to the no-value marker.
                         if (!loc.Is3d() || !gpsLoc.Is3d())
                         {
-                            verticalOffset = -9.99e+27;
+                            verticalOffset = NLConstants.NL_MISSING_DOUBLE;
                         }
                         gpsLoc.SlopeDistance(loc, out double  catPtslopeDistance);
                     
@@ -93,19 +93,19 @@ namespace Brimeto.SCS900.DataModel
                 }
             }
 
-            // The 1024 group uses the working catch point if there is one, falling back to the GPS
-            // position before the point is captured.
-            report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(1024u, (m_WorkingCatchPoint == null ? gpsLoc : m_WorkingCatchPoint.MeasuredLoc)));
+            // The catch point inverse group uses the working catch point if there is one, falling
+            // back to the GPS position before the point is captured.
+            report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_CatchPointInverse, (m_WorkingCatchPoint == null ? gpsLoc : m_WorkingCatchPoint.MeasuredLoc)));
             if (m_WorkingCatchPoint == null)
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(8192u, gpsLoc));
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(16384u, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope, gpsLoc));
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope, gpsLoc));
             }
             else
             {
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(8192u,
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_OffsetSlope,
                                                                           m_WorkingCatchPoint.MeasuredLoc));
-                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem(16384u,
+                report.AddGroupItem(RefCatchPointModel.GetReportGroupItem((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_ToeOffsetSlope,
                                                                           m_WorkingCatchPoint.MeasuredLoc));
             }
 
@@ -133,7 +133,7 @@ namespace Brimeto.SCS900.DataModel
             // diagram; every other case returns the report without one.
             if (StakeoutCatchPointSettingWorkflowArgs.StakeMethod != StakeoutCatchPointSettingWorkflowArgs.StakeType.VerticalDual) return report;
             if (StakeoutCatchPointSettingWorkflowArgs.StakeCPDualVOffsetToNail.DoubleValue == 0) return report;
-            if (StakeoutSettingArgs.StakePlacement.IntValue == 1)
+            if (StakeoutSettingArgs.StakePlacement.IntValue == (int)StakeoutSettingArgs.StakeMarkingTypes.StakeLine)
             {
                 report.AddDiagram(() =>  SCS900Bitmaps.stakemark_nail_top);
             }
@@ -219,8 +219,8 @@ namespace Brimeto.SCS900.DataModel
             bool isInTolerance = false;
             if (gpsLoc.IsValid())
             {
-                double dist = -9.99e+27;
-                double deltaZ = -9.99e+27;
+                double dist = NLConstants.NL_MISSING_DOUBLE;
+                double deltaZ = NLConstants.NL_MISSING_DOUBLE;
 
                 // Before a catch point has been captured, tolerance is judged against the
                 // reference model's stakeout location for this GPS position.
@@ -229,14 +229,12 @@ namespace Brimeto.SCS900.DataModel
                 if (stakingLoc.Is3d() && gpsLoc.Is3d())
                     gpsLoc.VerticalDistance(stakingLoc, out deltaZ);
                 
-                double hzTol = StakeoutSettingArgs.HorizontalTolerance.DoubleValue;
-                    
                 // Only the horizontal distance decides tolerance, and it must be strictly below
                 // the tolerance. For example, a distance of 0.05 with a tolerance of 0.05 is out
                 // of tolerance; deltaZ plays no part.
-                isInTolerance = (dist < hzTol);
+                isInTolerance = (dist < StakeoutSettingArgs.HorizontalTolerance.DoubleValue);
             }
-            return new ReportGroupDataItem<bool>(8u, 
+            return new ReportGroupDataItem<bool>((uint)StakeoutCrossSectionPositionTaskData.DisplayDataOption_StakedPtToleranceCheck, 
                                                             isInTolerance ? SCS900Strings.Msg_StakeLocationInTolerance
                                                                           : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, isInTolerance);
         }

@@ -123,7 +123,7 @@ namespace Brimeto.SCS900.DataModel
                         // Assumes the cut/fill tolerance attribute is already set; a null
                         // attribute would fail on the cast.
                         bool inTolerance = ((JOB_CUTFILL_TOLERANCE)GetStakedPtAttribute(PointAttributes.CutFillTolerances)).eTolerance == jobReportTolerance.STAKEOUT_IN;
-                        return new ReportGroupDataItem<bool>((uint)nDisplayOp, (inTolerance)?
+                        return new ReportGroupDataItem<bool>(nDisplayOp, (inTolerance)?
                             SCS900Strings.Msg_StakeLocationInTolerance : SCS900Strings.Msg_StakeLocationOutOfTolerance, null, inTolerance);
                     }
                 case (uint) StakeoutDisplayOptions.DISPLAY_ITEM_STAKED_POINT_NAME:
@@ -168,8 +168,8 @@ namespace Brimeto.SCS900.DataModel
                             stakedLoc = new NLLocation(stakedLoc.x, stakedLoc.y, nailLoc.z);
                         }
 
-                        double inverse1, inverse2, inverse3, deltaElev;
-                        double horizOffset = stakedLoc.Inverse(HingeLocation, out inverse1, out inverse2, out inverse3, out deltaElev);
+                        double deltaElev;
+                        double horizOffset = stakedLoc.Inverse(HingeLocation, out _, out _, out _, out deltaElev);
                         double vertOffset = NLConstants.NL_MISSING_DOUBLE;
                         double slope = NLConstants.NL_MISSING_DOUBLE;
                         double slopeDist = NLConstants.NL_MISSING_DOUBLE;
@@ -214,10 +214,9 @@ namespace Brimeto.SCS900.DataModel
                     ReportGroupItem grpItem =
                         new ReportGroupItem(nDisplayOp,SCS900Strings.Lbl_StakeData, null);
 
-                    bool isLineStakeout = IsLineStakeout;
                     // Origin point and bearing only apply to point stakeout; line stakeout has no
                     // single origin point.
-                    if (!isLineStakeout)
+                    if (!IsLineStakeout)
                     {
                         grpItem.AddItem(SCS900Strings.Lbl_OriginPt, NLSmartString.FromFixedText(StakeoutPoint.Name));
 
@@ -357,12 +356,11 @@ namespace Brimeto.SCS900.DataModel
 
             if (catchPtLoc != null)
             {
-                NLLocation planLoc = catchPtLoc;
                 double slope;
                 SlopeType slopeType;
                 NLLocation planLocOnSlope;
 
-                if (WorkingSlope.IntersectingSlope(planLoc, out slope, out slopeType, out planLocOnSlope))
+                if (WorkingSlope.IntersectingSlope(catchPtLoc, out slope, out slopeType, out planLocOnSlope))
                 {
                     dblFormatter = Formatters.Instance.GetDoubleFormatter(DisplaySlopeValueSettingsArgs.GetUserDisplayGradeFormatterType(slope));
                     // The sign is used to pick the formatter, then dropped; direction is given by
