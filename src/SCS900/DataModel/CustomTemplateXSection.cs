@@ -535,8 +535,8 @@ namespace Brimeto.SCS900.DataModel
                 List<CutFillXSectionSlope> slopeFront = new List<CutFillXSectionSlope>();
 
                 //end setting of segnode
-                double dxHorzDistance = -9.99e+27;
-                double dxVertDistance = -9.99e+27;
+                double dxHorzDistance = NLConstants.NL_MISSING_DOUBLE;
+                double dxVertDistance = NLConstants.NL_MISSING_DOUBLE;
 
                 IGCSegment lastSegRunOut = null;
 
@@ -611,8 +611,8 @@ namespace Brimeto.SCS900.DataModel
                 List<CutFillXSectionSlope> slopeFront = new List<CutFillXSectionSlope>();
 
                 //find segment
-                double dxHorzDistance = -9.99e+27;
-                double dxVertDistance = -9.99e+27;
+                double dxHorzDistance = NLConstants.NL_MISSING_DOUBLE;
+                double dxVertDistance = NLConstants.NL_MISSING_DOUBLE;
 
                 IGCSegment lastSegRunOut = null;
 
@@ -730,7 +730,7 @@ namespace Brimeto.SCS900.DataModel
                 }
 
                 SingleNodeXSectionSlope oldCutSlope = cutfillSlope.CutSlope as SingleNodeXSectionSlope;
-                if (dCutSlope != -9.99e+27)
+                if (dCutSlope != NLConstants.NL_MISSING_DOUBLE)
                 {
                     if (oldCutSlope != null)
                         cutSlope = new SingleNodeXSectionSlope(oldCutSlope.Name, oldCutSlope.HingePoint, dCutSlope, oldCutSlope.SlopeType, oldCutSlope.SlopeDirection, oldCutSlope.Enable);
@@ -740,7 +740,7 @@ namespace Brimeto.SCS900.DataModel
                 }
 
                 SingleNodeXSectionSlope oldFillSlope = cutfillSlope.FillSlope as SingleNodeXSectionSlope;
-                if (dFillSlope != -9.99e+27)
+                if (dFillSlope != NLConstants.NL_MISSING_DOUBLE)
                 {
                     if (oldFillSlope != null)
                         fillSlope = new SingleNodeXSectionSlope(oldFillSlope.Name, oldFillSlope.HingePoint, dFillSlope, oldFillSlope.SlopeType, oldFillSlope.SlopeDirection, oldFillSlope.Enable);
@@ -763,13 +763,13 @@ namespace Brimeto.SCS900.DataModel
                 HingePoint hingePoint = new HingePoint(bUseRightSlope ? maxlineLocMap2D : minlineLocMap2D);
                 SlopeDirectionType slopeDirection = bUseRightSlope ? SlopeDirectionType.Right : SlopeDirectionType.Left;
 
-                if (dCutSlope != -9.99e+27)
+                if (dCutSlope != NLConstants.NL_MISSING_DOUBLE)
                 {
                     cutSlope = new SingleNodeXSectionSlope(NLSmartString.Empty, hingePoint
                         , dCutSlope, SlopeType.CutSlope, slopeDirection);
                 }
 
-                if (dFillSlope != -9.99e+27)
+                if (dFillSlope != NLConstants.NL_MISSING_DOUBLE)
                 {
                     fillSlope = new SingleNodeXSectionSlope(NLSmartString.Empty, hingePoint
                         , dFillSlope, SlopeType.FillSlope, slopeDirection);
@@ -806,8 +806,8 @@ namespace Brimeto.SCS900.DataModel
             SingleNodeXSectionSlope singleNodeSlope;
 
             //the first slope found on the side holds both cut and fill
-            dCutSlope = -9.99e+27;
-            dFillSlope = -9.99e+27;
+            dCutSlope = NLConstants.NL_MISSING_DOUBLE;
+            dFillSlope = NLConstants.NL_MISSING_DOUBLE;
             foreach (CutFillXSectionSlope cutfillSlope in thisXSection.m_slopeFront)
             {
                 //side slopes
@@ -827,8 +827,8 @@ namespace Brimeto.SCS900.DataModel
                 if (singleNodeSlope != null)
                     dFillSlope = singleNodeSlope.Slope;
 
-                if (dCutSlope != -9.99e+27
-                    || dFillSlope != -9.99e+27)
+                if (dCutSlope != NLConstants.NL_MISSING_DOUBLE
+                    || dFillSlope != NLConstants.NL_MISSING_DOUBLE)
                     break;
             }
         }
