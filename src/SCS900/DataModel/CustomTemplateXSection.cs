@@ -872,7 +872,7 @@ namespace Brimeto.SCS900.DataModel
 
             SCS900Polyline plineFront = new SCS900Polyline();
             List<CutFillXSectionSlope> slopeFront = new List<CutFillXSectionSlope>();
-            List<ST> offsetpoints = new List<ST>();
+            List<NodeStep> offsetpoints = new List<NodeStep>();
 
             for (int i = 0; i < thisXSection.m_plineFront.SegmentCount; i++)
             {
@@ -893,7 +893,7 @@ namespace Brimeto.SCS900.DataModel
                 dc = loc1.x - loc2.x;
                 de = loc1.y - loc2.y;
 
-                offsetpoints.Add(new ST(dc, de, segment.Point1.Name));
+                offsetpoints.Add(new NodeStep(dc, de, segment.Point1.Name));
 
                 plineFront.AddSegment(segment);
 
@@ -911,7 +911,7 @@ namespace Brimeto.SCS900.DataModel
             // chained from the previous one, starting at the centerline.
             for (int i = offsetpoints.Count - 1; i >= 0; i--)
             {
-                ST st = offsetpoints[i];
+                NodeStep st = offsetpoints[i];
 
                 // de is negated, so a left node 1 m above its inner neighbour becomes a right node
                 // 1 m below its own inner neighbour.
@@ -935,23 +935,23 @@ namespace Brimeto.SCS900.DataModel
 
             // The left values are written onto slopes that point right, or onto a new one at the
             // current right end of the polyline.
-            List<CutFillXSectionSlope> templeftslope = GenerateNewCutFillSlopes(true, leftCut, leftFill);
+            List<CutFillXSectionSlope> temprightslope = GenerateNewCutFillSlopes(true, leftCut, leftFill);
 
-            NLLocation cntLoc;
-            m_originalXSection.XSectionPlane.MapPointOntoXSection(this.thisXSection.m_plineFront.GetPoint(thisXSection.m_plineFront.PointCount - 1).Location, out cntLoc);
+            NLLocation oldEndLoc;
+            m_originalXSection.XSectionPlane.MapPointOntoXSection(this.thisXSection.m_plineFront.GetPoint(thisXSection.m_plineFront.PointCount - 1).Location, out oldEndLoc);
 
-            NLLocation cntLoc2;
-            m_originalXSection.XSectionPlane.MapPointOntoXSection(m_originalXSection.GetCenterLineLocation(), out cntLoc2);
+            NLLocation centerLineLoc;
+            m_originalXSection.XSectionPlane.MapPointOntoXSection(m_originalXSection.GetCenterLineLocation(), out centerLineLoc);
 
-            NLLocation cntLoc3;
-            m_originalXSection.XSectionPlane.MapPointOntoXSection(plineFront.GetPoint(plineFront.PointCount - 1).Location, out cntLoc3);
+            NLLocation newEndLoc;
+            m_originalXSection.XSectionPlane.MapPointOntoXSection(plineFront.GetPoint(plineFront.PointCount - 1).Location, out newEndLoc);
 
             // The shift from the old right end to the new right end. Right-pointing hinges move by
             // this amount.
-            double offsetx = cntLoc3.x - cntLoc.x;
-            double offsety = cntLoc3.y - cntLoc.y;
+            double offsetx = newEndLoc.x - oldEndLoc.x;
+            double offsety = newEndLoc.y - oldEndLoc.y;
 
-            MapOffsetSlope(templeftslope, slopeFront, offsetx, offsety, cntLoc2.x, false);
+            MapOffsetSlope(temprightslope, slopeFront, offsetx, offsety, centerLineLoc.x, false);
 
             CreateOneXSection(plineFront, slopeFront, newNodeLoc);
         }
@@ -976,7 +976,7 @@ namespace Brimeto.SCS900.DataModel
             // below into left-to-right order.
             List<IGCSegment> segments = new List<IGCSegment>();
 
-            List<ST> offsetpoints = new List<ST>();
+            List<NodeStep> offsetpoints = new List<NodeStep>();
 
             for (int i = thisXSection.m_plineFront.SegmentCount - 1; i >= 0; i--)
             {
@@ -994,7 +994,7 @@ namespace Brimeto.SCS900.DataModel
 
                 double de = loc2.y - loc1.y;
 
-                offsetpoints.Add(new ST(dc, de, segment.Point2.Name));
+                offsetpoints.Add(new NodeStep(dc, de, segment.Point2.Name));
 
                 segments.Add(segment);
 
@@ -1009,7 +1009,7 @@ namespace Brimeto.SCS900.DataModel
 
             for (int i = offsetpoints.Count - 1; i >= 0; i--)
             {
-                ST st = offsetpoints[i];
+                NodeStep st = offsetpoints[i];
 
                 // dx is negated so the mirrored nodes run left of the centerline. bFront makes
                 // each new node Point1 of its segment.
@@ -1041,26 +1041,26 @@ namespace Brimeto.SCS900.DataModel
 
             List<CutFillXSectionSlope> templeftslope = GenerateNewCutFillSlopes(false, rightcut, rightfill);
 
-            NLLocation cntLoc;
-            m_originalXSection.XSectionPlane.MapPointOntoXSection(m_originalXSection.GetCenterLineLocation(), out cntLoc);
+            NLLocation centerLineLoc;
+            m_originalXSection.XSectionPlane.MapPointOntoXSection(m_originalXSection.GetCenterLineLocation(), out centerLineLoc);
 
-            NLLocation cntLoc2;
-            m_originalXSection.XSectionPlane.MapPointOntoXSection(this.thisXSection.m_plineFront.GetPoint(0).Location, out cntLoc2);
+            NLLocation oldEndLoc;
+            m_originalXSection.XSectionPlane.MapPointOntoXSection(this.thisXSection.m_plineFront.GetPoint(0).Location, out oldEndLoc);
 
-            NLLocation cntLoc3;
-            m_originalXSection.XSectionPlane.MapPointOntoXSection(offsetpline.GetPoint(0).Location, out cntLoc3);
+            NLLocation newEndLoc;
+            m_originalXSection.XSectionPlane.MapPointOntoXSection(offsetpline.GetPoint(0).Location, out newEndLoc);
 
             // The shift from the old left end to the new left end. Left-pointing hinges move by
             // this amount.
-            double offsetx = cntLoc3.x - cntLoc2.x;
+            double offsetx = newEndLoc.x - oldEndLoc.x;
 
-            double offsety = cntLoc3.y - cntLoc2.y;
+            double offsety = newEndLoc.y - oldEndLoc.y;
 
-            List<CutFillXSectionSlope> newrightslope = new List<CutFillXSectionSlope>();
+            List<CutFillXSectionSlope> newleftslope = new List<CutFillXSectionSlope>();
 
-            MapOffsetSlope(templeftslope, newrightslope, offsetx, offsety, cntLoc.x, true);
+            MapOffsetSlope(templeftslope, newleftslope, offsetx, offsety, centerLineLoc.x, true);
 
-            CreateOneXSection(offsetpline, newrightslope, newNodeLoc);
+            CreateOneXSection(offsetpline, newleftslope, newNodeLoc);
         }
 
         //begin - station and offset methods
@@ -1231,7 +1231,7 @@ namespace Brimeto.SCS900.DataModel
         /// One mirrored step: the horizontal and vertical offset between adjacent nodes, and the
         /// name given to the copied node.
         /// </summary>
-        private class ST
+        private class NodeStep
         {
             private readonly double m_X;
             private readonly double m_Y;
@@ -1252,7 +1252,7 @@ namespace Brimeto.SCS900.DataModel
                 get { return m_Name; }
             }
 
-            public ST(double x, double y, string name)
+            public NodeStep(double x, double y, string name)
             {
                 this.m_X = x;
                 this.m_Y = y;
