@@ -20,7 +20,7 @@ namespace Brimeto.SCS900.DataModel
     public abstract class BaseRoadStakeObjModel : BaseStakeoutModel, IPositionMapModel, IStakeoutModel, IStakeoutRoadModel
     {
         protected StationPoint m_MeasuredStation = StationPoint.InvalidStationPoint;
-        private double dVal = NLConstants.NL_MISSING_DOUBLE;
+        private double measuredStationOffset = NLConstants.NL_MISSING_DOUBLE;
         private StationPoint workingStation;
         private IGCXSection workingXSection;
         private double workingStationAzimuth;
@@ -59,7 +59,7 @@ namespace Brimeto.SCS900.DataModel
             set => m_MeasuredStation = value;
         }
 
-        public double MeasuredStationOffset { get => dVal; set => dVal = value; }
+        public double MeasuredStationOffset { get => measuredStationOffset; set => measuredStationOffset = value; }
 
         //////////////////////////////////////////////////////////////////
         // Abstract Methods
@@ -464,7 +464,7 @@ namespace Brimeto.SCS900.DataModel
             return GetNextSegment(point, WorkingXSection);
         }
 
-        private bool IsLocInExtents(NLLocation loc, NLLocation pt1, NLLocation pt2, double greaterThen)
+        private bool IsLocInExtents(NLLocation loc, NLLocation pt1, NLLocation pt2, double searchRadius)
         {
             double distancePoint1 = 0;
             double distancePoint2 = 0;
@@ -479,14 +479,14 @@ namespace Brimeto.SCS900.DataModel
 
             dAngle = modPI2;
 
-            distancePoint1 = ((dAngle / (Math.PI / 2)) * greaterThen);
-            distancePoint2 = ((1 - (dAngle / (Math.PI / 2))) * greaterThen);
+            distancePoint1 = ((dAngle / (Math.PI / 2)) * searchRadius);
+            distancePoint2 = ((1 - (dAngle / (Math.PI / 2))) * searchRadius);
 
             // At an angle of 0 the first padding would be zero, so it is set to the full radius to
             // keep a band around the segment.
             if (distancePoint1 == 0)
             {
-                distancePoint1 = greaterThen;
+                distancePoint1 = searchRadius;
             }
 
             NLExtents extents = new NLExtents();
@@ -623,7 +623,7 @@ namespace Brimeto.SCS900.DataModel
         }
 
         // For Tempory Points
-        private void AddTempPointsMapPoints(IGCPoint newPoint)
+        private void SetWorkingXSectionFromPoint(IGCPoint newPoint)
         {
             IDesignSurface designSurface = SCS900ShapeObjectDB.Instance.GetDesignSurface();
             if (designSurface != null && designSurface.IsRoad())
@@ -693,7 +693,7 @@ namespace Brimeto.SCS900.DataModel
                 SetStakedPtAttribute(PointAttributes.MeasuredStationOffset,
                                              stkPoint[PointAttributes.MeasuredStationOffset]);
 
-            AddTempPointsMapPoints(stkPoint);
+            SetWorkingXSectionFromPoint(stkPoint);
         }
 
         /// <summary>
@@ -817,11 +817,11 @@ namespace Brimeto.SCS900.DataModel
 
                         // The horizontal offset is always reported. The vertical value is reported
                         // only when both points are 3D; otherwise it stays at the missing value.
-                        hOffset = prevPoint.Location.Inverse(pt.Location, out double horizAzimuth, out double elevAzimuth, out double sdDistance, out double slopeDistance);
+                        hOffset = prevPoint.Location.Inverse(pt.Location, out double horizAzimuth, out double slopeDist, out double slope, out double deltaZ);
 
                         if (prevPoint.Location.Is3d() && pt.Location.Is3d())
                         {
-                            vOffset = slopeDistance;
+                            vOffset = deltaZ;
                         }
 
                         double startGrade = WorkingXSection.GetSegmentSlope(prevPoint.Location, pt.Location, 0, out double endGrade);
@@ -900,11 +900,11 @@ namespace Brimeto.SCS900.DataModel
 
                         Double vOffset = NLConstants.NL_MISSING_DOUBLE;
                         Double hOffset = NLConstants.NL_MISSING_DOUBLE;
-                        hOffset = prevPoint.Location.Inverse(pt.Location, out double horizAzimuth, out double elevAzimuth, out double sdDistance, out double slopeDistance);
+                        hOffset = prevPoint.Location.Inverse(pt.Location, out double horizAzimuth, out double slopeDist, out double slope, out double deltaZ);
 
                         if (prevPoint.Location.Is3d() && pt.Location.Is3d())
                         {
-                            vOffset = slopeDistance;
+                            vOffset = deltaZ;
                         }
 
                         double startGrade = WorkingXSection.GetSegmentSlope(prevPoint.Location, pt.Location, 0, out double endGrade);
