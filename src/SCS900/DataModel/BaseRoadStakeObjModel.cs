@@ -92,7 +92,6 @@ namespace Brimeto.SCS900.DataModel
             IGCPoint gcPoint = null;
             double dSearchMinDistance = double.MaxValue;
             double dPolylineDistance = double.MaxValue;
-            IGCPolyline Polyline;     // Polyline in alignment plane
             IGCPoint gcTestPt;
             NLLocation locXSPt;
             int iXSPtCount;
@@ -176,7 +175,6 @@ namespace Brimeto.SCS900.DataModel
         protected IGCPoint GetPreviousPoint(IGCPoint currentPt, bool bUseBasePolylines)
         {
             int j, k; // count
-            IGCPoint previousPt; // PivotIndex - 1
 
             if (currentPt == null)
             {
@@ -288,7 +286,6 @@ namespace Brimeto.SCS900.DataModel
         {
             int j; // count
             int k; // Iterator
-            IGCPoint nextPt; // PivotIndex - 1
 
             if (currentPt == null)
             {
@@ -475,9 +472,7 @@ namespace Brimeto.SCS900.DataModel
             // The segment direction, folded into 0..π/2, splits the radius between the two axes.
             // With a radius of 2 and an angle of π/6, the first padding is 2 × (1/3) ≈ 0.67 and
             // the second is 2 × (2/3) ≈ 1.33.
-            var modPI2 = NLMath.modPIHalf(Math.Abs(dAngle));
-
-            dAngle = modPI2;
+            dAngle = NLMath.modPIHalf(Math.Abs(dAngle));
 
             distancePoint1 = ((dAngle / (Math.PI / 2)) * searchRadius);
             distancePoint2 = ((1 - (dAngle / (Math.PI / 2))) * searchRadius);
@@ -1060,9 +1055,7 @@ namespace Brimeto.SCS900.DataModel
         {
             Report report = new Report();
 
-            IGCPoint pt = stkPoint;
-
-            if (pt == null)
+            if (stkPoint == null)
                 return report;
             // The report-only flag is set before the attributes are stored, and it is never
             // cleared here.
@@ -1131,7 +1124,7 @@ namespace Brimeto.SCS900.DataModel
             Color sColor = (slopeType == SlopeType.HORIZONTAL || slope.IsCut()) ? Color.Red : Color.Blue;
             int iPenwidth = (bSelected) ? UI.GetMapPenWidth(UIMapPenWidth.WEDGE_9) : UI.GetMapPenWidth(UIMapPenWidth.WEDGE_8);
 
-            return CreateMapInfiniteLineObject(slope.HingePoint.xHingeLoc, slope.GetSlopeAzimuth(), sColor, (bSelected == true) ? true : false,
+            return CreateMapInfiniteLineObject(slope.HingePoint.xHingeLoc, slope.GetSlopeAzimuth(), sColor, bSelected,
                 iPenwidth);
         }
 
