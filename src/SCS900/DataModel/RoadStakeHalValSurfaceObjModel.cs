@@ -52,7 +52,7 @@ namespace Brimeto.SCS900.DataModel
       if (this.WorkingStation != null && this.WorkingStation.Point.IsValid() && stakeoutLoc.IsValid())
       {
         MapLine mapLine = this.CreateMapLineObject(this.WorkingStation.Point, stakeoutLoc, Color.DarkMagenta, true, UI.GetMapPenWidth(UIMapPenWidth.thick));
-        mapObjectList.Add((IMapObject) mapLine);
+        mapObjectList.Add(mapLine);
       }
       if (stakeoutLoc.IsValid())
       {
@@ -62,14 +62,14 @@ namespace Brimeto.SCS900.DataModel
         mapPoint.Location = stakeoutLoc;
         mapPoint.SelectedWidth = UI.GetMapPenWidth(UIMapPenWidth.MapSelectedPointWidth);
         mapPoint.SelectFlag = true;
-        mapObjectList.Add((IMapObject) mapPoint);
+        mapObjectList.Add(mapPoint);
       }
       return mapObjectList;
     }
 
     protected override List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCUIFactory UI, StakeIntervalMode eMode)
     {
-      List<IMapObject> mapObjectList2 = new List<IMapObject>();
+      List<IMapObject> mapObjectList = new List<IMapObject>();
       NLLocation stakeoutLoc = this.GetStakeoutLoc(gpsLoc, eMode);
       // The cross-section view needs a 3D stake point, since its vertical axis is elevation.
       if (stakeoutLoc.Is3d())
@@ -81,9 +81,9 @@ namespace Brimeto.SCS900.DataModel
           if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out outCoord2))
           {
             MapPoint pointObject1 = this.CreatePlanMapPointObject(outCoord1, Color.LightGreen, true, UI);
-            mapObjectList2.Add((IMapObject) pointObject1);
+            mapObjectList.Add(pointObject1);
             MapPoint pointObject2 = this.CreatePlanMapPointObject(outCoord2, Color.Red, false, UI);
-            mapObjectList2.Add((IMapObject) pointObject2);
+            mapObjectList.Add(pointObject2);
             // For a vertical offset the guide is drawn as an L: a level leg at the stake elevation
             // to the station's cross-section position, then a vertical leg down or up to the
             // station.
@@ -92,19 +92,19 @@ namespace Brimeto.SCS900.DataModel
               // Corner point: the station's cross-section x with the stake point's y.
               NLLocation outCoord3 = new NLLocation(outCoord2.x, outCoord1.y);
               MapLine pointLine = this.CreateMapLineObject(outCoord1, outCoord3, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
-              mapObjectList2.Add((IMapObject) pointLine);
+              mapObjectList.Add(pointLine);
               MapLine mapLine = this.CreateMapLineObject(outCoord3, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
-              mapObjectList2.Add((IMapObject) mapLine);
+              mapObjectList.Add(mapLine);
             }
             else
             {
               MapLine mapLine = this.CreateMapLineObject(outCoord1, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
-              mapObjectList2.Add((IMapObject) mapLine);
+              mapObjectList.Add(mapLine);
             }
           }
         }
       }
-      return mapObjectList2;
+      return mapObjectList;
     }
 
     protected override List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCXSection xsection, IGCUIFactory UI)
@@ -116,7 +116,7 @@ namespace Brimeto.SCS900.DataModel
         if (xsection.XSectionPlane.MapPointOntoXSection(xsection.StationLoc, out outCoord))
         {
           MapPoint pointObject = this.CreateXSectionMapPointObject(outCoord, Color.Red, false, UI);
-          mapObjectList.Add((IMapObject) pointObject);
+          mapObjectList.Add(pointObject);
         }
       }
       return mapObjectList;
@@ -135,8 +135,7 @@ namespace Brimeto.SCS900.DataModel
       // setting, e.g. 100.00 + 0.30 = 100.30.
       if (this.DefinedElevation != null && this.DefinedElevation.Entered)
       {
-        double num = StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue;
-        point = new NLLocation(this.WorkingStation.Point.x, this.WorkingStation.Point.y, this.DefinedElevation.Elevation + num);
+        point = new NLLocation(this.WorkingStation.Point.x, this.WorkingStation.Point.y, this.DefinedElevation.Elevation + StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue);
       }
       // The interval mode uses the fixed horizontal offset; any other mode takes the offset from
       // the GPS position's cross-section x.
