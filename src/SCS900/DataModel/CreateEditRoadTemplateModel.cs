@@ -122,8 +122,7 @@ namespace Brimeto.SCS900.DataModel
         
         private void CallLineAndXSecUpdate()
         {
-            IGCAlignment currentAlignemnt = m_currentRoadSelectionModel.Alignment;
-            ProRoadingAlignment proRoadingAlignment = currentAlignemnt as ProRoadingAlignment;
+            ProRoadingAlignment proRoadingAlignment = m_currentRoadSelectionModel.Alignment as ProRoadingAlignment;
             if (proRoadingAlignment == null)
                 return;
 
@@ -248,7 +247,6 @@ namespace Brimeto.SCS900.DataModel
 
         public override IEnumerable<IMapObject> GetXSectionMapObjects(IGCUIFactory UI)
         {
-            new List<IMapObject>();
             return m_EditedXSectionObj.GetXSectionTemplateMapObjects(UI);
         }
         #endregion
@@ -265,11 +263,11 @@ namespace Brimeto.SCS900.DataModel
             }
             else
             {
-                NLLocation leftSideTerminalNodeLoc;
-                m_currentTemplateXSection.XSectionPlane.MapPointOntoXSection(m_EditedXSectionObj.FeaturePoint.Location, out leftSideTerminalNodeLoc);
+                NLLocation selectedNodeLoc;
+                m_currentTemplateXSection.XSectionPlane.MapPointOntoXSection(m_EditedXSectionObj.FeaturePoint.Location, out selectedNodeLoc);
                 NLLocation centerLineLoc;
                 m_currentTemplateXSection.XSectionPlane.MapPointOntoXSection(m_currentTemplateXSection.GetCenterLineLocation(), out centerLineLoc);
-                isRightSideNode = leftSideTerminalNodeLoc.x > centerLineLoc.x;
+                isRightSideNode = selectedNodeLoc.x > centerLineLoc.x;
             }
 
             return isRightSideNode;
@@ -303,8 +301,7 @@ namespace Brimeto.SCS900.DataModel
 
         private void ExportModifiedSectionToCogo()
         {
-            IGCXSection xsection = m_OriginalTemplateXSection;
-            if (xsection == null)
+            if (m_OriginalTemplateXSection == null)
             {
                 this.m_keyInRoadTemplateEditor.DeleteTemplate();
                 return;
