@@ -227,9 +227,9 @@ namespace Brimeto.SCS900.DataModel
 							// azimuths; intersecting it with each end tangent gives one PI per
 							// half, so a large arc becomes two PI arcs of the same radius.
 							double dT1Azimuth = (arcSegment.InitialAzimuth + arcSegment.FinalAzimuth) / 2.0;
-							NLLocation reversedPT;
-							NLMath.LineXLine(arcSegment.Point1.Location, arcSegment.InitialAzimuth, trueT1, dT1Azimuth, out reversedPT);
-							halElements.Add(new HalPIArc(reversedPT.y, reversedPT.x, arcSegment.Radius));
+							NLLocation firstHalfPI;
+							NLMath.LineXLine(arcSegment.Point1.Location, arcSegment.InitialAzimuth, trueT1, dT1Azimuth, out firstHalfPI);
+							halElements.Add(new HalPIArc(firstHalfPI.y, firstHalfPI.x, arcSegment.Radius));
 							NLLocation PI;
 							NLMath.LineXLine(trueT1, dT1Azimuth, arcSegment.Point2.Location, arcSegment.FinalAzimuth, out PI);
 							halElements.Add(new HalPIArc(PI.y, PI.x, arcSegment.Radius));
