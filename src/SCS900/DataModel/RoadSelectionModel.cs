@@ -132,7 +132,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 // Select a null polyline first so the alignment is fetched fresh from the stored
                 // export polyline instead of reusing the current working selection.
-                this.ShapeObjectDB.SelectWorkingAlignment(((IGCPolyline)(null)));
+                this.ShapeObjectDB.SelectWorkingAlignment(null);
                 this.m_alignment = this.ShapeObjectDB.SelectWorkingAlignment(this.m_workingRoadExportPolyline);
             }
         }
