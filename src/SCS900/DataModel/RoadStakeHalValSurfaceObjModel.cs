@@ -74,31 +74,31 @@ namespace Brimeto.SCS900.DataModel
       // The cross-section view needs a 3D stake point, since its vertical axis is elevation.
       if (stakeoutLoc.Is3d())
       {
-        NLLocation outCoord1;
-        if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(stakeoutLoc, out outCoord1))
+        NLLocation stakeXSecLoc;
+        if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(stakeoutLoc, out stakeXSecLoc))
         {
-          NLLocation outCoord2;
-          if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out outCoord2))
+          NLLocation stationXSecLoc;
+          if (this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out stationXSecLoc))
           {
-            MapPoint pointObject1 = this.CreatePlanMapPointObject(outCoord1, Color.LightGreen, true, UI);
-            mapObjectList.Add(pointObject1);
-            MapPoint pointObject2 = this.CreatePlanMapPointObject(outCoord2, Color.Red, false, UI);
-            mapObjectList.Add(pointObject2);
+            MapPoint stakePointObject = this.CreatePlanMapPointObject(stakeXSecLoc, Color.LightGreen, true, UI);
+            mapObjectList.Add(stakePointObject);
+            MapPoint stationPointObject = this.CreatePlanMapPointObject(stationXSecLoc, Color.Red, false, UI);
+            mapObjectList.Add(stationPointObject);
             // For a vertical offset the guide is drawn as an L: a level leg at the stake elevation
             // to the station's cross-section position, then a vertical leg down or up to the
             // station.
             if (this.DefinedOffset != null && this.DefinedOffset.OffsetType == RoadStakeOffsetType.VOffset)
             {
               // Corner point: the station's cross-section x with the stake point's y.
-              NLLocation outCoord3 = new NLLocation(outCoord2.x, outCoord1.y);
-              MapLine pointLine = this.CreateMapLineObject(outCoord1, outCoord3, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
-              mapObjectList.Add(pointLine);
-              MapLine mapLine = this.CreateMapLineObject(outCoord3, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
+              NLLocation cornerLoc = new NLLocation(stationXSecLoc.x, stakeXSecLoc.y);
+              MapLine levelLine = this.CreateMapLineObject(stakeXSecLoc, cornerLoc, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
+              mapObjectList.Add(levelLine);
+              MapLine mapLine = this.CreateMapLineObject(cornerLoc, stationXSecLoc, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
               mapObjectList.Add(mapLine);
             }
             else
             {
-              MapLine mapLine = this.CreateMapLineObject(outCoord1, outCoord2, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
+              MapLine mapLine = this.CreateMapLineObject(stakeXSecLoc, stationXSecLoc, Color.Red, true, UI.GetMapPenWidth(UIMapPenWidth.Thickest));
               mapObjectList.Add(mapLine);
             }
           }
@@ -159,21 +159,21 @@ namespace Brimeto.SCS900.DataModel
         case RoadStakeOffsetType.Simple:
           break;
         case RoadStakeOffsetType.Slope:
-          NLLocation outCoord1;
-          if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out outCoord1))
+          NLLocation stationXSecLoc;
+          if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(this.WorkingStation.Point, out stationXSecLoc))
             return NLLocation.GetInvalidLoc();
-          NLLocation outCoord2;
-          if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(point, out outCoord2))
+          NLLocation offsetXSecLoc;
+          if (!this.WorkingXSection.XSectionPlane.MapPointOntoXSection(point, out offsetXSecLoc))
             return NLLocation.GetInvalidLoc();
           double radians = NLMath.SlopeToRad((this.DefinedOffset as SlopeBasedRoadStakeOffsetObject).Slope);
           // A negative cross-section x means the left side, so the slope angle is mirrored (pi
           // minus the angle) to rise or fall away from the station on that side.
-          if (outCoord2.x < 0.0)
+          if (offsetXSecLoc.x < 0.0)
             radians = NLMath.Mod2PI(Math.PI - radians);
           NLLocation intersect;
           // The slope line from the station meets a vertical line through the offset point; that
           // intersection gives the stake elevation.
-          if (!NLMath.LineXLine(outCoord1, radians, outCoord2, Math.PI / 2.0, out intersect))
+          if (!NLMath.LineXLine(stationXSecLoc, radians, offsetXSecLoc, Math.PI / 2.0, out intersect))
             return NLLocation.GetInvalidLoc();
           if (!this.WorkingXSection.XSectionPlane.MapXSectionPtOntoMap(intersect, out point))
             return NLLocation.GetInvalidLoc();
