@@ -164,12 +164,12 @@ namespace Brimeto.SCS900.DataModel
         /// <summary>
         /// Map drawing without a mode always uses interval mode.
         /// </summary>
-        protected override System.Collections.Generic.List<IMapObject> CreateMapObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection)
+        protected override List<IMapObject> CreateMapObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection)
         {
             return CreateMapObjects(gpsLoc, UI, StakeIntervalMode.StakeoutInterval);
         }
 
-        protected override System.Collections.Generic.List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection)
+        protected override List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCUIFactory UI, bool bSelection)
         {
             return CreateXSecObjects(gpsLoc, UI, StakeIntervalMode.StakeoutInterval);
         }
@@ -178,10 +178,10 @@ namespace Brimeto.SCS900.DataModel
         /// Plan view: the base objects plus the stake point in light green, at the location
         /// computed for the given mode.
         /// </summary>
-        protected virtual System.Collections.Generic.List<IMapObject> CreateMapObjects(
+        protected virtual List<IMapObject> CreateMapObjects(
             NLLocation gpsLoc, IGCUIFactory UI, StakeIntervalMode eMode)
         {
-            System.Collections.Generic.List<IMapObject> objectList = base.CreateMapObjects(gpsLoc, UI, false);
+            List<IMapObject> objectList = base.CreateMapObjects(gpsLoc, UI, false);
 
             NLLocation stkLoc = GetStakeoutLoc(gpsLoc, eMode);
 
@@ -194,10 +194,10 @@ namespace Brimeto.SCS900.DataModel
         /// user and a perpendicular from the user to that segment. It returns whatever was built so
         /// far as soon as a step fails.
         /// </summary>
-        protected virtual System.Collections.Generic.List<IMapObject> CreateXSecObjects(
+        protected virtual List<IMapObject> CreateXSecObjects(
             NLLocation gpsLoc, IGCUIFactory UI, StakeIntervalMode eMode)
         {
-            System.Collections.Generic.List<IMapObject> objectList = new System.Collections.Generic.List<IMapObject>();
+            List<IMapObject> objectList = new List<IMapObject>();
 
             NLLocation stkLoc = GetStakeoutLoc(gpsLoc, eMode);
 
@@ -253,9 +253,9 @@ namespace Brimeto.SCS900.DataModel
         /// Same projection drawing for a given cross-section, without a stake point. This variant
         /// checks the projection result before using it.
         /// </summary>
-        protected override System.Collections.Generic.List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCXSection xsection, IGCUIFactory UI)
+        protected override List<IMapObject> CreateXSecObjects(NLLocation gpsLoc, IGCXSection xsection, IGCUIFactory UI)
         {
-            System.Collections.Generic.List<IMapObject> objectList = new System.Collections.Generic.List<IMapObject>();
+            List<IMapObject> objectList = new List<IMapObject>();
 
             if (null == gpsLoc || false == gpsLoc.Is3d())
                 return objectList;
