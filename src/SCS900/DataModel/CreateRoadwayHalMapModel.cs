@@ -19,7 +19,7 @@ namespace Brimeto.SCS900.DataModel
 		/// Sentinel for an unset azimuth or elevation; a z equal to it becomes 0.0 in PI grade
 		/// breaks, and an azimuth equal to it drops the connecting line.
 		/// </summary>
-		private const double NullValue = -9.99e+27;
+		private const double NullValue = NLConstants.NL_MISSING_DOUBLE;
 
 		private IKeyInRoadBuilder m_KeyInRoadBuilder;
 		private SCS900Polyline m_Polyline;

@@ -28,7 +28,7 @@ namespace Brimeto.SCS900.DataModel
         /// Sentinel meaning "no value". It is stored as the design offset when no defined offset
         /// exists, and the report skips any offset or station equal to it.
         /// </summary>
-        private const double INVALID_VALUE = -9.99e+27;
+        private const double INVALID_VALUE = NLConstants.NL_MISSING_DOUBLE;
 
         private readonly RoadStakeOffsetObject m_definedOffset;
         private readonly RoadElevationObject m_definedElevation;
