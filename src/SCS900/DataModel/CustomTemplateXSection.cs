@@ -1136,9 +1136,9 @@ namespace Brimeto.SCS900.DataModel
 
             if (InitialSelectedLoc != null && InitialSelectedLoc.IsValid())
             {
-                NLLocation loc3;
-                this.XSectionPlane.MapPointOntoXSection(InitialSelectedLoc, out loc3);
-                pRet.AddPoint(loc3);
+                NLLocation initialLoc;
+                this.XSectionPlane.MapPointOntoXSection(InitialSelectedLoc, out initialLoc);
+                pRet.AddPoint(initialLoc);
             }
 
             return pRet;
