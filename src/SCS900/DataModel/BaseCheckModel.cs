@@ -26,7 +26,7 @@ namespace Brimeto.SCS900.DataModel
 	/// BaseCheckModel and override those methods requiring checkedModel-specific behavior.</remarks>
 	public abstract class BaseCheckModel : BasePositionMapModel, IPositionMapModel, ICheckModel
 	{
-		private const double INVALID_DOUBLE = -9.99e+27;
+		private const double INVALID_DOUBLE = NLConstants.NL_MISSING_DOUBLE;
 
 		private Hashtable checkedPtAttMap = new Hashtable();
 		private bool m_reportOnlyModel;

@@ -19,7 +19,7 @@ namespace Brimeto.SCS900.DataModel
         /// Marks whichever of VOffset or Elevation is not in use; also compared against the surface
         /// grade result to skip adding VOffset.
         /// </summary>
-        protected const double NullValue = -9.99e+27;
+        protected const double NullValue = NLConstants.NL_MISSING_DOUBLE;
 
         protected AlignmentSelectionModel m_alignmentSelectionModel;
         private double m_hOffset;

@@ -13,7 +13,7 @@ namespace Brimeto.SCS900.DataModel
 {
 	public abstract class BaseStakeoutModel : BasePositionMapModel, IPositionMapModel, IStakeoutModel
 	{
-		private const double MissingValue = -9.99e+27;
+		private const double MissingValue = NLConstants.NL_MISSING_DOUBLE;
 
 		private Hashtable m_attributeMap;
 		

@@ -21,7 +21,7 @@ namespace Brimeto.SCS900.DataModel {
         /// Sentinel meaning "not yet calculated". It is also what gets formatted into reports until
         /// a value is set.
         /// </summary>
-        const double InvalidValue = -9.99e+27;
+        const double InvalidValue = NLConstants.NL_MISSING_DOUBLE;
 
         public BatterRailStakeCatchPointModel(IStakeoutCatchPointModel catchPtModel, NLLocation measuredLoc, IXSectionPlane xPlane)
             : base(catchPtModel, measuredLoc, xPlane) {

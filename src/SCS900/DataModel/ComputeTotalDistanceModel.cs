@@ -21,7 +21,7 @@ namespace Brimeto.SCS900.DataModel
         /// <summary>
         /// Value used when a distance cannot be computed
         /// </summary>
-        private const double NoValue = -9.99e+27;
+        private const double NoValue = NLConstants.NL_MISSING_DOUBLE;
 
         /// <summary>
         /// Variable List of points in the model

@@ -15,7 +15,7 @@ namespace Brimeto.SCS900.DataModel
 {
     public class CreateArcModel : BaseThreePointsCogoModel
     {
-        private const double NotExistValue = -9.99e+27;
+        private const double NotExistValue = NLConstants.NL_MISSING_DOUBLE;
 
         IGCPoint m_centerPoint = null;
         double m_Radius = 0;

@@ -37,7 +37,7 @@ namespace Brimeto.SCS900.DataModel
 		/// <summary>
 		/// Elevation value used when no elevation could be computed.
 		/// </summary>
-		private const double BadElevation = -9.99e+27;
+		private const double BadElevation = NLConstants.NL_MISSING_DOUBLE;
 
 		/// <summary>
 		/// Indicates the mode of the intersection.

@@ -25,7 +25,7 @@ namespace Brimeto.SCS900.DataModel
 
         #region Member Data
 
-        private const double NullCoordinate = -9.99e+27;
+        private const double NullCoordinate = NLConstants.NL_MISSING_DOUBLE;
 
         protected List<IGCPoint> m_points = null;
         protected List<IGCPoint> m_measuredPoints = null;
