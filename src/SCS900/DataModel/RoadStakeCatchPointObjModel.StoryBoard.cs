@@ -20,10 +20,10 @@ namespace Brimeto.SCS900.DataModel
         {
             ReportGroupItem storyBoardReport;
             NLSmartString namePromptDisplyString;
-            // Display option 0x4000 selects the feature storyboard. Any other value gives the
+            // The display option StakeFeatureSBReport selects the feature storyboard. Any other value gives the
             // cross-section storyboard, which changes both the title and how the distances are
             // chained below.
-            if (displayOp == 0x4000)
+            if (displayOp == (uint)StakeReportType.StakeFeatureSBReport)
             {
                 namePromptDisplyString = SCS900Strings.Lbl_FeatureStoryboard;
             }
@@ -100,7 +100,7 @@ namespace Brimeto.SCS900.DataModel
                 var hingeLoc = WorkingSlope.HingePoint.xHingeLoc;
                 // In the cross-section view the chain starts at the hinge, even when the hinge row
                 // was left out because the hinge coincides with the station.
-                if (displayOp != 0x4000)
+                if (displayOp != (uint)StakeReportType.StakeFeatureSBReport)
                 {
                     startPoint = hingeCLPoint;
                     basePtName = hingeName;
@@ -176,11 +176,11 @@ namespace Brimeto.SCS900.DataModel
                                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance2Digit);
                                     segmentReport.AddItem(SCS900Strings.Lbl_SlopeDistance, formatter.ToString(slopeDistance));
                                     storyBoardReport.AddItem(segmentReport);
-                                    // In the feature view (0x4000), every segment is measured from
+                                    // In the feature view (StakeFeatureSBReport), every segment is measured from
                                     // the original start point, so the base is not advanced. For
                                     // example, with points at x = -6 and -3, the rows are start→-6
                                     // and start→-3, not start→-6 and -6→-3.
-                                    if (displayOp == 0x4000)
+                                    if (displayOp == (uint)StakeReportType.StakeFeatureSBReport)
                                     {
                                         continue;
                                     }
@@ -249,7 +249,7 @@ namespace Brimeto.SCS900.DataModel
                                     formatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Distance2Digit);
                                     segmentReport.AddItem(SCS900Strings.Lbl_SlopeDistance, formatter.ToString(slopeDistance));
                                     storyBoardReport.AddItem(segmentReport);
-                                    if (displayOp == 0x4000)
+                                    if (displayOp == (uint)StakeReportType.StakeFeatureSBReport)
                                     {
                                         continue;
                                     }
