@@ -111,7 +111,7 @@ namespace Brimeto.SCS900.DataModel
                     polylineIndex++;
                 }
                 //slopes
-                foreach (IXSectionSlope slope in newXSection.GetSlopes(1u))
+                foreach (IXSectionSlope slope in newXSection.GetSlopes((uint)SlopeType.DESIGN_AND_TIE))
                 {
                     SingleNodeXSectionSlope cutSlope = slope as SingleNodeXSectionSlope;
                     if (cutSlope != null)

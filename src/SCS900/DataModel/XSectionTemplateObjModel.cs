@@ -26,7 +26,7 @@ namespace Brimeto.SCS900.DataModel
         {
             List<IMapObject> mapObjs = base.CreateXSecObjects(NLLocation.GetInvalidLoc(), UI, true);
 
-            foreach (IXSectionSlope xSecSlope in this.WorkingXSection.GetSlopes(1u))
+            foreach (IXSectionSlope xSecSlope in this.WorkingXSection.GetSlopes((uint)SlopeType.DESIGN_AND_TIE))
             {
                 AddSlopeXSectionMapObject(xSecSlope, UI, false, ref mapObjs);
             }
