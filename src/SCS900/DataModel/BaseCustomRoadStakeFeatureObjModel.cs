@@ -300,7 +300,7 @@ namespace Brimeto.SCS900.DataModel
 
             IGCXSection workingSection = this.WorkingXSection;
             NLLocation centerLineLoc = workingSection.GetCenterLineLocation();
-            NLLocation stakeLoc = ((INLPointLocation)startPoint).Location;
+            NLLocation stakeLoc = startPoint.Location;
 
             // The vertical offset keeps this placeholder unless both locations are 3D, so a 2D
             // point or centre line shows the undefined value and never a height difference of

@@ -64,7 +64,7 @@ namespace Brimeto.SCS900.DataModel
                     UI.GetMapPenWidth(UIMapPenWidth.MapSelectedPointWidth);
 
                 // Selected points should always be painted, independent of their visibility
-                return CreatePointObject(((INLPointLocation)point).Location, null, color, true,
+                return CreatePointObject(point.Location, null, color, true,
                                                 UI.GetMapPenWidth(UIMapPenWidth.MapPointWidth), width);
 
             }

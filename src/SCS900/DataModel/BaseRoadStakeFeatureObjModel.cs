@@ -128,7 +128,7 @@ namespace Brimeto.SCS900.DataModel
             mapObjs.Add(stakePoint);
 
             // Add feature point
-            MapPoint nodePoint = CreatePlanMapPointObject(((INLPointLocation)FeaturePoint).Location, Color.Red, false, UI);
+            MapPoint nodePoint = CreatePlanMapPointObject(FeaturePoint.Location, Color.Red, false, UI);
             mapObjs.Add(nodePoint);
 
             return mapObjs;
@@ -165,7 +165,7 @@ namespace Brimeto.SCS900.DataModel
 
             // Add feature point on the cross section plane
             NLLocation xNode;
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out xNode);
+            WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out xNode);
             MapPoint featurePoint = CreatePointSubgradeOffset(xNode, FeaturePoint.Name, Color.Red, bSelection, UI);
             xsecObjs.Add(featurePoint);
 
@@ -202,7 +202,7 @@ namespace Brimeto.SCS900.DataModel
             if (OffsetObj.StakeOffsetPoint != null && OffsetObj.HorizontalOffsetType == StakeHorizontalOffset.Fixed && bSelection)
             {
                 NLLocation xOffsetLoc;
-                if (WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)OffsetObj.StakeOffsetPoint).Location, out xOffsetLoc))
+                if (WorkingXSection.XSectionPlane.MapPointOntoXSection(OffsetObj.StakeOffsetPoint.Location, out xOffsetLoc))
                 {
                     MapPoint offsetPoint = CreateOffsetXSectionMapPointObject(xOffsetLoc, OffsetObj.StakeOffsetPoint.Name, UI.GetRoadFeatureStakeOffsetIcon(), false, UI);
                     xsecObjs.Add(offsetPoint);
@@ -414,7 +414,7 @@ namespace Brimeto.SCS900.DataModel
 
             // if given point does not exist in this cross section, keep the offsets as they are
             NLLocation ptNode;
-            if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out ptNode))
+            if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out ptNode))
             {
                 return true;
             }
@@ -495,7 +495,7 @@ namespace Brimeto.SCS900.DataModel
         {
             NLLocation ptNode;
             double dHorzOffset, dSlopeOffset, dSlopeDistance;
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out ptNode);
+            WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out ptNode);
 
             dHorzOffset = GetHorzOffset(measuredLoc);
             dSlopeOffset = 0.0;
@@ -505,7 +505,7 @@ namespace Brimeto.SCS900.DataModel
             //  otherwise we must compute from the adjacent segment of the cross section
             if (OffsetObj != null)
             {
-                stakeLoc.SlopeDistance(((INLPointLocation)FeaturePoint).Location, out dSlopeDistance);
+                stakeLoc.SlopeDistance(FeaturePoint.Location, out dSlopeDistance);
 
                 if (OffsetObj.OffsetType == RoadStakeOffsetType.Slope)
                 {
@@ -527,9 +527,9 @@ namespace Brimeto.SCS900.DataModel
             // Create the road feature point
             roadwayFeature.dHorzOffset = dHorzOffset;
             roadwayFeature.dFeatureProjSlope = dSlopeOffset;
-            roadwayFeature.dFeatureN = ((INLPointLocation)FeaturePoint).Location.y;
-            roadwayFeature.dFeatureElv = ((INLPointLocation)FeaturePoint).Location.z;
-            roadwayFeature.dFeatureE = ((INLPointLocation)FeaturePoint).Location.x;
+            roadwayFeature.dFeatureN = FeaturePoint.Location.y;
+            roadwayFeature.dFeatureElv = FeaturePoint.Location.z;
+            roadwayFeature.dFeatureE = FeaturePoint.Location.x;
             roadwayFeature.bIsSelectedFeature = true;
             roadwayFeature.wzFeatureName = FeaturePoint.Name;
             return roadwayFeature;
@@ -690,7 +690,7 @@ namespace Brimeto.SCS900.DataModel
             if (OffsetObj != null && (OffsetObj.FixedHorizontalOffset != 0d || OffsetObj.StakeOffsetPoint != null))
             {
                 double dSlopeDistance;
-                if (stakeLoc.SlopeDistance(((INLPointLocation)FeaturePoint).Location, out dSlopeDistance))
+                if (stakeLoc.SlopeDistance(FeaturePoint.Location, out dSlopeDistance))
                 {
                     label = SCS900Strings.Lbl_SlopeDistance;
                     if (OffsetObj.OffsetType == RoadStakeOffsetType.Dual)
@@ -726,7 +726,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 label = SCS900Strings.Lbl_RoadStaking_FeatureElev_DualFormat(NLSmartString.From(1));
             }
-            featureGroup.AddItem(label, df.ToString(((INLPointLocation)FeaturePoint).Location.z));
+            featureGroup.AddItem(label, df.ToString(FeaturePoint.Location.z));
 
             label = SCS900Strings.Lbl_RoadStaking_ProjectedElv;
             if (bDualMode)
@@ -788,9 +788,9 @@ namespace Brimeto.SCS900.DataModel
 
             DualSegmentsBasedRoadFeatureOffsetObject dualOffsetObj = (DualSegmentsBasedRoadFeatureOffsetObject)OffsetObj;
             NLLocation xFeatureLoc, xRefLoc1, xRefLoc2;
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out xFeatureLoc);
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)dualOffsetObj.ReferenceSegment.Point1).Location, out xRefLoc1);
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)dualOffsetObj.ReferenceSegment.Point2).Location, out xRefLoc2);
+            WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out xFeatureLoc);
+            WorkingXSection.XSectionPlane.MapPointOntoXSection(dualOffsetObj.ReferenceSegment.Point1.Location, out xRefLoc1);
+            WorkingXSection.XSectionPlane.MapPointOntoXSection(dualOffsetObj.ReferenceSegment.Point2.Location, out xRefLoc2);
 
             // the reference feature is the end of the reference segment farthest from the feature point
             IGCPoint refPoint = (xRefLoc1.Inverse(xFeatureLoc) > xRefLoc2.Inverse(xFeatureLoc))
@@ -808,7 +808,7 @@ namespace Brimeto.SCS900.DataModel
             if (OffsetObj.FixedHorizontalOffset != 0d)
             {
                 double dRefSlopeDistance;
-                if (dualStakeLoc.SlopeDistance(((INLPointLocation)refPoint).Location, out dRefSlopeDistance))
+                if (dualStakeLoc.SlopeDistance(refPoint.Location, out dRefSlopeDistance))
                 {
                     df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.LengthPrecise5Digit);
                     label = SCS900Strings.Lbl_RoadStaking_SlopeDist_DualFormat(NLSmartString.From(2));
@@ -823,7 +823,7 @@ namespace Brimeto.SCS900.DataModel
 
             df = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Elevation);
             label = SCS900Strings.Lbl_RoadStaking_FeatureElev_DualFormat(NLSmartString.From(2));
-            featureGroup.AddItem(label, df.ToString(((INLPointLocation)refPoint).Location.z));
+            featureGroup.AddItem(label, df.ToString(refPoint.Location.z));
             label = SCS900Strings.Lbl_RoadStaking_ProjElev_DualFormat(NLSmartString.From(2));
             featureGroup.AddItem(label, df.ToString(dualStakeLoc.z));
 
@@ -1299,7 +1299,7 @@ namespace Brimeto.SCS900.DataModel
             }
 
             NLLocation nodeLoc;
-            if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out nodeLoc))
+            if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out nodeLoc))
             {
                 return NLLocation.GetInvalidLoc();
             }
@@ -1330,7 +1330,7 @@ namespace Brimeto.SCS900.DataModel
             if (OffsetObj.StakeOffsetPoint != null)
             {
                 NLLocation offsetXLoc;
-                if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)OffsetObj.StakeOffsetPoint).Location, out offsetXLoc))
+                if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(OffsetObj.StakeOffsetPoint.Location, out offsetXLoc))
                 {
                     return NLLocation.GetInvalidLoc();
                 }
@@ -1377,7 +1377,7 @@ namespace Brimeto.SCS900.DataModel
 
                 NLLocation xStakeLoc;
                 WorkingXSection.XSectionPlane.MapPointOntoXSection(GetStakeoutLoc(measuredLoc), out xStakeLoc);
-                WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out xFeatureLoc);
+                WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out xFeatureLoc);
 
                 dHorzOffset = Math.Abs(xFeatureLoc.x - xStakeLoc.x);
                 // negative when the stake lies towards the center line
@@ -1398,7 +1398,7 @@ namespace Brimeto.SCS900.DataModel
 
             NLLocation xMeasuredLoc;
             WorkingXSection.XSectionPlane.MapPointOntoXSection(measuredLoc, out xMeasuredLoc);
-            WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out xFeatureLoc);
+            WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out xFeatureLoc);
 
             dHorzOffset = Math.Abs(xFeatureLoc.x - xMeasuredLoc.x);
             // negative when the measured location lies towards the center line
@@ -1430,11 +1430,11 @@ namespace Brimeto.SCS900.DataModel
                 return NLLocation.GetInvalidLoc();
             }
 
-            NLLocation descLoc = ((INLPointLocation)FeaturePoint).Location;
+            NLLocation descLoc = FeaturePoint.Location;
 
             // if feature point is not visible on cross section plan, then return an invalid location
             NLLocation nodeLoc;
-            if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)FeaturePoint).Location, out nodeLoc))
+            if (!WorkingXSection.XSectionPlane.MapPointOntoXSection(FeaturePoint.Location, out nodeLoc))
             {
                 return NLLocation.GetInvalidLoc();
             }
@@ -1542,8 +1542,8 @@ namespace Brimeto.SCS900.DataModel
             }
 
             // find the projected locations of the two segments, pt1 and pt2
-            descLoc = GetIntersectXSectionLocation(((INLPointLocation)refSeg.Point1).Location,
-                                                       ((INLPointLocation)refSeg.Point2).Location, descLoc,
+            descLoc = GetIntersectXSectionLocation(refSeg.Point1.Location,
+                                                       refSeg.Point2.Location, descLoc,
                                                        Math.PI * 0.5);
             return descLoc;
         }
@@ -1610,8 +1610,8 @@ namespace Brimeto.SCS900.DataModel
                 return NLLocation.GetInvalidLoc();
             }
 
-            NLLocation faceLoc = GetIntersectXSectionLocation(((INLPointLocation)adjacentSeg.Point1).Location,
-                                                              ((INLPointLocation)adjacentSeg.Point2).Location, xHorizOffsetLoc,
+            NLLocation faceLoc = GetIntersectXSectionLocation(adjacentSeg.Point1.Location,
+                                                              adjacentSeg.Point2.Location, xHorizOffsetLoc,
                                                               Math.PI * 0.5);
             return faceLoc;
         }

@@ -29,8 +29,8 @@ namespace Brimeto.SCS900.DataModel
             // third point is picked.
             if (this.m_points.Count > 1)
             {
-                mapObjects.Add(this.CreateMapLineObject(((INLPointLocation)m_points[0]).Location,
-                                                        ((INLPointLocation)m_points[1]).Location,
+                mapObjects.Add(this.CreateMapLineObject(m_points[0].Location,
+                                                        m_points[1].Location,
                                                         Color.Blue,
                                                         true, 2));
             }
@@ -38,8 +38,8 @@ namespace Brimeto.SCS900.DataModel
             // The second leg, from the middle point to the third, needs all three points.
             if (this.m_points.Count == 3)
             {
-                mapObjects.Add(this.CreateMapLineObject(((INLPointLocation)m_points[1]).Location,
-                                                        ((INLPointLocation)m_points[2]).Location,
+                mapObjects.Add(this.CreateMapLineObject(m_points[1].Location,
+                                                        m_points[2].Location,
                                                         Color.Blue,
                                                         true, 2));
             }
@@ -57,9 +57,9 @@ namespace Brimeto.SCS900.DataModel
             double rAngle;
             // The included angle is measured at the second point, between the legs to the first
             // and the third.
-            NLMath.IncludedAngle(((INLPointLocation)m_points[0]).Location,
-                                 ((INLPointLocation)m_points[1]).Location,
-                                 ((INLPointLocation)m_points[2]).Location,
+            NLMath.IncludedAngle(m_points[0].Location,
+                                 m_points[1].Location,
+                                 m_points[2].Location,
                                  out rAngle);
             NLSmartString angleValue = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.Angle).ToString(rAngle, false, false);
 
@@ -85,7 +85,7 @@ namespace Brimeto.SCS900.DataModel
                     // easting.
                     if (string.IsNullOrEmpty(point.Name))
                     {
-                        NLLocation location = ((INLPointLocation)point).Location;
+                        NLLocation location = point.Location;
                         pointValue = SCS900Strings.Lbl_NE_ValueFormat(northingF.ToString(location.y), eastingF.ToString(location.x, false, true));
                     }
                     else

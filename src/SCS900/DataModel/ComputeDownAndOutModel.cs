@@ -85,7 +85,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 // The start–end line is wrapped in a one-segment polyline so the polyline
                 // station/offset search can be reused.
-                NLLineSegment lineSegment = new NLLineSegment(((INLPointLocation)points[0]).Location, ((INLPointLocation)points[1]).Location, false, 0d, 0d);
+                NLLineSegment lineSegment = new NLLineSegment(points[0].Location, points[1].Location, false, 0d, 0d);
                 polyline = new SCS900Polyline();
                 polyline.AddSegment(lineSegment);
                 // Stations must be assigned before the search, otherwise the down distance has no
@@ -97,7 +97,7 @@ namespace Brimeto.SCS900.DataModel
                 NLLocation projectedPoint;
                 SCS900PLineSegment tmpSeg;
                 // First try the point's projection within the segment.
-                if (polyline.StationOffsetOfPoint(((INLPointLocation)points[2]).Location, out projectedStation, out projectedOffset, out projectedPoint, out tmpSeg))
+                if (polyline.StationOffsetOfPoint(points[2].Location, out projectedStation, out projectedOffset, out projectedPoint, out tmpSeg))
                 {
                     station = projectedStation;
                     offset = projectedOffset;
@@ -107,7 +107,7 @@ namespace Brimeto.SCS900.DataModel
                 
                 // A third point beyond either end falls back to a search along the extended line.
                 // If that also fails, the sentinels stay and the add still counts as successful.
-                if (!polyline.SeekStationOffsetOfPointPastEnds(((INLPointLocation)points[2]).Location, out projectedStation, out projectedOffset, out projectedPoint))
+                if (!polyline.SeekStationOffsetOfPointPastEnds(points[2].Location, out projectedStation, out projectedOffset, out projectedPoint))
                 {
                     return true;
                 }
@@ -176,7 +176,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 mapObjects.Add(CreateSelectedPlanMapPointObject(points[1], System.Drawing.Color.Blue, UI));
 
-                mapObjects.Add(CreateMapLineObject(((INLPointLocation)points[0]).Location, ((INLPointLocation)points[1]).Location, System.Drawing.Color.Blue, true, 2, true));
+                mapObjects.Add(CreateMapLineObject(points[0].Location, points[1].Location, System.Drawing.Color.Blue, true, 2, true));
             }
 
             if (points.Count == 3)
@@ -188,8 +188,8 @@ namespace Brimeto.SCS900.DataModel
                 {
                     // Green runs along the line to the foot point (down), red runs perpendicular
                     // to the third point (out).
-                    mapObjects.Add(CreateMapLineObject(((INLPointLocation)points[0]).Location, pointProjection, System.Drawing.Color.Lime, true, 2));
-                    mapObjects.Add(CreateMapLineObject(pointProjection, ((INLPointLocation)points[2]).Location, System.Drawing.Color.Red, true, 2));
+                    mapObjects.Add(CreateMapLineObject(points[0].Location, pointProjection, System.Drawing.Color.Lime, true, 2));
+                    mapObjects.Add(CreateMapLineObject(pointProjection, points[2].Location, System.Drawing.Color.Red, true, 2));
                 }
             }
 
@@ -235,7 +235,7 @@ namespace Brimeto.SCS900.DataModel
                             // easting (x); named points show only the name.
                             if (string.IsNullOrEmpty(point.Name))
                             {
-                                northEastString = SCS900Strings.Lbl_NE_ValueFormat(northingFormatter.ToString(((INLPointLocation)point).Location.y), eastingFormatter.ToString(((INLPointLocation)point).Location.x, false, true));                                
+                                northEastString = SCS900Strings.Lbl_NE_ValueFormat(northingFormatter.ToString(point.Location.y), eastingFormatter.ToString(point.Location.x, false, true));                                
                             }
                             else
                             {

@@ -125,7 +125,7 @@ namespace Brimeto.SCS900.DataModel
 			if( m_points.Count == 2 && m_points[0] != null && m_points[1] != null )
 			{
 				// case 2
-				m_radius = ( (INLPointLocation)m_points[ 1 ] ).Location.Inverse( ( (INLPointLocation)m_points[ 0 ] ).Location );
+				m_radius = m_points[ 1 ].Location.Inverse( m_points[ 0 ].Location );
 			}
 			return true;
 		}
@@ -210,15 +210,15 @@ namespace Brimeto.SCS900.DataModel
 			{
 				if( ( m_points.Count >= 2 ) && ( m_points[ 0 ] != null ) && ( m_points[ 1 ] != null ) )
 				{
-					ops.Add( CreateMapArcToObject( ( (INLPointLocation)m_points[ 1 ] ).Location, ( (INLPointLocation)m_points[ 0 ] ).Location, ( (INLPointLocation)m_points[ 1 ] ).Location, true, false, Color.Red, false ) );
+					ops.Add( CreateMapArcToObject( m_points[ 1 ].Location, m_points[ 0 ].Location, m_points[ 1 ].Location, true, false, Color.Red, false ) );
 				}
 				else if( m_points.Count == 1 && m_points[ 0 ] != null && m_radius > 0 )
 				{ 
-					calCriclePt = new LocationPoint( new NLLocation( ((INLPointLocation)m_points[ 0 ]).Location.x - m_radius, ((INLPointLocation)m_points[ 0 ]).Location.y, ((INLPointLocation)m_points[ 0 ]).Location.z ) );
+					calCriclePt = new LocationPoint( new NLLocation( m_points[ 0 ].Location.x - m_radius, m_points[ 0 ].Location.y, m_points[ 0 ].Location.z ) );
 
 					ops.Add( CreateSelectedPlanMapPointObject( calCriclePt, Color.Blue, UI ) );
 
-					ops.Add( CreateMapArcToObject( ( (INLPointLocation)calCriclePt ).Location, ( (INLPointLocation)m_points[ 0 ] ).Location, ( (INLPointLocation)calCriclePt ).Location, true, false, Color.Red, false ) );
+					ops.Add( CreateMapArcToObject( calCriclePt.Location, m_points[ 0 ].Location, calCriclePt.Location, true, false, Color.Red, false ) );
 				}
 			}
 			return ops;
@@ -260,7 +260,7 @@ namespace Brimeto.SCS900.DataModel
                     theWriter.StartConversion( nUnit, 3, dxfFile );
 
                     //  Exception : error occured while invoke Writer.WriteCircleToDxf(...)
-                    theWriter.WriteCircleToDxf( sCircleName, ( (INLPointLocation)CenterPoint ).Location.x, ( (INLPointLocation)CenterPoint ).Location.y, ( (INLPointLocation)CenterPoint ).Location.z, m_radius, "7" );
+                    theWriter.WriteCircleToDxf( sCircleName, CenterPoint.Location.x, CenterPoint.Location.y, CenterPoint.Location.z, m_radius, "7" );
 
                     theWriter.SetLayerColor( 1, "7" );
 

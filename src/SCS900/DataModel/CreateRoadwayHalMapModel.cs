@@ -125,13 +125,13 @@ namespace Brimeto.SCS900.DataModel
             // appended.
             if (m_Polyline.SegmentCount > 0)
             {
-                startPoint = ((INLPointLocation)m_Polyline.GetPoint(m_Polyline.PointCount - 1)).Location;
-                endPoint = ((INLPointLocation)newLine.GetPoint(0)).Location;
+                startPoint = m_Polyline.GetPoint(m_Polyline.PointCount - 1).Location;
+                endPoint = newLine.GetPoint(0).Location;
             }
             else
             {
                 startPoint = null;
-                endPoint = ((INLPointLocation)newLine.GetPoint(0)).Location;
+                endPoint = newLine.GetPoint(0).Location;
                 if (m_POB != null)
                 {
                     startPoint = m_POB;
@@ -288,7 +288,7 @@ namespace Brimeto.SCS900.DataModel
                     }
                     // Each alignment's last point becomes the start of the join line to the next
                     // alignment.
-                    lastPoint = ((INLPointLocation)alignment.PolyLine.GetPoint(alignment.PolyLine.PointCount - 1)).Location;
+                    lastPoint = alignment.PolyLine.GetPoint(alignment.PolyLine.PointCount - 1).Location;
                 }
             }
 

@@ -95,12 +95,12 @@ namespace Brimeto.SCS900.DataModel
             // A zero HOffset has no offset point to aim at, so 10 is used only to get a direction;
             // the travel below stays zero.
             NLLocation LocationOnLine = Alignment.GetOffsetLocToOriginal(m_alignmentSelectionModel.StationPoint.Station, NLMath.IsZeroDistance(HOffset) ? 10D : HOffset);
-            ((INLPointLocation)m_linePoint).Location.Inverse(LocationOnLine, out Azimuth);
+            m_linePoint.Location.Inverse(LocationOnLine, out Azimuth);
             // Example: line azimuth 0.3 rad plus a deflection of PI/2 gives a traverse azimuth of
             // about 1.871 rad.
             Azimuth = Azimuth + DeflectionAngle;
             // The sign of HOffset only picks the reference side; the distance is always positive.
-            loc = ((INLPointLocation)m_linePoint).Location.Traverse2D(Azimuth, Math.Abs(HOffset));
+            loc = m_linePoint.Location.Traverse2D(Azimuth, Math.Abs(HOffset));
             if (ShouldUseOffset)
             {
                 // For a poly alignment the traversed location already carries the height; other
@@ -113,7 +113,7 @@ namespace Brimeto.SCS900.DataModel
                 }
                 else
                 {
-                    elevation = Alignment.GetSurfaceGradeFromXSection(((INLPointLocation)m_linePoint).Location, StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue, (ShapeOffsetType)StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue);
+                    elevation = Alignment.GetSurfaceGradeFromXSection(m_linePoint.Location, StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue, (ShapeOffsetType)StakeoutRoadSettingWorkflowArgs.RoadOffsetType.IntValue);
                 }
                 // VOffset is not added when no grade was found, so NullValue is kept rather than
                 // shifted.
@@ -148,7 +148,7 @@ namespace Brimeto.SCS900.DataModel
             {
                 // The red line runs from the station point to the deflected point; both are set
                 // together by CreateDeflectionPoint.
-                Result.Add(CreateMapLineObject(((INLPointLocation)m_linePoint).Location, ((INLPointLocation)m_point).Location, System.Drawing.Color.Red, true, 2, true));
+                Result.Add(CreateMapLineObject(m_linePoint.Location, m_point.Location, System.Drawing.Color.Red, true, 2, true));
                 Result.Add(CreateSelectedPlanMapPointObject(m_point, System.Drawing.Color.Red, UI));
             }
             return Result;

@@ -231,8 +231,8 @@ namespace Brimeto.SCS900.DataModel
 
                     if (null != adjSegment && currLoc.IsValid())
                     {
-                        WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)adjSegment.Point1).Location, out prevLoc);
-                        WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)adjSegment.Point2).Location, out nextLoc);
+                        WorkingXSection.XSectionPlane.MapPointOntoXSection(adjSegment.Point1.Location, out prevLoc);
+                        WorkingXSection.XSectionPlane.MapPointOntoXSection(adjSegment.Point2.Location, out nextLoc);
 
                         // The thick red line is the adjacent segment itself; the thin red line
                         // joins the current location to the segment's first point.
@@ -259,8 +259,8 @@ namespace Brimeto.SCS900.DataModel
                     if (null != refSegment)
                     {
                         NLLocation refLoc = NLLocation.Invalid, currLoc = NLLocation.Invalid, nextLoc = NLLocation.Invalid;
-                        WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)refSegment.Point1).Location, out refLoc);
-                        WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)refSegment.Point2).Location, out nextLoc);
+                        WorkingXSection.XSectionPlane.MapPointOntoXSection(refSegment.Point1.Location, out refLoc);
+                        WorkingXSection.XSectionPlane.MapPointOntoXSection(refSegment.Point2.Location, out nextLoc);
 
                         MapLine refLine = CreateMapLineObject(refLoc, nextLoc, Color.Blue, true, UI.GetMapPenWidth(UIMapPenWidth.LineWidth3));
                         objects.Add(refLine);
@@ -346,22 +346,22 @@ namespace Brimeto.SCS900.DataModel
             // A valid 3D-capable location is measured against the design centerline position by
             // inverse; the vertical offset is only kept when both ends have elevation, otherwise
             // it stays MissingValue.
-            if (((INLPointLocation)startPoint).Location.IsValid())
+            if (startPoint.Location.IsValid())
             {
-                horzOffset = ((INLPointLocation)startPoint).Location.Inverse(
+                horzOffset = startPoint.Location.Inverse(
                     cntLoc,             // using design center line
                     out double azimuth,
                     out double slopeDistance,
                     out double inverseSlope,
                     out double deltaZ); // vertical offset
 
-                if ((((INLPointLocation)startPoint).Location.Is3d()) && (cntLoc.Is3d()))
+                if ((startPoint.Location.Is3d()) && (cntLoc.Is3d()))
                     vertOffset = deltaZ;
 
                 // Compute slope between feature location and centerline position.
                 NLLocation featureXSecLoc = NLLocation.Invalid, cntXSecLoc = NLLocation.Invalid;
                 WorkingXSection.XSectionPlane.MapPointOntoXSection(cntLoc, out cntXSecLoc);
-                WorkingXSection.XSectionPlane.MapPointOntoXSection(((INLPointLocation)startPoint).Location, out featureXSecLoc);
+                WorkingXSection.XSectionPlane.MapPointOntoXSection(startPoint.Location, out featureXSecLoc);
 
                 // The last argument tells the slope routine whether the feature lies left of the
                 // centerline (negative cross-section x).
@@ -372,13 +372,13 @@ namespace Brimeto.SCS900.DataModel
                 // Without a full location, a feature that has a cross-section offset x and a valid
                 // elevation is still reported in cross-section terms, taking the centerline at x =
                 // 0.
-                if ((((INLPointLocation)startPoint).Location.x != MissingValue) &&
-                    (((INLPointLocation)startPoint).Location.IsVerticalValid()))
+                if ((startPoint.Location.x != MissingValue) &&
+                    (startPoint.Location.IsVerticalValid()))
                 {
                     // Cross-section points are built as (offset, elevation), so y holds the
                     // elevation. Example: feature x = -3.5, z = 101.2, centerline z = 101.5 gives
                     // a horizontal offset of 3.5 and a vertical offset of 0.3.
-                    NLLocation featureVertXSecLoc = new NLLocation(((INLPointLocation)startPoint).Location.x, ((INLPointLocation)startPoint).Location.z);
+                    NLLocation featureVertXSecLoc = new NLLocation(startPoint.Location.x, startPoint.Location.z);
                     NLLocation cntVertXSecLoc = new NLLocation(0.0, cntLoc.z);
 
                     horzOffset = Math.Abs(featureVertXSecLoc.x);

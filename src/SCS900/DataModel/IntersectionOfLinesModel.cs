@@ -325,7 +325,7 @@ namespace Brimeto.SCS900.DataModel
 			// A segment that is not stationed is rebuilt as a straight line through its two end
 			// points, so any arc geometry of such a segment is lost.
 			if( seg == null)
-				seg = new NLLineSegment( ((INLPointLocation) segment.Point1).Location, ((INLPointLocation) segment.Point2).Location, false, 0.0, 0.0);
+				seg = new NLLineSegment( segment.Point1.Location, segment.Point2.Location, false, 0.0, 0.0);
 			// Clears results before storing, for the same reason as AddNewPoint.
 			this.ClearAll();
 			m_aSegments[m_iSegmentIndex] = seg;
@@ -419,10 +419,10 @@ namespace Brimeto.SCS900.DataModel
 			if( this.PointCount == 4)
 			{
 				NLLocation pt1beg, pt1end, pt2beg, pt2end; //the opposing points of the two lines
-				pt1beg = ((INLPointLocation) m_aPoints[0]).Location;
-				pt1end = ((INLPointLocation) m_aPoints[1]).Location;
-                pt2beg = ((INLPointLocation) m_aPoints[2]).Location;
-                pt2end = ((INLPointLocation) m_aPoints[3]).Location;
+				pt1beg = m_aPoints[0].Location;
+				pt1end = m_aPoints[1].Location;
+                pt2beg = m_aPoints[2].Location;
+                pt2end = m_aPoints[3].Location;
 
                 Line1 = new NLLineSegment(pt2beg, pt2end, false, 0.0, 0.0);
                 Line0 = new NLLineSegment(pt1beg, pt1end, false, 0.0, 0.0);
@@ -481,11 +481,11 @@ namespace Brimeto.SCS900.DataModel
 						// When the station lookup fails or yields BadElevation, the elevation
 						// falls back to a linear interpolation between the segment's end points.
 						// Any segment that is not an SCS900PLineSegment keeps BadElevation.
-						if( (!seg.StationOffsetOfPoint( ((INLPointLocation) intersection).Location, 
+						if( (!seg.StationOffsetOfPoint( intersection.Location, 
 							out station, out offsign, out locationOnSegment)) || locationOnSegment.z == BadElevation)
-							elevOnFirst = InterpolateEl(((INLPointLocation) Line0.Point1).Location,
-								((INLPointLocation) Line0.Point2).Location,
-								((INLPointLocation) intersection).Location);
+							elevOnFirst = InterpolateEl(Line0.Point1.Location,
+								Line0.Point2.Location,
+								intersection.Location);
 						else
 							elevOnFirst = locationOnSegment.z;
 
@@ -507,15 +507,15 @@ namespace Brimeto.SCS900.DataModel
 						// Same rule as for the first line, written with the condition the other
 						// way round: the station elevation is used only when the lookup succeeds
 						// and gives a real value.
-						if( (seg.StationOffsetOfPoint( ((INLPointLocation) intersection).Location, 
+						if( (seg.StationOffsetOfPoint( intersection.Location, 
 							out station, out offsign, out locationOnSegment)) && locationOnSegment.z != BadElevation)
 
 							elevOnSecond = locationOnSegment.z;
 						else
 
-							elevOnSecond = InterpolateEl(((INLPointLocation) Line1.Point1).Location, 
-								((INLPointLocation) Line1.Point2).Location, 
-								((INLPointLocation) intersection).Location);
+							elevOnSecond = InterpolateEl(Line1.Point1.Location, 
+								Line1.Point2.Location, 
+								intersection.Location);
 					}
 
 					m_lElOnLine2.Add( elevOnSecond);
@@ -599,13 +599,13 @@ namespace Brimeto.SCS900.DataModel
 					if (i == 1 || i == 3)
 					{
 						if (this.m_lIntersections.Count == 1)
-							mapobjs.Add(CreateMapLineObject(((INLPointLocation)m_aPoints[i]).Location, 
-								((INLPointLocation)m_lIntersections[0]).Location, color, false, 1, false));
+							mapobjs.Add(CreateMapLineObject(m_aPoints[i].Location, 
+								m_lIntersections[0].Location, color, false, 1, false));
 						// draw the line
 						if (m_aPoints[i - 1] != null)
 						{
-							mapobjs.Add(CreateMapLineObject(((INLPointLocation)m_aPoints[i - 1]).Location,
-								((INLPointLocation)m_aPoints[i]).Location, color, true, 2, true));
+							mapobjs.Add(CreateMapLineObject(m_aPoints[i - 1].Location,
+								m_aPoints[i].Location, color, true, 2, true));
 						}
 					}
 				}
@@ -625,18 +625,18 @@ namespace Brimeto.SCS900.DataModel
 					if (m_aSegments[index] is IGCArcSegment)
 					{
 						IGCArcSegment arc = m_aSegments[index] as IGCArcSegment;
-						mapobjs.Add(CreateMapArcToObject(((INLPointLocation)arc.Point1).Location, arc.RadiusPoint,
-							((INLPointLocation)arc.Point2).Location, arc.Left, false, color, true));
+						mapobjs.Add(CreateMapArcToObject(arc.Point1.Location, arc.RadiusPoint,
+							arc.Point2.Location, arc.Left, false, color, true));
 					}
 					else
 					{
 						// As in point mode, the extension runs from Point2 to the intersection
 						// only when there is exactly one intersection.
 						if (m_lIntersections.Count == 1)
-							mapobjs.Add(CreateMapLineObject(((INLPointLocation)seg.Point2).Location, 
-								((INLPointLocation)m_lIntersections[0]).Location, color, false, 1, false));
-						mapobjs.Add(CreateMapLineObject(((INLPointLocation)seg.Point1).Location,
-								((INLPointLocation)seg.Point2).Location, color, true, 2, true));
+							mapobjs.Add(CreateMapLineObject(seg.Point2.Location, 
+								m_lIntersections[0].Location, color, false, 1, false));
+						mapobjs.Add(CreateMapLineObject(seg.Point1.Location,
+								seg.Point2.Location, color, true, 2, true));
 					}
 				}
 			}

@@ -129,7 +129,7 @@ namespace Brimeto.SCS900.DataModel
                 // location.
                 if (alignment.IsCorner(m_station, HOffset, true, out angle, out leftOffset, out cornerType))
                 {
-                    newLoc = ((INLPointLocation)m_designPoint).Location.Traverse3D(angle, System.Math.Abs(HOffset), 0);
+                    newLoc = m_designPoint.Location.Traverse3D(angle, System.Math.Abs(HOffset), 0);
                 }
                 else
                 {
@@ -153,7 +153,7 @@ namespace Brimeto.SCS900.DataModel
                     double subgrade = StakeoutRoadSettingWorkflowArgs.RoadSubgrade.DoubleValue;
                     // Elevation comes from the cross-section grade at the design point plus the
                     // vertical offset, not from the offset location's own z.
-                    elevation = Alignment.GetSurfaceGradeFromXSection(((INLPointLocation)m_designPoint).Location, subgrade, roadOffsetType) + VOffset;
+                    elevation = Alignment.GetSurfaceGradeFromXSection(m_designPoint.Location, subgrade, roadOffsetType) + VOffset;
                 }
                 else
                 {
@@ -180,17 +180,17 @@ namespace Brimeto.SCS900.DataModel
                 // from the nearest end to the design point, showing the extension.
                 if (m_station < Alignment.StartStationPoint.Station)
                 {
-                    ret.Add(CreateMapLineObject(Alignment.StartStationPoint.Point, ((INLPointLocation)m_designPoint).Location, System.Drawing.Color.Blue, false, 2));
+                    ret.Add(CreateMapLineObject(Alignment.StartStationPoint.Point, m_designPoint.Location, System.Drawing.Color.Blue, false, 2));
                 }
                 else if (m_station > Alignment.EndStationPoint.Station)
                 {
-                    ret.Add(CreateMapLineObject(Alignment.EndStationPoint.Point, ((INLPointLocation)m_designPoint).Location, System.Drawing.Color.Blue, false, 2));
+                    ret.Add(CreateMapLineObject(Alignment.EndStationPoint.Point, m_designPoint.Location, System.Drawing.Color.Blue, false, 2));
                 }
 
                 ret.Add(CreateSelectedPlanMapPointObject(m_designPoint, System.Drawing.Color.Blue, UI));
 
                 ret.Add(CreateSelectedPlanMapPointObject(m_point, System.Drawing.Color.Red, UI));
-                ret.Add(CreateMapLineObject(((INLPointLocation)m_designPoint).Location, ((INLPointLocation)m_point).Location, System.Drawing.Color.Red,true, 2));
+                ret.Add(CreateMapLineObject(m_designPoint.Location, m_point.Location, System.Drawing.Color.Red,true, 2));
             }
 
             return ret;

@@ -168,8 +168,8 @@ namespace Brimeto.SCS900.DataModel
                         NLLocation currentPoint = default(NLLocation);
                         for (int i = 1; (i < surface.PointCount); i++)
                         {
-                            previousPoint = ((INLPointLocation)(surface.GetPoint((i - 1)))).Location;
-                            currentPoint = ((INLPointLocation)(surface.GetPoint(i))).Location;
+                            previousPoint = surface.GetPoint((i - 1)).Location;
+                            currentPoint = surface.GetPoint(i).Location;
                             // A segment is drawn only when both of its ends are visible, so hidden
                             // points break the surface line into separate runs.
                             if ((surface.GetPoint((i - 1)).IsVisible() && surface.GetPoint(i).IsVisible()))

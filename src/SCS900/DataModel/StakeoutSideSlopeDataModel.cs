@@ -66,7 +66,7 @@ namespace Brimeto.SCS900.DataModel
         /// <returns></returns>
         public override NLLocation GetStakeoutLoc(NLLocation gpsLoc)
         {
-            return ((INLPointLocation)this.StakeoutPoint).Location;
+            return this.StakeoutPoint.Location;
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Brimeto.SCS900.DataModel
             IDoubleFormatter designElevFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.THREE_DECIMAL_8195);
             //Add design elevation
             sectionData.AddItem(SCS900Strings.Lbl_DesignElev,
-                designElevFormatter.ToString(((INLPointLocation)this.StakeoutPoint).Location.z));
+                designElevFormatter.ToString(this.StakeoutPoint.Location.z));
 
             return sectionData;
         }
