@@ -822,7 +822,7 @@ namespace Brimeto.SCS900.DataModel
                         double startGrade = WorkingXSection.GetSegmentSlope(prevPoint.Location, pt.Location, 0, out double endGrade);
                         prevPoint.Location.SlopeDistance(pt.Location, out dSlopeDistance);
 
-                        ReportGroupItem reportGroupItem = new ReportGroupItem(0, (NLSmartString)SCS900Strings.Value_PtToPtFormat(curPtDisplayName, strToPtDisplayName), null);
+                        ReportGroupItem reportGroupItem = new ReportGroupItem(0, SCS900Strings.Value_PtToPtFormat(curPtDisplayName, strToPtDisplayName), null);
 
                         dblFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.STAKEOUT_REPORT_COORD_FORMAT);
                         reportGroupItem.AddItem(SCS900Strings.Column_HorizOffset, dblFormatter.ToString(hOffset));
@@ -905,7 +905,7 @@ namespace Brimeto.SCS900.DataModel
                         double startGrade = WorkingXSection.GetSegmentSlope(prevPoint.Location, pt.Location, 0, out double endGrade);
                         prevPoint.Location.SlopeDistance(pt.Location, out dSlopeDistance);
 
-                        ReportGroupItem reportGroupItem = new ReportGroupItem(0, (NLSmartString)SCS900Strings.Value_PtToPtFormat(curPtDisplayName, strToPtDisplayName), null);
+                        ReportGroupItem reportGroupItem = new ReportGroupItem(0, SCS900Strings.Value_PtToPtFormat(curPtDisplayName, strToPtDisplayName), null);
 
                         dblFormatter = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.STAKEOUT_REPORT_COORD_FORMAT);
                         reportGroupItem.AddItem(SCS900Strings.Column_HorizOffset, dblFormatter.ToString(hOffset));

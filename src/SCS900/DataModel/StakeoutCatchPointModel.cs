@@ -103,9 +103,9 @@ namespace Brimeto.SCS900.DataModel
 
             // Design surface info is only copied when the staked point carries it, so an existing
             // value is not overwritten with null.
-            if (((IGCShapeObject) stkPoint)[PointAttributes.DesignSurfaceInfo] != null)
+            if (stkPoint[PointAttributes.DesignSurfaceInfo] != null)
             {
-                SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo,((IGCShapeObject) stkPoint)[PointAttributes.DesignSurfaceInfo]);
+                SetStakedPtAttribute(PointAttributes.DesignSurfaceInfo,stkPoint[PointAttributes.DesignSurfaceInfo]);
             }
         }
         /// <summary>
